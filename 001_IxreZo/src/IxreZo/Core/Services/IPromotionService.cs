@@ -1,0 +1,28 @@
+using Evlalor.Types;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using IxreZo.Core.Models.Results.Base;
+using static Evlalor.Services.Promote.Claim.Types;
+using static Evlalor.Services.Promote.Get.Types;
+using static Evlalor.Services.Promote.Grpc.PromoteService;
+
+namespace IxreZo.Core.Services;
+
+public interface IPromotionService
+{
+    /// <summary>
+    /// promoteType selects which kind of promotion is listed; cancellationTokenSec is a timeout in
+    /// seconds.
+    /// </summary>
+    Task<BaseResult<List<Promotion>>> GetPromotionsAsync(string token, string language, int promoteType, int cancellationTokenSec);
+    Task<BaseResult<List<UserPromotion>>> GetUserPromotionsAsync(string token, int promoteType, int cancellationTokenSec);
+    /// <summary>
+    /// Claiming needs both the device id and the user's token.
+    /// </summary>
+    Task<BaseResult<bool>> ClaimPromotionAsync(string deviceId, string token, int promoteId, int cancellationTokenSec);
+    /// <summary>
+    /// No token is passed in, unlike GetUserReferralAsync.
+    /// </summary>
+    Task<BaseResult<Referral>> GetReferralAsync(string language, int cancellationTokenSec);
+    Task<BaseResult<UserReferral>> GetUserReferralAsync(string token, int cancellationTokenSec);
+}

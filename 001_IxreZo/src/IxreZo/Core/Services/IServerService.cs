@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+using IxreZo.Core.Models.Response;
+using IxreZo.Core.Models.Results.Base;
+
+namespace IxreZo.Core.Services;
+
+public interface IServerService
+{
+    /// <summary>
+    /// cancellationToken here is an int timeout in seconds, not a CancellationToken.
+    /// </summary>
+    Task<BaseResult<SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int cancellationToken, bool frmIpUrl = false, bool isTimerTrigger = false);
+}

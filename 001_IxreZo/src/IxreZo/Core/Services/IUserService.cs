@@ -1,0 +1,20 @@
+using Evlalor.Types;
+using System.Threading.Tasks;
+using IxreZo.Core.Models.Response;
+using IxreZo.Core.Models.Results.Base;
+using static Evlalor.Services.Subscribe.Grpc.SubscribeService;
+
+namespace IxreZo.Core.Services;
+
+public interface IUserService
+{
+    /// <summary>
+    /// Returns only a success flag, not the user data.
+    /// </summary>
+    Task<BaseResult<bool>> GetUserInfo(string accessToken, int cancellationTokenSec);
+    Task<BaseResult<SubscriptionInfo>> GetSubscriptionInfo(string accessToken, string appVersion, int cancellationTokenSec);
+    /// <summary>
+    /// Needs no access token.
+    /// </summary>
+    Task<BaseResult<string>> GetSharingUrlAsync(string appName, int cancellationTokenSec);
+}

@@ -1,0 +1,51 @@
+using System.Net.Http;
+using Serilog;
+
+namespace IxreZo.Core.Toolbox.Connection;
+
+public class SpeedTestChecker : ISpeedTestChecker
+{
+    public async Task<decimal> CheckSpeedAsync(Uri uri)
+    {
+        using var httpClient = new HttpClient();
+        using var downloadStream = await httpClient.GetStreamAsync(uri); 
+        // Reading in 1 KB chunks until the stream ends; the whole body is counted, then the
+        // elapsed time is taken once.
+        var buffer = new byte[1024];
+        var receivedBytes = 0;
+
+        Log.Debug($"Speedtest started");
+        var stopWatch = new System.Diagnostics.Stopwatch();
+        stopWatch.Start();
+
+        while (true)
+        {
+            var read = await downloadStream.ReadAsync(buffer, 0, buffer.Length);
+            if (read == 0)
+            {
+                await Task.Yield();
+                break;
+            }
+            receivedBytes += read;
+        }
+
+        stopWatch.Stop();
+        Log.Debug($"Speedtest ended");
+        // A zero elapsed time makes the division below throw DivideByZeroException.
+        var elapsedS = (decimal)stopWatch.ElapsedMilliseconds / 1000;
+        var totalKbps = (decimal)receivedBytes / 1024;
+        var totalMbps = totalKbps / 1000;
+        var speedInMbps = totalMbps / elapsedS;
+        // Example: 102,400,000 bytes in 10 s gives 100000 KB, 100 per the /1000 step, 10 per
+        // second, then 1.25 after the division by 8.
+        var finalSpeed  = Math.Round(speedInMbps / 8 , 2);
+        return finalSpeed;
+    }
+    
+    public async Task<decimal> CheckSpeedAsync()
+    {
+        // Fixed test download of 102,400,000 bytes.
+        Uri uri = new Uri("https://speed.cloudflare.com/__down?bytes=102400000");
+        return await CheckSpeedAsync(uri);
+    }
+}

@@ -1,0 +1,38 @@
+namespace IxreZo.Desktop.Views.Pages.Account {
+    using Avalonia;
+    using Avalonia.Controls;
+    using Avalonia.Data;
+    using Avalonia.Interactivity;
+    using Avalonia.Media;
+    using Avalonia.Media.TextFormatting;
+    using Avalonia.Metadata;
+    using Avalonia.Styling;
+    using Avalonia.Controls.Primitives;
+    using Avalonia.Input;
+    using Avalonia.Input.Platform;
+    using Avalonia.Layout;
+    using Avalonia.Animation;
+    using Avalonia.Media.Imaging;
+    using IxreZo.Desktop.Assets;
+    using IxreZo.Desktop.ViewModels.Pages.Account;
+    using System.Diagnostics.CodeAnalysis;
+    
+    
+    /// <summary>
+    /// VerifyEmailView
+    /// </summary>
+    public partial class VerifyEmailView : UserControl {
+        public VerifyEmailView() {
+            InitializeComponent(true);
+        }
+        
+        [ExcludeFromCodeCoverage]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.2" +
+            ".3.0")]
+        public void InitializeComponent(bool loadXaml = true) {
+            if (loadXaml) {
+                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
+            }
+        }
+    }
+}

@@ -1,0 +1,455 @@
+using System;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.Documents;
+using Avalonia.Controls.Presenters;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using Avalonia.Input;
+using Avalonia.Layout;
+using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Media;
+using Avalonia.Media.Immutable;
+using Avalonia.Styling;
+using Material.Icons;
+using Material.Icons.Avalonia;
+using IxreZo.Desktop.Assets.Localizations;
+namespace IxreZo.Desktop.Views;
+public partial class PurchaseView : UserControl
+{
+	private partial class XamlClosure_13
+	{
+		/// <summary>
+		/// Builds the content for one payment method in a ListBox. The item's DataContext is the
+		/// payment method, which supplies Name, IconPath and IsSvgIcon. Order, Currency, the
+		/// commands and Settings come from the view model through ViewModelBinding.
+		/// </summary>
+		public static object Build_5(IServiceProvider serviceProvider)
+		{
+			// Binds to the enclosing ListBoxItem, so this content works only when it is hosted
+			// inside a ListBoxItem. A leading "!" in the path negates the value.
+			Binding ListBoxItemBinding(string path) => new Binding(path)
+			{
+				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ListBoxItem) }
+			};
+
+			// Prefixes "DataContext." and looks for the nearest UserControl ancestor. That lets
+			// paths reach the view model past the item's own DataContext. A UserControl nested
+			// between this item and the view would capture these bindings instead.
+			Binding ViewModelBinding(string path) => new Binding("DataContext." + path)
+			{
+				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
+			};
+
+			// Looks up the converter through the service provider on each call. The resource key
+			// must be reachable from where this content is built.
+			IValueConverter BitmapAssetConverter() =>
+				(IValueConverter)new StaticResourceExtension("BitmapAssetValueConverter").ProvideValue(serviceProvider);
+
+			// Both cards sit in the same single cell. Their IsVisible bindings are IsSelected and
+			// !IsSelected, so exactly one of them is laid out at a time.
+			Grid root = new Grid();
+
+			// Collapsed card with a fixed height of 48. Both the Image and the Svg bind IconPath,
+			// and IsSvgIcon decides which one is shown. The same pair is repeated in the header.
+			Border unselectedCard = new Border
+			{
+				Classes = { "payment-card-unselected" },
+				[!Visual.IsVisibleProperty] = ListBoxItemBinding("!IsSelected"),
+				CornerRadius = new CornerRadius(8),
+				BorderThickness = new Thickness(1),
+				BorderBrush = new ImmutableSolidColorBrush(0xFFE5E5E5),
+				Background = new ImmutableSolidColorBrush(0xFFFFFFFF),
+				Height = 48,
+				Child = new StackPanel
+				{
+					Orientation = Orientation.Horizontal,
+					Margin = new Thickness(15, 0, 15, 0),
+					Children =
+					{
+						new MaterialIcon
+						{
+							Kind = MaterialIconKind.CheckboxBlankCircleOutline,
+							Width = 20,
+							Height = 20,
+							Foreground = new ImmutableSolidColorBrush(0xFFCCCCCC),
+							Margin = new Thickness(0, 0, 12, 0)
+						},
+						new Image
+						{
+							[!Image.SourceProperty] = new Binding("IconPath") { Converter = BitmapAssetConverter() },
+							Width = 20,
+							Height = 20,
+							Margin = new Thickness(0, 0, 12, 0),
+							[!Visual.IsVisibleProperty] = new Binding("!IsSvgIcon")
+						},
+						new Avalonia.Svg.Svg(serviceProvider)
+						{
+							[!Avalonia.Svg.Svg.PathProperty] = new Binding("IconPath"),
+							Width = 20,
+							Height = 20,
+							Margin = new Thickness(0, 0, 12, 0),
+							[!Visual.IsVisibleProperty] = new Binding("IsSvgIcon")
+						},
+						new TextBlock
+						{
+							[!TextBlock.TextProperty] = new Binding("Name"),
+							VerticalAlignment = VerticalAlignment.Center,
+							FontSize = 13,
+							FontWeight = FontWeight.Medium,
+							Foreground = new ImmutableSolidColorBrush(0xFF333333)
+						}
+					}
+				}
+			};
+			root.Children.Add(unselectedCard);
+
+			// The top radius is 7, not 8: the card's outer radius of 8 minus its 1-pixel border
+			// gives 7, so the orange fill follows the inner curve of the outline.
+			Border header = new Border
+			{
+				Background = new ImmutableSolidColorBrush(0xFFFF8200),
+				CornerRadius = new CornerRadius(7, 7, 0, 0),
+				Height = 30,
+				Child = new StackPanel
+				{
+					Orientation = Orientation.Horizontal,
+					Margin = new Thickness(15, 0, 15, 0),
+					Children =
+					{
+						new MaterialIcon
+						{
+							Kind = MaterialIconKind.CheckCircle,
+							Width = 20,
+							Height = 20,
+							Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF),
+							Margin = new Thickness(0, 0, 12, 0)
+						},
+						new Image
+						{
+							[!Image.SourceProperty] = new Binding("IconPath") { Converter = BitmapAssetConverter() },
+							Width = 20,
+							Height = 20,
+							Margin = new Thickness(0, 0, 12, 0),
+							[!Visual.IsVisibleProperty] = new Binding("!IsSvgIcon")
+						},
+						new Avalonia.Svg.Svg(serviceProvider)
+						{
+							[!Avalonia.Svg.Svg.PathProperty] = new Binding("IconPath"),
+							Width = 20,
+							Height = 20,
+							Margin = new Thickness(0, 0, 12, 0),
+							[!Visual.IsVisibleProperty] = new Binding("IsSvgIcon")
+						},
+						new TextBlock
+						{
+							[!TextBlock.TextProperty] = new Binding("Name"),
+							VerticalAlignment = VerticalAlignment.Center,
+							FontSize = 13,
+							FontWeight = FontWeight.Medium,
+							Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF)
+						}
+					}
+				}
+			};
+
+			// Hidden entirely when Settings.Features.IsVoucherEnabled is false. MinHeight 0 and a
+			// NaN height let the button size to its content. Column 1 stacks three texts in the
+			// same cell, shown by HasVoucher, IsVoucherEmpty and IsVoucherRejected. If more than
+			// one of these is true at once, the texts overlap.
+			Button voucherButton = new Button
+			{
+				Classes = { "btn-transparent" },
+				[!Button.CommandProperty] = ViewModelBinding("SelectVoucherCommand"),
+				Padding = new Thickness(0),
+				Margin = new Thickness(0),
+				MinHeight = 0,
+				Height = double.NaN,
+				Background = new ImmutableSolidColorBrush(0x00FFFFFF),
+				HorizontalAlignment = HorizontalAlignment.Right,
+				[!Visual.IsVisibleProperty] = ViewModelBinding("Settings.Features.IsVoucherEnabled"),
+				Cursor = new Cursor(StandardCursorType.Hand),
+				Content = new Grid
+				{
+					ColumnDefinitions = new ColumnDefinitions("Auto,*"),
+					HorizontalAlignment = HorizontalAlignment.Right,
+					Children =
+					{
+						new MaterialIcon
+						{
+							[Grid.ColumnProperty] = 0,
+							Kind = MaterialIconKind.TicketPercentOutline,
+							Width = 14,
+							Height = 14,
+							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							Margin = new Thickness(0, 0, 4, 0),
+							VerticalAlignment = VerticalAlignment.Center
+						},
+						new TextBlock
+						{
+							[Grid.ColumnProperty] = 1,
+							[!Visual.IsVisibleProperty] = ViewModelBinding("Order.HasVoucher"),
+							[!TextBlock.TextProperty] = ViewModelBinding("Order.VoucherCode"),
+							FontSize = 12,
+							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							VerticalAlignment = VerticalAlignment.Center
+						},
+						new TextBlock
+						{
+							[Grid.ColumnProperty] = 1,
+							Text = Resources.PurchaseSelectVoucher_Text,
+							[!Visual.IsVisibleProperty] = ViewModelBinding("Order.IsVoucherEmpty"),
+							FontSize = 12,
+							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							VerticalAlignment = VerticalAlignment.Center
+						},
+						new TextBlock
+						{
+							[Grid.ColumnProperty] = 1,
+							Text = Resources.VoucherRejectDesc_Text,
+							[!Visual.IsVisibleProperty] = ViewModelBinding("Order.IsVoucherRejected"),
+							FontSize = 11,
+							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							TextWrapping = TextWrapping.Wrap,
+							TextAlignment = TextAlignment.Left,
+							VerticalAlignment = VerticalAlignment.Center
+						}
+					}
+				}
+			};
+
+			// Row 0 holds the plan and price, row 1 the discount badge and amount, and row 2 the
+			// voucher picker across both columns. Both row-1 elements follow HasDiscount, so with
+			// no discount that Auto row, including its top margin, collapses to zero height.
+			Grid summaryGrid = new Grid
+			{
+				ColumnDefinitions = new ColumnDefinitions("Auto,*"),
+				RowDefinitions = new RowDefinitions("Auto,Auto,Auto"),
+				Children =
+				{
+					new TextBlock
+					{
+						[Grid.RowProperty] = 0,
+						[Grid.ColumnProperty] = 0,
+						[!TextBlock.TextProperty] = ViewModelBinding("Order.PlanName"),
+						FontSize = 13,
+						Foreground = new ImmutableSolidColorBrush(0xFF333333)
+					},
+					new StackPanel
+					{
+						[Grid.RowProperty] = 0,
+						[Grid.ColumnProperty] = 1,
+						HorizontalAlignment = HorizontalAlignment.Right,
+						Spacing = 6,
+						Children =
+						{
+							new TextBlock
+							{
+								FontSize = 13,
+								Foreground = new ImmutableSolidColorBrush(0xFF333333),
+								HorizontalAlignment = HorizontalAlignment.Right,
+								Inlines =
+								{
+									new Run { [!Run.TextProperty] = ViewModelBinding("Order.Price") },
+									" ",
+									new Run { [!Run.TextProperty] = ViewModelBinding("Currency") }
+								}
+							}
+						}
+					},
+					new Border
+					{
+						[Grid.RowProperty] = 1,
+						[Grid.ColumnProperty] = 0,
+						[!Visual.IsVisibleProperty] = ViewModelBinding("Order.HasDiscount"),
+						Background = new ImmutableSolidColorBrush(0x2BFF0000),
+						CornerRadius = new CornerRadius(10),
+						Padding = new Thickness(8, 3, 8, 3),
+						Margin = new Thickness(0, 5, 0, 0),
+						HorizontalAlignment = HorizontalAlignment.Left,
+						VerticalAlignment = VerticalAlignment.Top,
+						Child = new TextBlock
+						{
+							[!TextBlock.TextProperty] = ViewModelBinding("Order.DiscountLabel"),
+							FontSize = 10,
+							Foreground = new ImmutableSolidColorBrush(0xFFFF0000)
+						}
+					},
+					new StackPanel
+					{
+						[Grid.RowProperty] = 1,
+						[Grid.ColumnProperty] = 1,
+						Orientation = Orientation.Horizontal,
+						HorizontalAlignment = HorizontalAlignment.Right,
+						Margin = new Thickness(0, 5, 0, 0),
+						[!Visual.IsVisibleProperty] = ViewModelBinding("Order.HasDiscount"),
+						Children =
+						{
+							new TextBlock
+							{
+								[!TextBlock.TextProperty] = ViewModelBinding("Order.DiscountAmount"),
+								FontSize = 12,
+								Foreground = new ImmutableSolidColorBrush(0xFF333333)
+							},
+							new TextBlock
+							{
+								[!TextBlock.TextProperty] = ViewModelBinding("Currency"),
+								FontSize = 12,
+								Foreground = new ImmutableSolidColorBrush(0xFF333333),
+								Margin = new Thickness(4, 0, 0, 0)
+							}
+						}
+					},
+					new StackPanel
+					{
+						[Grid.RowProperty] = 2,
+						[Grid.ColumnProperty] = 0,
+						[Grid.ColumnSpanProperty] = 2,
+						HorizontalAlignment = HorizontalAlignment.Right,
+						Margin = new Thickness(0, 5, 0, 0),
+						Children = { voucherButton }
+					}
+				}
+			};
+
+			// The star column takes the remaining width, so the right-aligned amount sits at the
+			// far edge after the Auto-sized label.
+			Grid totalGrid = new Grid
+			{
+				ColumnDefinitions = new ColumnDefinitions("Auto,*,Auto"),
+				Margin = new Thickness(0, 5, 0, 0),
+				Children =
+				{
+					new TextBlock
+					{
+						[Grid.ColumnProperty] = 0,
+						Text = Resources.PurchaseTotal_Text,
+						FontSize = 14,
+						FontWeight = FontWeight.Bold,
+						Foreground = new ImmutableSolidColorBrush(0xFF333333)
+					},
+					new StackPanel
+					{
+						[Grid.ColumnProperty] = 1,
+						Orientation = Orientation.Horizontal,
+						HorizontalAlignment = HorizontalAlignment.Right,
+						VerticalAlignment = VerticalAlignment.Center,
+						Children =
+						{
+							new TextBlock
+							{
+								// The two literal " " strings plus the " " Run put three spaces
+								// between the label and the total.
+								FontSize = 14,
+								Foreground = new ImmutableSolidColorBrush(0xFF333333),
+								Inlines =
+								{
+									new Run { Text = Resources.PurchasePay_Text },
+									" ",
+									new Run { Text = " " },
+									" ",
+									new Run { [!Run.TextProperty] = ViewModelBinding("Order.TotalPrice") },
+									" ",
+									new Run { [!Run.TextProperty] = ViewModelBinding("Currency") }
+								}
+							}
+						}
+					}
+				}
+			};
+
+			// The Fluent Button theme sets the background of PART_ContentPresenter directly on
+			// hover and press. These local styles override that, so the button shows darker orange
+			// shades rather than the theme's grey.
+			Button payButton = new Button
+			{
+				Content = Resources.PurchasePay_Text,
+				[!Button.CommandProperty] = ViewModelBinding("PayCommand"),
+				Margin = new Thickness(20, 0, 20, 0),
+				HorizontalAlignment = HorizontalAlignment.Stretch,
+				HorizontalContentAlignment = HorizontalAlignment.Center,
+				Height = 32,
+				CornerRadius = new CornerRadius(20),
+				Background = new ImmutableSolidColorBrush(0xFFFF8200),
+				Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF),
+				FontSize = 15,
+				FontWeight = FontWeight.SemiBold,
+				Styles =
+				{
+					new Style(x => x.OfType<Button>().Class(":pointerover").Template().OfType<ContentPresenter>().Name("PART_ContentPresenter"))
+					{
+						Setters = { new Setter(ContentPresenter.BackgroundProperty, new ImmutableSolidColorBrush(0xFFE67500)) }
+					},
+					new Style(x => x.OfType<Button>().Class(":pressed").Template().OfType<ContentPresenter>().Name("PART_ContentPresenter"))
+					{
+						Setters = { new Setter(ContentPresenter.BackgroundProperty, new ImmutableSolidColorBrush(0xFFCC6800)) }
+					}
+				}
+			};
+
+			// No fixed height, so the expanded card grows with the summary rows, which can
+			// collapse.
+			Border selectedCard = new Border
+			{
+				Classes = { "payment-card-selected" },
+				[!Visual.IsVisibleProperty] = ListBoxItemBinding("IsSelected"),
+				CornerRadius = new CornerRadius(8),
+				BorderThickness = new Thickness(1),
+				BorderBrush = new ImmutableSolidColorBrush(0xFFFF8200),
+				Background = new ImmutableSolidColorBrush(0xFFFFFFFF),
+				Child = new StackPanel
+				{
+					Children =
+					{
+						header,
+						new StackPanel
+						{
+							Margin = new Thickness(15),
+							Children =
+							{
+								new TextBlock
+								{
+									// Resources strings are assigned once, when this content is
+									// built, not bound. A culture change afterwards does not
+									// update them until the content is rebuilt. The same applies
+									// to the other Resources texts here.
+									Text = Resources.PurchaseOrderSummary_Text,
+									FontSize = 14,
+									FontWeight = FontWeight.Bold,
+									Foreground = new ImmutableSolidColorBrush(0xFF333333),
+									Margin = new Thickness(0, 0, 0, 10)
+								},
+								new Border
+								{
+									Height = 1,
+									Background = new ImmutableSolidColorBrush(0xFFF0F0F0),
+									Margin = new Thickness(0, 0, 0, 10)
+								},
+								summaryGrid,
+								new Border
+								{
+									Height = 1,
+									Background = new ImmutableSolidColorBrush(0xFFF0F0F0),
+									Margin = new Thickness(0, 10, 0, 10)
+								},
+								totalGrid,
+								new Border
+								{
+									Height = 1,
+									Background = new ImmutableSolidColorBrush(0xFFF0F0F0),
+									Margin = new Thickness(0, 10, 0, 15)
+								},
+								payButton
+							}
+						}
+					}
+				}
+			};
+			// Added after the collapsed card, so it renders above it if both were ever visible at
+			// once.
+			root.Children.Add(selectedCard);
+
+			return root;
+		}
+	}
+}
