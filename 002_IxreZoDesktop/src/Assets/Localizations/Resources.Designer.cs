@@ -2830,5 +2830,125 @@ namespace IxreZo.Desktop.Assets.Localizations {
                 return ResourceManager.GetString("VoucherYour_Text", resourceCulture);
             }
         }
+        
+        public static string MessageRoutingRulesRefreshFailure_Text {
+            get {
+                return ResourceManager.GetString("MessageRoutingRulesRefreshFailure_Text", resourceCulture);
+            }
+        }
+        
+        public static string PageAdvancedSettings_Text {
+            get {
+                return ResourceManager.GetString("PageAdvancedSettings_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvApplyNote_Text {
+            get {
+                return ResourceManager.GetString("AdvApplyNote_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvDefaultHint_Text {
+            get {
+                return ResourceManager.GetString("AdvDefaultHint_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvDnsCacheCapacity_Text {
+            get {
+                return ResourceManager.GetString("AdvDnsCacheCapacity_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvIpStrategy_Text {
+            get {
+                return ResourceManager.GetString("AdvIpStrategy_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvPingUrlDomestic_Text {
+            get {
+                return ResourceManager.GetString("AdvPingUrlDomestic_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvPingUrlOversea_Text {
+            get {
+                return ResourceManager.GetString("AdvPingUrlOversea_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvReset_Text {
+            get {
+                return ResourceManager.GetString("AdvReset_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvSectionDns_Text {
+            get {
+                return ResourceManager.GetString("AdvSectionDns_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvSectionNetworkTest_Text {
+            get {
+                return ResourceManager.GetString("AdvSectionNetworkTest_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvSectionRouting_Text {
+            get {
+                return ResourceManager.GetString("AdvSectionRouting_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvSectionTun_Text {
+            get {
+                return ResourceManager.GetString("AdvSectionTun_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvSniffOverride_Desc {
+            get {
+                return ResourceManager.GetString("AdvSniffOverride_Desc", resourceCulture);
+            }
+        }
+        
+        public static string AdvSniffOverride_Text {
+            get {
+                return ResourceManager.GetString("AdvSniffOverride_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvTunIpv6_Desc {
+            get {
+                return ResourceManager.GetString("AdvTunIpv6_Desc", resourceCulture);
+            }
+        }
+        
+        public static string AdvTunIpv6_Text {
+            get {
+                return ResourceManager.GetString("AdvTunIpv6_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvTunMtu_Text {
+            get {
+                return ResourceManager.GetString("AdvTunMtu_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvUrlTestInterval_Text {
+            get {
+                return ResourceManager.GetString("AdvUrlTestInterval_Text", resourceCulture);
+            }
+        }
+        
+        public static string AdvUrlTestTolerance_Text {
+            get {
+                return ResourceManager.GetString("AdvUrlTestTolerance_Text", resourceCulture);
+            }
+        }
     }
 }
