@@ -298,7 +298,7 @@ public class LoginViewModel : PageViewModel
 
         // The page is switched before the settings are saved, so the Server page opens even while
         // the language and e-mail are still being stored.
-        _windowState.SetCurrentPage(PageName.Server, persist: true);
+        _windowState.SetCurrentPage(PageName.Server, addToHistory: true);
 
         IsLoggingIn = false;
         // The e-mail is stored as ExternalID only after a successful sign-in. The constructor
@@ -372,7 +372,7 @@ public class LoginViewModel : PageViewModel
         _isUpdatingLanguages = false;
     }
 
-    public void NavigateToRegister() => _windowState.SetCurrentPage(PageName.Register, persist: true);
-    public void NavigateToAPIStatus() => _windowState.SetCurrentPage(PageName.APIStatus, persist: true);
+    public void NavigateToRegister() => _windowState.SetCurrentPage(PageName.Register, addToHistory: true);
+    public void NavigateToAPIStatus() => _windowState.SetCurrentPage(PageName.APIStatus, addToHistory: true);
     #endregion
 }

@@ -1,3 +1,5 @@
+using ReactiveUI;
+
 namespace IxreZo.Desktop.ViewModels;
 
 /// <summary>
