@@ -37,16 +37,16 @@ namespace IxreZo.Core.Managers
         void GenerateSpeedTestConfig(List<Server> servers);
 
         /// <summary>
-        /// Two overloads share a name; with isReconnect omitted the call is ambiguous, so pass it
-        /// explicitly when it matters.
+        /// Two overloads share a name; a call without the flag takes the first, which is the
+        /// same as forceConnect false.
         /// </summary>
         Task<Server> ConnectToServer(IProxySetting proxySetting, string appid);
 
-        Task<Server> ConnectToServer(IProxySetting proxySetting, string appid, bool isReconnect = false);
+        Task<Server> ConnectToServer(IProxySetting proxySetting, string appid, bool forceConnect = false);
         /// <summary>
-        /// forceDisconnect defaults to false.
+        /// isInvalidAccount defaults to false.
         /// </summary>
-        Task DisconnectFromServer(IxreZo.Core.Proxies.IProxySetting proxySetting, string appid, bool forceDisconnect = false);
+        Task DisconnectFromServer(IxreZo.Core.Proxies.IProxySetting proxySetting, string appid, bool isInvalidAccount = false);
 
         /// <summary>
         /// isTimerTrigger tells calls made by a timer apart from those a user triggers.

@@ -1,9 +1,12 @@
 using System;
+using System.Diagnostics;
+using System.Threading.Tasks;
 using Grpc.Core;
 using Grpc.Core.Interceptors;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Options;
+using IxreZo.Core.Services.DeveloperMode;
 
 namespace IxreZo.Core.Services.Grpc
 {
@@ -98,8 +101,34 @@ namespace IxreZo.Core.Services.Grpc
                 context.Host,
                 newOptions);
 
-            // Continue the call with the updated context
-            return continuation(request, newContext);
+            // Continue the call with the updated context; the developer-mode gRPC log gets the
+            // call once it completes.
+            var call = continuation(request, newContext);
+            var entry = new GrpcLogEntry { Method = context.Method.FullName, RequestJson = DeveloperModeStore.FormatMessage(request) };
+            return new AsyncUnaryCall<TResponse>(LogCallAsync(call.ResponseAsync, entry, Stopwatch.StartNew()),
+                call.ResponseHeadersAsync, call.GetStatus, call.GetTrailers, call.Dispose);
+        }
+
+        private static async Task<TResponse> LogCallAsync<TResponse>(Task<TResponse> response, GrpcLogEntry entry, Stopwatch stopwatch)
+        {
+            try
+            {
+                var result = await response;
+                entry.Status = StatusCode.OK.ToString();
+                entry.ResponseJson = DeveloperModeStore.FormatMessage(result);
+                return result;
+            }
+            catch (Exception ex)
+            {
+                entry.Status = (ex as RpcException)?.StatusCode.ToString() ?? "Error";
+                entry.Error = (ex as RpcException)?.Status.Detail ?? ex.Message;
+                throw;
+            }
+            finally
+            {
+                entry.DurationMs = stopwatch.ElapsedMilliseconds;
+                DeveloperModeStore.AddGrpcEntry(entry);
+            }
         }
     }
 }

@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using IxreZo.Core.Constants;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
+using IxreZo.Core.Services.DeveloperMode;
 
 namespace IxreZo.Core.Services.Grpc
 {
@@ -30,6 +31,10 @@ namespace IxreZo.Core.Services.Grpc
         private readonly ClientMetadataInterceptor _interceptor;
         private readonly SemaphoreSlim _channelLock = new(1, 1);
         private int _isRefreshing = 0;
+        /// <summary>
+        /// The developer-mode URL override the current channel was built for (null = fastest URL).
+        /// </summary>
+        private string? _channelOverride;
 
         public GrpcChannelProvider(IStateManager stateManager, ClientMetadataInterceptor interceptor)
         {
@@ -43,7 +48,7 @@ namespace IxreZo.Core.Services.Grpc
             // Fast path without the lock; the state is checked again under the lock because
             // another caller may already have rebuilt the channel.
             if (_channel != null && _channel.State != global::Grpc.Core.ConnectivityState.TransientFailure
-                && _channel.State != global::Grpc.Core.ConnectivityState.Shutdown)
+                && _channel.State != global::Grpc.Core.ConnectivityState.Shutdown && _channelOverride == DeveloperModeStore.GrpcUrlOverride)
             {
                 return _channel;
             }
@@ -52,7 +57,7 @@ namespace IxreZo.Core.Services.Grpc
             try
             {
                 if (_channel != null && _channel.State != global::Grpc.Core.ConnectivityState.TransientFailure
-                    && _channel.State != global::Grpc.Core.ConnectivityState.Shutdown)
+                    && _channel.State != global::Grpc.Core.ConnectivityState.Shutdown && _channelOverride == DeveloperModeStore.GrpcUrlOverride)
                 {
                     return _channel;
                 }
@@ -66,9 +71,12 @@ namespace IxreZo.Core.Services.Grpc
 
                 // Speed-testing every candidate URL happens inside the lock, so concurrent callers
                 // wait for the whole test, which can take up to the 5-second deadline per round.
-                var baseUrl = await GetFasterUrlAsync();
+                // A URL pinned in developer mode is used as it is, without the speed test.
+                _channelOverride = DeveloperModeStore.GrpcUrlOverride;
+                var baseUrl = _channelOverride ?? await GetFasterUrlAsync();
                 var caCert = await GetCaCertAsync();
                 _channel = CreateChannelForUrl(baseUrl, caCert);
+                DeveloperModeStore.SetActiveGrpcUrl(baseUrl);
 
                 return _channel;
             }
@@ -238,10 +246,7 @@ namespace IxreZo.Core.Services.Grpc
 
                     var sw = new System.Diagnostics.Stopwatch();
                     using var channel = channelProvider.CreateChannelForUrl(url, caCert);
-                    // Intercept returns a new invoker and does not change the channel, so this
-                    // result is discarded and the test client sends no metadata headers.
-                    channel.Intercept(channelProvider._interceptor);
-                    var client = new Evlalor.Services.Product.Api.ApiClient(channel);
+                    var client = new Evlalor.Services.Product.Api.ApiClient(channel.Intercept(channelProvider._interceptor));
                     var request = new Evlalor.Services.Product.GetProducts.Types.Request
                     {
                         AppChannel = Evlalor.Types.AppChannel.None,
@@ -334,6 +339,8 @@ namespace IxreZo.Core.Services.Grpc
                     // channel just before it is disposed.
                     var oldChannel = _channel;
                     _channel = CreateChannelForUrl(newUrl, caCert);
+                    _channelOverride = null;
+                    DeveloperModeStore.SetActiveGrpcUrl(newUrl);
                     oldChannel?.Dispose();
                 }
             }
