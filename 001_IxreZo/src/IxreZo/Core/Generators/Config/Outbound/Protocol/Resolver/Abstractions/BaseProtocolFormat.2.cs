@@ -9,8 +9,11 @@ namespace IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 /// Mux and sing-box outbounds default to empty objects; derived formats supply only protocol,
 /// stream and outbound settings.
 /// </summary>
-public abstract class BaseProtocolFormat : IProtocolFormat
+public abstract partial class BaseProtocolFormat : IProtocolFormat
 {
+    // These members repeat BaseProtocolFormat.cs, which keeps ResolveStreamSetting virtual (the
+    // Blackhole format does not override it); they stay out of the build.
+#if false
     public abstract OutboundProtocolEnum ResolveProtocol();
     public abstract StreamConfigSetting ResolveStreamSetting();
     public abstract OutboundConfigSetting ResolveOutboundConfigSetting();
@@ -24,4 +27,5 @@ public abstract class BaseProtocolFormat : IProtocolFormat
     {
         return new();
     }
+#endif
 }

@@ -4,7 +4,7 @@ using IxreZo.Core.Models.Config.Transport;
 
 namespace IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 
-public abstract class BaseProtocolFormat : IProtocolFormat
+public abstract partial class BaseProtocolFormat : IProtocolFormat
 {
     public abstract OutboundConfigSetting ResolveOutboundConfigSetting();
     public abstract OutboundProtocolEnum ResolveProtocol();

@@ -1,0 +1,8 @@
+using IxreZo.Core.Generators.Config.Abstractions;
+using IxreZo.Core.Models.Config.Dns;
+
+namespace IxreZo.Core.Generators.Config.Dns;
+
+public interface ISingBoxDnsConfigGenerator : IConfigGenerator<SingBoxDnsConfig>
+{
+}

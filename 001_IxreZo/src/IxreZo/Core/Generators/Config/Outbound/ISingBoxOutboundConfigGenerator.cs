@@ -1,0 +1,8 @@
+using IxreZo.Core.Generators.Config.Abstractions;
+using IxreZo.Core.Models.Config.Outbound;
+
+namespace IxreZo.Core.Generators.Config.Outbound;
+
+public interface ISingBoxOutboundConfigGenerator : IConfigGenerator<List<SingBoxOutboundConfig>>
+{
+}

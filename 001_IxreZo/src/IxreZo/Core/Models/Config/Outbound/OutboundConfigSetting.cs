@@ -1,0 +1,75 @@
+using System.Text.Json.Serialization;
+using IxreZo.Core.Models.Config.Outbound.VLess;
+
+namespace IxreZo.Core.Models.Config.Outbound;
+
+/// <summary>
+/// Base of the per-protocol outbound "settings"; the derived types are listed so that a setting is
+/// written with its own members, not only the base's.
+/// </summary>
+[JsonDerivedType(typeof(FreedomOutboundConfigSetting))]
+[JsonDerivedType(typeof(BlackholeOutboundConfigSetting))]
+[JsonDerivedType(typeof(ShadowsocksOutboundConfigSetting))]
+[JsonDerivedType(typeof(TrojanOutboundConfigSetting))]
+[JsonDerivedType(typeof(VLessOutboundConfigSetting))]
+public abstract class OutboundConfigSetting
+{
+}
+
+/// <summary>
+/// Direct connection; no settings.
+/// </summary>
+public class FreedomOutboundConfigSetting : OutboundConfigSetting
+{
+}
+
+/// <summary>
+/// Drops the traffic, answering with Response.
+/// </summary>
+public class BlackholeOutboundConfigSetting : OutboundConfigSetting
+{
+    [JsonPropertyName("response")]
+    public ResponseConfig? Response { get; set; }
+}
+
+/// <summary>
+/// The blackhole answer: "none" or "http".
+/// </summary>
+public class ResponseConfig
+{
+    [JsonPropertyName("type")]
+    public string? Type { get; set; }
+}
+
+public class ShadowsocksOutboundConfigSetting : OutboundConfigSetting
+{
+    [JsonPropertyName("servers")]
+    public List<ServerConfig>? Servers { get; set; }
+}
+
+public class TrojanOutboundConfigSetting : OutboundConfigSetting
+{
+    [JsonPropertyName("servers")]
+    public List<ServerConfig>? Servers { get; set; }
+}
+
+/// <summary>
+/// A Shadowsocks or Trojan server; Method is Shadowsocks only and is left out when null.
+/// </summary>
+public class ServerConfig
+{
+    [JsonPropertyName("address")]
+    public string? Address { get; set; }
+
+    [JsonPropertyName("port")]
+    public int Port { get; set; }
+
+    [JsonPropertyName("method")]
+    public string? Method { get; set; }
+
+    [JsonPropertyName("password")]
+    public string? Password { get; set; }
+
+    [JsonPropertyName("level")]
+    public int Level { get; set; }
+}
