@@ -27,6 +27,20 @@ namespace IxreZo.Core.States
         /// </summary>
         bool? IsTunEnabled { get; set; }
 
+        /// <summary>
+        /// Advanced sing-box values; null (or blank) means not chosen yet, and the advanced
+        /// settings page then seeds the remote or built-in default.
+        /// </summary>
+        int? SingBoxUrlTestIntervalSeconds { get; set; }
+        int? SingBoxUrlTestToleranceMs { get; set; }
+        string SingBoxPingUrlOversea { get; set; }
+        string SingBoxPingUrlDomestic { get; set; }
+        int? SingBoxDnsCacheCapacity { get; set; }
+        int? SingBoxTunMtu { get; set; }
+        bool? SingBoxSniffOverrideDestination { get; set; }
+        bool? SingBoxTunIpv6 { get; set; }
+        string SingBoxIpStrategy { get; set; }
+
         void Load(Settings settings);
     }
 }

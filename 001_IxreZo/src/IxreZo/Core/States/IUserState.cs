@@ -19,7 +19,7 @@ namespace IxreZo.Core.States
         /// <summary>
         /// The user's current subscription informations.
         /// </summary>
-        SubscriptionInfo SubscriptionInfo { get; }
+        SubscriptionInfo SubscriptionInfo { get; set; }
 
         /// <summary>
         /// User has no setter, so this is the only way to replace it through the interface.

@@ -55,6 +55,33 @@ namespace IxreZo.Core.States
         private bool? _isTunEnabled;
         public bool? IsTunEnabled { get => _isTunEnabled; set => SetField(ref _isTunEnabled, value); }
 
+        private int? _singBoxUrlTestIntervalSeconds;
+        public int? SingBoxUrlTestIntervalSeconds { get => _singBoxUrlTestIntervalSeconds; set => SetField(ref _singBoxUrlTestIntervalSeconds, value); }
+
+        private int? _singBoxUrlTestToleranceMs;
+        public int? SingBoxUrlTestToleranceMs { get => _singBoxUrlTestToleranceMs; set => SetField(ref _singBoxUrlTestToleranceMs, value); }
+
+        private string _singBoxPingUrlOversea;
+        public string SingBoxPingUrlOversea { get => _singBoxPingUrlOversea; set => SetField(ref _singBoxPingUrlOversea, value); }
+
+        private string _singBoxPingUrlDomestic;
+        public string SingBoxPingUrlDomestic { get => _singBoxPingUrlDomestic; set => SetField(ref _singBoxPingUrlDomestic, value); }
+
+        private int? _singBoxDnsCacheCapacity;
+        public int? SingBoxDnsCacheCapacity { get => _singBoxDnsCacheCapacity; set => SetField(ref _singBoxDnsCacheCapacity, value); }
+
+        private int? _singBoxTunMtu;
+        public int? SingBoxTunMtu { get => _singBoxTunMtu; set => SetField(ref _singBoxTunMtu, value); }
+
+        private bool? _singBoxSniffOverrideDestination;
+        public bool? SingBoxSniffOverrideDestination { get => _singBoxSniffOverrideDestination; set => SetField(ref _singBoxSniffOverrideDestination, value); }
+
+        private bool? _singBoxTunIpv6;
+        public bool? SingBoxTunIpv6 { get => _singBoxTunIpv6; set => SetField(ref _singBoxTunIpv6, value); }
+
+        private string _singBoxIpStrategy;
+        public string SingBoxIpStrategy { get => _singBoxIpStrategy; set => SetField(ref _singBoxIpStrategy, value); }
+
         /// <summary>
         /// Every property is overwritten, so null values in the entity replace current ones;
         /// Language and InitializedLanguage both take the stored language.
@@ -72,6 +99,15 @@ namespace IxreZo.Core.States
             ReconnectSetting = settings.ReconnectSetting;
             ConnectivityCheckUrl = settings.ConnectivityCheckUrl;
             IsTunEnabled = settings.IsTunEnabled;
+            SingBoxUrlTestIntervalSeconds = settings.SingBoxUrlTestIntervalSeconds;
+            SingBoxUrlTestToleranceMs = settings.SingBoxUrlTestToleranceMs;
+            SingBoxPingUrlOversea = settings.SingBoxPingUrlOversea;
+            SingBoxPingUrlDomestic = settings.SingBoxPingUrlDomestic;
+            SingBoxDnsCacheCapacity = settings.SingBoxDnsCacheCapacity;
+            SingBoxTunMtu = settings.SingBoxTunMtu;
+            SingBoxSniffOverrideDestination = settings.SingBoxSniffOverrideDestination;
+            SingBoxTunIpv6 = settings.SingBoxTunIpv6;
+            SingBoxIpStrategy = settings.SingBoxIpStrategy;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -54,6 +54,19 @@ namespace IxreZo.Core.Models.Entities
         public string? NodeSnapshotId { get; set; }
 
         /// <summary>
+        /// 高级设置（sing-box），null = 未设置
+        /// </summary>
+        public int? SingBoxUrlTestIntervalSeconds { get; set; }
+        public int? SingBoxUrlTestToleranceMs { get; set; }
+        public string SingBoxPingUrlOversea { get; set; }
+        public string SingBoxPingUrlDomestic { get; set; }
+        public int? SingBoxDnsCacheCapacity { get; set; }
+        public int? SingBoxTunMtu { get; set; }
+        public bool? SingBoxSniffOverrideDestination { get; set; }
+        public bool? SingBoxTunIpv6 { get; set; }
+        public string SingBoxIpStrategy { get; set; }
+
+        /// <summary>
         /// Copies the live setting state into this entity so it can be saved. NodeSnapshotId is not
         /// assigned here, so it keeps whatever value the entity already holds.
         /// </summary>
@@ -72,6 +85,15 @@ namespace IxreZo.Core.Models.Entities
             ConnectivityCheckUrl = settingState.ConnectivityCheckUrl;
             // Null here means VPN mode, the same as false, per the property comment.
             IsTunEnabled = settingState.IsTunEnabled;
+            SingBoxUrlTestIntervalSeconds = settingState.SingBoxUrlTestIntervalSeconds;
+            SingBoxUrlTestToleranceMs = settingState.SingBoxUrlTestToleranceMs;
+            SingBoxPingUrlOversea = settingState.SingBoxPingUrlOversea;
+            SingBoxPingUrlDomestic = settingState.SingBoxPingUrlDomestic;
+            SingBoxDnsCacheCapacity = settingState.SingBoxDnsCacheCapacity;
+            SingBoxTunMtu = settingState.SingBoxTunMtu;
+            SingBoxSniffOverrideDestination = settingState.SingBoxSniffOverrideDestination;
+            SingBoxTunIpv6 = settingState.SingBoxTunIpv6;
+            SingBoxIpStrategy = settingState.SingBoxIpStrategy;
         }
     }
 }
