@@ -395,7 +395,6 @@ public partial class MainWindowViewModel : ViewModelBase
         // "AppPipe". A second instance must build the same name to reach this listener.
         var pipeName = ($"{System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name}" ?? string.Empty) + "Pipe";
         NamedPipeServerStream pipeServer = null;
-        var pipeSecurity = new PipeSecurity();
 
         if (!StateManager.AppState.IsAdministrator)
         {
@@ -403,6 +402,8 @@ public partial class MainWindowViewModel : ViewModelBase
         }
         else
         {
+            // Pipe access rules exist only on Windows, so they are made only on this branch.
+            var pipeSecurity = new PipeSecurity();
             // When running elevated, the pipe grants the built-in Users group full control so that
             // a non-elevated second instance can still connect.
             pipeSecurity.AddAccessRule(new PipeAccessRule(

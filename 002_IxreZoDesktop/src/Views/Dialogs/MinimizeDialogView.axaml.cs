@@ -7,7 +7,6 @@ using DialogHostAvalonia;
 using IxreZo.Desktop.Controls.Dialogs;
 using IxreZo.Desktop.ViewModels.Dialogs;
 using IxreZo.Desktop.States;
-using static IxreZo.Core.Static.Dialogs;
 
 namespace IxreZo.Desktop.Views.Dialogs;
 
