@@ -33,7 +33,7 @@ public class LatencyChecker : ILatencyChecker
             // Create the SocketsHttpHandler with the proxy settings you want to use for the test
             var handler = new SocketsHttpHandler()
             {
-                Proxy = new WebProxy("127.0.0.1", fromServer.Routing.AssignedOutboundPort), // Localhost proxy
+                Proxy = new WebProxy("127.0.0.1", fromServer.Routing.AssignedInboundPort), // Localhost proxy
                 UseProxy = true // Ensure the client uses the proxy for requests
             };
             // This changes a process-wide setting that affects every request made afterwards, not

@@ -27,13 +27,13 @@ public class DnsConfigGenerator : IDnsConfigGenerator
         {
             Hosts = new Dictionary<string, List<string>>()
             {
-                { "dns.google", ["8.8.8.8", "4.4.4.4"] }
+                { "dns.google", ["8.8.8.8", "8.8.4.4"] }
             },
             Servers =
             [
                 "1.1.1.1",
                 "8.8.8.8",
-                "4.4.4.4",
+                "8.8.4.4",
                 new DnsServerConfig()
                 {
                     Address = "223.5.5.5",

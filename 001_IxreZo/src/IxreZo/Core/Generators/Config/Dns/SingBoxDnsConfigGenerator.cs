@@ -51,7 +51,7 @@ public class SingBoxDnsConfigGenerator : ISingBoxDnsConfigGenerator
                 },
                 new DnsServer()
                 {
-                    Address = "tcp://4.4.4.4",
+                    Address = "tcp://8.8.4.4",
                     Detour = domain != string.Empty ? "direct" : string.Empty
                 },
                 new DnsServer()

@@ -53,21 +53,4 @@ namespace IxreZo.Core.Models.Config.Transport
         [JsonPropertyName("show")]
         public bool Show { get; set; }
     }
-
-    /// <summary>
-    /// Stream security, written lower-cased.
-    /// </summary>
-    public enum SecurityEnum
-    {
-        Tls,
-        Reality
-    }
-
-    /// <summary>
-    /// Stream transport, written lower-cased.
-    /// </summary>
-    public enum TransportProtocolEnum
-    {
-        WS
-    }
 }

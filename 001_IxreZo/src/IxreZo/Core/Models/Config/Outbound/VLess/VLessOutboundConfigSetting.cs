@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using IxreZo.Core.Models.Abstractions;
 
 namespace IxreZo.Core.Models.Config.Outbound.VLess;
 

@@ -1,5 +1,6 @@
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
 
 namespace IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver;

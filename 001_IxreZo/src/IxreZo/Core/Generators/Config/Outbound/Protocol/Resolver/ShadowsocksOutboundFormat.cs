@@ -2,7 +2,9 @@ using System.Text;
 using System.Web;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
+using IxreZo.Core.Models.Config.Outbound.ShadowSocks;
 using IxreZo.Core.Models.Config.Transport;
 
 namespace IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver;
@@ -123,7 +125,7 @@ public class ShadowsocksOutboundFormat : IProtocolFormat
         var shadowsocksConfig = new SingBoxOutboundConfig
         {
             Type = ResolveProtocol().ToString().ToLower(),
-            Tag = "proxy",
+            Tag = $"proxy{11830}",
             Method = method,
             Password = password,
             Server = _uri.IdnHost,

@@ -1,8 +1,10 @@
 using System.Web;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
 using IxreZo.Core.Models.Config.Transport;
+using IxreZo.Core.Models.Enums;
 
 namespace IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver;
 

@@ -1,6 +1,7 @@
 using System.Web;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
 using IxreZo.Core.Models.Config.Outbound.ShadowSocks;
 using IxreZo.Core.Models.Config.Outbound.VLess;

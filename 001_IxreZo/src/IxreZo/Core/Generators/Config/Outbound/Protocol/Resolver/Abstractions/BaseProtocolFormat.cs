@@ -1,4 +1,5 @@
 using IxreZo.Core.Enums;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
 using IxreZo.Core.Models.Config.Transport;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using IxreZo.Core.Enums;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
 using IxreZo.Core.Models.Config.Transport;
 

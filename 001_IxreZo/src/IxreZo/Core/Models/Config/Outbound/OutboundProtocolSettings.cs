@@ -1,20 +1,7 @@
 using System.Text.Json.Serialization;
-using IxreZo.Core.Models.Config.Outbound.VLess;
+using IxreZo.Core.Models.Abstractions;
 
 namespace IxreZo.Core.Models.Config.Outbound;
-
-/// <summary>
-/// Base of the per-protocol outbound "settings"; the derived types are listed so that a setting is
-/// written with its own members, not only the base's.
-/// </summary>
-[JsonDerivedType(typeof(FreedomOutboundConfigSetting))]
-[JsonDerivedType(typeof(BlackholeOutboundConfigSetting))]
-[JsonDerivedType(typeof(ShadowsocksOutboundConfigSetting))]
-[JsonDerivedType(typeof(TrojanOutboundConfigSetting))]
-[JsonDerivedType(typeof(VLessOutboundConfigSetting))]
-public abstract class OutboundConfigSetting
-{
-}
 
 /// <summary>
 /// Direct connection; no settings.
@@ -39,12 +26,6 @@ public class ResponseConfig
 {
     [JsonPropertyName("type")]
     public string? Type { get; set; }
-}
-
-public class ShadowsocksOutboundConfigSetting : OutboundConfigSetting
-{
-    [JsonPropertyName("servers")]
-    public List<ServerConfig>? Servers { get; set; }
 }
 
 public class TrojanOutboundConfigSetting : OutboundConfigSetting
