@@ -90,11 +90,7 @@ namespace IxreZo.Core.Constants
         {
             public string Name { get; set; } = name;
             public string Url { get; set; } = url;
-            /// <summary>
-            /// Builds the path with a backslash separator, so the separator is fixed rather than
-            /// taken from the platform.
-            /// </summary>
-            public string GetFilePath() => CoreConstants.Folder.GetVPNBinaryPath()+@"\"+Name;
+            public string GetFilePath() => Path.Combine(CoreConstants.Folder.GetVPNBinaryPath(), Name);
         }
         
         public static class ExternalApp
@@ -149,8 +145,7 @@ namespace IxreZo.Core.Constants
                 var appName = (Assembly.GetEntryAssembly()?.GetName().Name ?? string.Empty).Split(".")[0].Replace("Lite", "") + " Lite";
                 
                 var folderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData); // C:\Users\username\AppData\Roaming
-                // Builds the path with backslashes under the roaming AppData folder.
-                return Directory.CreateDirectory(@$"{folderPath}\{appName}\{folder}").FullName;
+                return Directory.CreateDirectory(Path.Combine(folderPath, appName, folder)).FullName;
             }
         }
 

@@ -7,11 +7,8 @@ using Microsoft.Win32;
 using IxreZo.Core.Constants;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
-using IxreZo.Core.Models.Accounts;
 using IxreZo.Core.Models.Data;
 using IxreZo.Core.Proxies;
-using IxreZo.Core.Services.Messages;
-using IxreZo.Core.Services.Messages.Mail;
 using Configuration = IxreZo.Core.Models.Data.Configuration;
 using File = System.IO.File;
 
