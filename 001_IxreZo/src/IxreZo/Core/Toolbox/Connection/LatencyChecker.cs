@@ -60,7 +60,8 @@ public class LatencyChecker : ILatencyChecker
                         stopWatch.Stop();
 
                         // Collect the delay (elapsed milliseconds) for successful calls
-                        delays.Add(stopWatch.ElapsedMilliseconds);
+                        if (result.IsSuccessStatusCode)
+                            delays.Add(stopWatch.ElapsedMilliseconds);
                     }
                     catch (HttpRequestException ex) when (ex.InnerException is IOException)
                     {
