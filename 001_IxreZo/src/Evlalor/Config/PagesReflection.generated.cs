@@ -37,9 +37,7 @@ namespace Evlalor.Config {
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { },
           new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Config.Pages), global::Evlalor.Config.Pages.Parser, new[]{ "Home", "Hidden" }, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-              new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Config.Pages.Types.Home), global::Evlalor.Config.Pages.Types.Home.Parser, new[]{ "Domains", "DownloadPath", "HelpPath" }, null, null, null, null),
-              new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Config.Pages.Types.Hidden), global::Evlalor.Config.Pages.Types.Hidden.Parser, new[]{ "Domains" }, null, null, null, null)})
+            null
           }));
     }
     #endregion

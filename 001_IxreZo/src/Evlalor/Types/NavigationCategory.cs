@@ -40,7 +40,7 @@ namespace Evlalor.Types
                 new GeneratedClrTypeInfo(null, null, new GeneratedClrTypeInfo[]
                 {
                     new GeneratedClrTypeInfo(typeof(NavigationCategory), NavigationCategory.Parser, new[] { "Id", "Name", "Logo" }, null, null, null, null),
-                    new GeneratedClrTypeInfo(typeof(NavigationLink), NavigationLink.Parser, new[] { "Id", "Name", "Description", "Url", "Logo", "Banner" }, null, null, null, null)
+                    null
                 }));
         }
     }

@@ -104,8 +104,8 @@ namespace Evlalor.Types {
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Types.UserPromotion), global::Evlalor.Types.UserPromotion.Parser, new[]{ "Id", "Promotype", "Voucher", "FreeVip", "Discount", "StartTime", "EndTime", "Status", "Extends", "PromotionId" }, null, null, null, new pbr::GeneratedClrTypeInfo[] { null, }),
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Types.Promotion), global::Evlalor.Types.Promotion.Parser, new[]{ "Id", "Promotype", "Voucher", "FreeVip", "Discount", "Title", "Content", "ValidPeriod", "RedeemMax", "DailyRedeemMax", "StartTime", "EndTime", "Extends" }, null, null, null, new pbr::GeneratedClrTypeInfo[] { null, }),
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Types.UserReferral), global::Evlalor.Types.UserReferral.Parser, new[]{ "NumRefUser", "FreeVipCollected", "Extends", "NumLuckydraw" }, null, null, null, new pbr::GeneratedClrTypeInfo[] { null, }),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Types.PromotionOverview), global::Evlalor.Types.PromotionOverview.Parser, new[]{ "Title", "Content", "Image", "Extends" }, null, null, null, new pbr::GeneratedClrTypeInfo[] { null, }),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Types.PromocodeReward), global::Evlalor.Types.PromocodeReward.Parser, new[]{ "Id", "PromoCode", "RewardType", "Voucher", "FreeVip", "Discount", "StartTime", "EndTime", "Extends" }, null, null, null, new pbr::GeneratedClrTypeInfo[] { null, })
+            null,
+            null
           }));
     }
     #endregion

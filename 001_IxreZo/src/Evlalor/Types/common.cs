@@ -62,11 +62,11 @@ public static class CommonReflection
                 new[]
                 {
                     new GeneratedClrTypeInfo(typeof(IpAddr), IpAddr.Parser, new[] { "Values" }, null, null, null, null),
-                    new GeneratedClrTypeInfo(typeof(LocaleName), LocaleName.Parser, new[] { "Names" }, null, null, null, new GeneratedClrTypeInfo[] { null }),
+                    null,
                     new GeneratedClrTypeInfo(typeof(TimePeriod), TimePeriod.Parser, new[] { "Num", "Period" }, null, null, null, null),
-                    new GeneratedClrTypeInfo(typeof(NetWorkFlow), NetWorkFlow.Parser, new[] { "Num", "Unit" }, null, null, null, null),
+                    null,
                     new GeneratedClrTypeInfo(typeof(Price), Price.Parser, new[] { "Amount", "Currency" }, null, null, null, null),
-                    new GeneratedClrTypeInfo(typeof(Partition), Partition.Parser, new[] { "SnapshotId", "PartitionType" }, null, null, null, null),
+                    null,
                 }));
     }
 }

@@ -68,17 +68,11 @@ namespace Evlalor.Services.Nodes {
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { global::Evlalor.Types.NodeReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.EmptyReflection.Descriptor, global::Evlalor.Types.ZoneReflection.Descriptor, global::Evlalor.Types.AppReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetIpLocation), global::Evlalor.Services.Nodes.GetIpLocation.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetIpLocation.Types.Request), global::Evlalor.Services.Nodes.GetIpLocation.Types.Request.Parser, new[]{ "AppVersion", "Meta" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetIpLocation.Types.Response), global::Evlalor.Services.Nodes.GetIpLocation.Types.Response.Parser, new[]{ "Region" }, null, null, null, null)}),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetNodeSnapshotId), global::Evlalor.Services.Nodes.GetNodeSnapshotId.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetNodeSnapshotId.Types.Request), global::Evlalor.Services.Nodes.GetNodeSnapshotId.Types.Request.Parser, new[]{ "Cid", "NoCache", "AppVersion", "Meta" }, null, null, null, null)}),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.NodeSnapshotId), global::Evlalor.Services.Nodes.NodeSnapshotId.Parser, new[]{ "Id", "AppVersion", "Meta" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetMeta), global::Evlalor.Services.Nodes.GetMeta.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetMeta.Types.Request), global::Evlalor.Services.Nodes.GetMeta.Types.Request.Parser, new[]{ "SnapshotId", "AppVersion", "Meta" }, null, null, null, null)}),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetVipZones), global::Evlalor.Services.Nodes.GetVipZones.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetVipZones.Types.Request), global::Evlalor.Services.Nodes.GetVipZones.Types.Request.Parser, new[]{ "Region" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Nodes.GetVipZones.Types.Response), global::Evlalor.Services.Nodes.GetVipZones.Types.Response.Parser, new[]{ "Zones" }, null, null, null, null)})
+            null,
+            null,
+            null,
+            null,
+            null
           }));
     }
     #endregion

@@ -93,14 +93,8 @@ namespace Evlalor.Services.Promotion {
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.GetUserReferral.Types.Request), global::Evlalor.Services.Promotion.GetUserReferral.Types.Request.Parser, new[]{ "Token" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.GetUserReferral.Types.Response), global::Evlalor.Services.Promotion.GetUserReferral.Types.Response.Parser, new[]{ "Referral" }, null, null, null, null)
             }),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.GetPromotionOverview), global::Evlalor.Services.Promotion.GetPromotionOverview.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.GetPromotionOverview.Types.Request), global::Evlalor.Services.Promotion.GetPromotionOverview.Types.Request.Parser, new[]{ "Token", "Language" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.GetPromotionOverview.Types.Response), global::Evlalor.Services.Promotion.GetPromotionOverview.Types.Response.Parser, new[]{ "Overview" }, null, null, null, null)
-            }),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.RedeemPromoCode), global::Evlalor.Services.Promotion.RedeemPromoCode.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] {
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.RedeemPromoCode.Types.Request), global::Evlalor.Services.Promotion.RedeemPromoCode.Types.Request.Parser, new[]{ "Token", "AppChannel", "PromoCode" }, null, null, null, null),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Promotion.RedeemPromoCode.Types.Response), global::Evlalor.Services.Promotion.RedeemPromoCode.Types.Response.Parser, new[]{ "Reward" }, null, null, null, null)
-            })
+            null,
+            null
           }));
     }
     #endregion

@@ -66,7 +66,7 @@ public class AuthService : BaseService, IAuthService
                 var authInfo = new AuthInfo
                 {
                     ExternalToken = result.Token,
-                    ExternalId = (long)result.User.UserId,
+                    ExternalId = result.User.UserId,
                     Email = result.User.Email
                 };
 
@@ -194,7 +194,7 @@ public class AuthService : BaseService, IAuthService
                 var authInfo = new AuthInfo
                 {
                     ExternalToken = result.Token,
-                    ExternalId = (long)result.User.UserId,
+                    ExternalId = result.User.UserId,
                     Email = result.User.Email
                 };
 

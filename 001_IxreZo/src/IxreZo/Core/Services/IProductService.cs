@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Evlalor.Types;
 using IxreZo.Core.Models.Data;
 using IxreZo.Core.Models.Results.Base;
-using static Evlalor.Services.Product.Grpc.ProductService;
 
 namespace IxreZo.Core.Services;
 

@@ -2,9 +2,6 @@ using Evlalor.Types;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using IxreZo.Core.Models.Results.Base;
-using static Evlalor.Services.Promote.Claim.Types;
-using static Evlalor.Services.Promote.Get.Types;
-using static Evlalor.Services.Promote.Grpc.PromoteService;
 
 namespace IxreZo.Core.Services;
 

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using IxreZo.Core.Models.Data;
 using IxreZo.Core.Models.Response;
 using IxreZo.Core.Models.Results.Base;
-using static Evlalor.Services.Tool.Grpc.ToolService;
 
 namespace IxreZo.Core.Services;
 

@@ -2,7 +2,6 @@ using Evlalor.Types;
 using System.Threading.Tasks;
 using IxreZo.Core.Models.Response;
 using IxreZo.Core.Models.Results.Base;
-using static Evlalor.Services.Subscribe.Grpc.SubscribeService;
 
 namespace IxreZo.Core.Services;
 

@@ -65,9 +65,9 @@ public class OrderService(
 
                 return BaseResult<GetPaymentMethods.Types.Response>.CreateSuccessResult(response);
             }
-            catch (Grpc.Core.RpcException ex) when ((ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown) && attempt == 0)
+            catch (global::Grpc.Core.RpcException ex) when ((ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown) && attempt == 0)
             {
                 // Filter order matters: this clause must stay ahead of the unconditional
                 // connectivity clause below, or the first failure would return instead of
@@ -79,9 +79,9 @@ public class OrderService(
                 await _grpcChannelProvider.OnCallFailedAsync();
                 // Will retry in loop
             }
-            catch (Grpc.Core.RpcException ex) when (ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown)
+            catch (global::Grpc.Core.RpcException ex) when (ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown)
             {
                 // Retry exhausted — switch URL for future requests
                 _ = _grpcChannelProvider.OnCallFailedAsync();
@@ -91,7 +91,7 @@ public class OrderService(
                     nameof(GetPaymentMethodsAsync));
                 return BaseResult<GetPaymentMethods.Types.Response>.CreateFailureResult("MessageNetworkFailure_Text");
             }
-            catch (Grpc.Core.RpcException ex)
+            catch (global::Grpc.Core.RpcException ex)
             {
                 // Any other gRPC status, such as InvalidArgument or Unauthenticated, is not
                 // retried and maps to the generic error key.
@@ -165,25 +165,25 @@ public class OrderService(
 
                 return BaseResult<Types.Order>.CreateSuccessResult(response);
             }
-            catch (Grpc.Core.RpcException ex) when ((ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown) && attempt == 0)
+            catch (global::Grpc.Core.RpcException ex) when ((ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown) && attempt == 0)
             {
                 LogHelper.Error($"gRPC CreateOrder connectivity failure, switching URL: {ex.Status.Detail}",
                     nameof(CreateOrderAsync));
                 // Awaited so the retry on the next loop pass uses the newly selected address.
                 await _grpcChannelProvider.OnCallFailedAsync();
             }
-            catch (Grpc.Core.RpcException ex) when (ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown)
+            catch (global::Grpc.Core.RpcException ex) when (ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown)
             {
                 _ = _grpcChannelProvider.OnCallFailedAsync();
                 LogHelper.Error($"gRPC CreateOrder connection failure after retry: {ex.Status.Detail}",
                     nameof(CreateOrderAsync));
                 return BaseResult<Types.Order>.CreateFailureResult("MessageNetworkFailure_Text");
             }
-            catch (Grpc.Core.RpcException ex)
+            catch (global::Grpc.Core.RpcException ex)
             {
                 LogHelper.Error($"gRPC CreateOrder Failed: {ex.Status.Detail}", nameof(CreateOrderAsync));
                 return BaseResult<Types.Order>.CreateFailureResult("MessageGenericError_Text");
@@ -230,25 +230,25 @@ public class OrderService(
 
                 return BaseResult<Types.Order>.CreateSuccessResult(response);
             }
-            catch (Grpc.Core.RpcException ex) when ((ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown) && attempt == 0)
+            catch (global::Grpc.Core.RpcException ex) when ((ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown) && attempt == 0)
             {
                 LogHelper.Error($"gRPC GetOrder connectivity failure, switching URL: {ex.Status.Detail}",
                     nameof(GetOrderAsync));
                 // Awaited before retrying so the second attempt goes to the switched address.
                 await _grpcChannelProvider.OnCallFailedAsync();
             }
-            catch (Grpc.Core.RpcException ex) when (ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown)
+            catch (global::Grpc.Core.RpcException ex) when (ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown)
             {
                 _ = _grpcChannelProvider.OnCallFailedAsync();
                 LogHelper.Error($"gRPC GetOrder connection failure after retry: {ex.Status.Detail}",
                     nameof(GetOrderAsync));
                 return BaseResult<Types.Order>.CreateFailureResult("MessageNetworkFailure_Text");
             }
-            catch (Grpc.Core.RpcException ex)
+            catch (global::Grpc.Core.RpcException ex)
             {
                 LogHelper.Error($"gRPC GetOrder Failed: {ex.Status.Detail}", nameof(GetOrderAsync));
                 return BaseResult<Types.Order>.CreateFailureResult("MessageGenericError_Text");

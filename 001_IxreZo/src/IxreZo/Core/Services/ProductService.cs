@@ -64,18 +64,18 @@ public class ProductService(
                 // empty string.
                 return BaseResult<string>.CreateSuccessResult(response.RedirectUrl);
             }
-            catch (Grpc.Core.RpcException ex) when ((ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown) && attempt == 0)
+            catch (global::Grpc.Core.RpcException ex) when ((ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown) && attempt == 0)
             {
                 LogHelper.Error($"gRPC GetProductUrl connectivity failure, switching URL: {ex.Status.Detail}",
                     nameof(GetProductUrlAsync));
                 // Awaited so the next attempt uses the newly selected address.
                 await _grpcChannelProvider.OnCallFailedAsync();
             }
-            catch (Grpc.Core.RpcException ex) when (ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown)
+            catch (global::Grpc.Core.RpcException ex) when (ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown)
             {
                 // Fire-and-forget: the caller receives the network error without waiting for the
                 // address switch.
@@ -84,7 +84,7 @@ public class ProductService(
                     nameof(GetProductUrlAsync));
                 return BaseResult<string>.CreateFailureResult("MessageNetworkFailure_Text");
             }
-            catch (Grpc.Core.RpcException ex)
+            catch (global::Grpc.Core.RpcException ex)
             {
                 LogHelper.Error($"gRPC GetProductUrl Failed: {ex.Status.Detail}", nameof(GetProductUrlAsync));
                 return BaseResult<string>.CreateFailureResult("MessageGenericError_Text");
@@ -134,9 +134,9 @@ public class ProductService(
                 // an empty list, not a failure.
                 return BaseResult<List<Types.Product>>.CreateSuccessResult(response.Products.ToList());
             }
-            catch (Grpc.Core.RpcException ex) when ((ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown) && attempt == 0)
+            catch (global::Grpc.Core.RpcException ex) when ((ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown) && attempt == 0)
             {
                 LogHelper.Error($"gRPC GetProducts connectivity failure, switching URL: {ex.Status.Detail}",
                     nameof(GetProductsAsync));
@@ -144,9 +144,9 @@ public class ProductService(
                 // the same failing address.
                 await _grpcChannelProvider.OnCallFailedAsync();
             }
-            catch (Grpc.Core.RpcException ex) when (ex.StatusCode == Grpc.Core.StatusCode.Unavailable ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.DeadlineExceeded ||
-                                                     ex.StatusCode == Grpc.Core.StatusCode.Unknown)
+            catch (global::Grpc.Core.RpcException ex) when (ex.StatusCode == global::Grpc.Core.StatusCode.Unavailable ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.DeadlineExceeded ||
+                                                             ex.StatusCode == global::Grpc.Core.StatusCode.Unknown)
             {
                 // Retry already used, so the result returns while the switch runs in the
                 // background.
@@ -155,7 +155,7 @@ public class ProductService(
                     nameof(GetProductsAsync));
                 return BaseResult<List<Types.Product>>.CreateFailureResult("MessageNetworkFailure_Text");
             }
-            catch (Grpc.Core.RpcException ex)
+            catch (global::Grpc.Core.RpcException ex)
             {
                 LogHelper.Error($"gRPC GetProducts Failed: {ex.Status.Detail}", nameof(GetProductsAsync));
                 return BaseResult<List<Types.Product>>.CreateFailureResult("MessageGenericError_Text");
