@@ -33,7 +33,7 @@ public class LatencyChecker : ILatencyChecker
             // Create the SocketsHttpHandler with the proxy settings you want to use for the test
             var handler = new SocketsHttpHandler()
             {
-                Proxy = new WebProxy("127.0.0.1", fromServer.Routing.AssignedOutboundPort), // Localhost proxy
+                Proxy = new WebProxy("127.0.0.1", fromServer.Routing.AssignedInboundPort), // Localhost proxy
                 UseProxy = true // Ensure the client uses the proxy for requests
             };
             // This changes a process-wide setting that affects every request made afterwards, not
@@ -60,7 +60,8 @@ public class LatencyChecker : ILatencyChecker
                         stopWatch.Stop();
 
                         // Collect the delay (elapsed milliseconds) for successful calls
-                        delays.Add(stopWatch.ElapsedMilliseconds);
+                        if (result.IsSuccessStatusCode)
+                            delays.Add(stopWatch.ElapsedMilliseconds);
                     }
                     catch (HttpRequestException ex) when (ex.InnerException is IOException)
                     {
