@@ -10,7 +10,7 @@ using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Evlalor.Services.Product;
-using Evlalor.Services.Product.Api;
+using static Evlalor.Services.Product.Api;
 using Evlalor.Types;
 using Avalonia.Controls;
 using Avalonia.Media;

@@ -6,7 +6,6 @@ using ReactiveUI;
 using IxreZo.Core.Constants;
 using IxreZo.Core.Models.Data;
 using IxreZo.Core.Managers;
-using IxreZo.Core.Models.Reports;
 using IxreZo.Desktop.Localizations;
 using IxreZo.Desktop.States;
 using IxreZo.Desktop.Enums;

@@ -3,11 +3,9 @@ using Avalonia.Threading;
 using Microsoft.Extensions.Options;
 using ReactiveUI;
 using Serilog;
-using IxreZo.Core.Configuration;
 using IxreZo.Core.Models;
 using IxreZo.Core.Services;
 using IxreZo.Core.Services.DeveloperMode;
-using IxreZo.Core.Services.Servers;
 using IxreZo.Desktop.Services;
 
 namespace IxreZo.Desktop.ViewModels

@@ -1,7 +1,6 @@
 using IxreZo.Core.Enums;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Models.Entities;
-using IxreZo.Core.Models.Settings.Elevate;
 using IxreZo.Desktop.Converters;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.Localizations;

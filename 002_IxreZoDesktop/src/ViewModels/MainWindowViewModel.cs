@@ -14,7 +14,6 @@ using IxreZo.Core.Extensions;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Models.Enums;
-using IxreZo.Core.Models.Params.Client;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.Factories;
 using IxreZo.Desktop.Localizations;

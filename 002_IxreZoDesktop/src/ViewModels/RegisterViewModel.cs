@@ -11,7 +11,6 @@ using IxreZo.Core.Extensions;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Models.Entities;
-using IxreZo.Core.Models.Requests;
 using IxreZo.Core.Models.Results.Base;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.Localizations;

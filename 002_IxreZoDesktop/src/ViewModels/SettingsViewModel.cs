@@ -1,3 +1,21 @@
+using System;
+using System.Threading.Tasks;
+using Avalonia.Controls.Notifications;
+using Avalonia.Threading;
+using Microsoft.Extensions.Options;
+using ReactiveUI;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Proxies;
+using IxreZo.Core.States;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.Events;
+using IxreZo.Desktop.Localizations;
+using IxreZo.Desktop.Options;
+using IxreZo.Desktop.Services;
+using IxreZo.Desktop.States;
+using IxreZo.Desktop.Views.Dialogs;
+
 namespace IxreZo.Desktop.ViewModels;
 
 /// <summary>

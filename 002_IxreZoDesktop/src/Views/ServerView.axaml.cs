@@ -6,7 +6,6 @@ using Avalonia.Threading;
 using Avalonia.VisualTree;
 using ReactiveUI;
 using IxreZo.Desktop.ViewModels;
-using IxreZo.Core.Models.State;
 
 namespace IxreZo.Desktop.Views
 {

@@ -11,7 +11,6 @@ using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Desktop.Controls.Dialogs;
 using IxreZo.Desktop.States;
-using static IxreZo.Core.Static.Dialogs;
 
 namespace IxreZo.Desktop.Views.Dialogs;
 

@@ -12,7 +12,6 @@ using IxreZo.Core.Models.Data;
 using IxreZo.Desktop.Controls;
 using IxreZo.Desktop.Controls.Dialogs;
 using IxreZo.Desktop.States;
-using static IxreZo.Core.Static.Dialogs;
 
 namespace IxreZo.Desktop.Views.Dialogs;
 

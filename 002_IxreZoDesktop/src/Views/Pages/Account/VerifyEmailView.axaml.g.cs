@@ -25,14 +25,5 @@ namespace IxreZo.Desktop.Views.Pages.Account {
         public VerifyEmailView() {
             InitializeComponent(true);
         }
-        
-        [ExcludeFromCodeCoverage]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.2" +
-            ".3.0")]
-        public void InitializeComponent(bool loadXaml = true) {
-            if (loadXaml) {
-                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-            }
-        }
     }
 }
