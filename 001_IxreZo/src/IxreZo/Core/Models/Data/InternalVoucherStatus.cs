@@ -10,5 +10,11 @@ public enum InternalVoucherStatus
     Unclaimed,
     Coming,
     Expired,
-    NotClaimed
+    NotClaimed,
+    Claimed,
+
+    // Other names the desktop uses for the same states.
+    Available = ToUse,
+    NotUsed = ToUse,
+    CommonAvailable = Unclaimed
 }
