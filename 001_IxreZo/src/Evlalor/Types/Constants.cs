@@ -107,8 +107,8 @@ public enum Architecture
     /// Zero is kept as Unspecified so a missing architecture is never mistaken for a real one.
     /// </summary>
     [OriginalName("ARCHITECTURE_UNSPECIFIED")] Unspecified = 0,
-    [OriginalName("ARCHITECTURE_X86_64")] X8664 = 1,
-    [OriginalName("ARCHITECTURE_ARM64")] Arm64 = 2,
+    [OriginalName("ARCHITECTURE_X86_64")] Intel64 = 1,
+    [OriginalName("ARCHITECTURE_ARM64")] AppleSilicon = 2,
 }
 
 /* 应用语言 */

@@ -30,25 +30,26 @@ namespace Evlalor.Services.Device {
             "cXVlc3QSFAoFdG9rZW4YASABKAlSBXRva2VuGjkKCFJlc3BvbnNlEi0KBGRl",
             "dnMYASADKAsyGS5hb3h2cG4udHlwZXMuQXBwSW5mby5EZXZSBGRldnMiRgoM",
             "VW5iaW5kRGV2aWNlGjYKB1JlcXVlc3QSFAoFdG9rZW4YASABKAlSBXRva2Vu",
-            "EhUKBmRldl9pZBgCIAEoCVIFZGV2SWQigAEKBkNyZWF0ZRp2CgdSZXF1ZXN0",
-            "EhsKCWRldmljZV9pZBgBIAEoCVIIZGV2aWNlSWQSHwoLYXBwX3ZlcnNpb24Y",
-            "AiABKAlSCmFwcFZlcnNpb24SDgoCb3MYAyABKAlSAm9zEh0KCm9zX3ZlcnNp",
-            "b24YBCABKAlSCW9zVmVyc2lvbjKeAgoDQXBpEnMKDkdldFVzZXJEZXZpY2Vz",
-            "Ei4uYW94dnBuLnNlcnZpY2VzLmRldmljZS5HZXRVc2VyRGV2aWNlcy5SZXF1",
-            "ZXN0Gi8uYW94dnBuLnNlcnZpY2VzLmRldmljZS5HZXRVc2VyRGV2aWNlcy5S",
-            "ZXNwb25zZSIAElYKDFVuYmluZERldmljZRIsLmFveHZwbi5zZXJ2aWNlcy5k",
-            "ZXZpY2UuVW5iaW5kRGV2aWNlLlJlcXVlc3QaFi5nb29nbGUucHJvdG9idWYu",
-            "RW1wdHkiABJKCgZDcmVhdGUSJi5hb3h2cG4uc2VydmljZXMuZGV2aWNlLkNy",
-            "ZWF0ZS5SZXF1ZXN0GhYuZ29vZ2xlLnByb3RvYnVmLkVtcHR5IgBCUFpOZ2l0",
-            "bGFiLmNvbS9hb3h2cG4vY29tbW9uL3Byb3Rvcy5naXQvZ2VuZXJhdGVkLWdv",
-            "L2FveHZwbi9zZXJ2aWNlcy9kZXZpY2U7ZGV2aWNlYgZwcm90bzM="));
+            "EhUKBmRldl9pZBgCIAEoCVIFZGV2SWQihAEKCkJpbmREZXZpY2UadgoHUmVx",
+            "dWVzdBIbCglkZXZpY2VfaWQYASABKAlSCGRldmljZUlkEh8KC2FwcF92ZXJz",
+            "aW9uGAIgASgJUgphcHBWZXJzaW9uEg4KAm9zGAMgASgJUgJvcxIdCgpvc192",
+            "ZXJzaW9uGAQgASgJUglvc1ZlcnNpb24ypgIKA0FwaRJzCg5HZXRVc2VyRGV2",
+            "aWNlcxIuLmFveHZwbi5zZXJ2aWNlcy5kZXZpY2UuR2V0VXNlckRldmljZXMu",
+            "UmVxdWVzdBovLmFveHZwbi5zZXJ2aWNlcy5kZXZpY2UuR2V0VXNlckRldmlj",
+            "ZXMuUmVzcG9uc2UiABJWCgxVbmJpbmREZXZpY2USLC5hb3h2cG4uc2Vydmlj",
+            "ZXMuZGV2aWNlLlVuYmluZERldmljZS5SZXF1ZXN0GhYuZ29vZ2xlLnByb3Rv",
+            "YnVmLkVtcHR5IgASUgoKQmluZERldmljZRIqLmFveHZwbi5zZXJ2aWNlcy5k",
+            "ZXZpY2UuQmluZERldmljZS5SZXF1ZXN0GhYuZ29vZ2xlLnByb3RvYnVmLkVt",
+            "cHR5IgBCUFpOZ2l0bGFiLmNvbS9hb3h2cG4vY29tbW9uL3Byb3Rvcy5naXQv",
+            "Z2VuZXJhdGVkLWdvL2FveHZwbi9zZXJ2aWNlcy9kZXZpY2U7ZGV2aWNlYgZw",
+            "cm90bzM="));
       descriptor = pbr::FileDescriptor.FromGeneratedCode(descriptorData,
           new pbr::FileDescriptor[] { global::Evlalor.Types.AppReflection.Descriptor, global::Google.Protobuf.WellKnownTypes.EmptyReflection.Descriptor, },
           new pbr::GeneratedClrTypeInfo(null, null, new pbr::GeneratedClrTypeInfo[] {
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.GetUserDevices), global::Evlalor.Services.Device.GetUserDevices.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] { new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.GetUserDevices.Types.Request), global::Evlalor.Services.Device.GetUserDevices.Types.Request.Parser, new[]{ "Token" }, null, null, null, null),
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.GetUserDevices.Types.Response), global::Evlalor.Services.Device.GetUserDevices.Types.Response.Parser, new[]{ "Devs" }, null, null, null, null)}),
             new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.UnbindDevice), global::Evlalor.Services.Device.UnbindDevice.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] { new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.UnbindDevice.Types.Request), global::Evlalor.Services.Device.UnbindDevice.Types.Request.Parser, new[]{ "Token", "DevId" }, null, null, null, null)}),
-            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.Create), global::Evlalor.Services.Device.Create.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] { new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.Create.Types.Request), global::Evlalor.Services.Device.Create.Types.Request.Parser, new[]{ "DeviceId", "AppVersion", "Os", "OsVersion" }, null, null, null, null)})
+            new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.BindDevice), global::Evlalor.Services.Device.BindDevice.Parser, null, null, null, null, new pbr::GeneratedClrTypeInfo[] { new pbr::GeneratedClrTypeInfo(typeof(global::Evlalor.Services.Device.BindDevice.Types.Request), global::Evlalor.Services.Device.BindDevice.Types.Request.Parser, new[]{ "DeviceId", "AppVersion", "Os", "OsVersion" }, null, null, null, null)})
           }));
     }
     #endregion
@@ -652,12 +653,12 @@ namespace Evlalor.Services.Device {
   }
 
   [global::System.Diagnostics.DebuggerDisplayAttribute("{ToString(),nq}")]
-  public sealed partial class Create : pb::IMessage<Create>
+  public sealed partial class BindDevice : pb::IMessage<BindDevice>
       , pb::IBufferMessage
   {
-    private static readonly pb::MessageParser<Create> _parser = new pb::MessageParser<Create>(() => new Create());
+    private static readonly pb::MessageParser<BindDevice> _parser = new pb::MessageParser<BindDevice>(() => new BindDevice());
     private pb::UnknownFieldSet _unknownFields;
-    public static pb::MessageParser<Create> Parser { get { return _parser; } }
+    public static pb::MessageParser<BindDevice> Parser { get { return _parser; } }
 
     public static pbr::MessageDescriptor Descriptor {
       get { return global::Evlalor.Services.Device.ApiReflection.Descriptor.MessageTypes[2]; }
@@ -667,22 +668,22 @@ namespace Evlalor.Services.Device {
       get { return Descriptor; }
     }
 
-    public Create() {
+    public BindDevice() {
     }
 
-    public Create(Create other) : this() {
+    public BindDevice(BindDevice other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Create Clone() {
-      return new Create(this);
+    public BindDevice Clone() {
+      return new BindDevice(this);
     }
 
     public override bool Equals(object other) {
-      return Equals(other as Create);
+      return Equals(other as BindDevice);
     }
 
-    public bool Equals(Create other) {
+    public bool Equals(BindDevice other) {
       if (ReferenceEquals(other, null)) {
         return false;
       }
@@ -722,7 +723,7 @@ namespace Evlalor.Services.Device {
       return size;
     }
 
-    public void MergeFrom(Create other) {
+    public void MergeFrom(BindDevice other) {
       if (other == null) {
         return;
       }
@@ -758,7 +759,7 @@ namespace Evlalor.Services.Device {
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
         public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Device.Create.Descriptor.NestedTypes[0]; }
+          get { return global::Evlalor.Services.Device.BindDevice.Descriptor.NestedTypes[0]; }
         }
 
         pbr::MessageDescriptor pb::IMessage.Descriptor {

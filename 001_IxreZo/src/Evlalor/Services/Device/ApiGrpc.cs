@@ -42,7 +42,7 @@ namespace Evlalor.Services.Device {
     static readonly grpc::Marshaller<global::Evlalor.Services.Device.GetUserDevices.Types.Response> __Marshaller_evlalor_services_device_GetUserDevices_Response = grpc::Marshallers.Create(__Helper_SerializeMessage, context => __Helper_DeserializeMessage(context, global::Evlalor.Services.Device.GetUserDevices.Types.Response.Parser));
     static readonly grpc::Marshaller<global::Evlalor.Services.Device.UnbindDevice.Types.Request> __Marshaller_evlalor_services_device_UnbindDevice_Request = grpc::Marshallers.Create(__Helper_SerializeMessage, context => __Helper_DeserializeMessage(context, global::Evlalor.Services.Device.UnbindDevice.Types.Request.Parser));
     static readonly grpc::Marshaller<global::Google.Protobuf.WellKnownTypes.Empty> __Marshaller_google_protobuf_Empty = grpc::Marshallers.Create(__Helper_SerializeMessage, context => __Helper_DeserializeMessage(context, global::Google.Protobuf.WellKnownTypes.Empty.Parser));
-    static readonly grpc::Marshaller<global::Evlalor.Services.Device.Create.Types.Request> __Marshaller_evlalor_services_device_Create_Request = grpc::Marshallers.Create(__Helper_SerializeMessage, context => __Helper_DeserializeMessage(context, global::Evlalor.Services.Device.Create.Types.Request.Parser));
+    static readonly grpc::Marshaller<global::Evlalor.Services.Device.BindDevice.Types.Request> __Marshaller_evlalor_services_device_BindDevice_Request = grpc::Marshallers.Create(__Helper_SerializeMessage, context => __Helper_DeserializeMessage(context, global::Evlalor.Services.Device.BindDevice.Types.Request.Parser));
 
     static readonly grpc::Method<global::Evlalor.Services.Device.GetUserDevices.Types.Request, global::Evlalor.Services.Device.GetUserDevices.Types.Response> __Method_GetUserDevices = new grpc::Method<global::Evlalor.Services.Device.GetUserDevices.Types.Request, global::Evlalor.Services.Device.GetUserDevices.Types.Response>(
         grpc::MethodType.Unary,
@@ -58,11 +58,11 @@ namespace Evlalor.Services.Device {
         __Marshaller_evlalor_services_device_UnbindDevice_Request,
         __Marshaller_google_protobuf_Empty);
 
-    static readonly grpc::Method<global::Evlalor.Services.Device.Create.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty> __Method_Create = new grpc::Method<global::Evlalor.Services.Device.Create.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty>(
+    static readonly grpc::Method<global::Evlalor.Services.Device.BindDevice.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty> __Method_BindDevice = new grpc::Method<global::Evlalor.Services.Device.BindDevice.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty>(
         grpc::MethodType.Unary,
         __ServiceName,
-        "Create",
-        __Marshaller_evlalor_services_device_Create_Request,
+        "BindDevice",
+        __Marshaller_evlalor_services_device_BindDevice_Request,
         __Marshaller_google_protobuf_Empty);
 
     /// <summary>Service descriptor</summary>
@@ -85,7 +85,7 @@ namespace Evlalor.Services.Device {
         throw new grpc::RpcException(new grpc::Status(grpc::StatusCode.Unimplemented, ""));
       }
 
-      public virtual global::System.Threading.Tasks.Task<global::Google.Protobuf.WellKnownTypes.Empty> Create(global::Evlalor.Services.Device.Create.Types.Request request, grpc::ServerCallContext context)
+      public virtual global::System.Threading.Tasks.Task<global::Google.Protobuf.WellKnownTypes.Empty> BindDevice(global::Evlalor.Services.Device.BindDevice.Types.Request request, grpc::ServerCallContext context)
       {
         throw new grpc::RpcException(new grpc::Status(grpc::StatusCode.Unimplemented, ""));
       }
@@ -140,21 +140,21 @@ namespace Evlalor.Services.Device {
       {
         return CallInvoker.AsyncUnaryCall(__Method_UnbindDevice, null, options, request);
       }
-      public virtual global::Google.Protobuf.WellKnownTypes.Empty Create(global::Evlalor.Services.Device.Create.Types.Request request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
+      public virtual global::Google.Protobuf.WellKnownTypes.Empty BindDevice(global::Evlalor.Services.Device.BindDevice.Types.Request request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
       {
-        return Create(request, new grpc::CallOptions(headers, deadline, cancellationToken));
+        return BindDevice(request, new grpc::CallOptions(headers, deadline, cancellationToken));
       }
-      public virtual global::Google.Protobuf.WellKnownTypes.Empty Create(global::Evlalor.Services.Device.Create.Types.Request request, grpc::CallOptions options)
+      public virtual global::Google.Protobuf.WellKnownTypes.Empty BindDevice(global::Evlalor.Services.Device.BindDevice.Types.Request request, grpc::CallOptions options)
       {
-        return CallInvoker.BlockingUnaryCall(__Method_Create, null, options, request);
+        return CallInvoker.BlockingUnaryCall(__Method_BindDevice, null, options, request);
       }
-      public virtual grpc::AsyncUnaryCall<global::Google.Protobuf.WellKnownTypes.Empty> CreateAsync(global::Evlalor.Services.Device.Create.Types.Request request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
+      public virtual grpc::AsyncUnaryCall<global::Google.Protobuf.WellKnownTypes.Empty> BindDeviceAsync(global::Evlalor.Services.Device.BindDevice.Types.Request request, grpc::Metadata headers = null, global::System.DateTime? deadline = null, global::System.Threading.CancellationToken cancellationToken = default(global::System.Threading.CancellationToken))
       {
-        return CreateAsync(request, new grpc::CallOptions(headers, deadline, cancellationToken));
+        return BindDeviceAsync(request, new grpc::CallOptions(headers, deadline, cancellationToken));
       }
-      public virtual grpc::AsyncUnaryCall<global::Google.Protobuf.WellKnownTypes.Empty> CreateAsync(global::Evlalor.Services.Device.Create.Types.Request request, grpc::CallOptions options)
+      public virtual grpc::AsyncUnaryCall<global::Google.Protobuf.WellKnownTypes.Empty> BindDeviceAsync(global::Evlalor.Services.Device.BindDevice.Types.Request request, grpc::CallOptions options)
       {
-        return CallInvoker.AsyncUnaryCall(__Method_Create, null, options, request);
+        return CallInvoker.AsyncUnaryCall(__Method_BindDevice, null, options, request);
       }
       protected override ApiClient NewInstance(ClientBaseConfiguration configuration)
       {
@@ -168,7 +168,7 @@ namespace Evlalor.Services.Device {
       return grpc::ServerServiceDefinition.CreateBuilder()
           .AddMethod(__Method_GetUserDevices, serviceImpl.GetUserDevices)
           .AddMethod(__Method_UnbindDevice, serviceImpl.UnbindDevice)
-          .AddMethod(__Method_Create, serviceImpl.Create).Build();
+          .AddMethod(__Method_BindDevice, serviceImpl.BindDevice).Build();
     }
 
     /// <summary>Register service method with a service binder with or without implementation. Useful when customizing the service binding logic.
@@ -177,7 +177,7 @@ namespace Evlalor.Services.Device {
     {
       serviceBinder.AddMethod(__Method_GetUserDevices, serviceImpl == null ? null : new grpc::UnaryServerMethod<global::Evlalor.Services.Device.GetUserDevices.Types.Request, global::Evlalor.Services.Device.GetUserDevices.Types.Response>(serviceImpl.GetUserDevices));
       serviceBinder.AddMethod(__Method_UnbindDevice, serviceImpl == null ? null : new grpc::UnaryServerMethod<global::Evlalor.Services.Device.UnbindDevice.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty>(serviceImpl.UnbindDevice));
-      serviceBinder.AddMethod(__Method_Create, serviceImpl == null ? null : new grpc::UnaryServerMethod<global::Evlalor.Services.Device.Create.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty>(serviceImpl.Create));
+      serviceBinder.AddMethod(__Method_BindDevice, serviceImpl == null ? null : new grpc::UnaryServerMethod<global::Evlalor.Services.Device.BindDevice.Types.Request, global::Google.Protobuf.WellKnownTypes.Empty>(serviceImpl.BindDevice));
     }
 
   }
