@@ -10,7 +10,7 @@ public class DeviceItem
     /// </summary>
     public string DeviceID { get; set; }
 
-    public Evlalor.Types.Architecture Architecture { get; set; }
+    public string Architecture { get; set; }
 
     public string Name { get; set; }
 
