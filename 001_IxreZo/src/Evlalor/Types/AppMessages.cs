@@ -20,16 +20,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<AppInfo> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public AppInfo() {
-    }
+    public AppInfo() { }
 
     public AppInfo(AppInfo other) : this() {
       dev_ = other.dev_ != null ? other.dev_.Clone() : null;
@@ -37,39 +32,27 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public AppInfo Clone() {
-      return new AppInfo(this);
-    }
+    public AppInfo Clone() => new AppInfo(this);
 
     public const int DevFieldNumber = 1;
     private global::Evlalor.Types.AppInfo.Types.Dev dev_;
     public global::Evlalor.Types.AppInfo.Types.Dev Dev {
       get { return dev_; }
-      set {
-        dev_ = value;
-      }
+      set { dev_ = value; }
     }
 
     public const int AppFieldNumber = 2;
     private global::Evlalor.Types.AppInfo.Types.App app_;
     public global::Evlalor.Types.AppInfo.Types.App App {
       get { return app_; }
-      set {
-        app_ = value;
-      }
+      set { app_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as AppInfo);
-    }
+    public override bool Equals(object other) => Equals(other as AppInfo);
 
     public bool Equals(AppInfo other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (!object.Equals(Dev, other.Dev)) return false;
       if (!object.Equals(App, other.App)) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -79,19 +62,13 @@ namespace Evlalor.Types {
       int hash = 1;
       if (dev_ != null) hash ^= Dev.GetHashCode();
       if (app_ != null) hash ^= App.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (dev_ != null) {
@@ -102,69 +79,47 @@ namespace Evlalor.Types {
         output.WriteRawTag(18);
         output.WriteMessage(App);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (dev_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Dev);
-      }
-      if (app_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(App);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (dev_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Dev); }
+      if (app_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(App); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(AppInfo other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       if (other.dev_ != null) {
-        if (dev_ == null) {
-          Dev = new global::Evlalor.Types.AppInfo.Types.Dev();
-        }
+        if (dev_ == null) { Dev = new global::Evlalor.Types.AppInfo.Types.Dev(); }
         Dev.MergeFrom(other.Dev);
       }
       if (other.app_ != null) {
-        if (app_ == null) {
-          App = new global::Evlalor.Types.AppInfo.Types.App();
-        }
+        if (app_ == null) { App = new global::Evlalor.Types.AppInfo.Types.App(); }
         App.MergeFrom(other.App);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            if (dev_ == null) {
-              Dev = new global::Evlalor.Types.AppInfo.Types.Dev();
-            }
+            if (dev_ == null) { Dev = new global::Evlalor.Types.AppInfo.Types.Dev(); }
             input.ReadMessage(Dev);
             break;
           }
           case 18: {
-            if (app_ == null) {
-              App = new global::Evlalor.Types.AppInfo.Types.App();
-            }
+            if (app_ == null) { App = new global::Evlalor.Types.AppInfo.Types.App(); }
             input.ReadMessage(App);
             break;
           }
@@ -182,16 +137,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Dev> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppInfo.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Dev() {
-        }
+        public Dev() { }
 
         public Dev(Dev other) : this() {
           id_ = other.id_;
@@ -216,44 +166,34 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Dev Clone() {
-          return new Dev(this);
-        }
+        public Dev Clone() => new Dev(this);
 
         public const int IdFieldNumber = 1;
         private string id_ = "";
         public string Id {
           get { return id_; }
-          set {
-            id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { id_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int OldIdFieldNumber = 8;
         private string oldId_ = "";
         public string OldId {
           get { return oldId_; }
-          set {
-            oldId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { oldId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int ArchFieldNumber = 2;
         private string arch_ = "";
         public string Arch {
           get { return arch_; }
-          set {
-            arch_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { arch_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int NameFieldNumber = 3;
         private string name_ = "";
         public string Name {
           get { return name_; }
-          set {
-            name_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { name_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int WindowsFieldNumber = 4;
@@ -302,26 +242,18 @@ namespace Evlalor.Types {
           Ios = 7,
         }
         private OsOneofCase osCase_ = OsOneofCase.None;
-        public OsOneofCase OsCase {
-          get { return osCase_; }
-        }
+        public OsOneofCase OsCase => osCase_;
 
         public void ClearOs() {
           osCase_ = OsOneofCase.None;
           os_ = null;
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Dev);
-        }
+        public override bool Equals(object other) => Equals(other as Dev);
 
         public bool Equals(Dev other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Id != other.Id) return false;
           if (OldId != other.OldId) return false;
           if (Arch != other.Arch) return false;
@@ -345,19 +277,13 @@ namespace Evlalor.Types {
           if (osCase_ == OsOneofCase.Macos) hash ^= Macos.GetHashCode();
           if (osCase_ == OsOneofCase.Ios) hash ^= Ios.GetHashCode();
           hash ^= (int) osCase_;
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Id.Length != 0) {
@@ -392,82 +318,44 @@ namespace Evlalor.Types {
             output.WriteRawTag(66);
             output.WriteString(OldId);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Id.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Id);
-          }
-          if (OldId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OldId);
-          }
-          if (Arch.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Arch);
-          }
-          if (Name.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Name);
-          }
-          if (osCase_ == OsOneofCase.Windows) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Windows);
-          }
-          if (osCase_ == OsOneofCase.Android) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Android);
-          }
-          if (osCase_ == OsOneofCase.Macos) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Macos);
-          }
-          if (osCase_ == OsOneofCase.Ios) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Ios);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Id.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Id); }
+          if (OldId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OldId); }
+          if (Arch.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Arch); }
+          if (Name.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Name); }
+          if (osCase_ == OsOneofCase.Windows) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Windows); }
+          if (osCase_ == OsOneofCase.Android) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Android); }
+          if (osCase_ == OsOneofCase.Macos) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Macos); }
+          if (osCase_ == OsOneofCase.Ios) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Ios); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Dev other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Id.Length != 0) {
-            Id = other.Id;
-          }
-          if (other.OldId.Length != 0) {
-            OldId = other.OldId;
-          }
-          if (other.Arch.Length != 0) {
-            Arch = other.Arch;
-          }
-          if (other.Name.Length != 0) {
-            Name = other.Name;
-          }
+          if (other == null) { return; }
+          if (other.Id.Length != 0) { Id = other.Id; }
+          if (other.OldId.Length != 0) { OldId = other.OldId; }
+          if (other.Arch.Length != 0) { Arch = other.Arch; }
+          if (other.Name.Length != 0) { Name = other.Name; }
           switch (other.OsCase) {
             case OsOneofCase.Windows:
-              if (Windows == null) {
-                Windows = new global::Evlalor.Types.AppInfo.Types.Dev.Types.Windows();
-              }
+              if (Windows == null) { Windows = new global::Evlalor.Types.AppInfo.Types.Dev.Types.Windows(); }
               Windows.MergeFrom(other.Windows);
               break;
             case OsOneofCase.Android:
-              if (Android == null) {
-                Android = new global::Evlalor.Types.AppInfo.Types.Dev.Types.Android();
-              }
+              if (Android == null) { Android = new global::Evlalor.Types.AppInfo.Types.Dev.Types.Android(); }
               Android.MergeFrom(other.Android);
               break;
             case OsOneofCase.Macos:
-              if (Macos == null) {
-                Macos = new global::Evlalor.Types.AppInfo.Types.Dev.Types.MacOS();
-              }
+              if (Macos == null) { Macos = new global::Evlalor.Types.AppInfo.Types.Dev.Types.MacOS(); }
               Macos.MergeFrom(other.Macos);
               break;
             case OsOneofCase.Ios:
-              if (Ios == null) {
-                Ios = new global::Evlalor.Types.AppInfo.Types.Dev.Types.IOS();
-              }
+              if (Ios == null) { Ios = new global::Evlalor.Types.AppInfo.Types.Dev.Types.IOS(); }
               Ios.MergeFrom(other.Ios);
               break;
           }
@@ -475,16 +363,12 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -503,36 +387,28 @@ namespace Evlalor.Types {
               }
               case 34: {
                 global::Evlalor.Types.AppInfo.Types.Dev.Types.Windows subBuilder = new global::Evlalor.Types.AppInfo.Types.Dev.Types.Windows();
-                if (osCase_ == OsOneofCase.Windows) {
-                  subBuilder.MergeFrom(Windows);
-                }
+                if (osCase_ == OsOneofCase.Windows) { subBuilder.MergeFrom(Windows); }
                 input.ReadMessage(subBuilder);
                 Windows = subBuilder;
                 break;
               }
               case 42: {
                 global::Evlalor.Types.AppInfo.Types.Dev.Types.Android subBuilder = new global::Evlalor.Types.AppInfo.Types.Dev.Types.Android();
-                if (osCase_ == OsOneofCase.Android) {
-                  subBuilder.MergeFrom(Android);
-                }
+                if (osCase_ == OsOneofCase.Android) { subBuilder.MergeFrom(Android); }
                 input.ReadMessage(subBuilder);
                 Android = subBuilder;
                 break;
               }
               case 50: {
                 global::Evlalor.Types.AppInfo.Types.Dev.Types.MacOS subBuilder = new global::Evlalor.Types.AppInfo.Types.Dev.Types.MacOS();
-                if (osCase_ == OsOneofCase.Macos) {
-                  subBuilder.MergeFrom(Macos);
-                }
+                if (osCase_ == OsOneofCase.Macos) { subBuilder.MergeFrom(Macos); }
                 input.ReadMessage(subBuilder);
                 Macos = subBuilder;
                 break;
               }
               case 58: {
                 global::Evlalor.Types.AppInfo.Types.Dev.Types.IOS subBuilder = new global::Evlalor.Types.AppInfo.Types.Dev.Types.IOS();
-                if (osCase_ == OsOneofCase.Ios) {
-                  subBuilder.MergeFrom(Ios);
-                }
+                if (osCase_ == OsOneofCase.Ios) { subBuilder.MergeFrom(Ios); }
                 input.ReadMessage(subBuilder);
                 Ios = subBuilder;
                 break;
@@ -555,46 +431,31 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Windows> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[0]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[0];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Windows() {
-            }
+            public Windows() { }
 
             public Windows(Windows other) : this() {
               version_ = other.version_;
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Windows Clone() {
-              return new Windows(this);
-            }
+            public Windows Clone() => new Windows(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as Windows);
-            }
+            public override bool Equals(object other) => Equals(other as Windows);
 
             public bool Equals(Windows other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               return Equals(_unknownFields, other._unknownFields);
             }
@@ -602,61 +463,41 @@ namespace Evlalor.Types {
             public override int GetHashCode() {
               int hash = 1;
               if (Version.Length != 0) hash ^= Version.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
                 output.WriteRawTag(10);
                 output.WriteString(Version);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Windows other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -679,16 +520,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Android> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[1]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[1];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Android() {
-            }
+            public Android() { }
 
             public Android(Android other) : this() {
               version_ = other.version_;
@@ -698,57 +534,41 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Android Clone() {
-              return new Android(this);
-            }
+            public Android Clone() => new Android(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int SdkFieldNumber = 2;
             private string sdk_ = "";
             public string Sdk {
               get { return sdk_; }
-              set {
-                sdk_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { sdk_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int ManufacturerFieldNumber = 3;
             private string manufacturer_ = "";
             public string Manufacturer {
               get { return manufacturer_; }
-              set {
-                manufacturer_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { manufacturer_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int ModelFieldNumber = 4;
             private string model_ = "";
             public string Model {
               get { return model_; }
-              set {
-                model_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { model_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as Android);
-            }
+            public override bool Equals(object other) => Equals(other as Android);
 
             public bool Equals(Android other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               if (Sdk != other.Sdk) return false;
               if (Manufacturer != other.Manufacturer) return false;
@@ -762,19 +582,13 @@ namespace Evlalor.Types {
               if (Sdk.Length != 0) hash ^= Sdk.GetHashCode();
               if (Manufacturer.Length != 0) hash ^= Manufacturer.GetHashCode();
               if (Model.Length != 0) hash ^= Model.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
@@ -793,60 +607,34 @@ namespace Evlalor.Types {
                 output.WriteRawTag(34);
                 output.WriteString(Model);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (Sdk.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Sdk);
-              }
-              if (Manufacturer.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Manufacturer);
-              }
-              if (Model.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Model);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (Sdk.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Sdk); }
+              if (Manufacturer.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Manufacturer); }
+              if (Model.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Model); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Android other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
-              if (other.Sdk.Length != 0) {
-                Sdk = other.Sdk;
-              }
-              if (other.Manufacturer.Length != 0) {
-                Manufacturer = other.Manufacturer;
-              }
-              if (other.Model.Length != 0) {
-                Model = other.Model;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
+              if (other.Sdk.Length != 0) { Sdk = other.Sdk; }
+              if (other.Manufacturer.Length != 0) { Manufacturer = other.Manufacturer; }
+              if (other.Model.Length != 0) { Model = other.Model; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -881,46 +669,31 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<MacOS> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[2]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[2];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public MacOS() {
-            }
+            public MacOS() { }
 
             public MacOS(MacOS other) : this() {
               version_ = other.version_;
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public MacOS Clone() {
-              return new MacOS(this);
-            }
+            public MacOS Clone() => new MacOS(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as MacOS);
-            }
+            public override bool Equals(object other) => Equals(other as MacOS);
 
             public bool Equals(MacOS other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               return Equals(_unknownFields, other._unknownFields);
             }
@@ -928,61 +701,41 @@ namespace Evlalor.Types {
             public override int GetHashCode() {
               int hash = 1;
               if (Version.Length != 0) hash ^= Version.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
                 output.WriteRawTag(10);
                 output.WriteString(Version);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(MacOS other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1005,46 +758,31 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<IOS> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[3]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.Dev.Descriptor.NestedTypes[3];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public IOS() {
-            }
+            public IOS() { }
 
             public IOS(IOS other) : this() {
               version_ = other.version_;
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public IOS Clone() {
-              return new IOS(this);
-            }
+            public IOS Clone() => new IOS(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as IOS);
-            }
+            public override bool Equals(object other) => Equals(other as IOS);
 
             public bool Equals(IOS other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               return Equals(_unknownFields, other._unknownFields);
             }
@@ -1052,61 +790,41 @@ namespace Evlalor.Types {
             public override int GetHashCode() {
               int hash = 1;
               if (Version.Length != 0) hash ^= Version.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
                 output.WriteRawTag(10);
                 output.WriteString(Version);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(IOS other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1134,16 +852,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<App> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppInfo.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public App() {
-        }
+        public App() { }
 
         public App(App other) : this() {
           version_ = other.version_ != null ? other.version_.Clone() : null;
@@ -1165,17 +878,13 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public App Clone() {
-          return new App(this);
-        }
+        public App Clone() => new App(this);
 
         public const int VersionFieldNumber = 5;
         private global::Evlalor.Types.AppInfo.Types.App.Types.Version version_;
         public global::Evlalor.Types.AppInfo.Types.App.Types.Version Version {
           get { return version_; }
-          set {
-            version_ = value;
-          }
+          set { version_ = value; }
         }
 
         public const int WindowsFieldNumber = 1;
@@ -1224,26 +933,18 @@ namespace Evlalor.Types {
           Ios = 4,
         }
         private OsOneofCase osCase_ = OsOneofCase.None;
-        public OsOneofCase OsCase {
-          get { return osCase_; }
-        }
+        public OsOneofCase OsCase => osCase_;
 
         public void ClearOs() {
           osCase_ = OsOneofCase.None;
           os_ = null;
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as App);
-        }
+        public override bool Equals(object other) => Equals(other as App);
 
         public bool Equals(App other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!object.Equals(Version, other.Version)) return false;
           if (!object.Equals(Windows, other.Windows)) return false;
           if (!object.Equals(Android, other.Android)) return false;
@@ -1261,19 +962,13 @@ namespace Evlalor.Types {
           if (osCase_ == OsOneofCase.Macos) hash ^= Macos.GetHashCode();
           if (osCase_ == OsOneofCase.Ios) hash ^= Ios.GetHashCode();
           hash ^= (int) osCase_;
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (osCase_ == OsOneofCase.Windows) {
@@ -1296,67 +991,41 @@ namespace Evlalor.Types {
             output.WriteRawTag(42);
             output.WriteMessage(Version);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (version_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Version);
-          }
-          if (osCase_ == OsOneofCase.Windows) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Windows);
-          }
-          if (osCase_ == OsOneofCase.Android) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Android);
-          }
-          if (osCase_ == OsOneofCase.Macos) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Macos);
-          }
-          if (osCase_ == OsOneofCase.Ios) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Ios);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (version_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Version); }
+          if (osCase_ == OsOneofCase.Windows) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Windows); }
+          if (osCase_ == OsOneofCase.Android) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Android); }
+          if (osCase_ == OsOneofCase.Macos) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Macos); }
+          if (osCase_ == OsOneofCase.Ios) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Ios); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(App other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           if (other.version_ != null) {
-            if (version_ == null) {
-              Version = new global::Evlalor.Types.AppInfo.Types.App.Types.Version();
-            }
+            if (version_ == null) { Version = new global::Evlalor.Types.AppInfo.Types.App.Types.Version(); }
             Version.MergeFrom(other.Version);
           }
           switch (other.OsCase) {
             case OsOneofCase.Windows:
-              if (Windows == null) {
-                Windows = new global::Evlalor.Types.AppInfo.Types.App.Types.Windows();
-              }
+              if (Windows == null) { Windows = new global::Evlalor.Types.AppInfo.Types.App.Types.Windows(); }
               Windows.MergeFrom(other.Windows);
               break;
             case OsOneofCase.Android:
-              if (Android == null) {
-                Android = new global::Evlalor.Types.AppInfo.Types.App.Types.Android();
-              }
+              if (Android == null) { Android = new global::Evlalor.Types.AppInfo.Types.App.Types.Android(); }
               Android.MergeFrom(other.Android);
               break;
             case OsOneofCase.Macos:
-              if (Macos == null) {
-                Macos = new global::Evlalor.Types.AppInfo.Types.App.Types.MacOS();
-              }
+              if (Macos == null) { Macos = new global::Evlalor.Types.AppInfo.Types.App.Types.MacOS(); }
               Macos.MergeFrom(other.Macos);
               break;
             case OsOneofCase.Ios:
-              if (Ios == null) {
-                Ios = new global::Evlalor.Types.AppInfo.Types.App.Types.IOS();
-              }
+              if (Ios == null) { Ios = new global::Evlalor.Types.AppInfo.Types.App.Types.IOS(); }
               Ios.MergeFrom(other.Ios);
               break;
           }
@@ -1364,60 +1033,46 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
                 break;
               case 10: {
                 global::Evlalor.Types.AppInfo.Types.App.Types.Windows subBuilder = new global::Evlalor.Types.AppInfo.Types.App.Types.Windows();
-                if (osCase_ == OsOneofCase.Windows) {
-                  subBuilder.MergeFrom(Windows);
-                }
+                if (osCase_ == OsOneofCase.Windows) { subBuilder.MergeFrom(Windows); }
                 input.ReadMessage(subBuilder);
                 Windows = subBuilder;
                 break;
               }
               case 18: {
                 global::Evlalor.Types.AppInfo.Types.App.Types.Android subBuilder = new global::Evlalor.Types.AppInfo.Types.App.Types.Android();
-                if (osCase_ == OsOneofCase.Android) {
-                  subBuilder.MergeFrom(Android);
-                }
+                if (osCase_ == OsOneofCase.Android) { subBuilder.MergeFrom(Android); }
                 input.ReadMessage(subBuilder);
                 Android = subBuilder;
                 break;
               }
               case 26: {
                 global::Evlalor.Types.AppInfo.Types.App.Types.MacOS subBuilder = new global::Evlalor.Types.AppInfo.Types.App.Types.MacOS();
-                if (osCase_ == OsOneofCase.Macos) {
-                  subBuilder.MergeFrom(Macos);
-                }
+                if (osCase_ == OsOneofCase.Macos) { subBuilder.MergeFrom(Macos); }
                 input.ReadMessage(subBuilder);
                 Macos = subBuilder;
                 break;
               }
               case 34: {
                 global::Evlalor.Types.AppInfo.Types.App.Types.IOS subBuilder = new global::Evlalor.Types.AppInfo.Types.App.Types.IOS();
-                if (osCase_ == OsOneofCase.Ios) {
-                  subBuilder.MergeFrom(Ios);
-                }
+                if (osCase_ == OsOneofCase.Ios) { subBuilder.MergeFrom(Ios); }
                 input.ReadMessage(subBuilder);
                 Ios = subBuilder;
                 break;
               }
               case 42: {
-                if (version_ == null) {
-                  Version = new global::Evlalor.Types.AppInfo.Types.App.Types.Version();
-                }
+                if (version_ == null) { Version = new global::Evlalor.Types.AppInfo.Types.App.Types.Version(); }
                 input.ReadMessage(Version);
                 break;
               }
@@ -1435,16 +1090,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Version> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[0]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[0];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Version() {
-            }
+            public Version() { }
 
             public Version(Version other) : this() {
               main_ = other.main_;
@@ -1454,57 +1104,41 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Version Clone() {
-              return new Version(this);
-            }
+            public Version Clone() => new Version(this);
 
             public const int MainFieldNumber = 1;
             private string main_ = "";
             public string Main {
               get { return main_; }
-              set {
-                main_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { main_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int ViewFieldNumber = 2;
             private string view_ = "";
             public string View {
               get { return view_; }
-              set {
-                view_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { view_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int PortFieldNumber = 3;
             private string port_ = "";
             public string Port {
               get { return port_; }
-              set {
-                port_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { port_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int CoreFieldNumber = 4;
             private string core_ = "";
             public string Core {
               get { return core_; }
-              set {
-                core_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { core_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as Version);
-            }
+            public override bool Equals(object other) => Equals(other as Version);
 
             public bool Equals(Version other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Main != other.Main) return false;
               if (View != other.View) return false;
               if (Port != other.Port) return false;
@@ -1518,19 +1152,13 @@ namespace Evlalor.Types {
               if (View.Length != 0) hash ^= View.GetHashCode();
               if (Port.Length != 0) hash ^= Port.GetHashCode();
               if (Core.Length != 0) hash ^= Core.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Main.Length != 0) {
@@ -1549,60 +1177,34 @@ namespace Evlalor.Types {
                 output.WriteRawTag(34);
                 output.WriteString(Core);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Main.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Main);
-              }
-              if (View.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(View);
-              }
-              if (Port.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Port);
-              }
-              if (Core.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Core);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Main.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Main); }
+              if (View.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(View); }
+              if (Port.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Port); }
+              if (Core.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Core); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Version other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Main.Length != 0) {
-                Main = other.Main;
-              }
-              if (other.View.Length != 0) {
-                View = other.View;
-              }
-              if (other.Port.Length != 0) {
-                Port = other.Port;
-              }
-              if (other.Core.Length != 0) {
-                Core = other.Core;
-              }
+              if (other == null) { return; }
+              if (other.Main.Length != 0) { Main = other.Main; }
+              if (other.View.Length != 0) { View = other.View; }
+              if (other.Port.Length != 0) { Port = other.Port; }
+              if (other.Core.Length != 0) { Core = other.Core; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1637,86 +1239,57 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Windows> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[1]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[1];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Windows() {
-            }
+            public Windows() { }
 
             public Windows(Windows other) : this() {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Windows Clone() {
-              return new Windows(this);
-            }
+            public Windows Clone() => new Windows(this);
 
-            public override bool Equals(object other) {
-              return Equals(other as Windows);
-            }
+            public override bool Equals(object other) => Equals(other as Windows);
 
             public bool Equals(Windows other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               return Equals(_unknownFields, other._unknownFields);
             }
 
             public override int GetHashCode() {
               int hash = 1;
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Windows other) {
-              if (other == null) {
-                return;
-              }
+              if (other == null) { return; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1735,16 +1308,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Android> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[2]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[2];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Android() {
-            }
+            public Android() { }
 
             public Android(Android other) : this() {
               id_ = other.id_;
@@ -1753,48 +1321,34 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Android Clone() {
-              return new Android(this);
-            }
+            public Android Clone() => new Android(this);
 
             public const int IdFieldNumber = 2;
             private string id_ = "";
             public string Id {
               get { return id_; }
-              set {
-                id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { id_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int InstallerFieldNumber = 3;
             private string installer_ = "";
             public string Installer {
               get { return installer_; }
-              set {
-                installer_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { installer_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int FlavorFieldNumber = 4;
             private global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor flavor_ = global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor.Default;
             public global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor Flavor {
               get { return flavor_; }
-              set {
-                flavor_ = value;
-              }
+              set { flavor_ = value; }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as Android);
-            }
+            public override bool Equals(object other) => Equals(other as Android);
 
             public bool Equals(Android other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Id != other.Id) return false;
               if (Installer != other.Installer) return false;
               if (Flavor != other.Flavor) return false;
@@ -1806,19 +1360,13 @@ namespace Evlalor.Types {
               if (Id.Length != 0) hash ^= Id.GetHashCode();
               if (Installer.Length != 0) hash ^= Installer.GetHashCode();
               if (Flavor != global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor.Default) hash ^= Flavor.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Id.Length != 0) {
@@ -1833,54 +1381,32 @@ namespace Evlalor.Types {
                 output.WriteRawTag(32);
                 output.WriteEnum((int) Flavor);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Id.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Id);
-              }
-              if (Installer.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Installer);
-              }
-              if (Flavor != global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor.Default) {
-                size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Flavor);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Id.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Id); }
+              if (Installer.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Installer); }
+              if (Flavor != global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor.Default) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Flavor); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Android other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Id.Length != 0) {
-                Id = other.Id;
-              }
-              if (other.Installer.Length != 0) {
-                Installer = other.Installer;
-              }
-              if (other.Flavor != global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor.Default) {
-                Flavor = other.Flavor;
-              }
+              if (other == null) { return; }
+              if (other.Id.Length != 0) { Id = other.Id; }
+              if (other.Installer.Length != 0) { Installer = other.Installer; }
+              if (other.Flavor != global::Evlalor.Types.AppInfo.Types.App.Types.Android.Types.Flavor.Default) { Flavor = other.Flavor; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1981,86 +1507,57 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<MacOS> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[3]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[3];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public MacOS() {
-            }
+            public MacOS() { }
 
             public MacOS(MacOS other) : this() {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public MacOS Clone() {
-              return new MacOS(this);
-            }
+            public MacOS Clone() => new MacOS(this);
 
-            public override bool Equals(object other) {
-              return Equals(other as MacOS);
-            }
+            public override bool Equals(object other) => Equals(other as MacOS);
 
             public bool Equals(MacOS other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               return Equals(_unknownFields, other._unknownFields);
             }
 
             public override int GetHashCode() {
               int hash = 1;
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(MacOS other) {
-              if (other == null) {
-                return;
-              }
+              if (other == null) { return; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -2079,16 +1576,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<IOS> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[4]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppInfo.Types.App.Descriptor.NestedTypes[4];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public IOS() {
-            }
+            public IOS() { }
 
             public IOS(IOS other) : this() {
               bundle_ = other.bundle_;
@@ -2096,39 +1588,27 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public IOS Clone() {
-              return new IOS(this);
-            }
+            public IOS Clone() => new IOS(this);
 
             public const int BundleFieldNumber = 4;
             private string bundle_ = "";
             public string Bundle {
               get { return bundle_; }
-              set {
-                bundle_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { bundle_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int SourceFieldNumber = 5;
             private global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source source_ = global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source.AppStore;
             public global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source Source {
               get { return source_; }
-              set {
-                source_ = value;
-              }
+              set { source_ = value; }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as IOS);
-            }
+            public override bool Equals(object other) => Equals(other as IOS);
 
             public bool Equals(IOS other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Bundle != other.Bundle) return false;
               if (Source != other.Source) return false;
               return Equals(_unknownFields, other._unknownFields);
@@ -2138,19 +1618,13 @@ namespace Evlalor.Types {
               int hash = 1;
               if (Bundle.Length != 0) hash ^= Bundle.GetHashCode();
               if (Source != global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source.AppStore) hash ^= Source.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Bundle.Length != 0) {
@@ -2161,48 +1635,30 @@ namespace Evlalor.Types {
                 output.WriteRawTag(40);
                 output.WriteEnum((int) Source);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Bundle.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Bundle);
-              }
-              if (Source != global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source.AppStore) {
-                size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Source);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Bundle.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Bundle); }
+              if (Source != global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source.AppStore) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Source); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(IOS other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Bundle.Length != 0) {
-                Bundle = other.Bundle;
-              }
-              if (other.Source != global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source.AppStore) {
-                Source = other.Source;
-              }
+              if (other == null) { return; }
+              if (other.Bundle.Length != 0) { Bundle = other.Bundle; }
+              if (other.Source != global::Evlalor.Types.AppInfo.Types.App.Types.IOS.Types.Source.AppStore) { Source = other.Source; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -2250,16 +1706,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<AppVersion> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[2]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[2];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public AppVersion() {
-    }
+    public AppVersion() { }
 
     public AppVersion(AppVersion other) : this() {
       windows_ = other.windows_ != null ? other.windows_.Clone() : null;
@@ -2269,57 +1720,41 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public AppVersion Clone() {
-      return new AppVersion(this);
-    }
+    public AppVersion Clone() => new AppVersion(this);
 
     public const int WindowsFieldNumber = 1;
     private global::Evlalor.Types.AppVersion.Types.Windows windows_;
     public global::Evlalor.Types.AppVersion.Types.Windows Windows {
       get { return windows_; }
-      set {
-        windows_ = value;
-      }
+      set { windows_ = value; }
     }
 
     public const int AndroidFieldNumber = 2;
     private global::Evlalor.Types.AppVersion.Types.Android android_;
     public global::Evlalor.Types.AppVersion.Types.Android Android {
       get { return android_; }
-      set {
-        android_ = value;
-      }
+      set { android_ = value; }
     }
 
     public const int MacosFieldNumber = 3;
     private global::Evlalor.Types.AppVersion.Types.MacOS macos_;
     public global::Evlalor.Types.AppVersion.Types.MacOS Macos {
       get { return macos_; }
-      set {
-        macos_ = value;
-      }
+      set { macos_ = value; }
     }
 
     public const int IosFieldNumber = 4;
     private global::Evlalor.Types.AppVersion.Types.IOS ios_;
     public global::Evlalor.Types.AppVersion.Types.IOS Ios {
       get { return ios_; }
-      set {
-        ios_ = value;
-      }
+      set { ios_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as AppVersion);
-    }
+    public override bool Equals(object other) => Equals(other as AppVersion);
 
     public bool Equals(AppVersion other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (!object.Equals(Windows, other.Windows)) return false;
       if (!object.Equals(Android, other.Android)) return false;
       if (!object.Equals(Macos, other.Macos)) return false;
@@ -2333,19 +1768,13 @@ namespace Evlalor.Types {
       if (android_ != null) hash ^= Android.GetHashCode();
       if (macos_ != null) hash ^= Macos.GetHashCode();
       if (ios_ != null) hash ^= Ios.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (windows_ != null) {
@@ -2364,101 +1793,67 @@ namespace Evlalor.Types {
         output.WriteRawTag(34);
         output.WriteMessage(Ios);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (windows_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Windows);
-      }
-      if (android_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Android);
-      }
-      if (macos_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Macos);
-      }
-      if (ios_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(Ios);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (windows_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Windows); }
+      if (android_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Android); }
+      if (macos_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Macos); }
+      if (ios_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Ios); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(AppVersion other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       if (other.windows_ != null) {
-        if (windows_ == null) {
-          Windows = new global::Evlalor.Types.AppVersion.Types.Windows();
-        }
+        if (windows_ == null) { Windows = new global::Evlalor.Types.AppVersion.Types.Windows(); }
         Windows.MergeFrom(other.Windows);
       }
       if (other.android_ != null) {
-        if (android_ == null) {
-          Android = new global::Evlalor.Types.AppVersion.Types.Android();
-        }
+        if (android_ == null) { Android = new global::Evlalor.Types.AppVersion.Types.Android(); }
         Android.MergeFrom(other.Android);
       }
       if (other.macos_ != null) {
-        if (macos_ == null) {
-          Macos = new global::Evlalor.Types.AppVersion.Types.MacOS();
-        }
+        if (macos_ == null) { Macos = new global::Evlalor.Types.AppVersion.Types.MacOS(); }
         Macos.MergeFrom(other.Macos);
       }
       if (other.ios_ != null) {
-        if (ios_ == null) {
-          Ios = new global::Evlalor.Types.AppVersion.Types.IOS();
-        }
+        if (ios_ == null) { Ios = new global::Evlalor.Types.AppVersion.Types.IOS(); }
         Ios.MergeFrom(other.Ios);
       }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
             break;
           case 10: {
-            if (windows_ == null) {
-              Windows = new global::Evlalor.Types.AppVersion.Types.Windows();
-            }
+            if (windows_ == null) { Windows = new global::Evlalor.Types.AppVersion.Types.Windows(); }
             input.ReadMessage(Windows);
             break;
           }
           case 18: {
-            if (android_ == null) {
-              Android = new global::Evlalor.Types.AppVersion.Types.Android();
-            }
+            if (android_ == null) { Android = new global::Evlalor.Types.AppVersion.Types.Android(); }
             input.ReadMessage(Android);
             break;
           }
           case 26: {
-            if (macos_ == null) {
-              Macos = new global::Evlalor.Types.AppVersion.Types.MacOS();
-            }
+            if (macos_ == null) { Macos = new global::Evlalor.Types.AppVersion.Types.MacOS(); }
             input.ReadMessage(Macos);
             break;
           }
           case 34: {
-            if (ios_ == null) {
-              Ios = new global::Evlalor.Types.AppVersion.Types.IOS();
-            }
+            if (ios_ == null) { Ios = new global::Evlalor.Types.AppVersion.Types.IOS(); }
             input.ReadMessage(Ios);
             break;
           }
@@ -2476,16 +1871,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Windows> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Windows() {
-        }
+        public Windows() { }
 
         public Windows(Windows other) : this() {
           version_ = other.version_;
@@ -2494,48 +1884,34 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Windows Clone() {
-          return new Windows(this);
-        }
+        public Windows Clone() => new Windows(this);
 
         public const int VersionFieldNumber = 1;
         private string version_ = "";
         public string Version {
           get { return version_; }
-          set {
-            version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int PackageFieldNumber = 2;
         private global::Evlalor.Types.AppVersion.Types.Package package_;
         public global::Evlalor.Types.AppVersion.Types.Package Package {
           get { return package_; }
-          set {
-            package_ = value;
-          }
+          set { package_ = value; }
         }
 
         public const int LeastVersionFieldNumber = 3;
         private string leastVersion_ = "";
         public string LeastVersion {
           get { return leastVersion_; }
-          set {
-            leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Windows);
-        }
+        public override bool Equals(object other) => Equals(other as Windows);
 
         public bool Equals(Windows other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Version != other.Version) return false;
           if (!object.Equals(Package, other.Package)) return false;
           if (LeastVersion != other.LeastVersion) return false;
@@ -2547,19 +1923,13 @@ namespace Evlalor.Types {
           if (Version.Length != 0) hash ^= Version.GetHashCode();
           if (package_ != null) hash ^= Package.GetHashCode();
           if (LeastVersion.Length != 0) hash ^= LeastVersion.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Version.Length != 0) {
@@ -2574,57 +1944,35 @@ namespace Evlalor.Types {
             output.WriteRawTag(26);
             output.WriteString(LeastVersion);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Version.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-          }
-          if (package_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Package);
-          }
-          if (LeastVersion.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+          if (package_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Package); }
+          if (LeastVersion.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Windows other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Version.Length != 0) {
-            Version = other.Version;
-          }
+          if (other == null) { return; }
+          if (other.Version.Length != 0) { Version = other.Version; }
           if (other.package_ != null) {
-            if (package_ == null) {
-              Package = new global::Evlalor.Types.AppVersion.Types.Package();
-            }
+            if (package_ == null) { Package = new global::Evlalor.Types.AppVersion.Types.Package(); }
             Package.MergeFrom(other.Package);
           }
-          if (other.LeastVersion.Length != 0) {
-            LeastVersion = other.LeastVersion;
-          }
+          if (other.LeastVersion.Length != 0) { LeastVersion = other.LeastVersion; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -2634,9 +1982,7 @@ namespace Evlalor.Types {
                 break;
               }
               case 18: {
-                if (package_ == null) {
-                  Package = new global::Evlalor.Types.AppVersion.Types.Package();
-                }
+                if (package_ == null) { Package = new global::Evlalor.Types.AppVersion.Types.Package(); }
                 input.ReadMessage(Package);
                 break;
               }
@@ -2658,16 +2004,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Android> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Android() {
-        }
+        public Android() { }
 
         public Android(Android other) : this() {
           default_ = other.default_ != null ? other.default_.Clone() : null;
@@ -2675,39 +2016,27 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Android Clone() {
-          return new Android(this);
-        }
+        public Android Clone() => new Android(this);
 
         public const int DefaultFieldNumber = 1;
         private global::Evlalor.Types.AppVersion.Types.Android.Types.Default default_;
         public global::Evlalor.Types.AppVersion.Types.Android.Types.Default Default {
           get { return default_; }
-          set {
-            default_ = value;
-          }
+          set { default_ = value; }
         }
 
         public const int GoogleFieldNumber = 2;
         private global::Evlalor.Types.AppVersion.Types.Android.Types.Google google_;
         public global::Evlalor.Types.AppVersion.Types.Android.Types.Google Google {
           get { return google_; }
-          set {
-            google_ = value;
-          }
+          set { google_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Android);
-        }
+        public override bool Equals(object other) => Equals(other as Android);
 
         public bool Equals(Android other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!object.Equals(Default, other.Default)) return false;
           if (!object.Equals(Google, other.Google)) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -2717,19 +2046,13 @@ namespace Evlalor.Types {
           int hash = 1;
           if (default_ != null) hash ^= Default.GetHashCode();
           if (google_ != null) hash ^= Google.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (default_ != null) {
@@ -2740,69 +2063,47 @@ namespace Evlalor.Types {
             output.WriteRawTag(18);
             output.WriteMessage(Google);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (default_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Default);
-          }
-          if (google_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Google);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (default_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Default); }
+          if (google_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Google); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Android other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           if (other.default_ != null) {
-            if (default_ == null) {
-              Default = new global::Evlalor.Types.AppVersion.Types.Android.Types.Default();
-            }
+            if (default_ == null) { Default = new global::Evlalor.Types.AppVersion.Types.Android.Types.Default(); }
             Default.MergeFrom(other.Default);
           }
           if (other.google_ != null) {
-            if (google_ == null) {
-              Google = new global::Evlalor.Types.AppVersion.Types.Android.Types.Google();
-            }
+            if (google_ == null) { Google = new global::Evlalor.Types.AppVersion.Types.Android.Types.Google(); }
             Google.MergeFrom(other.Google);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
                 break;
               case 10: {
-                if (default_ == null) {
-                  Default = new global::Evlalor.Types.AppVersion.Types.Android.Types.Default();
-                }
+                if (default_ == null) { Default = new global::Evlalor.Types.AppVersion.Types.Android.Types.Default(); }
                 input.ReadMessage(Default);
                 break;
               }
               case 18: {
-                if (google_ == null) {
-                  Google = new global::Evlalor.Types.AppVersion.Types.Android.Types.Google();
-                }
+                if (google_ == null) { Google = new global::Evlalor.Types.AppVersion.Types.Android.Types.Google(); }
                 input.ReadMessage(Google);
                 break;
               }
@@ -2820,16 +2121,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Default> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppVersion.Types.Android.Descriptor.NestedTypes[0]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Types.Android.Descriptor.NestedTypes[0];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Default() {
-            }
+            public Default() { }
 
             public Default(Default other) : this() {
               version_ = other.version_;
@@ -2838,48 +2134,34 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Default Clone() {
-              return new Default(this);
-            }
+            public Default Clone() => new Default(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int PackageFieldNumber = 2;
             private global::Evlalor.Types.AppVersion.Types.Package package_;
             public global::Evlalor.Types.AppVersion.Types.Package Package {
               get { return package_; }
-              set {
-                package_ = value;
-              }
+              set { package_ = value; }
             }
 
             public const int LeastVersionFieldNumber = 3;
             private string leastVersion_ = "";
             public string LeastVersion {
               get { return leastVersion_; }
-              set {
-                leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as Default);
-            }
+            public override bool Equals(object other) => Equals(other as Default);
 
             public bool Equals(Default other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               if (!object.Equals(Package, other.Package)) return false;
               if (LeastVersion != other.LeastVersion) return false;
@@ -2891,19 +2173,13 @@ namespace Evlalor.Types {
               if (Version.Length != 0) hash ^= Version.GetHashCode();
               if (package_ != null) hash ^= Package.GetHashCode();
               if (LeastVersion.Length != 0) hash ^= LeastVersion.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
@@ -2918,57 +2194,35 @@ namespace Evlalor.Types {
                 output.WriteRawTag(26);
                 output.WriteString(LeastVersion);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (package_ != null) {
-                size += 1 + pb::CodedOutputStream.ComputeMessageSize(Package);
-              }
-              if (LeastVersion.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (package_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Package); }
+              if (LeastVersion.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Default other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
               if (other.package_ != null) {
-                if (package_ == null) {
-                  Package = new global::Evlalor.Types.AppVersion.Types.Package();
-                }
+                if (package_ == null) { Package = new global::Evlalor.Types.AppVersion.Types.Package(); }
                 Package.MergeFrom(other.Package);
               }
-              if (other.LeastVersion.Length != 0) {
-                LeastVersion = other.LeastVersion;
-              }
+              if (other.LeastVersion.Length != 0) { LeastVersion = other.LeastVersion; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -2978,9 +2232,7 @@ namespace Evlalor.Types {
                     break;
                   }
                   case 18: {
-                    if (package_ == null) {
-                      Package = new global::Evlalor.Types.AppVersion.Types.Package();
-                    }
+                    if (package_ == null) { Package = new global::Evlalor.Types.AppVersion.Types.Package(); }
                     input.ReadMessage(Package);
                     break;
                   }
@@ -3002,16 +2254,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<Google> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppVersion.Types.Android.Descriptor.NestedTypes[1]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Types.Android.Descriptor.NestedTypes[1];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public Google() {
-            }
+            public Google() { }
 
             public Google(Google other) : this() {
               version_ = other.version_;
@@ -3020,48 +2267,34 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public Google Clone() {
-              return new Google(this);
-            }
+            public Google Clone() => new Google(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int AppIdFieldNumber = 2;
             private string appId_ = "";
             public string AppId {
               get { return appId_; }
-              set {
-                appId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { appId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int LeastVersionFieldNumber = 3;
             private string leastVersion_ = "";
             public string LeastVersion {
               get { return leastVersion_; }
-              set {
-                leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as Google);
-            }
+            public override bool Equals(object other) => Equals(other as Google);
 
             public bool Equals(Google other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               if (AppId != other.AppId) return false;
               if (LeastVersion != other.LeastVersion) return false;
@@ -3073,19 +2306,13 @@ namespace Evlalor.Types {
               if (Version.Length != 0) hash ^= Version.GetHashCode();
               if (AppId.Length != 0) hash ^= AppId.GetHashCode();
               if (LeastVersion.Length != 0) hash ^= LeastVersion.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
@@ -3100,54 +2327,32 @@ namespace Evlalor.Types {
                 output.WriteRawTag(26);
                 output.WriteString(LeastVersion);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (AppId.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(AppId);
-              }
-              if (LeastVersion.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (AppId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppId); }
+              if (LeastVersion.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(Google other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
-              if (other.AppId.Length != 0) {
-                AppId = other.AppId;
-              }
-              if (other.LeastVersion.Length != 0) {
-                LeastVersion = other.LeastVersion;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
+              if (other.AppId.Length != 0) { AppId = other.AppId; }
+              if (other.LeastVersion.Length != 0) { LeastVersion = other.LeastVersion; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -3183,16 +2388,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<MacOS> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[2]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[2];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public MacOS() {
-        }
+        public MacOS() { }
 
         public MacOS(MacOS other) : this() {
           version_ = other.version_;
@@ -3201,48 +2401,34 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public MacOS Clone() {
-          return new MacOS(this);
-        }
+        public MacOS Clone() => new MacOS(this);
 
         public const int VersionFieldNumber = 1;
         private string version_ = "";
         public string Version {
           get { return version_; }
-          set {
-            version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int PackageFieldNumber = 2;
         private global::Evlalor.Types.AppVersion.Types.Package package_;
         public global::Evlalor.Types.AppVersion.Types.Package Package {
           get { return package_; }
-          set {
-            package_ = value;
-          }
+          set { package_ = value; }
         }
 
         public const int LeastVersionFieldNumber = 3;
         private string leastVersion_ = "";
         public string LeastVersion {
           get { return leastVersion_; }
-          set {
-            leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as MacOS);
-        }
+        public override bool Equals(object other) => Equals(other as MacOS);
 
         public bool Equals(MacOS other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Version != other.Version) return false;
           if (!object.Equals(Package, other.Package)) return false;
           if (LeastVersion != other.LeastVersion) return false;
@@ -3254,19 +2440,13 @@ namespace Evlalor.Types {
           if (Version.Length != 0) hash ^= Version.GetHashCode();
           if (package_ != null) hash ^= Package.GetHashCode();
           if (LeastVersion.Length != 0) hash ^= LeastVersion.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Version.Length != 0) {
@@ -3281,57 +2461,35 @@ namespace Evlalor.Types {
             output.WriteRawTag(26);
             output.WriteString(LeastVersion);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Version.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-          }
-          if (package_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Package);
-          }
-          if (LeastVersion.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+          if (package_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Package); }
+          if (LeastVersion.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(MacOS other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Version.Length != 0) {
-            Version = other.Version;
-          }
+          if (other == null) { return; }
+          if (other.Version.Length != 0) { Version = other.Version; }
           if (other.package_ != null) {
-            if (package_ == null) {
-              Package = new global::Evlalor.Types.AppVersion.Types.Package();
-            }
+            if (package_ == null) { Package = new global::Evlalor.Types.AppVersion.Types.Package(); }
             Package.MergeFrom(other.Package);
           }
-          if (other.LeastVersion.Length != 0) {
-            LeastVersion = other.LeastVersion;
-          }
+          if (other.LeastVersion.Length != 0) { LeastVersion = other.LeastVersion; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -3341,9 +2499,7 @@ namespace Evlalor.Types {
                 break;
               }
               case 18: {
-                if (package_ == null) {
-                  Package = new global::Evlalor.Types.AppVersion.Types.Package();
-                }
+                if (package_ == null) { Package = new global::Evlalor.Types.AppVersion.Types.Package(); }
                 input.ReadMessage(Package);
                 break;
               }
@@ -3365,46 +2521,31 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<IOS> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[3]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[3];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public IOS() {
-        }
+        public IOS() { }
 
         public IOS(IOS other) : this() {
           appStore_ = other.appStore_ != null ? other.appStore_.Clone() : null;
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public IOS Clone() {
-          return new IOS(this);
-        }
+        public IOS Clone() => new IOS(this);
 
         public const int AppStoreFieldNumber = 1;
         private global::Evlalor.Types.AppVersion.Types.IOS.Types.AppStore appStore_;
         public global::Evlalor.Types.AppVersion.Types.IOS.Types.AppStore AppStore {
           get { return appStore_; }
-          set {
-            appStore_ = value;
-          }
+          set { appStore_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as IOS);
-        }
+        public override bool Equals(object other) => Equals(other as IOS);
 
         public bool Equals(IOS other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!object.Equals(AppStore, other.AppStore)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -3412,72 +2553,50 @@ namespace Evlalor.Types {
         public override int GetHashCode() {
           int hash = 1;
           if (appStore_ != null) hash ^= AppStore.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (appStore_ != null) {
             output.WriteRawTag(10);
             output.WriteMessage(AppStore);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (appStore_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppStore);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (appStore_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppStore); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(IOS other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           if (other.appStore_ != null) {
-            if (appStore_ == null) {
-              AppStore = new global::Evlalor.Types.AppVersion.Types.IOS.Types.AppStore();
-            }
+            if (appStore_ == null) { AppStore = new global::Evlalor.Types.AppVersion.Types.IOS.Types.AppStore(); }
             AppStore.MergeFrom(other.AppStore);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
                 break;
               case 10: {
-                if (appStore_ == null) {
-                  AppStore = new global::Evlalor.Types.AppVersion.Types.IOS.Types.AppStore();
-                }
+                if (appStore_ == null) { AppStore = new global::Evlalor.Types.AppVersion.Types.IOS.Types.AppStore(); }
                 input.ReadMessage(AppStore);
                 break;
               }
@@ -3495,16 +2614,11 @@ namespace Evlalor.Types {
             private pb::UnknownFieldSet _unknownFields;
             public static pb::MessageParser<AppStore> Parser { get { return _parser; } }
 
-            public static pbr::MessageDescriptor Descriptor {
-              get { return global::Evlalor.Types.AppVersion.Types.IOS.Descriptor.NestedTypes[0]; }
-            }
+            public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Types.IOS.Descriptor.NestedTypes[0];
 
-            pbr::MessageDescriptor pb::IMessage.Descriptor {
-              get { return Descriptor; }
-            }
+            pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-            public AppStore() {
-            }
+            public AppStore() { }
 
             public AppStore(AppStore other) : this() {
               version_ = other.version_;
@@ -3513,48 +2627,34 @@ namespace Evlalor.Types {
               _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
             }
 
-            public AppStore Clone() {
-              return new AppStore(this);
-            }
+            public AppStore Clone() => new AppStore(this);
 
             public const int VersionFieldNumber = 1;
             private string version_ = "";
             public string Version {
               get { return version_; }
-              set {
-                version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int AppIdFieldNumber = 2;
             private string appId_ = "";
             public string AppId {
               get { return appId_; }
-              set {
-                appId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { appId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
             public const int LeastVersionFieldNumber = 3;
             private string leastVersion_ = "";
             public string LeastVersion {
               get { return leastVersion_; }
-              set {
-                leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-              }
+              set { leastVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
             }
 
-            public override bool Equals(object other) {
-              return Equals(other as AppStore);
-            }
+            public override bool Equals(object other) => Equals(other as AppStore);
 
             public bool Equals(AppStore other) {
-              if (ReferenceEquals(other, null)) {
-                return false;
-              }
-              if (ReferenceEquals(other, this)) {
-                return true;
-              }
+              if (ReferenceEquals(other, null)) { return false; }
+              if (ReferenceEquals(other, this)) { return true; }
               if (Version != other.Version) return false;
               if (AppId != other.AppId) return false;
               if (LeastVersion != other.LeastVersion) return false;
@@ -3566,19 +2666,13 @@ namespace Evlalor.Types {
               if (Version.Length != 0) hash ^= Version.GetHashCode();
               if (AppId.Length != 0) hash ^= AppId.GetHashCode();
               if (LeastVersion.Length != 0) hash ^= LeastVersion.GetHashCode();
-              if (_unknownFields != null) {
-                hash ^= _unknownFields.GetHashCode();
-              }
+              if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
               return hash;
             }
 
-            public override string ToString() {
-              return pb::JsonFormatter.ToDiagnosticString(this);
-            }
+            public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-            public void WriteTo(pb::CodedOutputStream output) {
-              output.WriteRawMessage(this);
-            }
+            public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
             void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
               if (Version.Length != 0) {
@@ -3593,54 +2687,32 @@ namespace Evlalor.Types {
                 output.WriteRawTag(26);
                 output.WriteString(LeastVersion);
               }
-              if (_unknownFields != null) {
-                _unknownFields.WriteTo(ref output);
-              }
+              if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
             }
 
             public int CalculateSize() {
               int size = 0;
-              if (Version.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-              }
-              if (AppId.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(AppId);
-              }
-              if (LeastVersion.Length != 0) {
-                size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion);
-              }
-              if (_unknownFields != null) {
-                size += _unknownFields.CalculateSize();
-              }
+              if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+              if (AppId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppId); }
+              if (LeastVersion.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(LeastVersion); }
+              if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
               return size;
             }
 
             public void MergeFrom(AppStore other) {
-              if (other == null) {
-                return;
-              }
-              if (other.Version.Length != 0) {
-                Version = other.Version;
-              }
-              if (other.AppId.Length != 0) {
-                AppId = other.AppId;
-              }
-              if (other.LeastVersion.Length != 0) {
-                LeastVersion = other.LeastVersion;
-              }
+              if (other == null) { return; }
+              if (other.Version.Length != 0) { Version = other.Version; }
+              if (other.AppId.Length != 0) { AppId = other.AppId; }
+              if (other.LeastVersion.Length != 0) { LeastVersion = other.LeastVersion; }
               _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
             }
 
-            public void MergeFrom(pb::CodedInputStream input) {
-              input.ReadRawMessage(this);
-            }
+            public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
             void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
               uint tag;
               while ((tag = input.ReadTag()) != 0) {
-              if ((tag & 7) == 4) {
-                return;
-              }
+              if ((tag & 7) == 4) { return; }
               switch(tag) {
                   default:
                     _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -3676,16 +2748,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Package> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[4]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppVersion.Descriptor.NestedTypes[4];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Package() {
-        }
+        public Package() { }
 
         public Package(Package other) : this() {
           hash_ = other.hash_;
@@ -3693,38 +2760,26 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Package Clone() {
-          return new Package(this);
-        }
+        public Package Clone() => new Package(this);
 
         public const int HashFieldNumber = 1;
         private string hash_ = "";
         public string Hash {
           get { return hash_; }
-          set {
-            hash_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { hash_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int DownloadUrlFieldNumber = 2;
         private static readonly pb::FieldCodec<string> _repeated_downloadUrl_codec
             = pb::FieldCodec.ForString(18);
         private readonly pbc::RepeatedField<string> downloadUrl_ = new pbc::RepeatedField<string>();
-        public pbc::RepeatedField<string> DownloadUrl {
-          get { return downloadUrl_; }
-        }
+        public pbc::RepeatedField<string> DownloadUrl => downloadUrl_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Package);
-        }
+        public override bool Equals(object other) => Equals(other as Package);
 
         public bool Equals(Package other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Hash != other.Hash) return false;
           if(!downloadUrl_.Equals(other.downloadUrl_)) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -3734,19 +2789,13 @@ namespace Evlalor.Types {
           int hash = 1;
           if (Hash.Length != 0) hash ^= Hash.GetHashCode();
           hash ^= downloadUrl_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Hash.Length != 0) {
@@ -3754,44 +2803,30 @@ namespace Evlalor.Types {
             output.WriteString(Hash);
           }
           downloadUrl_.WriteTo(ref output, _repeated_downloadUrl_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Hash.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash);
-          }
+          if (Hash.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Hash); }
           size += downloadUrl_.CalculateSize(_repeated_downloadUrl_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Package other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Hash.Length != 0) {
-            Hash = other.Hash;
-          }
+          if (other == null) { return; }
+          if (other.Hash.Length != 0) { Hash = other.Hash; }
           downloadUrl_.Add(other.downloadUrl_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -3823,16 +2858,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<MetaInfo> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[3]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[3];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public MetaInfo() {
-    }
+    public MetaInfo() { }
 
     public MetaInfo(MetaInfo other) : this() {
       traceId_ = other.traceId_;
@@ -3843,66 +2873,48 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public MetaInfo Clone() {
-      return new MetaInfo(this);
-    }
+    public MetaInfo Clone() => new MetaInfo(this);
 
     public const int TraceIdFieldNumber = 1;
     private string traceId_ = "";
     public string TraceId {
       get { return traceId_; }
-      set {
-        traceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { traceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int CidFieldNumber = 2;
     private string cid_ = "";
     public string Cid {
       get { return cid_; }
-      set {
-        cid_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { cid_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int RegionFieldNumber = 3;
     private string region_ = "";
     public string Region {
       get { return region_; }
-      set {
-        region_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { region_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int ClientIpFieldNumber = 4;
     private string clientIp_ = "";
     public string ClientIp {
       get { return clientIp_; }
-      set {
-        clientIp_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { clientIp_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int TokenFieldNumber = 5;
     private string token_ = "";
     public string Token {
       get { return token_; }
-      set {
-        token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as MetaInfo);
-    }
+    public override bool Equals(object other) => Equals(other as MetaInfo);
 
     public bool Equals(MetaInfo other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (TraceId != other.TraceId) return false;
       if (Cid != other.Cid) return false;
       if (Region != other.Region) return false;
@@ -3918,19 +2930,13 @@ namespace Evlalor.Types {
       if (Region.Length != 0) hash ^= Region.GetHashCode();
       if (ClientIp.Length != 0) hash ^= ClientIp.GetHashCode();
       if (Token.Length != 0) hash ^= Token.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (TraceId.Length != 0) {
@@ -3953,66 +2959,36 @@ namespace Evlalor.Types {
         output.WriteRawTag(42);
         output.WriteString(Token);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (TraceId.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(TraceId);
-      }
-      if (Cid.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Cid);
-      }
-      if (Region.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Region);
-      }
-      if (ClientIp.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(ClientIp);
-      }
-      if (Token.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (TraceId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(TraceId); }
+      if (Cid.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Cid); }
+      if (Region.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Region); }
+      if (ClientIp.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(ClientIp); }
+      if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(MetaInfo other) {
-      if (other == null) {
-        return;
-      }
-      if (other.TraceId.Length != 0) {
-        TraceId = other.TraceId;
-      }
-      if (other.Cid.Length != 0) {
-        Cid = other.Cid;
-      }
-      if (other.Region.Length != 0) {
-        Region = other.Region;
-      }
-      if (other.ClientIp.Length != 0) {
-        ClientIp = other.ClientIp;
-      }
-      if (other.Token.Length != 0) {
-        Token = other.Token;
-      }
+      if (other == null) { return; }
+      if (other.TraceId.Length != 0) { TraceId = other.TraceId; }
+      if (other.Cid.Length != 0) { Cid = other.Cid; }
+      if (other.Region.Length != 0) { Region = other.Region; }
+      if (other.ClientIp.Length != 0) { ClientIp = other.ClientIp; }
+      if (other.Token.Length != 0) { Token = other.Token; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -4051,16 +3027,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<AppVersionInfo> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[4]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.AppReflection.Descriptor.MessageTypes[4];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public AppVersionInfo() {
-    }
+    public AppVersionInfo() { }
 
     public AppVersionInfo(AppVersionInfo other) : this() {
       windows_ = other.windows_;
@@ -4071,66 +3042,48 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public AppVersionInfo Clone() {
-      return new AppVersionInfo(this);
-    }
+    public AppVersionInfo Clone() => new AppVersionInfo(this);
 
     public const int WindowsFieldNumber = 1;
     private bool windows_;
     public bool Windows {
       get { return windows_; }
-      set {
-        windows_ = value;
-      }
+      set { windows_ = value; }
     }
 
     public const int AndroidFieldNumber = 2;
     private bool android_;
     public bool Android {
       get { return android_; }
-      set {
-        android_ = value;
-      }
+      set { android_ = value; }
     }
 
     public const int MacosFieldNumber = 3;
     private bool macos_;
     public bool Macos {
       get { return macos_; }
-      set {
-        macos_ = value;
-      }
+      set { macos_ = value; }
     }
 
     public const int IosFieldNumber = 4;
     private bool ios_;
     public bool Ios {
       get { return ios_; }
-      set {
-        ios_ = value;
-      }
+      set { ios_ = value; }
     }
 
     public const int VersionFieldNumber = 5;
     private string version_ = "";
     public string Version {
       get { return version_; }
-      set {
-        version_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { version_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as AppVersionInfo);
-    }
+    public override bool Equals(object other) => Equals(other as AppVersionInfo);
 
     public bool Equals(AppVersionInfo other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Windows != other.Windows) return false;
       if (Android != other.Android) return false;
       if (Macos != other.Macos) return false;
@@ -4146,19 +3099,13 @@ namespace Evlalor.Types {
       if (Macos != false) hash ^= Macos.GetHashCode();
       if (Ios != false) hash ^= Ios.GetHashCode();
       if (Version.Length != 0) hash ^= Version.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Windows != false) {
@@ -4181,66 +3128,36 @@ namespace Evlalor.Types {
         output.WriteRawTag(42);
         output.WriteString(Version);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Windows != false) {
-        size += 1 + 1;
-      }
-      if (Android != false) {
-        size += 1 + 1;
-      }
-      if (Macos != false) {
-        size += 1 + 1;
-      }
-      if (Ios != false) {
-        size += 1 + 1;
-      }
-      if (Version.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Version);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (Windows != false) { size += 1 + 1; }
+      if (Android != false) { size += 1 + 1; }
+      if (Macos != false) { size += 1 + 1; }
+      if (Ios != false) { size += 1 + 1; }
+      if (Version.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Version); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(AppVersionInfo other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Windows != false) {
-        Windows = other.Windows;
-      }
-      if (other.Android != false) {
-        Android = other.Android;
-      }
-      if (other.Macos != false) {
-        Macos = other.Macos;
-      }
-      if (other.Ios != false) {
-        Ios = other.Ios;
-      }
-      if (other.Version.Length != 0) {
-        Version = other.Version;
-      }
+      if (other == null) { return; }
+      if (other.Windows != false) { Windows = other.Windows; }
+      if (other.Android != false) { Android = other.Android; }
+      if (other.Macos != false) { Macos = other.Macos; }
+      if (other.Ios != false) { Ios = other.Ios; }
+      if (other.Version.Length != 0) { Version = other.Version; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -20,16 +20,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<TimePeriod> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.CommonReflection.Descriptor.MessageTypes[2]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.CommonReflection.Descriptor.MessageTypes[2];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public TimePeriod() {
-    }
+    public TimePeriod() { }
 
     public TimePeriod(TimePeriod other) : this() {
       num_ = other.num_;
@@ -37,39 +32,27 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public TimePeriod Clone() {
-      return new TimePeriod(this);
-    }
+    public TimePeriod Clone() => new TimePeriod(this);
 
     public const int NumFieldNumber = 1;
     private int num_;
     public int Num {
       get { return num_; }
-      set {
-        num_ = value;
-      }
+      set { num_ = value; }
     }
 
     public const int PeriodFieldNumber = 2;
     private global::Evlalor.Types.Period period_ = global::Evlalor.Types.Period.Day;
     public global::Evlalor.Types.Period Period {
       get { return period_; }
-      set {
-        period_ = value;
-      }
+      set { period_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as TimePeriod);
-    }
+    public override bool Equals(object other) => Equals(other as TimePeriod);
 
     public bool Equals(TimePeriod other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Num != other.Num) return false;
       if (Period != other.Period) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -79,19 +62,13 @@ namespace Evlalor.Types {
       int hash = 1;
       if (Num != 0) hash ^= Num.GetHashCode();
       if (Period != global::Evlalor.Types.Period.Day) hash ^= Period.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Num != 0) {
@@ -102,48 +79,30 @@ namespace Evlalor.Types {
         output.WriteRawTag(16);
         output.WriteEnum((int) Period);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Num != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Num);
-      }
-      if (Period != global::Evlalor.Types.Period.Day) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Period);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (Num != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Num); }
+      if (Period != global::Evlalor.Types.Period.Day) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Period); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(TimePeriod other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Num != 0) {
-        Num = other.Num;
-      }
-      if (other.Period != global::Evlalor.Types.Period.Day) {
-        Period = other.Period;
-      }
+      if (other == null) { return; }
+      if (other.Num != 0) { Num = other.Num; }
+      if (other.Period != global::Evlalor.Types.Period.Day) { Period = other.Period; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -170,16 +129,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Price> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.CommonReflection.Descriptor.MessageTypes[4]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.CommonReflection.Descriptor.MessageTypes[4];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Price() {
-    }
+    public Price() { }
 
     public Price(Price other) : this() {
       amount_ = other.amount_;
@@ -187,39 +141,27 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Price Clone() {
-      return new Price(this);
-    }
+    public Price Clone() => new Price(this);
 
     public const int AmountFieldNumber = 1;
     private double amount_;
     public double Amount {
       get { return amount_; }
-      set {
-        amount_ = value;
-      }
+      set { amount_ = value; }
     }
 
     public const int CurrencyFieldNumber = 2;
     private string currency_ = "";
     public string Currency {
       get { return currency_; }
-      set {
-        currency_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { currency_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as Price);
-    }
+    public override bool Equals(object other) => Equals(other as Price);
 
     public bool Equals(Price other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (!pbc::ProtobufEqualityComparers.BitwiseDoubleEqualityComparer.Equals(Amount, other.Amount)) return false;
       if (Currency != other.Currency) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -229,19 +171,13 @@ namespace Evlalor.Types {
       int hash = 1;
       if (Amount != 0D) hash ^= pbc::ProtobufEqualityComparers.BitwiseDoubleEqualityComparer.GetHashCode(Amount);
       if (Currency.Length != 0) hash ^= Currency.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Amount != 0D) {
@@ -252,48 +188,30 @@ namespace Evlalor.Types {
         output.WriteRawTag(18);
         output.WriteString(Currency);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Amount != 0D) {
-        size += 1 + 8;
-      }
-      if (Currency.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Currency);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (Amount != 0D) { size += 1 + 8; }
+      if (Currency.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Currency); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Price other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Amount != 0D) {
-        Amount = other.Amount;
-      }
-      if (other.Currency.Length != 0) {
-        Currency = other.Currency;
-      }
+      if (other == null) { return; }
+      if (other.Amount != 0D) { Amount = other.Amount; }
+      if (other.Currency.Length != 0) { Currency = other.Currency; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -16,9 +16,7 @@ namespace Evlalor.Types {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/types/node.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static NodeReflection() {
@@ -56,45 +54,30 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Nodes> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.NodeReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.NodeReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Nodes() {
-    }
+    public Nodes() { }
 
     public Nodes(Nodes other) : this() {
       nodes_ = other.nodes_.Clone();
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Nodes Clone() {
-      return new Nodes(this);
-    }
+    public Nodes Clone() => new Nodes(this);
 
     public const int Nodes_FieldNumber = 1;
     private static readonly pb::FieldCodec<global::Evlalor.Types.Nodes.Types.Node> _repeated_nodes_codec
         = pb::FieldCodec.ForMessage(10, global::Evlalor.Types.Nodes.Types.Node.Parser);
     private readonly pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Node> nodes_ = new pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Node>();
-    public pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Node> Nodes_ {
-      get { return nodes_; }
-    }
+    public pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Node> Nodes_ => nodes_;
 
-    public override bool Equals(object other) {
-      return Equals(other as Nodes);
-    }
+    public override bool Equals(object other) => Equals(other as Nodes);
 
     public bool Equals(Nodes other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if(!nodes_.Equals(other.nodes_)) return false;
       return Equals(_unknownFields, other._unknownFields);
     }
@@ -102,54 +85,38 @@ namespace Evlalor.Types {
     public override int GetHashCode() {
       int hash = 1;
       hash ^= nodes_.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       nodes_.WriteTo(ref output, _repeated_nodes_codec);
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
       size += nodes_.CalculateSize(_repeated_nodes_codec);
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Nodes other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       nodes_.Add(other.nodes_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -172,16 +139,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Server> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.Nodes.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.Nodes.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Server() {
-        }
+        public Server() { }
 
         public Server(Server other) : this() {
           id_ = other.id_;
@@ -193,75 +155,55 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Server Clone() {
-          return new Server(this);
-        }
+        public Server Clone() => new Server(this);
 
         public const int IdFieldNumber = 1;
         private string id_ = "";
         public string Id {
           get { return id_; }
-          set {
-            id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { id_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int NameFieldNumber = 2;
         private string name_ = "";
         public string Name {
           get { return name_; }
-          set {
-            name_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { name_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int HostFieldNumber = 3;
         private string host_ = "";
         public string Host {
           get { return host_; }
-          set {
-            host_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { host_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int PortFieldNumber = 4;
         private int port_;
         public int Port {
           get { return port_; }
-          set {
-            port_ = value;
-          }
+          set { port_ = value; }
         }
 
         public const int CountryFieldNumber = 5;
         private string country_ = "";
         public string Country {
           get { return country_; }
-          set {
-            country_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { country_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int UriFieldNumber = 6;
         private string uri_ = "";
         public string Uri {
           get { return uri_; }
-          set {
-            uri_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { uri_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Server);
-        }
+        public override bool Equals(object other) => Equals(other as Server);
 
         public bool Equals(Server other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Id != other.Id) return false;
           if (Name != other.Name) return false;
           if (Host != other.Host) return false;
@@ -279,19 +221,13 @@ namespace Evlalor.Types {
           if (Port != 0) hash ^= Port.GetHashCode();
           if (Country.Length != 0) hash ^= Country.GetHashCode();
           if (Uri.Length != 0) hash ^= Uri.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Id.Length != 0) {
@@ -318,72 +254,38 @@ namespace Evlalor.Types {
             output.WriteRawTag(50);
             output.WriteString(Uri);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Id.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Id);
-          }
-          if (Name.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Name);
-          }
-          if (Host.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Host);
-          }
-          if (Port != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(Port);
-          }
-          if (Country.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Country);
-          }
-          if (Uri.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Uri);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Id.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Id); }
+          if (Name.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Name); }
+          if (Host.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Host); }
+          if (Port != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Port); }
+          if (Country.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Country); }
+          if (Uri.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Uri); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Server other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Id.Length != 0) {
-            Id = other.Id;
-          }
-          if (other.Name.Length != 0) {
-            Name = other.Name;
-          }
-          if (other.Host.Length != 0) {
-            Host = other.Host;
-          }
-          if (other.Port != 0) {
-            Port = other.Port;
-          }
-          if (other.Country.Length != 0) {
-            Country = other.Country;
-          }
-          if (other.Uri.Length != 0) {
-            Uri = other.Uri;
-          }
+          if (other == null) { return; }
+          if (other.Id.Length != 0) { Id = other.Id; }
+          if (other.Name.Length != 0) { Name = other.Name; }
+          if (other.Host.Length != 0) { Host = other.Host; }
+          if (other.Port != 0) { Port = other.Port; }
+          if (other.Country.Length != 0) { Country = other.Country; }
+          if (other.Uri.Length != 0) { Uri = other.Uri; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -426,16 +328,11 @@ namespace Evlalor.Types {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Node> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Types.Nodes.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.Nodes.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Node() {
-        }
+        public Node() { }
 
         public Node(Node other) : this() {
           id_ = other.id_;
@@ -449,91 +346,67 @@ namespace Evlalor.Types {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Node Clone() {
-          return new Node(this);
-        }
+        public Node Clone() => new Node(this);
 
         public const int IdFieldNumber = 1;
         private string id_ = "";
         public string Id {
           get { return id_; }
-          set {
-            id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { id_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int NameFieldNumber = 2;
         private string name_ = "";
         public string Name {
           get { return name_; }
-          set {
-            name_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { name_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int CountryFieldNumber = 3;
         private string country_ = "";
         public string Country {
           get { return country_; }
-          set {
-            country_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { country_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int DisplayNameEnFieldNumber = 4;
         private string displayNameEn_ = "";
         public string DisplayNameEn {
           get { return displayNameEn_; }
-          set {
-            displayNameEn_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { displayNameEn_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int DisplayNameCnFieldNumber = 5;
         private string displayNameCn_ = "";
         public string DisplayNameCn {
           get { return displayNameCn_; }
-          set {
-            displayNameCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { displayNameCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int IsVipFieldNumber = 6;
         private bool isVip_;
         public bool IsVip {
           get { return isVip_; }
-          set {
-            isVip_ = value;
-          }
+          set { isVip_ = value; }
         }
 
         public const int TagsFieldNumber = 7;
         private static readonly pb::FieldCodec<string> _repeated_tags_codec
             = pb::FieldCodec.ForString(58);
         private readonly pbc::RepeatedField<string> tags_ = new pbc::RepeatedField<string>();
-        public pbc::RepeatedField<string> Tags {
-          get { return tags_; }
-        }
+        public pbc::RepeatedField<string> Tags => tags_;
 
         public const int ServersFieldNumber = 8;
         private static readonly pb::FieldCodec<global::Evlalor.Types.Nodes.Types.Server> _repeated_servers_codec
             = pb::FieldCodec.ForMessage(66, global::Evlalor.Types.Nodes.Types.Server.Parser);
         private readonly pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Server> servers_ = new pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Server>();
-        public pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Server> Servers {
-          get { return servers_; }
-        }
+        public pbc::RepeatedField<global::Evlalor.Types.Nodes.Types.Server> Servers => servers_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Node);
-        }
+        public override bool Equals(object other) => Equals(other as Node);
 
         public bool Equals(Node other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Id != other.Id) return false;
           if (Name != other.Name) return false;
           if (Country != other.Country) return false;
@@ -555,19 +428,13 @@ namespace Evlalor.Types {
           if (IsVip != false) hash ^= IsVip.GetHashCode();
           hash ^= tags_.GetHashCode();
           hash ^= servers_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Id.Length != 0) {
@@ -596,76 +463,42 @@ namespace Evlalor.Types {
           }
           tags_.WriteTo(ref output, _repeated_tags_codec);
           servers_.WriteTo(ref output, _repeated_servers_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Id.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Id);
-          }
-          if (Name.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Name);
-          }
-          if (Country.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Country);
-          }
-          if (DisplayNameEn.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DisplayNameEn);
-          }
-          if (DisplayNameCn.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DisplayNameCn);
-          }
-          if (IsVip != false) {
-            size += 1 + 1;
-          }
+          if (Id.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Id); }
+          if (Name.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Name); }
+          if (Country.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Country); }
+          if (DisplayNameEn.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DisplayNameEn); }
+          if (DisplayNameCn.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DisplayNameCn); }
+          if (IsVip != false) { size += 1 + 1; }
           size += tags_.CalculateSize(_repeated_tags_codec);
           size += servers_.CalculateSize(_repeated_servers_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Node other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Id.Length != 0) {
-            Id = other.Id;
-          }
-          if (other.Name.Length != 0) {
-            Name = other.Name;
-          }
-          if (other.Country.Length != 0) {
-            Country = other.Country;
-          }
-          if (other.DisplayNameEn.Length != 0) {
-            DisplayNameEn = other.DisplayNameEn;
-          }
-          if (other.DisplayNameCn.Length != 0) {
-            DisplayNameCn = other.DisplayNameCn;
-          }
-          if (other.IsVip != false) {
-            IsVip = other.IsVip;
-          }
+          if (other == null) { return; }
+          if (other.Id.Length != 0) { Id = other.Id; }
+          if (other.Name.Length != 0) { Name = other.Name; }
+          if (other.Country.Length != 0) { Country = other.Country; }
+          if (other.DisplayNameEn.Length != 0) { DisplayNameEn = other.DisplayNameEn; }
+          if (other.DisplayNameCn.Length != 0) { DisplayNameCn = other.DisplayNameCn; }
+          if (other.IsVip != false) { IsVip = other.IsVip; }
           tags_.Add(other.tags_);
           servers_.Add(other.servers_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -16,9 +16,7 @@ namespace Evlalor.Types {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/types/order.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static OrderReflection() {
@@ -61,16 +59,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Order> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.OrderReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.OrderReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Order() {
-    }
+    public Order() { }
 
     public Order(Order other) : this() {
       id_ = other.id_;
@@ -79,48 +72,34 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Order Clone() {
-      return new Order(this);
-    }
+    public Order Clone() => new Order(this);
 
     public const int IdFieldNumber = 1;
     private long id_;
     public long Id {
       get { return id_; }
-      set {
-        id_ = value;
-      }
+      set { id_ = value; }
     }
 
     public const int StateFieldNumber = 2;
     private global::Evlalor.Types.OrderState state_ = global::Evlalor.Types.OrderState.None;
     public global::Evlalor.Types.OrderState State {
       get { return state_; }
-      set {
-        state_ = value;
-      }
+      set { state_ = value; }
     }
 
     public const int PayUrlFieldNumber = 3;
     private string payUrl_ = "";
     public string PayUrl {
       get { return payUrl_; }
-      set {
-        payUrl_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { payUrl_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as Order);
-    }
+    public override bool Equals(object other) => Equals(other as Order);
 
     public bool Equals(Order other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Id != other.Id) return false;
       if (State != other.State) return false;
       if (PayUrl != other.PayUrl) return false;
@@ -132,19 +111,13 @@ namespace Evlalor.Types {
       if (Id != 0L) hash ^= Id.GetHashCode();
       if (State != global::Evlalor.Types.OrderState.None) hash ^= State.GetHashCode();
       if (PayUrl.Length != 0) hash ^= PayUrl.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Id != 0L) {
@@ -159,54 +132,32 @@ namespace Evlalor.Types {
         output.WriteRawTag(26);
         output.WriteString(PayUrl);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Id != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(Id);
-      }
-      if (State != global::Evlalor.Types.OrderState.None) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) State);
-      }
-      if (PayUrl.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(PayUrl);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (Id != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(Id); }
+      if (State != global::Evlalor.Types.OrderState.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) State); }
+      if (PayUrl.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(PayUrl); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Order other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Id != 0L) {
-        Id = other.Id;
-      }
-      if (other.State != global::Evlalor.Types.OrderState.None) {
-        State = other.State;
-      }
-      if (other.PayUrl.Length != 0) {
-        PayUrl = other.PayUrl;
-      }
+      if (other == null) { return; }
+      if (other.Id != 0L) { Id = other.Id; }
+      if (other.State != global::Evlalor.Types.OrderState.None) { State = other.State; }
+      if (other.PayUrl.Length != 0) { PayUrl = other.PayUrl; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -237,16 +188,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<PayGather> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.OrderReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.OrderReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public PayGather() {
-    }
+    public PayGather() { }
 
     public PayGather(PayGather other) : this() {
       payMethods_ = other.payMethods_.Clone();
@@ -254,38 +200,26 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public PayGather Clone() {
-      return new PayGather(this);
-    }
+    public PayGather Clone() => new PayGather(this);
 
     public const int PayMethodsFieldNumber = 1;
     private static readonly pb::FieldCodec<global::Evlalor.Types.PayMethod> _repeated_payMethods_codec
         = pb::FieldCodec.ForEnum(10, x => (int) x, x => (global::Evlalor.Types.PayMethod) x);
     private readonly pbc::RepeatedField<global::Evlalor.Types.PayMethod> payMethods_ = new pbc::RepeatedField<global::Evlalor.Types.PayMethod>();
-    public pbc::RepeatedField<global::Evlalor.Types.PayMethod> PayMethods {
-      get { return payMethods_; }
-    }
+    public pbc::RepeatedField<global::Evlalor.Types.PayMethod> PayMethods => payMethods_;
 
     public const int OrderVendorFieldNumber = 2;
     private global::Evlalor.Types.OrderVendor orderVendor_ = global::Evlalor.Types.OrderVendor.Other;
     public global::Evlalor.Types.OrderVendor OrderVendor {
       get { return orderVendor_; }
-      set {
-        orderVendor_ = value;
-      }
+      set { orderVendor_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as PayGather);
-    }
+    public override bool Equals(object other) => Equals(other as PayGather);
 
     public bool Equals(PayGather other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if(!payMethods_.Equals(other.payMethods_)) return false;
       if (OrderVendor != other.OrderVendor) return false;
       return Equals(_unknownFields, other._unknownFields);
@@ -295,19 +229,13 @@ namespace Evlalor.Types {
       int hash = 1;
       hash ^= payMethods_.GetHashCode();
       if (OrderVendor != global::Evlalor.Types.OrderVendor.Other) hash ^= OrderVendor.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       payMethods_.WriteTo(ref output, _repeated_payMethods_codec);
@@ -315,44 +243,30 @@ namespace Evlalor.Types {
         output.WriteRawTag(16);
         output.WriteEnum((int) OrderVendor);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
       size += payMethods_.CalculateSize(_repeated_payMethods_codec);
-      if (OrderVendor != global::Evlalor.Types.OrderVendor.Other) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) OrderVendor);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (OrderVendor != global::Evlalor.Types.OrderVendor.Other) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) OrderVendor); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(PayGather other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       payMethods_.Add(other.payMethods_);
-      if (other.OrderVendor != global::Evlalor.Types.OrderVendor.Other) {
-        OrderVendor = other.OrderVendor;
-      }
+      if (other.OrderVendor != global::Evlalor.Types.OrderVendor.Other) { OrderVendor = other.OrderVendor; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

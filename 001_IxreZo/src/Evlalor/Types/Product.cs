@@ -16,9 +16,7 @@ namespace Evlalor.Types {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/types/product.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static ProductReflection() {
@@ -55,16 +53,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Product> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.ProductReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.ProductReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Product() {
-    }
+    public Product() { }
 
     public Product(Product other) : this() {
       id_ = other.id_;
@@ -77,82 +70,60 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Product Clone() {
-      return new Product(this);
-    }
+    public Product Clone() => new Product(this);
 
     public const int IdFieldNumber = 1;
     private int id_;
     public int Id {
       get { return id_; }
-      set {
-        id_ = value;
-      }
+      set { id_ = value; }
     }
 
     public const int NameFieldNumber = 2;
     private string name_ = "";
     public string Name {
       get { return name_; }
-      set {
-        name_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { name_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int DescFieldNumber = 3;
     private string desc_ = "";
     public string Desc {
       get { return desc_; }
-      set {
-        desc_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { desc_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int PriceFieldNumber = 4;
     private static readonly pb::FieldCodec<global::Evlalor.Types.Price> _repeated_price_codec
         = pb::FieldCodec.ForMessage(34, global::Evlalor.Types.Price.Parser);
     private readonly pbc::RepeatedField<global::Evlalor.Types.Price> price_ = new pbc::RepeatedField<global::Evlalor.Types.Price>();
-    public pbc::RepeatedField<global::Evlalor.Types.Price> Price {
-      get { return price_; }
-    }
+    public pbc::RepeatedField<global::Evlalor.Types.Price> Price => price_;
 
     public const int NormalTimePeriodFieldNumber = 5;
     private global::Evlalor.Types.TimePeriod normalTimePeriod_;
     public global::Evlalor.Types.TimePeriod NormalTimePeriod {
       get { return normalTimePeriod_; }
-      set {
-        normalTimePeriod_ = value;
-      }
+      set { normalTimePeriod_ = value; }
     }
 
     public const int PresenterTimePeriodFieldNumber = 6;
     private global::Evlalor.Types.TimePeriod presenterTimePeriod_;
     public global::Evlalor.Types.TimePeriod PresenterTimePeriod {
       get { return presenterTimePeriod_; }
-      set {
-        presenterTimePeriod_ = value;
-      }
+      set { presenterTimePeriod_ = value; }
     }
 
     public const int ExtendsFieldNumber = 7;
     private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
         = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 58);
     private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-    public pbc::MapField<string, string> Extends {
-      get { return extends_; }
-    }
+    public pbc::MapField<string, string> Extends => extends_;
 
-    public override bool Equals(object other) {
-      return Equals(other as Product);
-    }
+    public override bool Equals(object other) => Equals(other as Product);
 
     public bool Equals(Product other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Id != other.Id) return false;
       if (Name != other.Name) return false;
       if (Desc != other.Desc) return false;
@@ -172,19 +143,13 @@ namespace Evlalor.Types {
       if (normalTimePeriod_ != null) hash ^= NormalTimePeriod.GetHashCode();
       if (presenterTimePeriod_ != null) hash ^= PresenterTimePeriod.GetHashCode();
       hash ^= Extends.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Id != 0) {
@@ -209,76 +174,46 @@ namespace Evlalor.Types {
         output.WriteMessage(PresenterTimePeriod);
       }
       extends_.WriteTo(ref output, _map_extends_codec);
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Id != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id);
-      }
-      if (Name.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Name);
-      }
-      if (Desc.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Desc);
-      }
+      if (Id != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id); }
+      if (Name.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Name); }
+      if (Desc.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Desc); }
       size += price_.CalculateSize(_repeated_price_codec);
-      if (normalTimePeriod_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(NormalTimePeriod);
-      }
-      if (presenterTimePeriod_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(PresenterTimePeriod);
-      }
+      if (normalTimePeriod_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(NormalTimePeriod); }
+      if (presenterTimePeriod_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(PresenterTimePeriod); }
       size += extends_.CalculateSize(_map_extends_codec);
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Product other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Id != 0) {
-        Id = other.Id;
-      }
-      if (other.Name.Length != 0) {
-        Name = other.Name;
-      }
-      if (other.Desc.Length != 0) {
-        Desc = other.Desc;
-      }
+      if (other == null) { return; }
+      if (other.Id != 0) { Id = other.Id; }
+      if (other.Name.Length != 0) { Name = other.Name; }
+      if (other.Desc.Length != 0) { Desc = other.Desc; }
       price_.Add(other.price_);
       if (other.normalTimePeriod_ != null) {
-        if (normalTimePeriod_ == null) {
-          NormalTimePeriod = new global::Evlalor.Types.TimePeriod();
-        }
+        if (normalTimePeriod_ == null) { NormalTimePeriod = new global::Evlalor.Types.TimePeriod(); }
         NormalTimePeriod.MergeFrom(other.NormalTimePeriod);
       }
       if (other.presenterTimePeriod_ != null) {
-        if (presenterTimePeriod_ == null) {
-          PresenterTimePeriod = new global::Evlalor.Types.TimePeriod();
-        }
+        if (presenterTimePeriod_ == null) { PresenterTimePeriod = new global::Evlalor.Types.TimePeriod(); }
         PresenterTimePeriod.MergeFrom(other.PresenterTimePeriod);
       }
       extends_.MergeFrom(other.extends_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -300,16 +235,12 @@ namespace Evlalor.Types {
             break;
           }
           case 42: {
-            if (normalTimePeriod_ == null) {
-              NormalTimePeriod = new global::Evlalor.Types.TimePeriod();
-            }
+            if (normalTimePeriod_ == null) { NormalTimePeriod = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(NormalTimePeriod);
             break;
           }
           case 50: {
-            if (presenterTimePeriod_ == null) {
-              PresenterTimePeriod = new global::Evlalor.Types.TimePeriod();
-            }
+            if (presenterTimePeriod_ == null) { PresenterTimePeriod = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(PresenterTimePeriod);
             break;
           }

@@ -20,16 +20,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Referral> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Referral() {
-    }
+    public Referral() { }
 
     public Referral(Referral other) : this() {
       id_ = other.id_;
@@ -55,200 +50,152 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Referral Clone() {
-      return new Referral(this);
-    }
+    public Referral Clone() => new Referral(this);
 
     public const int IdFieldNumber = 1;
     private int id_;
     public int Id {
       get { return id_; }
-      set {
-        id_ = value;
-      }
+      set { id_ = value; }
     }
 
     public const int PromotypeFieldNumber = 2;
     private global::Evlalor.Types.PromotionType promotype_ = global::Evlalor.Types.PromotionType.Voucher;
     public global::Evlalor.Types.PromotionType Promotype {
       get { return promotype_; }
-      set {
-        promotype_ = value;
-      }
+      set { promotype_ = value; }
     }
 
     public const int ClaimTypeFieldNumber = 3;
     private int claimType_;
     public int ClaimType {
       get { return claimType_; }
-      set {
-        claimType_ = value;
-      }
+      set { claimType_ = value; }
     }
 
     public const int RmbAmountFieldNumber = 4;
     private double rmbAmount_;
     public double RmbAmount {
       get { return rmbAmount_; }
-      set {
-        rmbAmount_ = value;
-      }
+      set { rmbAmount_ = value; }
     }
 
     public const int UsdAmountFieldNumber = 5;
     private double usdAmount_;
     public double UsdAmount {
       get { return usdAmount_; }
-      set {
-        usdAmount_ = value;
-      }
+      set { usdAmount_ = value; }
     }
 
     public const int TimePeriodFieldNumber = 6;
     private global::Evlalor.Types.TimePeriod timePeriod_;
     public global::Evlalor.Types.TimePeriod TimePeriod {
       get { return timePeriod_; }
-      set {
-        timePeriod_ = value;
-      }
+      set { timePeriod_ = value; }
     }
 
     public const int DiscountFieldNumber = 7;
     private double discount_;
     public double Discount {
       get { return discount_; }
-      set {
-        discount_ = value;
-      }
+      set { discount_ = value; }
     }
 
     public const int ValidPeriodFieldNumber = 8;
     private global::Evlalor.Types.TimePeriod validPeriod_;
     public global::Evlalor.Types.TimePeriod ValidPeriod {
       get { return validPeriod_; }
-      set {
-        validPeriod_ = value;
-      }
+      set { validPeriod_ = value; }
     }
 
     public const int RefPromotypeFieldNumber = 9;
     private global::Evlalor.Types.PromotionType refPromotype_ = global::Evlalor.Types.PromotionType.Voucher;
     public global::Evlalor.Types.PromotionType RefPromotype {
       get { return refPromotype_; }
-      set {
-        refPromotype_ = value;
-      }
+      set { refPromotype_ = value; }
     }
 
     public const int RefRmbAmountFieldNumber = 10;
     private double refRmbAmount_;
     public double RefRmbAmount {
       get { return refRmbAmount_; }
-      set {
-        refRmbAmount_ = value;
-      }
+      set { refRmbAmount_ = value; }
     }
 
     public const int RefUsdAmountFieldNumber = 11;
     private double refUsdAmount_;
     public double RefUsdAmount {
       get { return refUsdAmount_; }
-      set {
-        refUsdAmount_ = value;
-      }
+      set { refUsdAmount_ = value; }
     }
 
     public const int RefDiscountFieldNumber = 12;
     private double refDiscount_;
     public double RefDiscount {
       get { return refDiscount_; }
-      set {
-        refDiscount_ = value;
-      }
+      set { refDiscount_ = value; }
     }
 
     public const int RefTimePeriodFieldNumber = 13;
     private global::Evlalor.Types.TimePeriod refTimePeriod_;
     public global::Evlalor.Types.TimePeriod RefTimePeriod {
       get { return refTimePeriod_; }
-      set {
-        refTimePeriod_ = value;
-      }
+      set { refTimePeriod_ = value; }
     }
 
     public const int ExtendsFieldNumber = 14;
     private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
         = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 114);
     private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-    public pbc::MapField<string, string> Extends {
-      get { return extends_; }
-    }
+    public pbc::MapField<string, string> Extends => extends_;
 
     public const int LuckydrawClaimTypeFieldNumber = 15;
     private int luckydrawClaimType_;
     public int LuckydrawClaimType {
       get { return luckydrawClaimType_; }
-      set {
-        luckydrawClaimType_ = value;
-      }
+      set { luckydrawClaimType_ = value; }
     }
 
     public const int NumLuckydrawFieldNumber = 16;
     private int numLuckydraw_;
     public int NumLuckydraw {
       get { return numLuckydraw_; }
-      set {
-        numLuckydraw_ = value;
-      }
+      set { numLuckydraw_ = value; }
     }
 
     public const int RefLuckydrawClaimTypeFieldNumber = 17;
     private int refLuckydrawClaimType_;
     public int RefLuckydrawClaimType {
       get { return refLuckydrawClaimType_; }
-      set {
-        refLuckydrawClaimType_ = value;
-      }
+      set { refLuckydrawClaimType_ = value; }
     }
 
     public const int RefNumLuckydrawFieldNumber = 18;
     private int refNumLuckydraw_;
     public int RefNumLuckydraw {
       get { return refNumLuckydraw_; }
-      set {
-        refNumLuckydraw_ = value;
-      }
+      set { refNumLuckydraw_ = value; }
     }
 
     public const int DescUserFieldNumber = 19;
     private string descUser_ = "";
     public string DescUser {
       get { return descUser_; }
-      set {
-        descUser_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { descUser_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int DescRefuserFieldNumber = 20;
     private string descRefuser_ = "";
     public string DescRefuser {
       get { return descRefuser_; }
-      set {
-        descRefuser_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { descRefuser_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as Referral);
-    }
+    public override bool Equals(object other) => Equals(other as Referral);
 
     public bool Equals(Referral other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Id != other.Id) return false;
       if (Promotype != other.Promotype) return false;
       if (ClaimType != other.ClaimType) return false;
@@ -294,19 +241,13 @@ namespace Evlalor.Types {
       if (RefNumLuckydraw != 0) hash ^= RefNumLuckydraw.GetHashCode();
       if (DescUser.Length != 0) hash ^= DescUser.GetHashCode();
       if (DescRefuser.Length != 0) hash ^= DescRefuser.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Id != 0) {
@@ -386,161 +327,75 @@ namespace Evlalor.Types {
         output.WriteRawTag(162, 1);
         output.WriteString(DescRefuser);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Id != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id);
-      }
-      if (Promotype != global::Evlalor.Types.PromotionType.Voucher) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Promotype);
-      }
-      if (ClaimType != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(ClaimType);
-      }
-      if (RmbAmount != 0D) {
-        size += 1 + 8;
-      }
-      if (UsdAmount != 0D) {
-        size += 1 + 8;
-      }
-      if (timePeriod_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(TimePeriod);
-      }
-      if (Discount != 0D) {
-        size += 1 + 8;
-      }
-      if (validPeriod_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(ValidPeriod);
-      }
-      if (RefPromotype != global::Evlalor.Types.PromotionType.Voucher) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) RefPromotype);
-      }
-      if (RefRmbAmount != 0D) {
-        size += 1 + 8;
-      }
-      if (RefUsdAmount != 0D) {
-        size += 1 + 8;
-      }
-      if (RefDiscount != 0D) {
-        size += 1 + 8;
-      }
-      if (refTimePeriod_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(RefTimePeriod);
-      }
+      if (Id != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id); }
+      if (Promotype != global::Evlalor.Types.PromotionType.Voucher) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Promotype); }
+      if (ClaimType != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(ClaimType); }
+      if (RmbAmount != 0D) { size += 1 + 8; }
+      if (UsdAmount != 0D) { size += 1 + 8; }
+      if (timePeriod_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(TimePeriod); }
+      if (Discount != 0D) { size += 1 + 8; }
+      if (validPeriod_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(ValidPeriod); }
+      if (RefPromotype != global::Evlalor.Types.PromotionType.Voucher) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) RefPromotype); }
+      if (RefRmbAmount != 0D) { size += 1 + 8; }
+      if (RefUsdAmount != 0D) { size += 1 + 8; }
+      if (RefDiscount != 0D) { size += 1 + 8; }
+      if (refTimePeriod_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(RefTimePeriod); }
       size += extends_.CalculateSize(_map_extends_codec);
-      if (LuckydrawClaimType != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(LuckydrawClaimType);
-      }
-      if (NumLuckydraw != 0) {
-        size += 2 + pb::CodedOutputStream.ComputeInt32Size(NumLuckydraw);
-      }
-      if (RefLuckydrawClaimType != 0) {
-        size += 2 + pb::CodedOutputStream.ComputeInt32Size(RefLuckydrawClaimType);
-      }
-      if (RefNumLuckydraw != 0) {
-        size += 2 + pb::CodedOutputStream.ComputeInt32Size(RefNumLuckydraw);
-      }
-      if (DescUser.Length != 0) {
-        size += 2 + pb::CodedOutputStream.ComputeStringSize(DescUser);
-      }
-      if (DescRefuser.Length != 0) {
-        size += 2 + pb::CodedOutputStream.ComputeStringSize(DescRefuser);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (LuckydrawClaimType != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(LuckydrawClaimType); }
+      if (NumLuckydraw != 0) { size += 2 + pb::CodedOutputStream.ComputeInt32Size(NumLuckydraw); }
+      if (RefLuckydrawClaimType != 0) { size += 2 + pb::CodedOutputStream.ComputeInt32Size(RefLuckydrawClaimType); }
+      if (RefNumLuckydraw != 0) { size += 2 + pb::CodedOutputStream.ComputeInt32Size(RefNumLuckydraw); }
+      if (DescUser.Length != 0) { size += 2 + pb::CodedOutputStream.ComputeStringSize(DescUser); }
+      if (DescRefuser.Length != 0) { size += 2 + pb::CodedOutputStream.ComputeStringSize(DescRefuser); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Referral other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Id != 0) {
-        Id = other.Id;
-      }
-      if (other.Promotype != global::Evlalor.Types.PromotionType.Voucher) {
-        Promotype = other.Promotype;
-      }
-      if (other.ClaimType != 0) {
-        ClaimType = other.ClaimType;
-      }
-      if (other.RmbAmount != 0D) {
-        RmbAmount = other.RmbAmount;
-      }
-      if (other.UsdAmount != 0D) {
-        UsdAmount = other.UsdAmount;
-      }
+      if (other == null) { return; }
+      if (other.Id != 0) { Id = other.Id; }
+      if (other.Promotype != global::Evlalor.Types.PromotionType.Voucher) { Promotype = other.Promotype; }
+      if (other.ClaimType != 0) { ClaimType = other.ClaimType; }
+      if (other.RmbAmount != 0D) { RmbAmount = other.RmbAmount; }
+      if (other.UsdAmount != 0D) { UsdAmount = other.UsdAmount; }
       if (other.timePeriod_ != null) {
-        if (timePeriod_ == null) {
-          TimePeriod = new global::Evlalor.Types.TimePeriod();
-        }
+        if (timePeriod_ == null) { TimePeriod = new global::Evlalor.Types.TimePeriod(); }
         TimePeriod.MergeFrom(other.TimePeriod);
       }
-      if (other.Discount != 0D) {
-        Discount = other.Discount;
-      }
+      if (other.Discount != 0D) { Discount = other.Discount; }
       if (other.validPeriod_ != null) {
-        if (validPeriod_ == null) {
-          ValidPeriod = new global::Evlalor.Types.TimePeriod();
-        }
+        if (validPeriod_ == null) { ValidPeriod = new global::Evlalor.Types.TimePeriod(); }
         ValidPeriod.MergeFrom(other.ValidPeriod);
       }
-      if (other.RefPromotype != global::Evlalor.Types.PromotionType.Voucher) {
-        RefPromotype = other.RefPromotype;
-      }
-      if (other.RefRmbAmount != 0D) {
-        RefRmbAmount = other.RefRmbAmount;
-      }
-      if (other.RefUsdAmount != 0D) {
-        RefUsdAmount = other.RefUsdAmount;
-      }
-      if (other.RefDiscount != 0D) {
-        RefDiscount = other.RefDiscount;
-      }
+      if (other.RefPromotype != global::Evlalor.Types.PromotionType.Voucher) { RefPromotype = other.RefPromotype; }
+      if (other.RefRmbAmount != 0D) { RefRmbAmount = other.RefRmbAmount; }
+      if (other.RefUsdAmount != 0D) { RefUsdAmount = other.RefUsdAmount; }
+      if (other.RefDiscount != 0D) { RefDiscount = other.RefDiscount; }
       if (other.refTimePeriod_ != null) {
-        if (refTimePeriod_ == null) {
-          RefTimePeriod = new global::Evlalor.Types.TimePeriod();
-        }
+        if (refTimePeriod_ == null) { RefTimePeriod = new global::Evlalor.Types.TimePeriod(); }
         RefTimePeriod.MergeFrom(other.RefTimePeriod);
       }
       extends_.MergeFrom(other.extends_);
-      if (other.LuckydrawClaimType != 0) {
-        LuckydrawClaimType = other.LuckydrawClaimType;
-      }
-      if (other.NumLuckydraw != 0) {
-        NumLuckydraw = other.NumLuckydraw;
-      }
-      if (other.RefLuckydrawClaimType != 0) {
-        RefLuckydrawClaimType = other.RefLuckydrawClaimType;
-      }
-      if (other.RefNumLuckydraw != 0) {
-        RefNumLuckydraw = other.RefNumLuckydraw;
-      }
-      if (other.DescUser.Length != 0) {
-        DescUser = other.DescUser;
-      }
-      if (other.DescRefuser.Length != 0) {
-        DescRefuser = other.DescRefuser;
-      }
+      if (other.LuckydrawClaimType != 0) { LuckydrawClaimType = other.LuckydrawClaimType; }
+      if (other.NumLuckydraw != 0) { NumLuckydraw = other.NumLuckydraw; }
+      if (other.RefLuckydrawClaimType != 0) { RefLuckydrawClaimType = other.RefLuckydrawClaimType; }
+      if (other.RefNumLuckydraw != 0) { RefNumLuckydraw = other.RefNumLuckydraw; }
+      if (other.DescUser.Length != 0) { DescUser = other.DescUser; }
+      if (other.DescRefuser.Length != 0) { DescRefuser = other.DescRefuser; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -566,9 +421,7 @@ namespace Evlalor.Types {
             break;
           }
           case 50: {
-            if (timePeriod_ == null) {
-              TimePeriod = new global::Evlalor.Types.TimePeriod();
-            }
+            if (timePeriod_ == null) { TimePeriod = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(TimePeriod);
             break;
           }
@@ -577,9 +430,7 @@ namespace Evlalor.Types {
             break;
           }
           case 66: {
-            if (validPeriod_ == null) {
-              ValidPeriod = new global::Evlalor.Types.TimePeriod();
-            }
+            if (validPeriod_ == null) { ValidPeriod = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(ValidPeriod);
             break;
           }
@@ -600,9 +451,7 @@ namespace Evlalor.Types {
             break;
           }
           case 106: {
-            if (refTimePeriod_ == null) {
-              RefTimePeriod = new global::Evlalor.Types.TimePeriod();
-            }
+            if (refTimePeriod_ == null) { RefTimePeriod = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(RefTimePeriod);
             break;
           }
@@ -648,16 +497,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<UserPromotion> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public UserPromotion() {
-    }
+    public UserPromotion() { }
 
     public UserPromotion(UserPromotion other) : this() {
       id_ = other.id_;
@@ -673,109 +517,81 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public UserPromotion Clone() {
-      return new UserPromotion(this);
-    }
+    public UserPromotion Clone() => new UserPromotion(this);
 
     public const int IdFieldNumber = 1;
     private int id_;
     public int Id {
       get { return id_; }
-      set {
-        id_ = value;
-      }
+      set { id_ = value; }
     }
 
     public const int PromotypeFieldNumber = 2;
     private global::Evlalor.Types.PromotionType promotype_ = global::Evlalor.Types.PromotionType.Voucher;
     public global::Evlalor.Types.PromotionType Promotype {
       get { return promotype_; }
-      set {
-        promotype_ = value;
-      }
+      set { promotype_ = value; }
     }
 
     public const int VoucherFieldNumber = 3;
     private static readonly pb::FieldCodec<global::Evlalor.Types.Price> _repeated_voucher_codec
         = pb::FieldCodec.ForMessage(26, global::Evlalor.Types.Price.Parser);
     private readonly pbc::RepeatedField<global::Evlalor.Types.Price> voucher_ = new pbc::RepeatedField<global::Evlalor.Types.Price>();
-    public pbc::RepeatedField<global::Evlalor.Types.Price> Voucher {
-      get { return voucher_; }
-    }
+    public pbc::RepeatedField<global::Evlalor.Types.Price> Voucher => voucher_;
 
     public const int FreeVipFieldNumber = 4;
     private global::Evlalor.Types.TimePeriod freeVip_;
     public global::Evlalor.Types.TimePeriod FreeVip {
       get { return freeVip_; }
-      set {
-        freeVip_ = value;
-      }
+      set { freeVip_ = value; }
     }
 
     public const int DiscountFieldNumber = 5;
     private double discount_;
     public double Discount {
       get { return discount_; }
-      set {
-        discount_ = value;
-      }
+      set { discount_ = value; }
     }
 
     public const int StartTimeFieldNumber = 6;
     private long startTime_;
     public long StartTime {
       get { return startTime_; }
-      set {
-        startTime_ = value;
-      }
+      set { startTime_ = value; }
     }
 
     public const int EndTimeFieldNumber = 7;
     private long endTime_;
     public long EndTime {
       get { return endTime_; }
-      set {
-        endTime_ = value;
-      }
+      set { endTime_ = value; }
     }
 
     public const int StatusFieldNumber = 8;
     private global::Evlalor.Types.VoucherStatus status_ = global::Evlalor.Types.VoucherStatus.Available;
     public global::Evlalor.Types.VoucherStatus Status {
       get { return status_; }
-      set {
-        status_ = value;
-      }
+      set { status_ = value; }
     }
 
     public const int ExtendsFieldNumber = 9;
     private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
         = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 74);
     private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-    public pbc::MapField<string, string> Extends {
-      get { return extends_; }
-    }
+    public pbc::MapField<string, string> Extends => extends_;
 
     public const int PromotionIdFieldNumber = 10;
     private int promotionId_;
     public int PromotionId {
       get { return promotionId_; }
-      set {
-        promotionId_ = value;
-      }
+      set { promotionId_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as UserPromotion);
-    }
+    public override bool Equals(object other) => Equals(other as UserPromotion);
 
     public bool Equals(UserPromotion other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Id != other.Id) return false;
       if (Promotype != other.Promotype) return false;
       if(!voucher_.Equals(other.voucher_)) return false;
@@ -801,19 +617,13 @@ namespace Evlalor.Types {
       if (Status != global::Evlalor.Types.VoucherStatus.Available) hash ^= Status.GetHashCode();
       hash ^= Extends.GetHashCode();
       if (PromotionId != 0) hash ^= PromotionId.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Id != 0) {
@@ -850,91 +660,49 @@ namespace Evlalor.Types {
         output.WriteRawTag(80);
         output.WriteInt32(PromotionId);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Id != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id);
-      }
-      if (Promotype != global::Evlalor.Types.PromotionType.Voucher) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Promotype);
-      }
+      if (Id != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id); }
+      if (Promotype != global::Evlalor.Types.PromotionType.Voucher) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Promotype); }
       size += voucher_.CalculateSize(_repeated_voucher_codec);
-      if (freeVip_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(FreeVip);
-      }
-      if (Discount != 0D) {
-        size += 1 + 8;
-      }
-      if (StartTime != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(StartTime);
-      }
-      if (EndTime != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(EndTime);
-      }
-      if (Status != global::Evlalor.Types.VoucherStatus.Available) {
-        size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Status);
-      }
+      if (freeVip_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(FreeVip); }
+      if (Discount != 0D) { size += 1 + 8; }
+      if (StartTime != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(StartTime); }
+      if (EndTime != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(EndTime); }
+      if (Status != global::Evlalor.Types.VoucherStatus.Available) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Status); }
       size += extends_.CalculateSize(_map_extends_codec);
-      if (PromotionId != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromotionId);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (PromotionId != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromotionId); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(UserPromotion other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Id != 0) {
-        Id = other.Id;
-      }
-      if (other.Promotype != global::Evlalor.Types.PromotionType.Voucher) {
-        Promotype = other.Promotype;
-      }
+      if (other == null) { return; }
+      if (other.Id != 0) { Id = other.Id; }
+      if (other.Promotype != global::Evlalor.Types.PromotionType.Voucher) { Promotype = other.Promotype; }
       voucher_.Add(other.voucher_);
       if (other.freeVip_ != null) {
-        if (freeVip_ == null) {
-          FreeVip = new global::Evlalor.Types.TimePeriod();
-        }
+        if (freeVip_ == null) { FreeVip = new global::Evlalor.Types.TimePeriod(); }
         FreeVip.MergeFrom(other.FreeVip);
       }
-      if (other.Discount != 0D) {
-        Discount = other.Discount;
-      }
-      if (other.StartTime != 0L) {
-        StartTime = other.StartTime;
-      }
-      if (other.EndTime != 0L) {
-        EndTime = other.EndTime;
-      }
-      if (other.Status != global::Evlalor.Types.VoucherStatus.Available) {
-        Status = other.Status;
-      }
+      if (other.Discount != 0D) { Discount = other.Discount; }
+      if (other.StartTime != 0L) { StartTime = other.StartTime; }
+      if (other.EndTime != 0L) { EndTime = other.EndTime; }
+      if (other.Status != global::Evlalor.Types.VoucherStatus.Available) { Status = other.Status; }
       extends_.MergeFrom(other.extends_);
-      if (other.PromotionId != 0) {
-        PromotionId = other.PromotionId;
-      }
+      if (other.PromotionId != 0) { PromotionId = other.PromotionId; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -952,9 +720,7 @@ namespace Evlalor.Types {
             break;
           }
           case 34: {
-            if (freeVip_ == null) {
-              FreeVip = new global::Evlalor.Types.TimePeriod();
-            }
+            if (freeVip_ == null) { FreeVip = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(FreeVip);
             break;
           }
@@ -996,16 +762,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Promotion> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[2]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[2];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Promotion() {
-    }
+    public Promotion() { }
 
     public Promotion(Promotion other) : this() {
       id_ = other.id_;
@@ -1024,136 +785,102 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Promotion Clone() {
-      return new Promotion(this);
-    }
+    public Promotion Clone() => new Promotion(this);
 
     public const int IdFieldNumber = 1;
     private int id_;
     public int Id {
       get { return id_; }
-      set {
-        id_ = value;
-      }
+      set { id_ = value; }
     }
 
     public const int PromotypeFieldNumber = 2;
     private int promotype_;
     public int Promotype {
       get { return promotype_; }
-      set {
-        promotype_ = value;
-      }
+      set { promotype_ = value; }
     }
 
     public const int VoucherFieldNumber = 3;
     private static readonly pb::FieldCodec<global::Evlalor.Types.Price> _repeated_voucher_codec
         = pb::FieldCodec.ForMessage(26, global::Evlalor.Types.Price.Parser);
     private readonly pbc::RepeatedField<global::Evlalor.Types.Price> voucher_ = new pbc::RepeatedField<global::Evlalor.Types.Price>();
-    public pbc::RepeatedField<global::Evlalor.Types.Price> Voucher {
-      get { return voucher_; }
-    }
+    public pbc::RepeatedField<global::Evlalor.Types.Price> Voucher => voucher_;
 
     public const int FreeVipFieldNumber = 4;
     private global::Evlalor.Types.TimePeriod freeVip_;
     public global::Evlalor.Types.TimePeriod FreeVip {
       get { return freeVip_; }
-      set {
-        freeVip_ = value;
-      }
+      set { freeVip_ = value; }
     }
 
     public const int DiscountFieldNumber = 5;
     private double discount_;
     public double Discount {
       get { return discount_; }
-      set {
-        discount_ = value;
-      }
+      set { discount_ = value; }
     }
 
     public const int TitleFieldNumber = 6;
     private string title_ = "";
     public string Title {
       get { return title_; }
-      set {
-        title_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { title_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int ContentFieldNumber = 7;
     private string content_ = "";
     public string Content {
       get { return content_; }
-      set {
-        content_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { content_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int ValidPeriodFieldNumber = 8;
     private global::Evlalor.Types.TimePeriod validPeriod_;
     public global::Evlalor.Types.TimePeriod ValidPeriod {
       get { return validPeriod_; }
-      set {
-        validPeriod_ = value;
-      }
+      set { validPeriod_ = value; }
     }
 
     public const int RedeemMaxFieldNumber = 9;
     private int redeemMax_;
     public int RedeemMax {
       get { return redeemMax_; }
-      set {
-        redeemMax_ = value;
-      }
+      set { redeemMax_ = value; }
     }
 
     public const int DailyRedeemMaxFieldNumber = 10;
     private int dailyRedeemMax_;
     public int DailyRedeemMax {
       get { return dailyRedeemMax_; }
-      set {
-        dailyRedeemMax_ = value;
-      }
+      set { dailyRedeemMax_ = value; }
     }
 
     public const int StartTimeFieldNumber = 11;
     private long startTime_;
     public long StartTime {
       get { return startTime_; }
-      set {
-        startTime_ = value;
-      }
+      set { startTime_ = value; }
     }
 
     public const int EndTimeFieldNumber = 12;
     private long endTime_;
     public long EndTime {
       get { return endTime_; }
-      set {
-        endTime_ = value;
-      }
+      set { endTime_ = value; }
     }
 
     public const int ExtendsFieldNumber = 13;
     private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
         = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 106);
     private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-    public pbc::MapField<string, string> Extends {
-      get { return extends_; }
-    }
+    public pbc::MapField<string, string> Extends => extends_;
 
-    public override bool Equals(object other) {
-      return Equals(other as Promotion);
-    }
+    public override bool Equals(object other) => Equals(other as Promotion);
 
     public bool Equals(Promotion other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Id != other.Id) return false;
       if (Promotype != other.Promotype) return false;
       if(!voucher_.Equals(other.voucher_)) return false;
@@ -1185,19 +912,13 @@ namespace Evlalor.Types {
       if (StartTime != 0L) hash ^= StartTime.GetHashCode();
       if (EndTime != 0L) hash ^= EndTime.GetHashCode();
       hash ^= Extends.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Id != 0) {
@@ -1246,112 +967,58 @@ namespace Evlalor.Types {
         output.WriteInt64(EndTime);
       }
       extends_.WriteTo(ref output, _map_extends_codec);
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Id != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id);
-      }
-      if (Promotype != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(Promotype);
-      }
+      if (Id != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Id); }
+      if (Promotype != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Promotype); }
       size += voucher_.CalculateSize(_repeated_voucher_codec);
-      if (freeVip_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(FreeVip);
-      }
-      if (Discount != 0D) {
-        size += 1 + 8;
-      }
-      if (Title.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Title);
-      }
-      if (Content.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Content);
-      }
-      if (validPeriod_ != null) {
-        size += 1 + pb::CodedOutputStream.ComputeMessageSize(ValidPeriod);
-      }
-      if (RedeemMax != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(RedeemMax);
-      }
-      if (DailyRedeemMax != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(DailyRedeemMax);
-      }
-      if (StartTime != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(StartTime);
-      }
-      if (EndTime != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(EndTime);
-      }
+      if (freeVip_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(FreeVip); }
+      if (Discount != 0D) { size += 1 + 8; }
+      if (Title.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Title); }
+      if (Content.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Content); }
+      if (validPeriod_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(ValidPeriod); }
+      if (RedeemMax != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(RedeemMax); }
+      if (DailyRedeemMax != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(DailyRedeemMax); }
+      if (StartTime != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(StartTime); }
+      if (EndTime != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(EndTime); }
       size += extends_.CalculateSize(_map_extends_codec);
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Promotion other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Id != 0) {
-        Id = other.Id;
-      }
-      if (other.Promotype != 0) {
-        Promotype = other.Promotype;
-      }
+      if (other == null) { return; }
+      if (other.Id != 0) { Id = other.Id; }
+      if (other.Promotype != 0) { Promotype = other.Promotype; }
       voucher_.Add(other.voucher_);
       if (other.freeVip_ != null) {
-        if (freeVip_ == null) {
-          FreeVip = new global::Evlalor.Types.TimePeriod();
-        }
+        if (freeVip_ == null) { FreeVip = new global::Evlalor.Types.TimePeriod(); }
         FreeVip.MergeFrom(other.FreeVip);
       }
-      if (other.Discount != 0D) {
-        Discount = other.Discount;
-      }
-      if (other.Title.Length != 0) {
-        Title = other.Title;
-      }
-      if (other.Content.Length != 0) {
-        Content = other.Content;
-      }
+      if (other.Discount != 0D) { Discount = other.Discount; }
+      if (other.Title.Length != 0) { Title = other.Title; }
+      if (other.Content.Length != 0) { Content = other.Content; }
       if (other.validPeriod_ != null) {
-        if (validPeriod_ == null) {
-          ValidPeriod = new global::Evlalor.Types.TimePeriod();
-        }
+        if (validPeriod_ == null) { ValidPeriod = new global::Evlalor.Types.TimePeriod(); }
         ValidPeriod.MergeFrom(other.ValidPeriod);
       }
-      if (other.RedeemMax != 0) {
-        RedeemMax = other.RedeemMax;
-      }
-      if (other.DailyRedeemMax != 0) {
-        DailyRedeemMax = other.DailyRedeemMax;
-      }
-      if (other.StartTime != 0L) {
-        StartTime = other.StartTime;
-      }
-      if (other.EndTime != 0L) {
-        EndTime = other.EndTime;
-      }
+      if (other.RedeemMax != 0) { RedeemMax = other.RedeemMax; }
+      if (other.DailyRedeemMax != 0) { DailyRedeemMax = other.DailyRedeemMax; }
+      if (other.StartTime != 0L) { StartTime = other.StartTime; }
+      if (other.EndTime != 0L) { EndTime = other.EndTime; }
       extends_.MergeFrom(other.extends_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1369,9 +1036,7 @@ namespace Evlalor.Types {
             break;
           }
           case 34: {
-            if (freeVip_ == null) {
-              FreeVip = new global::Evlalor.Types.TimePeriod();
-            }
+            if (freeVip_ == null) { FreeVip = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(FreeVip);
             break;
           }
@@ -1388,9 +1053,7 @@ namespace Evlalor.Types {
             break;
           }
           case 66: {
-            if (validPeriod_ == null) {
-              ValidPeriod = new global::Evlalor.Types.TimePeriod();
-            }
+            if (validPeriod_ == null) { ValidPeriod = new global::Evlalor.Types.TimePeriod(); }
             input.ReadMessage(ValidPeriod);
             break;
           }
@@ -1428,16 +1091,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<UserReferral> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[3]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.PromotionReflection.Descriptor.MessageTypes[3];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public UserReferral() {
-    }
+    public UserReferral() { }
 
     public UserReferral(UserReferral other) : this() {
       numRefUser_ = other.numRefUser_;
@@ -1447,55 +1105,39 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public UserReferral Clone() {
-      return new UserReferral(this);
-    }
+    public UserReferral Clone() => new UserReferral(this);
 
     public const int NumRefUserFieldNumber = 1;
     private int numRefUser_;
     public int NumRefUser {
       get { return numRefUser_; }
-      set {
-        numRefUser_ = value;
-      }
+      set { numRefUser_ = value; }
     }
 
     public const int FreeVipCollectedFieldNumber = 2;
     private static readonly pb::FieldCodec<global::Evlalor.Types.TimePeriod> _repeated_freeVipCollected_codec
         = pb::FieldCodec.ForMessage(18, global::Evlalor.Types.TimePeriod.Parser);
     private readonly pbc::RepeatedField<global::Evlalor.Types.TimePeriod> freeVipCollected_ = new pbc::RepeatedField<global::Evlalor.Types.TimePeriod>();
-    public pbc::RepeatedField<global::Evlalor.Types.TimePeriod> FreeVipCollected {
-      get { return freeVipCollected_; }
-    }
+    public pbc::RepeatedField<global::Evlalor.Types.TimePeriod> FreeVipCollected => freeVipCollected_;
 
     public const int ExtendsFieldNumber = 3;
     private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
         = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 26);
     private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-    public pbc::MapField<string, string> Extends {
-      get { return extends_; }
-    }
+    public pbc::MapField<string, string> Extends => extends_;
 
     public const int NumLuckydrawFieldNumber = 4;
     private long numLuckydraw_;
     public long NumLuckydraw {
       get { return numLuckydraw_; }
-      set {
-        numLuckydraw_ = value;
-      }
+      set { numLuckydraw_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as UserReferral);
-    }
+    public override bool Equals(object other) => Equals(other as UserReferral);
 
     public bool Equals(UserReferral other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (NumRefUser != other.NumRefUser) return false;
       if(!freeVipCollected_.Equals(other.freeVipCollected_)) return false;
       if (!Extends.Equals(other.Extends)) return false;
@@ -1509,19 +1151,13 @@ namespace Evlalor.Types {
       hash ^= freeVipCollected_.GetHashCode();
       hash ^= Extends.GetHashCode();
       if (NumLuckydraw != 0L) hash ^= NumLuckydraw.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (NumRefUser != 0) {
@@ -1534,52 +1170,34 @@ namespace Evlalor.Types {
         output.WriteRawTag(32);
         output.WriteInt64(NumLuckydraw);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (NumRefUser != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeInt32Size(NumRefUser);
-      }
+      if (NumRefUser != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(NumRefUser); }
       size += freeVipCollected_.CalculateSize(_repeated_freeVipCollected_codec);
       size += extends_.CalculateSize(_map_extends_codec);
-      if (NumLuckydraw != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(NumLuckydraw);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (NumLuckydraw != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(NumLuckydraw); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(UserReferral other) {
-      if (other == null) {
-        return;
-      }
-      if (other.NumRefUser != 0) {
-        NumRefUser = other.NumRefUser;
-      }
+      if (other == null) { return; }
+      if (other.NumRefUser != 0) { NumRefUser = other.NumRefUser; }
       freeVipCollected_.Add(other.freeVipCollected_);
       extends_.MergeFrom(other.extends_);
-      if (other.NumLuckydraw != 0L) {
-        NumLuckydraw = other.NumLuckydraw;
-      }
+      if (other.NumLuckydraw != 0L) { NumLuckydraw = other.NumLuckydraw; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -16,9 +16,7 @@ namespace Evlalor.Types {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/types/user.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static UserReflection() {
@@ -54,16 +52,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<User> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.UserReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.UserReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public User() {
-    }
+    public User() { }
 
     public User(User other) : this() {
       userId_ = other.userId_;
@@ -75,75 +68,55 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public User Clone() {
-      return new User(this);
-    }
+    public User Clone() => new User(this);
 
     public const int UserIdFieldNumber = 1;
     private string userId_ = "";
     public string UserId {
       get { return userId_; }
-      set {
-        userId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { userId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int EmailFieldNumber = 2;
     private string email_ = "";
     public string Email {
       get { return email_; }
-      set {
-        email_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { email_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int EmailverifiedFieldNumber = 3;
     private bool emailverified_;
     public bool Emailverified {
       get { return emailverified_; }
-      set {
-        emailverified_ = value;
-      }
+      set { emailverified_ = value; }
     }
 
     public const int UserTypeFieldNumber = 4;
     private string userType_ = "";
     public string UserType {
       get { return userType_; }
-      set {
-        userType_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { userType_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int ExpireTimeFieldNumber = 5;
     private long expireTime_;
     public long ExpireTime {
       get { return expireTime_; }
-      set {
-        expireTime_ = value;
-      }
+      set { expireTime_ = value; }
     }
 
     public const int VipExpireTimeFieldNumber = 6;
     private long vipExpireTime_;
     public long VipExpireTime {
       get { return vipExpireTime_; }
-      set {
-        vipExpireTime_ = value;
-      }
+      set { vipExpireTime_ = value; }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as User);
-    }
+    public override bool Equals(object other) => Equals(other as User);
 
     public bool Equals(User other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (UserId != other.UserId) return false;
       if (Email != other.Email) return false;
       if (Emailverified != other.Emailverified) return false;
@@ -161,19 +134,13 @@ namespace Evlalor.Types {
       if (UserType.Length != 0) hash ^= UserType.GetHashCode();
       if (ExpireTime != 0L) hash ^= ExpireTime.GetHashCode();
       if (VipExpireTime != 0L) hash ^= VipExpireTime.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (UserId.Length != 0) {
@@ -200,72 +167,38 @@ namespace Evlalor.Types {
         output.WriteRawTag(48);
         output.WriteInt64(VipExpireTime);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (UserId.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(UserId);
-      }
-      if (Email.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Email);
-      }
-      if (Emailverified != false) {
-        size += 1 + 1;
-      }
-      if (UserType.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(UserType);
-      }
-      if (ExpireTime != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(ExpireTime);
-      }
-      if (VipExpireTime != 0L) {
-        size += 1 + pb::CodedOutputStream.ComputeInt64Size(VipExpireTime);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (UserId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(UserId); }
+      if (Email.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Email); }
+      if (Emailverified != false) { size += 1 + 1; }
+      if (UserType.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(UserType); }
+      if (ExpireTime != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(ExpireTime); }
+      if (VipExpireTime != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(VipExpireTime); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(User other) {
-      if (other == null) {
-        return;
-      }
-      if (other.UserId.Length != 0) {
-        UserId = other.UserId;
-      }
-      if (other.Email.Length != 0) {
-        Email = other.Email;
-      }
-      if (other.Emailverified != false) {
-        Emailverified = other.Emailverified;
-      }
-      if (other.UserType.Length != 0) {
-        UserType = other.UserType;
-      }
-      if (other.ExpireTime != 0L) {
-        ExpireTime = other.ExpireTime;
-      }
-      if (other.VipExpireTime != 0L) {
-        VipExpireTime = other.VipExpireTime;
-      }
+      if (other == null) { return; }
+      if (other.UserId.Length != 0) { UserId = other.UserId; }
+      if (other.Email.Length != 0) { Email = other.Email; }
+      if (other.Emailverified != false) { Emailverified = other.Emailverified; }
+      if (other.UserType.Length != 0) { UserType = other.UserType; }
+      if (other.ExpireTime != 0L) { ExpireTime = other.ExpireTime; }
+      if (other.VipExpireTime != 0L) { VipExpireTime = other.VipExpireTime; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

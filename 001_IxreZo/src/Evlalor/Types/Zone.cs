@@ -16,9 +16,7 @@ namespace Evlalor.Types {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/types/zone.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static ZoneReflection() {
@@ -47,16 +45,11 @@ namespace Evlalor.Types {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Zone> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Types.ZoneReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Types.ZoneReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Zone() {
-    }
+    public Zone() { }
 
     public Zone(Zone other) : this() {
       id_ = other.id_;
@@ -66,57 +59,41 @@ namespace Evlalor.Types {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Zone Clone() {
-      return new Zone(this);
-    }
+    public Zone Clone() => new Zone(this);
 
     public const int IdFieldNumber = 1;
     private string id_ = "";
     public string Id {
       get { return id_; }
-      set {
-        id_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { id_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int NameEnFieldNumber = 2;
     private string nameEn_ = "";
     public string NameEn {
       get { return nameEn_; }
-      set {
-        nameEn_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { nameEn_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int NameZhsFieldNumber = 3;
     private string nameZhs_ = "";
     public string NameZhs {
       get { return nameZhs_; }
-      set {
-        nameZhs_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { nameZhs_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
     public const int NameZhtFieldNumber = 4;
     private string nameZht_ = "";
     public string NameZht {
       get { return nameZht_; }
-      set {
-        nameZht_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-      }
+      set { nameZht_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
     }
 
-    public override bool Equals(object other) {
-      return Equals(other as Zone);
-    }
+    public override bool Equals(object other) => Equals(other as Zone);
 
     public bool Equals(Zone other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       if (Id != other.Id) return false;
       if (NameEn != other.NameEn) return false;
       if (NameZhs != other.NameZhs) return false;
@@ -130,19 +107,13 @@ namespace Evlalor.Types {
       if (NameEn.Length != 0) hash ^= NameEn.GetHashCode();
       if (NameZhs.Length != 0) hash ^= NameZhs.GetHashCode();
       if (NameZht.Length != 0) hash ^= NameZht.GetHashCode();
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       if (Id.Length != 0) {
@@ -161,60 +132,34 @@ namespace Evlalor.Types {
         output.WriteRawTag(34);
         output.WriteString(NameZht);
       }
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (Id.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(Id);
-      }
-      if (NameEn.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(NameEn);
-      }
-      if (NameZhs.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(NameZhs);
-      }
-      if (NameZht.Length != 0) {
-        size += 1 + pb::CodedOutputStream.ComputeStringSize(NameZht);
-      }
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (Id.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Id); }
+      if (NameEn.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(NameEn); }
+      if (NameZhs.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(NameZhs); }
+      if (NameZht.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(NameZht); }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Zone other) {
-      if (other == null) {
-        return;
-      }
-      if (other.Id.Length != 0) {
-        Id = other.Id;
-      }
-      if (other.NameEn.Length != 0) {
-        NameEn = other.NameEn;
-      }
-      if (other.NameZhs.Length != 0) {
-        NameZhs = other.NameZhs;
-      }
-      if (other.NameZht.Length != 0) {
-        NameZht = other.NameZht;
-      }
+      if (other == null) { return; }
+      if (other.Id.Length != 0) { Id = other.Id; }
+      if (other.NameEn.Length != 0) { NameEn = other.NameEn; }
+      if (other.NameZhs.Length != 0) { NameZhs = other.NameZhs; }
+      if (other.NameZht.Length != 0) { NameZht = other.NameZht; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

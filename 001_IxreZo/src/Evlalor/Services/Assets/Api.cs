@@ -20,86 +20,57 @@ namespace Evlalor.Services.Assets {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetApiServers> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Assets.ApiReflection.Descriptor.MessageTypes[6]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Assets.ApiReflection.Descriptor.MessageTypes[6];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetApiServers() {
-    }
+    public GetApiServers() { }
 
     public GetApiServers(GetApiServers other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetApiServers Clone() {
-      return new GetApiServers(this);
-    }
+    public GetApiServers Clone() => new GetApiServers(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetApiServers);
-    }
+    public override bool Equals(object other) => Equals(other as GetApiServers);
 
     public bool Equals(GetApiServers other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetApiServers other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -118,16 +89,11 @@ namespace Evlalor.Services.Assets {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Assets.GetApiServers.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Assets.GetApiServers.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           mode_ = other.mode_;
@@ -135,39 +101,27 @@ namespace Evlalor.Services.Assets {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int ModeFieldNumber = 1;
         private global::Evlalor.Services.Assets.ApiServerMode mode_ = global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly;
         public global::Evlalor.Services.Assets.ApiServerMode Mode {
           get { return mode_; }
-          set {
-            mode_ = value;
-          }
+          set { mode_ = value; }
         }
 
         public const int AppnameFieldNumber = 2;
         private string appname_ = "";
         public string Appname {
           get { return appname_; }
-          set {
-            appname_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { appname_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Mode != other.Mode) return false;
           if (Appname != other.Appname) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -177,19 +131,13 @@ namespace Evlalor.Services.Assets {
           int hash = 1;
           if (Mode != global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly) hash ^= Mode.GetHashCode();
           if (Appname.Length != 0) hash ^= Appname.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Mode != global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly) {
@@ -200,48 +148,30 @@ namespace Evlalor.Services.Assets {
             output.WriteRawTag(18);
             output.WriteString(Appname);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Mode != global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Mode);
-          }
-          if (Appname.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Appname);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Mode != global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Mode); }
+          if (Appname.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Appname); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Mode != global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly) {
-            Mode = other.Mode;
-          }
-          if (other.Appname.Length != 0) {
-            Appname = other.Appname;
-          }
+          if (other == null) { return; }
+          if (other.Mode != global::Evlalor.Services.Assets.ApiServerMode.ModeConnectionOnly) { Mode = other.Mode; }
+          if (other.Appname.Length != 0) { Appname = other.Appname; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -268,45 +198,30 @@ namespace Evlalor.Services.Assets {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Assets.GetApiServers.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Assets.GetApiServers.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           apiServers_ = other.apiServers_.Clone();
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int ApiServersFieldNumber = 1;
         private static readonly pb::FieldCodec<string> _repeated_apiServers_codec
             = pb::FieldCodec.ForString(10);
         private readonly pbc::RepeatedField<string> apiServers_ = new pbc::RepeatedField<string>();
-        public pbc::RepeatedField<string> ApiServers {
-          get { return apiServers_; }
-        }
+        public pbc::RepeatedField<string> ApiServers => apiServers_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!apiServers_.Equals(other.apiServers_)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -314,54 +229,38 @@ namespace Evlalor.Services.Assets {
         public override int GetHashCode() {
           int hash = 1;
           hash ^= apiServers_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           apiServers_.WriteTo(ref output, _repeated_apiServers_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += apiServers_.CalculateSize(_repeated_apiServers_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           apiServers_.Add(other.apiServers_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -389,86 +288,57 @@ namespace Evlalor.Services.Assets {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetConfigs> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Assets.ApiReflection.Descriptor.MessageTypes[13]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Assets.ApiReflection.Descriptor.MessageTypes[13];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetConfigs() {
-    }
+    public GetConfigs() { }
 
     public GetConfigs(GetConfigs other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetConfigs Clone() {
-      return new GetConfigs(this);
-    }
+    public GetConfigs Clone() => new GetConfigs(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetConfigs);
-    }
+    public override bool Equals(object other) => Equals(other as GetConfigs);
 
     public bool Equals(GetConfigs other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetConfigs other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -487,86 +357,57 @@ namespace Evlalor.Services.Assets {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Assets.GetConfigs.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Assets.GetConfigs.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           return Equals(_unknownFields, other._unknownFields);
         }
 
         public override int GetHashCode() {
           int hash = 1;
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -586,16 +427,11 @@ namespace Evlalor.Services.Assets {
         private int _hasBits0;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Assets.GetConfigs.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Assets.GetConfigs.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           _hasBits0 = other._hasBits0;
@@ -621,9 +457,7 @@ namespace Evlalor.Services.Assets {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int OssAccessKeyIdFieldNumber = 1;
         private readonly static string OssAccessKeyIdDefaultValue = "";
@@ -631,14 +465,10 @@ namespace Evlalor.Services.Assets {
         private string ossAccessKeyId_;
         public string OssAccessKeyId {
           get { return ossAccessKeyId_ ?? OssAccessKeyIdDefaultValue; }
-          set {
-            ossAccessKeyId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { ossAccessKeyId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "oss_access_key_id" field is set</summary>
-        public bool HasOssAccessKeyId {
-          get { return ossAccessKeyId_ != null; }
-        }
+        public bool HasOssAccessKeyId => ossAccessKeyId_ != null;
         /// <summary>Clears the value of the "oss_access_key_id" field</summary>
         public void ClearOssAccessKeyId() {
           ossAccessKeyId_ = null;
@@ -650,14 +480,10 @@ namespace Evlalor.Services.Assets {
         private string ossAccessKeySecret_;
         public string OssAccessKeySecret {
           get { return ossAccessKeySecret_ ?? OssAccessKeySecretDefaultValue; }
-          set {
-            ossAccessKeySecret_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { ossAccessKeySecret_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "oss_access_key_secret" field is set</summary>
-        public bool HasOssAccessKeySecret {
-          get { return ossAccessKeySecret_ != null; }
-        }
+        public bool HasOssAccessKeySecret => ossAccessKeySecret_ != null;
         /// <summary>Clears the value of the "oss_access_key_secret" field</summary>
         public void ClearOssAccessKeySecret() {
           ossAccessKeySecret_ = null;
@@ -669,14 +495,10 @@ namespace Evlalor.Services.Assets {
         private string ossFilepath_;
         public string OssFilepath {
           get { return ossFilepath_ ?? OssFilepathDefaultValue; }
-          set {
-            ossFilepath_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { ossFilepath_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "oss_filepath" field is set</summary>
-        public bool HasOssFilepath {
-          get { return ossFilepath_ != null; }
-        }
+        public bool HasOssFilepath => ossFilepath_ != null;
         /// <summary>Clears the value of the "oss_filepath" field</summary>
         public void ClearOssFilepath() {
           ossFilepath_ = null;
@@ -688,14 +510,10 @@ namespace Evlalor.Services.Assets {
         private string ossEndpoint_;
         public string OssEndpoint {
           get { return ossEndpoint_ ?? OssEndpointDefaultValue; }
-          set {
-            ossEndpoint_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { ossEndpoint_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "oss_endpoint" field is set</summary>
-        public bool HasOssEndpoint {
-          get { return ossEndpoint_ != null; }
-        }
+        public bool HasOssEndpoint => ossEndpoint_ != null;
         /// <summary>Clears the value of the "oss_endpoint" field</summary>
         public void ClearOssEndpoint() {
           ossEndpoint_ = null;
@@ -707,14 +525,10 @@ namespace Evlalor.Services.Assets {
         private string ossBucket_;
         public string OssBucket {
           get { return ossBucket_ ?? OssBucketDefaultValue; }
-          set {
-            ossBucket_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { ossBucket_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "oss_bucket" field is set</summary>
-        public bool HasOssBucket {
-          get { return ossBucket_ != null; }
-        }
+        public bool HasOssBucket => ossBucket_ != null;
         /// <summary>Clears the value of the "oss_bucket" field</summary>
         public void ClearOssBucket() {
           ossBucket_ = null;
@@ -726,14 +540,10 @@ namespace Evlalor.Services.Assets {
         private string ossRegion_;
         public string OssRegion {
           get { return ossRegion_ ?? OssRegionDefaultValue; }
-          set {
-            ossRegion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { ossRegion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "oss_region" field is set</summary>
-        public bool HasOssRegion {
-          get { return ossRegion_ != null; }
-        }
+        public bool HasOssRegion => ossRegion_ != null;
         /// <summary>Clears the value of the "oss_region" field</summary>
         public void ClearOssRegion() {
           ossRegion_ = null;
@@ -745,14 +555,10 @@ namespace Evlalor.Services.Assets {
         private string supportEmail_;
         public string SupportEmail {
           get { return supportEmail_ ?? SupportEmailDefaultValue; }
-          set {
-            supportEmail_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { supportEmail_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "support_email" field is set</summary>
-        public bool HasSupportEmail {
-          get { return supportEmail_ != null; }
-        }
+        public bool HasSupportEmail => supportEmail_ != null;
         /// <summary>Clears the value of the "support_email" field</summary>
         public void ClearSupportEmail() {
           supportEmail_ = null;
@@ -764,14 +570,10 @@ namespace Evlalor.Services.Assets {
         private string salessmartlyLink_;
         public string SalessmartlyLink {
           get { return salessmartlyLink_ ?? SalessmartlyLinkDefaultValue; }
-          set {
-            salessmartlyLink_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { salessmartlyLink_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "salessmartly_link" field is set</summary>
-        public bool HasSalessmartlyLink {
-          get { return salessmartlyLink_ != null; }
-        }
+        public bool HasSalessmartlyLink => salessmartlyLink_ != null;
         /// <summary>Clears the value of the "salessmartly_link" field</summary>
         public void ClearSalessmartlyLink() {
           salessmartlyLink_ = null;
@@ -783,14 +585,10 @@ namespace Evlalor.Services.Assets {
         private string singboxInterval_;
         public string SingboxInterval {
           get { return singboxInterval_ ?? SingboxIntervalDefaultValue; }
-          set {
-            singboxInterval_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { singboxInterval_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "singbox_interval" field is set</summary>
-        public bool HasSingboxInterval {
-          get { return singboxInterval_ != null; }
-        }
+        public bool HasSingboxInterval => singboxInterval_ != null;
         /// <summary>Clears the value of the "singbox_interval" field</summary>
         public void ClearSingboxInterval() {
           singboxInterval_ = null;
@@ -808,9 +606,7 @@ namespace Evlalor.Services.Assets {
           }
         }
         /// <summary>Gets whether the "singbox_tolerance" field is set</summary>
-        public bool HasSingboxTolerance {
-          get { return (_hasBits0 & 1) != 0; }
-        }
+        public bool HasSingboxTolerance => (_hasBits0 & 1) != 0;
         /// <summary>Clears the value of the "singbox_tolerance" field</summary>
         public void ClearSingboxTolerance() {
           _hasBits0 &= ~1;
@@ -822,14 +618,10 @@ namespace Evlalor.Services.Assets {
         private string singboxPingUrlCn_;
         public string SingboxPingUrlCn {
           get { return singboxPingUrlCn_ ?? SingboxPingUrlCnDefaultValue; }
-          set {
-            singboxPingUrlCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { singboxPingUrlCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "singbox_ping_url_cn" field is set</summary>
-        public bool HasSingboxPingUrlCn {
-          get { return singboxPingUrlCn_ != null; }
-        }
+        public bool HasSingboxPingUrlCn => singboxPingUrlCn_ != null;
         /// <summary>Clears the value of the "singbox_ping_url_cn" field</summary>
         public void ClearSingboxPingUrlCn() {
           singboxPingUrlCn_ = null;
@@ -841,14 +633,10 @@ namespace Evlalor.Services.Assets {
         private string singboxPingUrlOversea_;
         public string SingboxPingUrlOversea {
           get { return singboxPingUrlOversea_ ?? SingboxPingUrlOverseaDefaultValue; }
-          set {
-            singboxPingUrlOversea_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { singboxPingUrlOversea_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "singbox_ping_url_oversea" field is set</summary>
-        public bool HasSingboxPingUrlOversea {
-          get { return singboxPingUrlOversea_ != null; }
-        }
+        public bool HasSingboxPingUrlOversea => singboxPingUrlOversea_ != null;
         /// <summary>Clears the value of the "singbox_ping_url_oversea" field</summary>
         public void ClearSingboxPingUrlOversea() {
           singboxPingUrlOversea_ = null;
@@ -860,14 +648,10 @@ namespace Evlalor.Services.Assets {
         private string singboxGeositeCn_;
         public string SingboxGeositeCn {
           get { return singboxGeositeCn_ ?? SingboxGeositeCnDefaultValue; }
-          set {
-            singboxGeositeCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { singboxGeositeCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "singbox_geosite_cn" field is set</summary>
-        public bool HasSingboxGeositeCn {
-          get { return singboxGeositeCn_ != null; }
-        }
+        public bool HasSingboxGeositeCn => singboxGeositeCn_ != null;
         /// <summary>Clears the value of the "singbox_geosite_cn" field</summary>
         public void ClearSingboxGeositeCn() {
           singboxGeositeCn_ = null;
@@ -879,14 +663,10 @@ namespace Evlalor.Services.Assets {
         private string singboxGeoipCn_;
         public string SingboxGeoipCn {
           get { return singboxGeoipCn_ ?? SingboxGeoipCnDefaultValue; }
-          set {
-            singboxGeoipCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { singboxGeoipCn_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "singbox_geoip_cn" field is set</summary>
-        public bool HasSingboxGeoipCn {
-          get { return singboxGeoipCn_ != null; }
-        }
+        public bool HasSingboxGeoipCn => singboxGeoipCn_ != null;
         /// <summary>Clears the value of the "singbox_geoip_cn" field</summary>
         public void ClearSingboxGeoipCn() {
           singboxGeoipCn_ = null;
@@ -898,14 +678,10 @@ namespace Evlalor.Services.Assets {
         private string singboxStrategy_;
         public string SingboxStrategy {
           get { return singboxStrategy_ ?? SingboxStrategyDefaultValue; }
-          set {
-            singboxStrategy_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { singboxStrategy_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
         /// <summary>Gets whether the "singbox_strategy" field is set</summary>
-        public bool HasSingboxStrategy {
-          get { return singboxStrategy_ != null; }
-        }
+        public bool HasSingboxStrategy => singboxStrategy_ != null;
         /// <summary>Clears the value of the "singbox_strategy" field</summary>
         public void ClearSingboxStrategy() {
           singboxStrategy_ = null;
@@ -923,9 +699,7 @@ namespace Evlalor.Services.Assets {
           }
         }
         /// <summary>Gets whether the "singbox_cache_capacity" field is set</summary>
-        public bool HasSingboxCacheCapacity {
-          get { return (_hasBits0 & 2) != 0; }
-        }
+        public bool HasSingboxCacheCapacity => (_hasBits0 & 2) != 0;
         /// <summary>Clears the value of the "singbox_cache_capacity" field</summary>
         public void ClearSingboxCacheCapacity() {
           _hasBits0 &= ~2;
@@ -943,9 +717,7 @@ namespace Evlalor.Services.Assets {
           }
         }
         /// <summary>Gets whether the "singbox_sniff" field is set</summary>
-        public bool HasSingboxSniff {
-          get { return (_hasBits0 & 4) != 0; }
-        }
+        public bool HasSingboxSniff => (_hasBits0 & 4) != 0;
         /// <summary>Clears the value of the "singbox_sniff" field</summary>
         public void ClearSingboxSniff() {
           _hasBits0 &= ~4;
@@ -963,9 +735,7 @@ namespace Evlalor.Services.Assets {
           }
         }
         /// <summary>Gets whether the "singbox_mtu" field is set</summary>
-        public bool HasSingboxMtu {
-          get { return (_hasBits0 & 8) != 0; }
-        }
+        public bool HasSingboxMtu => (_hasBits0 & 8) != 0;
         /// <summary>Clears the value of the "singbox_mtu" field</summary>
         public void ClearSingboxMtu() {
           _hasBits0 &= ~8;
@@ -983,25 +753,17 @@ namespace Evlalor.Services.Assets {
           }
         }
         /// <summary>Gets whether the "singbox_interrupt_exist_connections" field is set</summary>
-        public bool HasSingboxInterruptExistConnections {
-          get { return (_hasBits0 & 16) != 0; }
-        }
+        public bool HasSingboxInterruptExistConnections => (_hasBits0 & 16) != 0;
         /// <summary>Clears the value of the "singbox_interrupt_exist_connections" field</summary>
         public void ClearSingboxInterruptExistConnections() {
           _hasBits0 &= ~16;
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (OssAccessKeyId != other.OssAccessKeyId) return false;
           if (OssAccessKeySecret != other.OssAccessKeySecret) return false;
           if (OssFilepath != other.OssFilepath) return false;
@@ -1045,19 +807,13 @@ namespace Evlalor.Services.Assets {
           if (HasSingboxSniff) hash ^= SingboxSniff.GetHashCode();
           if (HasSingboxMtu) hash ^= SingboxMtu.GetHashCode();
           if (HasSingboxInterruptExistConnections) hash ^= SingboxInterruptExistConnections.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (HasOssAccessKeyId) {
@@ -1136,150 +892,64 @@ namespace Evlalor.Services.Assets {
             output.WriteRawTag(152, 1);
             output.WriteBool(SingboxInterruptExistConnections);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (HasOssAccessKeyId) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OssAccessKeyId);
-          }
-          if (HasOssAccessKeySecret) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OssAccessKeySecret);
-          }
-          if (HasOssFilepath) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OssFilepath);
-          }
-          if (HasOssEndpoint) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OssEndpoint);
-          }
-          if (HasOssBucket) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OssBucket);
-          }
-          if (HasOssRegion) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(OssRegion);
-          }
-          if (HasSupportEmail) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SupportEmail);
-          }
-          if (HasSalessmartlyLink) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SalessmartlyLink);
-          }
-          if (HasSingboxInterval) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxInterval);
-          }
-          if (HasSingboxTolerance) {
-            size += 1 + pb::CodedOutputStream.ComputeInt64Size(SingboxTolerance);
-          }
-          if (HasSingboxPingUrlCn) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxPingUrlCn);
-          }
-          if (HasSingboxPingUrlOversea) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxPingUrlOversea);
-          }
-          if (HasSingboxGeositeCn) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxGeositeCn);
-          }
-          if (HasSingboxGeoipCn) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxGeoipCn);
-          }
-          if (HasSingboxStrategy) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxStrategy);
-          }
-          if (HasSingboxCacheCapacity) {
-            size += 2 + pb::CodedOutputStream.ComputeInt64Size(SingboxCacheCapacity);
-          }
-          if (HasSingboxSniff) {
-            size += 2 + 1;
-          }
-          if (HasSingboxMtu) {
-            size += 2 + pb::CodedOutputStream.ComputeInt64Size(SingboxMtu);
-          }
-          if (HasSingboxInterruptExistConnections) {
-            size += 2 + 1;
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (HasOssAccessKeyId) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OssAccessKeyId); }
+          if (HasOssAccessKeySecret) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OssAccessKeySecret); }
+          if (HasOssFilepath) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OssFilepath); }
+          if (HasOssEndpoint) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OssEndpoint); }
+          if (HasOssBucket) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OssBucket); }
+          if (HasOssRegion) { size += 1 + pb::CodedOutputStream.ComputeStringSize(OssRegion); }
+          if (HasSupportEmail) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SupportEmail); }
+          if (HasSalessmartlyLink) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SalessmartlyLink); }
+          if (HasSingboxInterval) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxInterval); }
+          if (HasSingboxTolerance) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(SingboxTolerance); }
+          if (HasSingboxPingUrlCn) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxPingUrlCn); }
+          if (HasSingboxPingUrlOversea) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxPingUrlOversea); }
+          if (HasSingboxGeositeCn) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxGeositeCn); }
+          if (HasSingboxGeoipCn) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxGeoipCn); }
+          if (HasSingboxStrategy) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SingboxStrategy); }
+          if (HasSingboxCacheCapacity) { size += 2 + pb::CodedOutputStream.ComputeInt64Size(SingboxCacheCapacity); }
+          if (HasSingboxSniff) { size += 2 + 1; }
+          if (HasSingboxMtu) { size += 2 + pb::CodedOutputStream.ComputeInt64Size(SingboxMtu); }
+          if (HasSingboxInterruptExistConnections) { size += 2 + 1; }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
-          if (other.HasOssAccessKeyId) {
-            OssAccessKeyId = other.OssAccessKeyId;
-          }
-          if (other.HasOssAccessKeySecret) {
-            OssAccessKeySecret = other.OssAccessKeySecret;
-          }
-          if (other.HasOssFilepath) {
-            OssFilepath = other.OssFilepath;
-          }
-          if (other.HasOssEndpoint) {
-            OssEndpoint = other.OssEndpoint;
-          }
-          if (other.HasOssBucket) {
-            OssBucket = other.OssBucket;
-          }
-          if (other.HasOssRegion) {
-            OssRegion = other.OssRegion;
-          }
-          if (other.HasSupportEmail) {
-            SupportEmail = other.SupportEmail;
-          }
-          if (other.HasSalessmartlyLink) {
-            SalessmartlyLink = other.SalessmartlyLink;
-          }
-          if (other.HasSingboxInterval) {
-            SingboxInterval = other.SingboxInterval;
-          }
-          if (other.HasSingboxTolerance) {
-            SingboxTolerance = other.SingboxTolerance;
-          }
-          if (other.HasSingboxPingUrlCn) {
-            SingboxPingUrlCn = other.SingboxPingUrlCn;
-          }
-          if (other.HasSingboxPingUrlOversea) {
-            SingboxPingUrlOversea = other.SingboxPingUrlOversea;
-          }
-          if (other.HasSingboxGeositeCn) {
-            SingboxGeositeCn = other.SingboxGeositeCn;
-          }
-          if (other.HasSingboxGeoipCn) {
-            SingboxGeoipCn = other.SingboxGeoipCn;
-          }
-          if (other.HasSingboxStrategy) {
-            SingboxStrategy = other.SingboxStrategy;
-          }
-          if (other.HasSingboxCacheCapacity) {
-            SingboxCacheCapacity = other.SingboxCacheCapacity;
-          }
-          if (other.HasSingboxSniff) {
-            SingboxSniff = other.SingboxSniff;
-          }
-          if (other.HasSingboxMtu) {
-            SingboxMtu = other.SingboxMtu;
-          }
-          if (other.HasSingboxInterruptExistConnections) {
-            SingboxInterruptExistConnections = other.SingboxInterruptExistConnections;
-          }
+          if (other == null) { return; }
+          if (other.HasOssAccessKeyId) { OssAccessKeyId = other.OssAccessKeyId; }
+          if (other.HasOssAccessKeySecret) { OssAccessKeySecret = other.OssAccessKeySecret; }
+          if (other.HasOssFilepath) { OssFilepath = other.OssFilepath; }
+          if (other.HasOssEndpoint) { OssEndpoint = other.OssEndpoint; }
+          if (other.HasOssBucket) { OssBucket = other.OssBucket; }
+          if (other.HasOssRegion) { OssRegion = other.OssRegion; }
+          if (other.HasSupportEmail) { SupportEmail = other.SupportEmail; }
+          if (other.HasSalessmartlyLink) { SalessmartlyLink = other.SalessmartlyLink; }
+          if (other.HasSingboxInterval) { SingboxInterval = other.SingboxInterval; }
+          if (other.HasSingboxTolerance) { SingboxTolerance = other.SingboxTolerance; }
+          if (other.HasSingboxPingUrlCn) { SingboxPingUrlCn = other.SingboxPingUrlCn; }
+          if (other.HasSingboxPingUrlOversea) { SingboxPingUrlOversea = other.SingboxPingUrlOversea; }
+          if (other.HasSingboxGeositeCn) { SingboxGeositeCn = other.SingboxGeositeCn; }
+          if (other.HasSingboxGeoipCn) { SingboxGeoipCn = other.SingboxGeoipCn; }
+          if (other.HasSingboxStrategy) { SingboxStrategy = other.SingboxStrategy; }
+          if (other.HasSingboxCacheCapacity) { SingboxCacheCapacity = other.SingboxCacheCapacity; }
+          if (other.HasSingboxSniff) { SingboxSniff = other.SingboxSniff; }
+          if (other.HasSingboxMtu) { SingboxMtu = other.SingboxMtu; }
+          if (other.HasSingboxInterruptExistConnections) { SingboxInterruptExistConnections = other.SingboxInterruptExistConnections; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

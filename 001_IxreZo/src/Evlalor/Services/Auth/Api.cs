@@ -16,9 +16,7 @@ namespace Evlalor.Services.Auth {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/services/auth/api.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static ApiReflection() {
@@ -57,86 +55,57 @@ namespace Evlalor.Services.Auth {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Login> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Auth.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Auth.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Login() {
-    }
+    public Login() { }
 
     public Login(Login other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Login Clone() {
-      return new Login(this);
-    }
+    public Login Clone() => new Login(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as Login);
-    }
+    public override bool Equals(object other) => Equals(other as Login);
 
     public bool Equals(Login other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Login other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -155,16 +124,11 @@ namespace Evlalor.Services.Auth {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Auth.Login.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Auth.Login.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           name_ = other.name_;
@@ -173,48 +137,34 @@ namespace Evlalor.Services.Auth {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int NameFieldNumber = 1;
         private string name_ = "";
         public string Name {
           get { return name_; }
-          set {
-            name_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { name_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int PasswordFieldNumber = 2;
         private string password_ = "";
         public string Password {
           get { return password_; }
-          set {
-            password_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { password_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int DeviceIdFieldNumber = 3;
         private string deviceId_ = "";
         public string DeviceId {
           get { return deviceId_; }
-          set {
-            deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Name != other.Name) return false;
           if (Password != other.Password) return false;
           if (DeviceId != other.DeviceId) return false;
@@ -226,19 +176,13 @@ namespace Evlalor.Services.Auth {
           if (Name.Length != 0) hash ^= Name.GetHashCode();
           if (Password.Length != 0) hash ^= Password.GetHashCode();
           if (DeviceId.Length != 0) hash ^= DeviceId.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Name.Length != 0) {
@@ -253,54 +197,32 @@ namespace Evlalor.Services.Auth {
             output.WriteRawTag(26);
             output.WriteString(DeviceId);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Name.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Name);
-          }
-          if (Password.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Password);
-          }
-          if (DeviceId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Name.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Name); }
+          if (Password.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Password); }
+          if (DeviceId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Name.Length != 0) {
-            Name = other.Name;
-          }
-          if (other.Password.Length != 0) {
-            Password = other.Password;
-          }
-          if (other.DeviceId.Length != 0) {
-            DeviceId = other.DeviceId;
-          }
+          if (other == null) { return; }
+          if (other.Name.Length != 0) { Name = other.Name; }
+          if (other.Password.Length != 0) { Password = other.Password; }
+          if (other.DeviceId.Length != 0) { DeviceId = other.DeviceId; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -331,16 +253,11 @@ namespace Evlalor.Services.Auth {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Auth.Login.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Auth.Login.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           token_ = other.token_;
@@ -348,39 +265,27 @@ namespace Evlalor.Services.Auth {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int UserFieldNumber = 2;
         private global::Evlalor.Types.User user_;
         public global::Evlalor.Types.User User {
           get { return user_; }
-          set {
-            user_ = value;
-          }
+          set { user_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (!object.Equals(User, other.User)) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -390,19 +295,13 @@ namespace Evlalor.Services.Auth {
           int hash = 1;
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (user_ != null) hash ^= User.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -413,51 +312,33 @@ namespace Evlalor.Services.Auth {
             output.WriteRawTag(18);
             output.WriteMessage(User);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (user_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(User);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (user_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(User); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
           if (other.user_ != null) {
-            if (user_ == null) {
-              User = new global::Evlalor.Types.User();
-            }
+            if (user_ == null) { User = new global::Evlalor.Types.User(); }
             User.MergeFrom(other.User);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -467,9 +348,7 @@ namespace Evlalor.Services.Auth {
                 break;
               }
               case 18: {
-                if (user_ == null) {
-                  User = new global::Evlalor.Types.User();
-                }
+                if (user_ == null) { User = new global::Evlalor.Types.User(); }
                 input.ReadMessage(User);
                 break;
               }
@@ -492,86 +371,57 @@ namespace Evlalor.Services.Auth {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Logout> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Auth.ApiReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Auth.ApiReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Logout() {
-    }
+    public Logout() { }
 
     public Logout(Logout other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Logout Clone() {
-      return new Logout(this);
-    }
+    public Logout Clone() => new Logout(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as Logout);
-    }
+    public override bool Equals(object other) => Equals(other as Logout);
 
     public bool Equals(Logout other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Logout other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -590,46 +440,31 @@ namespace Evlalor.Services.Auth {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Auth.Logout.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Auth.Logout.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -637,61 +472,41 @@ namespace Evlalor.Services.Auth {
         public override int GetHashCode() {
           int hash = 1;
           if (Token.Length != 0) hash ^= Token.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
             output.WriteRawTag(10);
             output.WriteString(Token);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -16,9 +16,7 @@ namespace Evlalor.Services.Order {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/services/order/api.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static ApiReflection() {
@@ -75,86 +73,57 @@ namespace Evlalor.Services.Order {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetPaymentMethods> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Order.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetPaymentMethods() {
-    }
+    public GetPaymentMethods() { }
 
     public GetPaymentMethods(GetPaymentMethods other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetPaymentMethods Clone() {
-      return new GetPaymentMethods(this);
-    }
+    public GetPaymentMethods Clone() => new GetPaymentMethods(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetPaymentMethods);
-    }
+    public override bool Equals(object other) => Equals(other as GetPaymentMethods);
 
     public bool Equals(GetPaymentMethods other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetPaymentMethods other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -173,16 +142,11 @@ namespace Evlalor.Services.Order {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Order.GetPaymentMethods.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.GetPaymentMethods.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           appChannel_ = other.appChannel_;
@@ -193,66 +157,48 @@ namespace Evlalor.Services.Order {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int AppChannelFieldNumber = 1;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int MaxMethodNumberFieldNumber = 2;
         private int maxMethodNumber_;
         public int MaxMethodNumber {
           get { return maxMethodNumber_; }
-          set {
-            maxMethodNumber_ = value;
-          }
+          set { maxMethodNumber_ = value; }
         }
 
         public const int LanguageFieldNumber = 3;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int ClientIpFieldNumber = 4;
         private string clientIp_ = "";
         public string ClientIp {
           get { return clientIp_; }
-          set {
-            clientIp_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { clientIp_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppNameFieldNumber = 5;
         private string appName_ = "";
         public string AppName {
           get { return appName_; }
-          set {
-            appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (AppChannel != other.AppChannel) return false;
           if (MaxMethodNumber != other.MaxMethodNumber) return false;
           if (Language != other.Language) return false;
@@ -268,19 +214,13 @@ namespace Evlalor.Services.Order {
           if (Language.Length != 0) hash ^= Language.GetHashCode();
           if (ClientIp.Length != 0) hash ^= ClientIp.GetHashCode();
           if (AppName.Length != 0) hash ^= AppName.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (AppChannel != global::Evlalor.Types.AppChannel.None) {
@@ -303,66 +243,36 @@ namespace Evlalor.Services.Order {
             output.WriteRawTag(42);
             output.WriteString(AppName);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (MaxMethodNumber != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(MaxMethodNumber);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (ClientIp.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(ClientIp);
-          }
-          if (AppName.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (MaxMethodNumber != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(MaxMethodNumber); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (ClientIp.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(ClientIp); }
+          if (AppName.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.MaxMethodNumber != 0) {
-            MaxMethodNumber = other.MaxMethodNumber;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
-          if (other.ClientIp.Length != 0) {
-            ClientIp = other.ClientIp;
-          }
-          if (other.AppName.Length != 0) {
-            AppName = other.AppName;
-          }
+          if (other == null) { return; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.MaxMethodNumber != 0) { MaxMethodNumber = other.MaxMethodNumber; }
+          if (other.Language.Length != 0) { Language = other.Language; }
+          if (other.ClientIp.Length != 0) { ClientIp = other.ClientIp; }
+          if (other.AppName.Length != 0) { AppName = other.AppName; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -401,45 +311,30 @@ namespace Evlalor.Services.Order {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Order.GetPaymentMethods.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.GetPaymentMethods.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           payGathers_ = other.payGathers_.Clone();
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int PayGathersFieldNumber = 1;
         private static readonly pb::FieldCodec<global::Evlalor.Types.PayGather> _repeated_payGathers_codec
             = pb::FieldCodec.ForMessage(10, global::Evlalor.Types.PayGather.Parser);
         private readonly pbc::RepeatedField<global::Evlalor.Types.PayGather> payGathers_ = new pbc::RepeatedField<global::Evlalor.Types.PayGather>();
-        public pbc::RepeatedField<global::Evlalor.Types.PayGather> PayGathers {
-          get { return payGathers_; }
-        }
+        public pbc::RepeatedField<global::Evlalor.Types.PayGather> PayGathers => payGathers_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!payGathers_.Equals(other.payGathers_)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -447,54 +342,38 @@ namespace Evlalor.Services.Order {
         public override int GetHashCode() {
           int hash = 1;
           hash ^= payGathers_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           payGathers_.WriteTo(ref output, _repeated_payGathers_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += payGathers_.CalculateSize(_repeated_payGathers_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           payGathers_.Add(other.payGathers_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -522,86 +401,57 @@ namespace Evlalor.Services.Order {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<CreateOrder> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Order.ApiReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.ApiReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public CreateOrder() {
-    }
+    public CreateOrder() { }
 
     public CreateOrder(CreateOrder other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public CreateOrder Clone() {
-      return new CreateOrder(this);
-    }
+    public CreateOrder Clone() => new CreateOrder(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as CreateOrder);
-    }
+    public override bool Equals(object other) => Equals(other as CreateOrder);
 
     public bool Equals(CreateOrder other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(CreateOrder other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -620,16 +470,11 @@ namespace Evlalor.Services.Order {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Order.CreateOrder.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.CreateOrder.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -645,111 +490,83 @@ namespace Evlalor.Services.Order {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int ProductIdFieldNumber = 2;
         private int productId_;
         public int ProductId {
           get { return productId_; }
-          set {
-            productId_ = value;
-          }
+          set { productId_ = value; }
         }
 
         public const int PayMethodFieldNumber = 3;
         private global::Evlalor.Types.PayMethod payMethod_ = global::Evlalor.Types.PayMethod.Ali;
         public global::Evlalor.Types.PayMethod PayMethod {
           get { return payMethod_; }
-          set {
-            payMethod_ = value;
-          }
+          set { payMethod_ = value; }
         }
 
         public const int OrderVendorFieldNumber = 4;
         private global::Evlalor.Types.OrderVendor orderVendor_ = global::Evlalor.Types.OrderVendor.Other;
         public global::Evlalor.Types.OrderVendor OrderVendor {
           get { return orderVendor_; }
-          set {
-            orderVendor_ = value;
-          }
+          set { orderVendor_ = value; }
         }
 
         public const int CurrencyFieldNumber = 5;
         private string currency_ = "";
         public string Currency {
           get { return currency_; }
-          set {
-            currency_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { currency_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int QuantityFieldNumber = 6;
         private int quantity_;
         public int Quantity {
           get { return quantity_; }
-          set {
-            quantity_ = value;
-          }
+          set { quantity_ = value; }
         }
 
         public const int VoucherIdFieldNumber = 7;
         private int voucherId_;
         public int VoucherId {
           get { return voucherId_; }
-          set {
-            voucherId_ = value;
-          }
+          set { voucherId_ = value; }
         }
 
         public const int AppNameFieldNumber = 8;
         private string appName_ = "";
         public string AppName {
           get { return appName_; }
-          set {
-            appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int MetaFieldNumber = 9;
         private global::Evlalor.Types.MetaInfo meta_;
         public global::Evlalor.Types.MetaInfo Meta {
           get { return meta_; }
-          set {
-            meta_ = value;
-          }
+          set { meta_ = value; }
         }
 
         public const int AppVersionFieldNumber = 10;
         private global::Evlalor.Types.AppVersion appVersion_;
         public global::Evlalor.Types.AppVersion AppVersion {
           get { return appVersion_; }
-          set {
-            appVersion_ = value;
-          }
+          set { appVersion_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (ProductId != other.ProductId) return false;
           if (PayMethod != other.PayMethod) return false;
@@ -775,19 +592,13 @@ namespace Evlalor.Services.Order {
           if (AppName.Length != 0) hash ^= AppName.GetHashCode();
           if (meta_ != null) hash ^= Meta.GetHashCode();
           if (appVersion_ != null) hash ^= AppVersion.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -830,102 +641,52 @@ namespace Evlalor.Services.Order {
             output.WriteRawTag(82);
             output.WriteMessage(AppVersion);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (ProductId != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(ProductId);
-          }
-          if (PayMethod != global::Evlalor.Types.PayMethod.Ali) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) PayMethod);
-          }
-          if (OrderVendor != global::Evlalor.Types.OrderVendor.Other) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) OrderVendor);
-          }
-          if (Currency.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Currency);
-          }
-          if (Quantity != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(Quantity);
-          }
-          if (VoucherId != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(VoucherId);
-          }
-          if (AppName.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName);
-          }
-          if (meta_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Meta);
-          }
-          if (appVersion_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppVersion);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (ProductId != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(ProductId); }
+          if (PayMethod != global::Evlalor.Types.PayMethod.Ali) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) PayMethod); }
+          if (OrderVendor != global::Evlalor.Types.OrderVendor.Other) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) OrderVendor); }
+          if (Currency.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Currency); }
+          if (Quantity != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(Quantity); }
+          if (VoucherId != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(VoucherId); }
+          if (AppName.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName); }
+          if (meta_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Meta); }
+          if (appVersion_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppVersion); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.ProductId != 0) {
-            ProductId = other.ProductId;
-          }
-          if (other.PayMethod != global::Evlalor.Types.PayMethod.Ali) {
-            PayMethod = other.PayMethod;
-          }
-          if (other.OrderVendor != global::Evlalor.Types.OrderVendor.Other) {
-            OrderVendor = other.OrderVendor;
-          }
-          if (other.Currency.Length != 0) {
-            Currency = other.Currency;
-          }
-          if (other.Quantity != 0) {
-            Quantity = other.Quantity;
-          }
-          if (other.VoucherId != 0) {
-            VoucherId = other.VoucherId;
-          }
-          if (other.AppName.Length != 0) {
-            AppName = other.AppName;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.ProductId != 0) { ProductId = other.ProductId; }
+          if (other.PayMethod != global::Evlalor.Types.PayMethod.Ali) { PayMethod = other.PayMethod; }
+          if (other.OrderVendor != global::Evlalor.Types.OrderVendor.Other) { OrderVendor = other.OrderVendor; }
+          if (other.Currency.Length != 0) { Currency = other.Currency; }
+          if (other.Quantity != 0) { Quantity = other.Quantity; }
+          if (other.VoucherId != 0) { VoucherId = other.VoucherId; }
+          if (other.AppName.Length != 0) { AppName = other.AppName; }
           if (other.meta_ != null) {
-            if (meta_ == null) {
-              Meta = new global::Evlalor.Types.MetaInfo();
-            }
+            if (meta_ == null) { Meta = new global::Evlalor.Types.MetaInfo(); }
             Meta.MergeFrom(other.Meta);
           }
           if (other.appVersion_ != null) {
-            if (appVersion_ == null) {
-              AppVersion = new global::Evlalor.Types.AppVersion();
-            }
+            if (appVersion_ == null) { AppVersion = new global::Evlalor.Types.AppVersion(); }
             AppVersion.MergeFrom(other.AppVersion);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -963,16 +724,12 @@ namespace Evlalor.Services.Order {
                 break;
               }
               case 74: {
-                if (meta_ == null) {
-                  Meta = new global::Evlalor.Types.MetaInfo();
-                }
+                if (meta_ == null) { Meta = new global::Evlalor.Types.MetaInfo(); }
                 input.ReadMessage(Meta);
                 break;
               }
               case 82: {
-                if (appVersion_ == null) {
-                  AppVersion = new global::Evlalor.Types.AppVersion();
-                }
+                if (appVersion_ == null) { AppVersion = new global::Evlalor.Types.AppVersion(); }
                 input.ReadMessage(AppVersion);
                 break;
               }
@@ -995,86 +752,57 @@ namespace Evlalor.Services.Order {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetOrder> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Order.ApiReflection.Descriptor.MessageTypes[2]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.ApiReflection.Descriptor.MessageTypes[2];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetOrder() {
-    }
+    public GetOrder() { }
 
     public GetOrder(GetOrder other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetOrder Clone() {
-      return new GetOrder(this);
-    }
+    public GetOrder Clone() => new GetOrder(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetOrder);
-    }
+    public override bool Equals(object other) => Equals(other as GetOrder);
 
     public bool Equals(GetOrder other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetOrder other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1093,16 +821,11 @@ namespace Evlalor.Services.Order {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Order.GetOrder.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Order.GetOrder.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -1111,48 +834,34 @@ namespace Evlalor.Services.Order {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int OrderIdFieldNumber = 2;
         private long orderId_;
         public long OrderId {
           get { return orderId_; }
-          set {
-            orderId_ = value;
-          }
+          set { orderId_ = value; }
         }
 
         public const int DeviceIdFieldNumber = 3;
         private string deviceId_ = "";
         public string DeviceId {
           get { return deviceId_; }
-          set {
-            deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (OrderId != other.OrderId) return false;
           if (DeviceId != other.DeviceId) return false;
@@ -1164,19 +873,13 @@ namespace Evlalor.Services.Order {
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (OrderId != 0L) hash ^= OrderId.GetHashCode();
           if (DeviceId.Length != 0) hash ^= DeviceId.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -1191,54 +894,32 @@ namespace Evlalor.Services.Order {
             output.WriteRawTag(26);
             output.WriteString(DeviceId);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (OrderId != 0L) {
-            size += 1 + pb::CodedOutputStream.ComputeInt64Size(OrderId);
-          }
-          if (DeviceId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (OrderId != 0L) { size += 1 + pb::CodedOutputStream.ComputeInt64Size(OrderId); }
+          if (DeviceId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.OrderId != 0L) {
-            OrderId = other.OrderId;
-          }
-          if (other.DeviceId.Length != 0) {
-            DeviceId = other.DeviceId;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.OrderId != 0L) { OrderId = other.OrderId; }
+          if (other.DeviceId.Length != 0) { DeviceId = other.DeviceId; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -16,9 +16,7 @@ namespace Evlalor.Services.Product {
 
     #region Descriptor
     /// <summary>File descriptor for evlalor/services/product/api.proto</summary>
-    public static pbr::FileDescriptor Descriptor {
-      get { return descriptor; }
-    }
+    public static pbr::FileDescriptor Descriptor => descriptor;
     private static pbr::FileDescriptor descriptor;
 
     static ApiReflection() {
@@ -66,86 +64,57 @@ namespace Evlalor.Services.Product {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetProducts> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Product.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Product.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetProducts() {
-    }
+    public GetProducts() { }
 
     public GetProducts(GetProducts other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetProducts Clone() {
-      return new GetProducts(this);
-    }
+    public GetProducts Clone() => new GetProducts(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetProducts);
-    }
+    public override bool Equals(object other) => Equals(other as GetProducts);
 
     public bool Equals(GetProducts other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetProducts other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -164,16 +133,11 @@ namespace Evlalor.Services.Product {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Product.GetProducts.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Product.GetProducts.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -185,75 +149,55 @@ namespace Evlalor.Services.Product {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int LanguageFieldNumber = 2;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppChannelFieldNumber = 3;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int ProductTypeFieldNumber = 4;
         private global::Evlalor.Types.ProductType productType_ = global::Evlalor.Types.ProductType.Base;
         public global::Evlalor.Types.ProductType ProductType {
           get { return productType_; }
-          set {
-            productType_ = value;
-          }
+          set { productType_ = value; }
         }
 
         public const int ProductUnitFieldNumber = 5;
         private global::Evlalor.Types.ProductUnit productUnit_ = global::Evlalor.Types.ProductUnit.Month;
         public global::Evlalor.Types.ProductUnit ProductUnit {
           get { return productUnit_; }
-          set {
-            productUnit_ = value;
-          }
+          set { productUnit_ = value; }
         }
 
         public const int VipTypeFieldNumber = 6;
         private int vipType_;
         public int VipType {
           get { return vipType_; }
-          set {
-            vipType_ = value;
-          }
+          set { vipType_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (Language != other.Language) return false;
           if (AppChannel != other.AppChannel) return false;
@@ -271,19 +215,13 @@ namespace Evlalor.Services.Product {
           if (ProductType != global::Evlalor.Types.ProductType.Base) hash ^= ProductType.GetHashCode();
           if (ProductUnit != global::Evlalor.Types.ProductUnit.Month) hash ^= ProductUnit.GetHashCode();
           if (VipType != 0) hash ^= VipType.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -310,72 +248,38 @@ namespace Evlalor.Services.Product {
             output.WriteRawTag(48);
             output.WriteInt32(VipType);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (ProductType != global::Evlalor.Types.ProductType.Base) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ProductType);
-          }
-          if (ProductUnit != global::Evlalor.Types.ProductUnit.Month) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ProductUnit);
-          }
-          if (VipType != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(VipType);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (ProductType != global::Evlalor.Types.ProductType.Base) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ProductType); }
+          if (ProductUnit != global::Evlalor.Types.ProductUnit.Month) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ProductUnit); }
+          if (VipType != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(VipType); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.ProductType != global::Evlalor.Types.ProductType.Base) {
-            ProductType = other.ProductType;
-          }
-          if (other.ProductUnit != global::Evlalor.Types.ProductUnit.Month) {
-            ProductUnit = other.ProductUnit;
-          }
-          if (other.VipType != 0) {
-            VipType = other.VipType;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.Language.Length != 0) { Language = other.Language; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.ProductType != global::Evlalor.Types.ProductType.Base) { ProductType = other.ProductType; }
+          if (other.ProductUnit != global::Evlalor.Types.ProductUnit.Month) { ProductUnit = other.ProductUnit; }
+          if (other.VipType != 0) { VipType = other.VipType; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -418,45 +322,30 @@ namespace Evlalor.Services.Product {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Product.GetProducts.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Product.GetProducts.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           products_ = other.products_.Clone();
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int ProductsFieldNumber = 1;
         private static readonly pb::FieldCodec<global::Evlalor.Types.Product> _repeated_products_codec
             = pb::FieldCodec.ForMessage(10, global::Evlalor.Types.Product.Parser);
         private readonly pbc::RepeatedField<global::Evlalor.Types.Product> products_ = new pbc::RepeatedField<global::Evlalor.Types.Product>();
-        public pbc::RepeatedField<global::Evlalor.Types.Product> Products {
-          get { return products_; }
-        }
+        public pbc::RepeatedField<global::Evlalor.Types.Product> Products => products_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!products_.Equals(other.products_)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -464,54 +353,38 @@ namespace Evlalor.Services.Product {
         public override int GetHashCode() {
           int hash = 1;
           hash ^= products_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           products_.WriteTo(ref output, _repeated_products_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += products_.CalculateSize(_repeated_products_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           products_.Add(other.products_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -539,86 +412,57 @@ namespace Evlalor.Services.Product {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetProductPage> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Product.ApiReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Product.ApiReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetProductPage() {
-    }
+    public GetProductPage() { }
 
     public GetProductPage(GetProductPage other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetProductPage Clone() {
-      return new GetProductPage(this);
-    }
+    public GetProductPage Clone() => new GetProductPage(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetProductPage);
-    }
+    public override bool Equals(object other) => Equals(other as GetProductPage);
 
     public bool Equals(GetProductPage other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetProductPage other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -637,16 +481,11 @@ namespace Evlalor.Services.Product {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Product.GetProductPage.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Product.GetProductPage.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -654,39 +493,27 @@ namespace Evlalor.Services.Product {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int LanguageFieldNumber = 2;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (Language != other.Language) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -696,19 +523,13 @@ namespace Evlalor.Services.Product {
           int hash = 1;
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (Language.Length != 0) hash ^= Language.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -719,48 +540,30 @@ namespace Evlalor.Services.Product {
             output.WriteRawTag(18);
             output.WriteString(Language);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.Language.Length != 0) { Language = other.Language; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -787,46 +590,31 @@ namespace Evlalor.Services.Product {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Product.GetProductPage.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Product.GetProductPage.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           redirectUrl_ = other.redirectUrl_;
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int RedirectUrlFieldNumber = 1;
         private string redirectUrl_ = "";
         public string RedirectUrl {
           get { return redirectUrl_; }
-          set {
-            redirectUrl_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { redirectUrl_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (RedirectUrl != other.RedirectUrl) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -834,61 +622,41 @@ namespace Evlalor.Services.Product {
         public override int GetHashCode() {
           int hash = 1;
           if (RedirectUrl.Length != 0) hash ^= RedirectUrl.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (RedirectUrl.Length != 0) {
             output.WriteRawTag(10);
             output.WriteString(RedirectUrl);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (RedirectUrl.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(RedirectUrl);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (RedirectUrl.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(RedirectUrl); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
-          if (other.RedirectUrl.Length != 0) {
-            RedirectUrl = other.RedirectUrl;
-          }
+          if (other == null) { return; }
+          if (other.RedirectUrl.Length != 0) { RedirectUrl = other.RedirectUrl; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

@@ -20,86 +20,57 @@ namespace Evlalor.Services.Promotion {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetPromotions> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetPromotions() {
-    }
+    public GetPromotions() { }
 
     public GetPromotions(GetPromotions other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetPromotions Clone() {
-      return new GetPromotions(this);
-    }
+    public GetPromotions Clone() => new GetPromotions(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetPromotions);
-    }
+    public override bool Equals(object other) => Equals(other as GetPromotions);
 
     public bool Equals(GetPromotions other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetPromotions other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -118,16 +89,11 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetPromotions.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetPromotions.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           appChannel_ = other.appChannel_;
@@ -137,57 +103,41 @@ namespace Evlalor.Services.Promotion {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int AppChannelFieldNumber = 1;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int LanguageFieldNumber = 2;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int TokenFieldNumber = 3;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int PromoteTypeFieldNumber = 4;
         private int promoteType_;
         public int PromoteType {
           get { return promoteType_; }
-          set {
-            promoteType_ = value;
-          }
+          set { promoteType_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (AppChannel != other.AppChannel) return false;
           if (Language != other.Language) return false;
           if (Token != other.Token) return false;
@@ -201,19 +151,13 @@ namespace Evlalor.Services.Promotion {
           if (Language.Length != 0) hash ^= Language.GetHashCode();
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (PromoteType != 0) hash ^= PromoteType.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (AppChannel != global::Evlalor.Types.AppChannel.None) {
@@ -232,60 +176,34 @@ namespace Evlalor.Services.Promotion {
             output.WriteRawTag(32);
             output.WriteInt32(PromoteType);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (PromoteType != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromoteType);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (PromoteType != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromoteType); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.PromoteType != 0) {
-            PromoteType = other.PromoteType;
-          }
+          if (other == null) { return; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.Language.Length != 0) { Language = other.Language; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.PromoteType != 0) { PromoteType = other.PromoteType; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -320,45 +238,30 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetPromotions.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetPromotions.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           promotions_ = other.promotions_.Clone();
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int PromotionsFieldNumber = 1;
         private static readonly pb::FieldCodec<global::Evlalor.Types.Promotion> _repeated_promotions_codec
             = pb::FieldCodec.ForMessage(10, global::Evlalor.Types.Promotion.Parser);
         private readonly pbc::RepeatedField<global::Evlalor.Types.Promotion> promotions_ = new pbc::RepeatedField<global::Evlalor.Types.Promotion>();
-        public pbc::RepeatedField<global::Evlalor.Types.Promotion> Promotions {
-          get { return promotions_; }
-        }
+        public pbc::RepeatedField<global::Evlalor.Types.Promotion> Promotions => promotions_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!promotions_.Equals(other.promotions_)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -366,54 +269,38 @@ namespace Evlalor.Services.Promotion {
         public override int GetHashCode() {
           int hash = 1;
           hash ^= promotions_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           promotions_.WriteTo(ref output, _repeated_promotions_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += promotions_.CalculateSize(_repeated_promotions_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           promotions_.Add(other.promotions_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -441,86 +328,57 @@ namespace Evlalor.Services.Promotion {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<ClaimPromotion> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public ClaimPromotion() {
-    }
+    public ClaimPromotion() { }
 
     public ClaimPromotion(ClaimPromotion other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public ClaimPromotion Clone() {
-      return new ClaimPromotion(this);
-    }
+    public ClaimPromotion Clone() => new ClaimPromotion(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as ClaimPromotion);
-    }
+    public override bool Equals(object other) => Equals(other as ClaimPromotion);
 
     public bool Equals(ClaimPromotion other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(ClaimPromotion other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -539,16 +397,11 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.ClaimPromotion.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.ClaimPromotion.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           deviceId_ = other.deviceId_;
@@ -558,57 +411,41 @@ namespace Evlalor.Services.Promotion {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int DeviceIdFieldNumber = 1;
         private string deviceId_ = "";
         public string DeviceId {
           get { return deviceId_; }
-          set {
-            deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int TokenFieldNumber = 2;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppChannelFieldNumber = 3;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int PromoteIdFieldNumber = 4;
         private int promoteId_;
         public int PromoteId {
           get { return promoteId_; }
-          set {
-            promoteId_ = value;
-          }
+          set { promoteId_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (DeviceId != other.DeviceId) return false;
           if (Token != other.Token) return false;
           if (AppChannel != other.AppChannel) return false;
@@ -622,19 +459,13 @@ namespace Evlalor.Services.Promotion {
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (AppChannel != global::Evlalor.Types.AppChannel.None) hash ^= AppChannel.GetHashCode();
           if (PromoteId != 0) hash ^= PromoteId.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (DeviceId.Length != 0) {
@@ -653,60 +484,34 @@ namespace Evlalor.Services.Promotion {
             output.WriteRawTag(32);
             output.WriteInt32(PromoteId);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (DeviceId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId);
-          }
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (PromoteId != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromoteId);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (DeviceId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId); }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (PromoteId != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromoteId); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.DeviceId.Length != 0) {
-            DeviceId = other.DeviceId;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.PromoteId != 0) {
-            PromoteId = other.PromoteId;
-          }
+          if (other == null) { return; }
+          if (other.DeviceId.Length != 0) { DeviceId = other.DeviceId; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.PromoteId != 0) { PromoteId = other.PromoteId; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -746,86 +551,57 @@ namespace Evlalor.Services.Promotion {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetUserPromotions> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[2]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[2];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetUserPromotions() {
-    }
+    public GetUserPromotions() { }
 
     public GetUserPromotions(GetUserPromotions other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetUserPromotions Clone() {
-      return new GetUserPromotions(this);
-    }
+    public GetUserPromotions Clone() => new GetUserPromotions(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetUserPromotions);
-    }
+    public override bool Equals(object other) => Equals(other as GetUserPromotions);
 
     public bool Equals(GetUserPromotions other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetUserPromotions other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -844,16 +620,11 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetUserPromotions.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetUserPromotions.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -862,48 +633,34 @@ namespace Evlalor.Services.Promotion {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppChannelFieldNumber = 2;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int PromoteTypeFieldNumber = 3;
         private int promoteType_;
         public int PromoteType {
           get { return promoteType_; }
-          set {
-            promoteType_ = value;
-          }
+          set { promoteType_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (AppChannel != other.AppChannel) return false;
           if (PromoteType != other.PromoteType) return false;
@@ -915,19 +672,13 @@ namespace Evlalor.Services.Promotion {
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (AppChannel != global::Evlalor.Types.AppChannel.None) hash ^= AppChannel.GetHashCode();
           if (PromoteType != 0) hash ^= PromoteType.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -942,54 +693,32 @@ namespace Evlalor.Services.Promotion {
             output.WriteRawTag(24);
             output.WriteInt32(PromoteType);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (PromoteType != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromoteType);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (PromoteType != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(PromoteType); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.PromoteType != 0) {
-            PromoteType = other.PromoteType;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.PromoteType != 0) { PromoteType = other.PromoteType; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1020,45 +749,30 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetUserPromotions.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetUserPromotions.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           promotions_ = other.promotions_.Clone();
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int PromotionsFieldNumber = 1;
         private static readonly pb::FieldCodec<global::Evlalor.Types.UserPromotion> _repeated_promotions_codec
             = pb::FieldCodec.ForMessage(10, global::Evlalor.Types.UserPromotion.Parser);
         private readonly pbc::RepeatedField<global::Evlalor.Types.UserPromotion> promotions_ = new pbc::RepeatedField<global::Evlalor.Types.UserPromotion>();
-        public pbc::RepeatedField<global::Evlalor.Types.UserPromotion> Promotions {
-          get { return promotions_; }
-        }
+        public pbc::RepeatedField<global::Evlalor.Types.UserPromotion> Promotions => promotions_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!promotions_.Equals(other.promotions_)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -1066,54 +780,38 @@ namespace Evlalor.Services.Promotion {
         public override int GetHashCode() {
           int hash = 1;
           hash ^= promotions_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           promotions_.WriteTo(ref output, _repeated_promotions_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += promotions_.CalculateSize(_repeated_promotions_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           promotions_.Add(other.promotions_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1141,86 +839,57 @@ namespace Evlalor.Services.Promotion {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetReferral> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[3]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[3];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetReferral() {
-    }
+    public GetReferral() { }
 
     public GetReferral(GetReferral other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetReferral Clone() {
-      return new GetReferral(this);
-    }
+    public GetReferral Clone() => new GetReferral(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetReferral);
-    }
+    public override bool Equals(object other) => Equals(other as GetReferral);
 
     public bool Equals(GetReferral other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetReferral other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1239,16 +908,11 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetReferral.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetReferral.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           appChannel_ = other.appChannel_;
@@ -1256,39 +920,27 @@ namespace Evlalor.Services.Promotion {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int AppChannelFieldNumber = 1;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int LanguageFieldNumber = 2;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (AppChannel != other.AppChannel) return false;
           if (Language != other.Language) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -1298,19 +950,13 @@ namespace Evlalor.Services.Promotion {
           int hash = 1;
           if (AppChannel != global::Evlalor.Types.AppChannel.None) hash ^= AppChannel.GetHashCode();
           if (Language.Length != 0) hash ^= Language.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (AppChannel != global::Evlalor.Types.AppChannel.None) {
@@ -1321,48 +967,30 @@ namespace Evlalor.Services.Promotion {
             output.WriteRawTag(18);
             output.WriteString(Language);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
+          if (other == null) { return; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.Language.Length != 0) { Language = other.Language; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1389,46 +1017,31 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetReferral.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetReferral.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           referral_ = other.referral_ != null ? other.referral_.Clone() : null;
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int ReferralFieldNumber = 1;
         private global::Evlalor.Types.Referral referral_;
         public global::Evlalor.Types.Referral Referral {
           get { return referral_; }
-          set {
-            referral_ = value;
-          }
+          set { referral_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!object.Equals(Referral, other.Referral)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -1436,72 +1049,50 @@ namespace Evlalor.Services.Promotion {
         public override int GetHashCode() {
           int hash = 1;
           if (referral_ != null) hash ^= Referral.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (referral_ != null) {
             output.WriteRawTag(10);
             output.WriteMessage(Referral);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (referral_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Referral);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (referral_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Referral); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           if (other.referral_ != null) {
-            if (referral_ == null) {
-              Referral = new global::Evlalor.Types.Referral();
-            }
+            if (referral_ == null) { Referral = new global::Evlalor.Types.Referral(); }
             Referral.MergeFrom(other.Referral);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
                 break;
               case 10: {
-                if (referral_ == null) {
-                  Referral = new global::Evlalor.Types.Referral();
-                }
+                if (referral_ == null) { Referral = new global::Evlalor.Types.Referral(); }
                 input.ReadMessage(Referral);
                 break;
               }
@@ -1524,86 +1115,57 @@ namespace Evlalor.Services.Promotion {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetUserReferral> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[4]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.ApiReflection.Descriptor.MessageTypes[4];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetUserReferral() {
-    }
+    public GetUserReferral() { }
 
     public GetUserReferral(GetUserReferral other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetUserReferral Clone() {
-      return new GetUserReferral(this);
-    }
+    public GetUserReferral Clone() => new GetUserReferral(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetUserReferral);
-    }
+    public override bool Equals(object other) => Equals(other as GetUserReferral);
 
     public bool Equals(GetUserReferral other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetUserReferral other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1622,46 +1184,31 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetUserReferral.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetUserReferral.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -1669,61 +1216,41 @@ namespace Evlalor.Services.Promotion {
         public override int GetHashCode() {
           int hash = 1;
           if (Token.Length != 0) hash ^= Token.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
             output.WriteRawTag(10);
             output.WriteString(Token);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1746,46 +1273,31 @@ namespace Evlalor.Services.Promotion {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Promotion.GetUserReferral.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Promotion.GetUserReferral.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           referral_ = other.referral_ != null ? other.referral_.Clone() : null;
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int ReferralFieldNumber = 1;
         private global::Evlalor.Types.UserReferral referral_;
         public global::Evlalor.Types.UserReferral Referral {
           get { return referral_; }
-          set {
-            referral_ = value;
-          }
+          set { referral_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!object.Equals(Referral, other.Referral)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -1793,72 +1305,50 @@ namespace Evlalor.Services.Promotion {
         public override int GetHashCode() {
           int hash = 1;
           if (referral_ != null) hash ^= Referral.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (referral_ != null) {
             output.WriteRawTag(10);
             output.WriteMessage(Referral);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (referral_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Referral);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (referral_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Referral); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           if (other.referral_ != null) {
-            if (referral_ == null) {
-              Referral = new global::Evlalor.Types.UserReferral();
-            }
+            if (referral_ == null) { Referral = new global::Evlalor.Types.UserReferral(); }
             Referral.MergeFrom(other.Referral);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
                 break;
               case 10: {
-                if (referral_ == null) {
-                  Referral = new global::Evlalor.Types.UserReferral();
-                }
+                if (referral_ == null) { Referral = new global::Evlalor.Types.UserReferral(); }
                 input.ReadMessage(Referral);
                 break;
               }

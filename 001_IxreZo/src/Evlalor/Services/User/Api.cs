@@ -20,86 +20,57 @@ namespace Evlalor.Services.User {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Get> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Get() {
-    }
+    public Get() { }
 
     public Get(Get other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Get Clone() {
-      return new Get(this);
-    }
+    public Get Clone() => new Get(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as Get);
-    }
+    public override bool Equals(object other) => Equals(other as Get);
 
     public bool Equals(Get other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Get other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -118,16 +89,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.Get.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.Get.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -136,48 +102,34 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int DeviceIdFieldNumber = 2;
         private string deviceId_ = "";
         public string DeviceId {
           get { return deviceId_; }
-          set {
-            deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int NoCacheFieldNumber = 3;
         private bool noCache_;
         public bool NoCache {
           get { return noCache_; }
-          set {
-            noCache_ = value;
-          }
+          set { noCache_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (DeviceId != other.DeviceId) return false;
           if (NoCache != other.NoCache) return false;
@@ -189,19 +141,13 @@ namespace Evlalor.Services.User {
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (DeviceId.Length != 0) hash ^= DeviceId.GetHashCode();
           if (NoCache != false) hash ^= NoCache.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -216,54 +162,32 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(24);
             output.WriteBool(NoCache);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (DeviceId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId);
-          }
-          if (NoCache != false) {
-            size += 1 + 1;
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (DeviceId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId); }
+          if (NoCache != false) { size += 1 + 1; }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.DeviceId.Length != 0) {
-            DeviceId = other.DeviceId;
-          }
-          if (other.NoCache != false) {
-            NoCache = other.NoCache;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.DeviceId.Length != 0) { DeviceId = other.DeviceId; }
+          if (other.NoCache != false) { NoCache = other.NoCache; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -294,16 +218,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.Get.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.Get.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           user_ = other.user_ != null ? other.user_.Clone() : null;
@@ -311,39 +230,27 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int UserFieldNumber = 1;
         private global::Evlalor.Types.User user_;
         public global::Evlalor.Types.User User {
           get { return user_; }
-          set {
-            user_ = value;
-          }
+          set { user_ = value; }
         }
 
         public const int TokenFieldNumber = 2;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!object.Equals(User, other.User)) return false;
           if (Token != other.Token) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -353,19 +260,13 @@ namespace Evlalor.Services.User {
           int hash = 1;
           if (user_ != null) hash ^= User.GetHashCode();
           if (Token.Length != 0) hash ^= Token.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (user_ != null) {
@@ -376,59 +277,39 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(18);
             output.WriteString(Token);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (user_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(User);
-          }
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (user_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(User); }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           if (other.user_ != null) {
-            if (user_ == null) {
-              User = new global::Evlalor.Types.User();
-            }
+            if (user_ == null) { User = new global::Evlalor.Types.User(); }
             User.MergeFrom(other.User);
           }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
+          if (other.Token.Length != 0) { Token = other.Token; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
                 break;
               case 10: {
-                if (user_ == null) {
-                  User = new global::Evlalor.Types.User();
-                }
+                if (user_ == null) { User = new global::Evlalor.Types.User(); }
                 input.ReadMessage(User);
                 break;
               }
@@ -455,86 +336,57 @@ namespace Evlalor.Services.User {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<CreateVerifylink> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[5]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[5];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public CreateVerifylink() {
-    }
+    public CreateVerifylink() { }
 
     public CreateVerifylink(CreateVerifylink other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public CreateVerifylink Clone() {
-      return new CreateVerifylink(this);
-    }
+    public CreateVerifylink Clone() => new CreateVerifylink(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as CreateVerifylink);
-    }
+    public override bool Equals(object other) => Equals(other as CreateVerifylink);
 
     public bool Equals(CreateVerifylink other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(CreateVerifylink other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -553,16 +405,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.CreateVerifylink.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.CreateVerifylink.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           token_ = other.token_;
@@ -572,57 +419,41 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int EmailFieldNumber = 2;
         private string email_ = "";
         public string Email {
           get { return email_; }
-          set {
-            email_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { email_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int LanguageFieldNumber = 3;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppNameFieldNumber = 4;
         private string appName_ = "";
         public string AppName {
           get { return appName_; }
-          set {
-            appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (Email != other.Email) return false;
           if (Language != other.Language) return false;
@@ -636,19 +467,13 @@ namespace Evlalor.Services.User {
           if (Email.Length != 0) hash ^= Email.GetHashCode();
           if (Language.Length != 0) hash ^= Language.GetHashCode();
           if (AppName.Length != 0) hash ^= AppName.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -667,60 +492,34 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(34);
             output.WriteString(AppName);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (Email.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Email);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (AppName.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (Email.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Email); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (AppName.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
-          if (other.Email.Length != 0) {
-            Email = other.Email;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
-          if (other.AppName.Length != 0) {
-            AppName = other.AppName;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
+          if (other.Email.Length != 0) { Email = other.Email; }
+          if (other.Language.Length != 0) { Language = other.Language; }
+          if (other.AppName.Length != 0) { AppName = other.AppName; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -760,86 +559,57 @@ namespace Evlalor.Services.User {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<Create> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[6]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[6];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public Create() {
-    }
+    public Create() { }
 
     public Create(Create other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public Create Clone() {
-      return new Create(this);
-    }
+    public Create Clone() => new Create(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as Create);
-    }
+    public override bool Equals(object other) => Equals(other as Create);
 
     public bool Equals(Create other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(Create other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -858,16 +628,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.Create.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.Create.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           email_ = other.email_;
@@ -882,102 +647,76 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int EmailFieldNumber = 1;
         private string email_ = "";
         public string Email {
           get { return email_; }
-          set {
-            email_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { email_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int PasswordFieldNumber = 2;
         private string password_ = "";
         public string Password {
           get { return password_; }
-          set {
-            password_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { password_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int EmailCodeFieldNumber = 3;
         private string emailCode_ = "";
         public string EmailCode {
           get { return emailCode_; }
-          set {
-            emailCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { emailCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int DeviceIdFieldNumber = 4;
         private string deviceId_ = "";
         public string DeviceId {
           get { return deviceId_; }
-          set {
-            deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { deviceId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int LanguageFieldNumber = 5;
         private string language_ = "";
         public string Language {
           get { return language_; }
-          set {
-            language_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { language_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppVersionFieldNumber = 6;
         private global::Evlalor.Types.AppVersion appVersion_;
         public global::Evlalor.Types.AppVersion AppVersion {
           get { return appVersion_; }
-          set {
-            appVersion_ = value;
-          }
+          set { appVersion_ = value; }
         }
 
         public const int MetaFieldNumber = 7;
         private global::Evlalor.Types.MetaInfo meta_;
         public global::Evlalor.Types.MetaInfo Meta {
           get { return meta_; }
-          set {
-            meta_ = value;
-          }
+          set { meta_ = value; }
         }
 
         public const int ChannelFieldNumber = 8;
         private global::Evlalor.Types.Channel channel_ = global::Evlalor.Types.Channel.Home;
         public global::Evlalor.Types.Channel Channel {
           get { return channel_; }
-          set {
-            channel_ = value;
-          }
+          set { channel_ = value; }
         }
 
         public const int ReferCodeFieldNumber = 9;
         private string referCode_ = "";
         public string ReferCode {
           get { return referCode_; }
-          set {
-            referCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { referCode_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Email != other.Email) return false;
           if (Password != other.Password) return false;
           if (EmailCode != other.EmailCode) return false;
@@ -1001,19 +740,13 @@ namespace Evlalor.Services.User {
           if (meta_ != null) hash ^= Meta.GetHashCode();
           if (Channel != global::Evlalor.Types.Channel.Home) hash ^= Channel.GetHashCode();
           if (ReferCode.Length != 0) hash ^= ReferCode.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Email.Length != 0) {
@@ -1052,96 +785,50 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(74);
             output.WriteString(ReferCode);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Email.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Email);
-          }
-          if (Password.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Password);
-          }
-          if (EmailCode.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(EmailCode);
-          }
-          if (DeviceId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId);
-          }
-          if (Language.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Language);
-          }
-          if (appVersion_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppVersion);
-          }
-          if (meta_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Meta);
-          }
-          if (Channel != global::Evlalor.Types.Channel.Home) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Channel);
-          }
-          if (ReferCode.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(ReferCode);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Email.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Email); }
+          if (Password.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Password); }
+          if (EmailCode.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(EmailCode); }
+          if (DeviceId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(DeviceId); }
+          if (Language.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Language); }
+          if (appVersion_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppVersion); }
+          if (meta_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Meta); }
+          if (Channel != global::Evlalor.Types.Channel.Home) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Channel); }
+          if (ReferCode.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(ReferCode); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Email.Length != 0) {
-            Email = other.Email;
-          }
-          if (other.Password.Length != 0) {
-            Password = other.Password;
-          }
-          if (other.EmailCode.Length != 0) {
-            EmailCode = other.EmailCode;
-          }
-          if (other.DeviceId.Length != 0) {
-            DeviceId = other.DeviceId;
-          }
-          if (other.Language.Length != 0) {
-            Language = other.Language;
-          }
+          if (other == null) { return; }
+          if (other.Email.Length != 0) { Email = other.Email; }
+          if (other.Password.Length != 0) { Password = other.Password; }
+          if (other.EmailCode.Length != 0) { EmailCode = other.EmailCode; }
+          if (other.DeviceId.Length != 0) { DeviceId = other.DeviceId; }
+          if (other.Language.Length != 0) { Language = other.Language; }
           if (other.appVersion_ != null) {
-            if (appVersion_ == null) {
-              AppVersion = new global::Evlalor.Types.AppVersion();
-            }
+            if (appVersion_ == null) { AppVersion = new global::Evlalor.Types.AppVersion(); }
             AppVersion.MergeFrom(other.AppVersion);
           }
           if (other.meta_ != null) {
-            if (meta_ == null) {
-              Meta = new global::Evlalor.Types.MetaInfo();
-            }
+            if (meta_ == null) { Meta = new global::Evlalor.Types.MetaInfo(); }
             Meta.MergeFrom(other.Meta);
           }
-          if (other.Channel != global::Evlalor.Types.Channel.Home) {
-            Channel = other.Channel;
-          }
-          if (other.ReferCode.Length != 0) {
-            ReferCode = other.ReferCode;
-          }
+          if (other.Channel != global::Evlalor.Types.Channel.Home) { Channel = other.Channel; }
+          if (other.ReferCode.Length != 0) { ReferCode = other.ReferCode; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1167,16 +854,12 @@ namespace Evlalor.Services.User {
                 break;
               }
               case 50: {
-                if (appVersion_ == null) {
-                  AppVersion = new global::Evlalor.Types.AppVersion();
-                }
+                if (appVersion_ == null) { AppVersion = new global::Evlalor.Types.AppVersion(); }
                 input.ReadMessage(AppVersion);
                 break;
               }
               case 58: {
-                if (meta_ == null) {
-                  Meta = new global::Evlalor.Types.MetaInfo();
-                }
+                if (meta_ == null) { Meta = new global::Evlalor.Types.MetaInfo(); }
                 input.ReadMessage(Meta);
                 break;
               }
@@ -1202,16 +885,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.Create.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.Create.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           token_ = other.token_;
@@ -1219,39 +897,27 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int TokenFieldNumber = 1;
         private string token_ = "";
         public string Token {
           get { return token_; }
-          set {
-            token_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { token_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int UserFieldNumber = 2;
         private global::Evlalor.Types.User user_;
         public global::Evlalor.Types.User User {
           get { return user_; }
-          set {
-            user_ = value;
-          }
+          set { user_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (Token != other.Token) return false;
           if (!object.Equals(User, other.User)) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -1261,19 +927,13 @@ namespace Evlalor.Services.User {
           int hash = 1;
           if (Token.Length != 0) hash ^= Token.GetHashCode();
           if (user_ != null) hash ^= User.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (Token.Length != 0) {
@@ -1284,51 +944,33 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(18);
             output.WriteMessage(User);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (Token.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(Token);
-          }
-          if (user_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(User);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (Token.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(Token); }
+          if (user_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(User); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
-          if (other.Token.Length != 0) {
-            Token = other.Token;
-          }
+          if (other == null) { return; }
+          if (other.Token.Length != 0) { Token = other.Token; }
           if (other.user_ != null) {
-            if (user_ == null) {
-              User = new global::Evlalor.Types.User();
-            }
+            if (user_ == null) { User = new global::Evlalor.Types.User(); }
             User.MergeFrom(other.User);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1338,9 +980,7 @@ namespace Evlalor.Services.User {
                 break;
               }
               case 18: {
-                if (user_ == null) {
-                  User = new global::Evlalor.Types.User();
-                }
+                if (user_ == null) { User = new global::Evlalor.Types.User(); }
                 input.ReadMessage(User);
                 break;
               }
@@ -1363,86 +1003,57 @@ namespace Evlalor.Services.User {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetSharingUrls> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[8]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[8];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetSharingUrls() {
-    }
+    public GetSharingUrls() { }
 
     public GetSharingUrls(GetSharingUrls other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetSharingUrls Clone() {
-      return new GetSharingUrls(this);
-    }
+    public GetSharingUrls Clone() => new GetSharingUrls(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetSharingUrls);
-    }
+    public override bool Equals(object other) => Equals(other as GetSharingUrls);
 
     public bool Equals(GetSharingUrls other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetSharingUrls other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1461,16 +1072,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.GetSharingUrls.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.GetSharingUrls.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           extends_ = other.extends_.Clone();
@@ -1478,38 +1084,26 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int ExtendsFieldNumber = 1;
         private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
             = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 10);
         private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-        public pbc::MapField<string, string> Extends {
-          get { return extends_; }
-        }
+        public pbc::MapField<string, string> Extends => extends_;
 
         public const int AppNameFieldNumber = 2;
         private string appName_ = "";
         public string AppName {
           get { return appName_; }
-          set {
-            appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (!Extends.Equals(other.Extends)) return false;
           if (AppName != other.AppName) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -1519,19 +1113,13 @@ namespace Evlalor.Services.User {
           int hash = 1;
           hash ^= Extends.GetHashCode();
           if (AppName.Length != 0) hash ^= AppName.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           extends_.WriteTo(ref output, _map_extends_codec);
@@ -1539,44 +1127,30 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(18);
             output.WriteString(AppName);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += extends_.CalculateSize(_map_extends_codec);
-          if (AppName.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (AppName.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           extends_.MergeFrom(other.extends_);
-          if (other.AppName.Length != 0) {
-            AppName = other.AppName;
-          }
+          if (other.AppName.Length != 0) { AppName = other.AppName; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1603,16 +1177,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.GetSharingUrls.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.GetSharingUrls.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           urls_ = other.urls_.Clone();
@@ -1620,37 +1189,25 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int UrlsFieldNumber = 1;
         private static readonly pb::FieldCodec<string> _repeated_urls_codec
             = pb::FieldCodec.ForString(10);
         private readonly pbc::RepeatedField<string> urls_ = new pbc::RepeatedField<string>();
-        public pbc::RepeatedField<string> Urls {
-          get { return urls_; }
-        }
+        public pbc::RepeatedField<string> Urls => urls_;
 
         public const int ExtendsFieldNumber = 2;
         private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
             = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 18);
         private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-        public pbc::MapField<string, string> Extends {
-          get { return extends_; }
-        }
+        public pbc::MapField<string, string> Extends => extends_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!urls_.Equals(other.urls_)) return false;
           if (!Extends.Equals(other.Extends)) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -1660,57 +1217,41 @@ namespace Evlalor.Services.User {
           int hash = 1;
           hash ^= urls_.GetHashCode();
           hash ^= Extends.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           urls_.WriteTo(ref output, _repeated_urls_codec);
           extends_.WriteTo(ref output, _map_extends_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += urls_.CalculateSize(_repeated_urls_codec);
           size += extends_.CalculateSize(_map_extends_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           urls_.Add(other.urls_);
           extends_.MergeFrom(other.extends_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1742,86 +1283,57 @@ namespace Evlalor.Services.User {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetAppConfig> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[13]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.ApiReflection.Descriptor.MessageTypes[13];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetAppConfig() {
-    }
+    public GetAppConfig() { }
 
     public GetAppConfig(GetAppConfig other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetAppConfig Clone() {
-      return new GetAppConfig(this);
-    }
+    public GetAppConfig Clone() => new GetAppConfig(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetAppConfig);
-    }
+    public override bool Equals(object other) => Equals(other as GetAppConfig);
 
     public bool Equals(GetAppConfig other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetAppConfig other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -1840,16 +1352,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.GetAppConfig.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.GetAppConfig.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           appChannel_ = other.appChannel_;
@@ -1859,57 +1366,41 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int AppChannelFieldNumber = 1;
         private global::Evlalor.Types.AppChannel appChannel_ = global::Evlalor.Types.AppChannel.None;
         public global::Evlalor.Types.AppChannel AppChannel {
           get { return appChannel_; }
-          set {
-            appChannel_ = value;
-          }
+          set { appChannel_ = value; }
         }
 
         public const int AppNameFieldNumber = 2;
         private string appName_ = "";
         public string AppName {
           get { return appName_; }
-          set {
-            appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { appName_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int ChannelCodeFieldNumber = 3;
         private global::Evlalor.Types.Channel channelCode_ = global::Evlalor.Types.Channel.Home;
         public global::Evlalor.Types.Channel ChannelCode {
           get { return channelCode_; }
-          set {
-            channelCode_ = value;
-          }
+          set { channelCode_ = value; }
         }
 
         public const int AppVersionFieldNumber = 4;
         private global::Evlalor.Types.AppVersionInfo appVersion_;
         public global::Evlalor.Types.AppVersionInfo AppVersion {
           get { return appVersion_; }
-          set {
-            appVersion_ = value;
-          }
+          set { appVersion_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (AppChannel != other.AppChannel) return false;
           if (AppName != other.AppName) return false;
           if (ChannelCode != other.ChannelCode) return false;
@@ -1923,19 +1414,13 @@ namespace Evlalor.Services.User {
           if (AppName.Length != 0) hash ^= AppName.GetHashCode();
           if (ChannelCode != global::Evlalor.Types.Channel.Home) hash ^= ChannelCode.GetHashCode();
           if (appVersion_ != null) hash ^= AppVersion.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (AppChannel != global::Evlalor.Types.AppChannel.None) {
@@ -1954,63 +1439,37 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(34);
             output.WriteMessage(AppVersion);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (AppChannel != global::Evlalor.Types.AppChannel.None) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel);
-          }
-          if (AppName.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName);
-          }
-          if (ChannelCode != global::Evlalor.Types.Channel.Home) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChannelCode);
-          }
-          if (appVersion_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppVersion);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (AppChannel != global::Evlalor.Types.AppChannel.None) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppChannel); }
+          if (AppName.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(AppName); }
+          if (ChannelCode != global::Evlalor.Types.Channel.Home) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChannelCode); }
+          if (appVersion_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(AppVersion); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) {
-            AppChannel = other.AppChannel;
-          }
-          if (other.AppName.Length != 0) {
-            AppName = other.AppName;
-          }
-          if (other.ChannelCode != global::Evlalor.Types.Channel.Home) {
-            ChannelCode = other.ChannelCode;
-          }
+          if (other == null) { return; }
+          if (other.AppChannel != global::Evlalor.Types.AppChannel.None) { AppChannel = other.AppChannel; }
+          if (other.AppName.Length != 0) { AppName = other.AppName; }
+          if (other.ChannelCode != global::Evlalor.Types.Channel.Home) { ChannelCode = other.ChannelCode; }
           if (other.appVersion_ != null) {
-            if (appVersion_ == null) {
-              AppVersion = new global::Evlalor.Types.AppVersionInfo();
-            }
+            if (appVersion_ == null) { AppVersion = new global::Evlalor.Types.AppVersionInfo(); }
             AppVersion.MergeFrom(other.AppVersion);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -2028,9 +1487,7 @@ namespace Evlalor.Services.User {
                 break;
               }
               case 34: {
-                if (appVersion_ == null) {
-                  AppVersion = new global::Evlalor.Types.AppVersionInfo();
-                }
+                if (appVersion_ == null) { AppVersion = new global::Evlalor.Types.AppVersionInfo(); }
                 input.ReadMessage(AppVersion);
                 break;
               }
@@ -2048,16 +1505,11 @@ namespace Evlalor.Services.User {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.User.GetAppConfig.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.User.GetAppConfig.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           orderRedirect_ = other.orderRedirect_;
@@ -2069,74 +1521,54 @@ namespace Evlalor.Services.User {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int OrderRedirectFieldNumber = 1;
         private int orderRedirect_;
         public int OrderRedirect {
           get { return orderRedirect_; }
-          set {
-            orderRedirect_ = value;
-          }
+          set { orderRedirect_ = value; }
         }
 
         public const int MaxOnlineDevicesFieldNumber = 2;
         private int maxOnlineDevices_;
         public int MaxOnlineDevices {
           get { return maxOnlineDevices_; }
-          set {
-            maxOnlineDevices_ = value;
-          }
+          set { maxOnlineDevices_ = value; }
         }
 
         public const int TransferVipFieldNumber = 3;
         private int transferVip_;
         public int TransferVip {
           get { return transferVip_; }
-          set {
-            transferVip_ = value;
-          }
+          set { transferVip_ = value; }
         }
 
         public const int ExtendsFieldNumber = 4;
         private static readonly pbc::MapField<string, string>.Codec _map_extends_codec
             = new pbc::MapField<string, string>.Codec(pb::FieldCodec.ForString(10, ""), pb::FieldCodec.ForString(18, ""), 34);
         private readonly pbc::MapField<string, string> extends_ = new pbc::MapField<string, string>();
-        public pbc::MapField<string, string> Extends {
-          get { return extends_; }
-        }
+        public pbc::MapField<string, string> Extends => extends_;
 
         public const int TransferVipMinKeepFieldNumber = 5;
         private global::Evlalor.Types.TimePeriod transferVipMinKeep_;
         public global::Evlalor.Types.TimePeriod TransferVipMinKeep {
           get { return transferVipMinKeep_; }
-          set {
-            transferVipMinKeep_ = value;
-          }
+          set { transferVipMinKeep_ = value; }
         }
 
         public const int IsChinaModeFieldNumber = 6;
         private bool isChinaMode_;
         public bool IsChinaMode {
           get { return isChinaMode_; }
-          set {
-            isChinaMode_ = value;
-          }
+          set { isChinaMode_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (OrderRedirect != other.OrderRedirect) return false;
           if (MaxOnlineDevices != other.MaxOnlineDevices) return false;
           if (TransferVip != other.TransferVip) return false;
@@ -2154,19 +1586,13 @@ namespace Evlalor.Services.User {
           hash ^= Extends.GetHashCode();
           if (transferVipMinKeep_ != null) hash ^= TransferVipMinKeep.GetHashCode();
           if (IsChinaMode != false) hash ^= IsChinaMode.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (OrderRedirect != 0) {
@@ -2190,71 +1616,41 @@ namespace Evlalor.Services.User {
             output.WriteRawTag(48);
             output.WriteBool(IsChinaMode);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (OrderRedirect != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(OrderRedirect);
-          }
-          if (MaxOnlineDevices != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(MaxOnlineDevices);
-          }
-          if (TransferVip != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(TransferVip);
-          }
+          if (OrderRedirect != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(OrderRedirect); }
+          if (MaxOnlineDevices != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(MaxOnlineDevices); }
+          if (TransferVip != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(TransferVip); }
           size += extends_.CalculateSize(_map_extends_codec);
-          if (transferVipMinKeep_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(TransferVipMinKeep);
-          }
-          if (IsChinaMode != false) {
-            size += 1 + 1;
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (transferVipMinKeep_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(TransferVipMinKeep); }
+          if (IsChinaMode != false) { size += 1 + 1; }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
-          if (other.OrderRedirect != 0) {
-            OrderRedirect = other.OrderRedirect;
-          }
-          if (other.MaxOnlineDevices != 0) {
-            MaxOnlineDevices = other.MaxOnlineDevices;
-          }
-          if (other.TransferVip != 0) {
-            TransferVip = other.TransferVip;
-          }
+          if (other == null) { return; }
+          if (other.OrderRedirect != 0) { OrderRedirect = other.OrderRedirect; }
+          if (other.MaxOnlineDevices != 0) { MaxOnlineDevices = other.MaxOnlineDevices; }
+          if (other.TransferVip != 0) { TransferVip = other.TransferVip; }
           extends_.MergeFrom(other.extends_);
           if (other.transferVipMinKeep_ != null) {
-            if (transferVipMinKeep_ == null) {
-              TransferVipMinKeep = new global::Evlalor.Types.TimePeriod();
-            }
+            if (transferVipMinKeep_ == null) { TransferVipMinKeep = new global::Evlalor.Types.TimePeriod(); }
             TransferVipMinKeep.MergeFrom(other.TransferVipMinKeep);
           }
-          if (other.IsChinaMode != false) {
-            IsChinaMode = other.IsChinaMode;
-          }
+          if (other.IsChinaMode != false) { IsChinaMode = other.IsChinaMode; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -2276,9 +1672,7 @@ namespace Evlalor.Services.User {
                 break;
               }
               case 42: {
-                if (transferVipMinKeep_ == null) {
-                  TransferVipMinKeep = new global::Evlalor.Types.TimePeriod();
-                }
+                if (transferVipMinKeep_ == null) { TransferVipMinKeep = new global::Evlalor.Types.TimePeriod(); }
                 input.ReadMessage(TransferVipMinKeep);
                 break;
               }

@@ -20,86 +20,57 @@ namespace Evlalor.Services.Nodes.V2 {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetNodes> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Nodes.V2.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Nodes.V2.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetNodes() {
-    }
+    public GetNodes() { }
 
     public GetNodes(GetNodes other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetNodes Clone() {
-      return new GetNodes(this);
-    }
+    public GetNodes Clone() => new GetNodes(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetNodes);
-    }
+    public override bool Equals(object other) => Equals(other as GetNodes);
 
     public bool Equals(GetNodes other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetNodes other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -118,16 +89,11 @@ namespace Evlalor.Services.Nodes.V2 {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Nodes.V2.GetNodes.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Nodes.V2.GetNodes.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           snapshotId_ = other.snapshotId_;
@@ -139,75 +105,55 @@ namespace Evlalor.Services.Nodes.V2 {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int SnapshotIdFieldNumber = 1;
         private string snapshotId_ = "";
         public string SnapshotId {
           get { return snapshotId_; }
-          set {
-            snapshotId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { snapshotId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int VersionInfoFieldNumber = 2;
         private global::Evlalor.Types.AppVersionInfo versionInfo_;
         public global::Evlalor.Types.AppVersionInfo VersionInfo {
           get { return versionInfo_; }
-          set {
-            versionInfo_ = value;
-          }
+          set { versionInfo_ = value; }
         }
 
         public const int MetaFieldNumber = 3;
         private global::Evlalor.Types.MetaInfo meta_;
         public global::Evlalor.Types.MetaInfo Meta {
           get { return meta_; }
-          set {
-            meta_ = value;
-          }
+          set { meta_ = value; }
         }
 
         public const int ProtoTypeFieldNumber = 4;
         private global::Evlalor.Types.ProtoType protoType_ = global::Evlalor.Types.ProtoType.VlessOrXless;
         public global::Evlalor.Types.ProtoType ProtoType {
           get { return protoType_; }
-          set {
-            protoType_ = value;
-          }
+          set { protoType_ = value; }
         }
 
         public const int ChannelCodeFieldNumber = 5;
         private global::Evlalor.Types.Channel channelCode_ = global::Evlalor.Types.Channel.Home;
         public global::Evlalor.Types.Channel ChannelCode {
           get { return channelCode_; }
-          set {
-            channelCode_ = value;
-          }
+          set { channelCode_ = value; }
         }
 
         public const int VpnModeFieldNumber = 6;
         private global::Evlalor.Types.VpnMode vpnMode_ = global::Evlalor.Types.VpnMode.ChinaToOversea;
         public global::Evlalor.Types.VpnMode VpnMode {
           get { return vpnMode_; }
-          set {
-            vpnMode_ = value;
-          }
+          set { vpnMode_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (SnapshotId != other.SnapshotId) return false;
           if (!object.Equals(VersionInfo, other.VersionInfo)) return false;
           if (!object.Equals(Meta, other.Meta)) return false;
@@ -225,19 +171,13 @@ namespace Evlalor.Services.Nodes.V2 {
           if (ProtoType != global::Evlalor.Types.ProtoType.VlessOrXless) hash ^= ProtoType.GetHashCode();
           if (ChannelCode != global::Evlalor.Types.Channel.Home) hash ^= ChannelCode.GetHashCode();
           if (VpnMode != global::Evlalor.Types.VpnMode.ChinaToOversea) hash ^= VpnMode.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (SnapshotId.Length != 0) {
@@ -264,78 +204,44 @@ namespace Evlalor.Services.Nodes.V2 {
             output.WriteRawTag(48);
             output.WriteEnum((int) VpnMode);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (SnapshotId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SnapshotId);
-          }
-          if (versionInfo_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(VersionInfo);
-          }
-          if (meta_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Meta);
-          }
-          if (ProtoType != global::Evlalor.Types.ProtoType.VlessOrXless) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ProtoType);
-          }
-          if (ChannelCode != global::Evlalor.Types.Channel.Home) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChannelCode);
-          }
-          if (VpnMode != global::Evlalor.Types.VpnMode.ChinaToOversea) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) VpnMode);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (SnapshotId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SnapshotId); }
+          if (versionInfo_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(VersionInfo); }
+          if (meta_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Meta); }
+          if (ProtoType != global::Evlalor.Types.ProtoType.VlessOrXless) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ProtoType); }
+          if (ChannelCode != global::Evlalor.Types.Channel.Home) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChannelCode); }
+          if (VpnMode != global::Evlalor.Types.VpnMode.ChinaToOversea) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) VpnMode); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.SnapshotId.Length != 0) {
-            SnapshotId = other.SnapshotId;
-          }
+          if (other == null) { return; }
+          if (other.SnapshotId.Length != 0) { SnapshotId = other.SnapshotId; }
           if (other.versionInfo_ != null) {
-            if (versionInfo_ == null) {
-              VersionInfo = new global::Evlalor.Types.AppVersionInfo();
-            }
+            if (versionInfo_ == null) { VersionInfo = new global::Evlalor.Types.AppVersionInfo(); }
             VersionInfo.MergeFrom(other.VersionInfo);
           }
           if (other.meta_ != null) {
-            if (meta_ == null) {
-              Meta = new global::Evlalor.Types.MetaInfo();
-            }
+            if (meta_ == null) { Meta = new global::Evlalor.Types.MetaInfo(); }
             Meta.MergeFrom(other.Meta);
           }
-          if (other.ProtoType != global::Evlalor.Types.ProtoType.VlessOrXless) {
-            ProtoType = other.ProtoType;
-          }
-          if (other.ChannelCode != global::Evlalor.Types.Channel.Home) {
-            ChannelCode = other.ChannelCode;
-          }
-          if (other.VpnMode != global::Evlalor.Types.VpnMode.ChinaToOversea) {
-            VpnMode = other.VpnMode;
-          }
+          if (other.ProtoType != global::Evlalor.Types.ProtoType.VlessOrXless) { ProtoType = other.ProtoType; }
+          if (other.ChannelCode != global::Evlalor.Types.Channel.Home) { ChannelCode = other.ChannelCode; }
+          if (other.VpnMode != global::Evlalor.Types.VpnMode.ChinaToOversea) { VpnMode = other.VpnMode; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -345,16 +251,12 @@ namespace Evlalor.Services.Nodes.V2 {
                 break;
               }
               case 18: {
-                if (versionInfo_ == null) {
-                  VersionInfo = new global::Evlalor.Types.AppVersionInfo();
-                }
+                if (versionInfo_ == null) { VersionInfo = new global::Evlalor.Types.AppVersionInfo(); }
                 input.ReadMessage(VersionInfo);
                 break;
               }
               case 26: {
-                if (meta_ == null) {
-                  Meta = new global::Evlalor.Types.MetaInfo();
-                }
+                if (meta_ == null) { Meta = new global::Evlalor.Types.MetaInfo(); }
                 input.ReadMessage(Meta);
                 break;
               }
@@ -384,16 +286,11 @@ namespace Evlalor.Services.Nodes.V2 {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Nodes.V2.GetNodes.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Nodes.V2.GetNodes.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           snapshotId_ = other.snapshotId_;
@@ -403,57 +300,41 @@ namespace Evlalor.Services.Nodes.V2 {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int SnapshotIdFieldNumber = 1;
         private string snapshotId_ = "";
         public string SnapshotId {
           get { return snapshotId_; }
-          set {
-            snapshotId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { snapshotId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int NodesFieldNumber = 2;
         private global::Evlalor.Types.Nodes nodes_;
         public global::Evlalor.Types.Nodes Nodes {
           get { return nodes_; }
-          set {
-            nodes_ = value;
-          }
+          set { nodes_ = value; }
         }
 
         public const int StatusCodeFieldNumber = 3;
         private int statusCode_;
         public int StatusCode {
           get { return statusCode_; }
-          set {
-            statusCode_ = value;
-          }
+          set { statusCode_ = value; }
         }
 
         public const int StatusMessageFieldNumber = 4;
         private string statusMessage_ = "";
         public string StatusMessage {
           get { return statusMessage_; }
-          set {
-            statusMessage_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { statusMessage_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (SnapshotId != other.SnapshotId) return false;
           if (!object.Equals(Nodes, other.Nodes)) return false;
           if (StatusCode != other.StatusCode) return false;
@@ -467,19 +348,13 @@ namespace Evlalor.Services.Nodes.V2 {
           if (nodes_ != null) hash ^= Nodes.GetHashCode();
           if (StatusCode != 0) hash ^= StatusCode.GetHashCode();
           if (StatusMessage.Length != 0) hash ^= StatusMessage.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (SnapshotId.Length != 0) {
@@ -498,63 +373,37 @@ namespace Evlalor.Services.Nodes.V2 {
             output.WriteRawTag(34);
             output.WriteString(StatusMessage);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (SnapshotId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(SnapshotId);
-          }
-          if (nodes_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(Nodes);
-          }
-          if (StatusCode != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeInt32Size(StatusCode);
-          }
-          if (StatusMessage.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(StatusMessage);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (SnapshotId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(SnapshotId); }
+          if (nodes_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(Nodes); }
+          if (StatusCode != 0) { size += 1 + pb::CodedOutputStream.ComputeInt32Size(StatusCode); }
+          if (StatusMessage.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(StatusMessage); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
-          if (other.SnapshotId.Length != 0) {
-            SnapshotId = other.SnapshotId;
-          }
+          if (other == null) { return; }
+          if (other.SnapshotId.Length != 0) { SnapshotId = other.SnapshotId; }
           if (other.nodes_ != null) {
-            if (nodes_ == null) {
-              Nodes = new global::Evlalor.Types.Nodes();
-            }
+            if (nodes_ == null) { Nodes = new global::Evlalor.Types.Nodes(); }
             Nodes.MergeFrom(other.Nodes);
           }
-          if (other.StatusCode != 0) {
-            StatusCode = other.StatusCode;
-          }
-          if (other.StatusMessage.Length != 0) {
-            StatusMessage = other.StatusMessage;
-          }
+          if (other.StatusCode != 0) { StatusCode = other.StatusCode; }
+          if (other.StatusMessage.Length != 0) { StatusMessage = other.StatusMessage; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -564,9 +413,7 @@ namespace Evlalor.Services.Nodes.V2 {
                 break;
               }
               case 18: {
-                if (nodes_ == null) {
-                  Nodes = new global::Evlalor.Types.Nodes();
-                }
+                if (nodes_ == null) { Nodes = new global::Evlalor.Types.Nodes(); }
                 input.ReadMessage(Nodes);
                 break;
               }
@@ -597,86 +444,57 @@ namespace Evlalor.Services.Nodes.V2 {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetVipZones> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Nodes.V2.ApiReflection.Descriptor.MessageTypes[1]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Nodes.V2.ApiReflection.Descriptor.MessageTypes[1];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetVipZones() {
-    }
+    public GetVipZones() { }
 
     public GetVipZones(GetVipZones other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetVipZones Clone() {
-      return new GetVipZones(this);
-    }
+    public GetVipZones Clone() => new GetVipZones(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetVipZones);
-    }
+    public override bool Equals(object other) => Equals(other as GetVipZones);
 
     public bool Equals(GetVipZones other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetVipZones other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -695,16 +513,11 @@ namespace Evlalor.Services.Nodes.V2 {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Nodes.V2.GetVipZones.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Nodes.V2.GetVipZones.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           channelCode_ = other.channelCode_;
@@ -712,39 +525,27 @@ namespace Evlalor.Services.Nodes.V2 {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int ChannelCodeFieldNumber = 1;
         private global::Evlalor.Types.Channel channelCode_ = global::Evlalor.Types.Channel.Home;
         public global::Evlalor.Types.Channel ChannelCode {
           get { return channelCode_; }
-          set {
-            channelCode_ = value;
-          }
+          set { channelCode_ = value; }
         }
 
         public const int VersionInfoFieldNumber = 2;
         private global::Evlalor.Types.AppVersionInfo versionInfo_;
         public global::Evlalor.Types.AppVersionInfo VersionInfo {
           get { return versionInfo_; }
-          set {
-            versionInfo_ = value;
-          }
+          set { versionInfo_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (ChannelCode != other.ChannelCode) return false;
           if (!object.Equals(VersionInfo, other.VersionInfo)) return false;
           return Equals(_unknownFields, other._unknownFields);
@@ -754,19 +555,13 @@ namespace Evlalor.Services.Nodes.V2 {
           int hash = 1;
           if (ChannelCode != global::Evlalor.Types.Channel.Home) hash ^= ChannelCode.GetHashCode();
           if (versionInfo_ != null) hash ^= VersionInfo.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (ChannelCode != global::Evlalor.Types.Channel.Home) {
@@ -777,51 +572,33 @@ namespace Evlalor.Services.Nodes.V2 {
             output.WriteRawTag(18);
             output.WriteMessage(VersionInfo);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (ChannelCode != global::Evlalor.Types.Channel.Home) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChannelCode);
-          }
-          if (versionInfo_ != null) {
-            size += 1 + pb::CodedOutputStream.ComputeMessageSize(VersionInfo);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (ChannelCode != global::Evlalor.Types.Channel.Home) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChannelCode); }
+          if (versionInfo_ != null) { size += 1 + pb::CodedOutputStream.ComputeMessageSize(VersionInfo); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.ChannelCode != global::Evlalor.Types.Channel.Home) {
-            ChannelCode = other.ChannelCode;
-          }
+          if (other == null) { return; }
+          if (other.ChannelCode != global::Evlalor.Types.Channel.Home) { ChannelCode = other.ChannelCode; }
           if (other.versionInfo_ != null) {
-            if (versionInfo_ == null) {
-              VersionInfo = new global::Evlalor.Types.AppVersionInfo();
-            }
+            if (versionInfo_ == null) { VersionInfo = new global::Evlalor.Types.AppVersionInfo(); }
             VersionInfo.MergeFrom(other.VersionInfo);
           }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -831,9 +608,7 @@ namespace Evlalor.Services.Nodes.V2 {
                 break;
               }
               case 18: {
-                if (versionInfo_ == null) {
-                  VersionInfo = new global::Evlalor.Types.AppVersionInfo();
-                }
+                if (versionInfo_ == null) { VersionInfo = new global::Evlalor.Types.AppVersionInfo(); }
                 input.ReadMessage(VersionInfo);
                 break;
               }
@@ -851,45 +626,30 @@ namespace Evlalor.Services.Nodes.V2 {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Response> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Nodes.V2.GetVipZones.Descriptor.NestedTypes[1]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Nodes.V2.GetVipZones.Descriptor.NestedTypes[1];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Response() {
-        }
+        public Response() { }
 
         public Response(Response other) : this() {
           zones_ = other.zones_.Clone();
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Response Clone() {
-          return new Response(this);
-        }
+        public Response Clone() => new Response(this);
 
         public const int ZonesFieldNumber = 1;
         private static readonly pb::FieldCodec<global::Evlalor.Types.Zone> _repeated_zones_codec
             = pb::FieldCodec.ForMessage(10, global::Evlalor.Types.Zone.Parser);
         private readonly pbc::RepeatedField<global::Evlalor.Types.Zone> zones_ = new pbc::RepeatedField<global::Evlalor.Types.Zone>();
-        public pbc::RepeatedField<global::Evlalor.Types.Zone> Zones {
-          get { return zones_; }
-        }
+        public pbc::RepeatedField<global::Evlalor.Types.Zone> Zones => zones_;
 
-        public override bool Equals(object other) {
-          return Equals(other as Response);
-        }
+        public override bool Equals(object other) => Equals(other as Response);
 
         public bool Equals(Response other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if(!zones_.Equals(other.zones_)) return false;
           return Equals(_unknownFields, other._unknownFields);
         }
@@ -897,54 +657,38 @@ namespace Evlalor.Services.Nodes.V2 {
         public override int GetHashCode() {
           int hash = 1;
           hash ^= zones_.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           zones_.WriteTo(ref output, _repeated_zones_codec);
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
           size += zones_.CalculateSize(_repeated_zones_codec);
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Response other) {
-          if (other == null) {
-            return;
-          }
+          if (other == null) { return; }
           zones_.Add(other.zones_);
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);

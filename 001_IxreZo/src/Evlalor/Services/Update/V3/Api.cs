@@ -20,86 +20,57 @@ namespace Evlalor.Services.Update.V3 {
     private pb::UnknownFieldSet _unknownFields;
     public static pb::MessageParser<GetAppVersion> Parser { get { return _parser; } }
 
-    public static pbr::MessageDescriptor Descriptor {
-      get { return global::Evlalor.Services.Update.V3.ApiReflection.Descriptor.MessageTypes[0]; }
-    }
+    public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Update.V3.ApiReflection.Descriptor.MessageTypes[0];
 
-    pbr::MessageDescriptor pb::IMessage.Descriptor {
-      get { return Descriptor; }
-    }
+    pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-    public GetAppVersion() {
-    }
+    public GetAppVersion() { }
 
     public GetAppVersion(GetAppVersion other) : this() {
       _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
     }
 
-    public GetAppVersion Clone() {
-      return new GetAppVersion(this);
-    }
+    public GetAppVersion Clone() => new GetAppVersion(this);
 
-    public override bool Equals(object other) {
-      return Equals(other as GetAppVersion);
-    }
+    public override bool Equals(object other) => Equals(other as GetAppVersion);
 
     public bool Equals(GetAppVersion other) {
-      if (ReferenceEquals(other, null)) {
-        return false;
-      }
-      if (ReferenceEquals(other, this)) {
-        return true;
-      }
+      if (ReferenceEquals(other, null)) { return false; }
+      if (ReferenceEquals(other, this)) { return true; }
       return Equals(_unknownFields, other._unknownFields);
     }
 
     public override int GetHashCode() {
       int hash = 1;
-      if (_unknownFields != null) {
-        hash ^= _unknownFields.GetHashCode();
-      }
+      if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
       return hash;
     }
 
-    public override string ToString() {
-      return pb::JsonFormatter.ToDiagnosticString(this);
-    }
+    public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-    public void WriteTo(pb::CodedOutputStream output) {
-      output.WriteRawMessage(this);
-    }
+    public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-      if (_unknownFields != null) {
-        _unknownFields.WriteTo(ref output);
-      }
+      if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
     }
 
     public int CalculateSize() {
       int size = 0;
-      if (_unknownFields != null) {
-        size += _unknownFields.CalculateSize();
-      }
+      if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
       return size;
     }
 
     public void MergeFrom(GetAppVersion other) {
-      if (other == null) {
-        return;
-      }
+      if (other == null) { return; }
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
-    public void MergeFrom(pb::CodedInputStream input) {
-      input.ReadRawMessage(this);
-    }
+    public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
     void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
       uint tag;
       while ((tag = input.ReadTag()) != 0) {
-      if ((tag & 7) == 4) {
-        return;
-      }
+      if ((tag & 7) == 4) { return; }
       switch(tag) {
           default:
             _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
@@ -118,16 +89,11 @@ namespace Evlalor.Services.Update.V3 {
         private pb::UnknownFieldSet _unknownFields;
         public static pb::MessageParser<Request> Parser { get { return _parser; } }
 
-        public static pbr::MessageDescriptor Descriptor {
-          get { return global::Evlalor.Services.Update.V3.GetAppVersion.Descriptor.NestedTypes[0]; }
-        }
+        public static pbr::MessageDescriptor Descriptor => global::Evlalor.Services.Update.V3.GetAppVersion.Descriptor.NestedTypes[0];
 
-        pbr::MessageDescriptor pb::IMessage.Descriptor {
-          get { return Descriptor; }
-        }
+        pbr::MessageDescriptor pb::IMessage.Descriptor => Descriptor;
 
-        public Request() {
-        }
+        public Request() { }
 
         public Request(Request other) : this() {
           curVersion_ = other.curVersion_;
@@ -139,75 +105,55 @@ namespace Evlalor.Services.Update.V3 {
           _unknownFields = pb::UnknownFieldSet.Clone(other._unknownFields);
         }
 
-        public Request Clone() {
-          return new Request(this);
-        }
+        public Request Clone() => new Request(this);
 
         public const int CurVersionFieldNumber = 1;
         private string curVersion_ = "";
         public string CurVersion {
           get { return curVersion_; }
-          set {
-            curVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { curVersion_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int AppIdFieldNumber = 2;
         private global::Evlalor.Types.AppId appId_ = global::Evlalor.Types.AppId.EvlaLor;
         public global::Evlalor.Types.AppId AppId {
           get { return appId_; }
-          set {
-            appId_ = value;
-          }
+          set { appId_ = value; }
         }
 
         public const int PlatformFieldNumber = 3;
         private global::Evlalor.Types.OsType platform_ = global::Evlalor.Types.OsType.Windows;
         public global::Evlalor.Types.OsType Platform {
           get { return platform_; }
-          set {
-            platform_ = value;
-          }
+          set { platform_ = value; }
         }
 
         public const int ChannelFieldNumber = 5;
         private global::Evlalor.Types.Channel channel_ = global::Evlalor.Types.Channel.Home;
         public global::Evlalor.Types.Channel Channel {
           get { return channel_; }
-          set {
-            channel_ = value;
-          }
+          set { channel_ = value; }
         }
 
         public const int BundleIdFieldNumber = 6;
         private string bundleId_ = "";
         public string BundleId {
           get { return bundleId_; }
-          set {
-            bundleId_ = pb::ProtoPreconditions.CheckNotNull(value, "value");
-          }
+          set { bundleId_ = pb::ProtoPreconditions.CheckNotNull(value, "value"); }
         }
 
         public const int ChipArchitectureFieldNumber = 7;
         private global::Evlalor.Types.Architecture chipArchitecture_ = global::Evlalor.Types.Architecture.Unspecified;
         public global::Evlalor.Types.Architecture ChipArchitecture {
           get { return chipArchitecture_; }
-          set {
-            chipArchitecture_ = value;
-          }
+          set { chipArchitecture_ = value; }
         }
 
-        public override bool Equals(object other) {
-          return Equals(other as Request);
-        }
+        public override bool Equals(object other) => Equals(other as Request);
 
         public bool Equals(Request other) {
-          if (ReferenceEquals(other, null)) {
-            return false;
-          }
-          if (ReferenceEquals(other, this)) {
-            return true;
-          }
+          if (ReferenceEquals(other, null)) { return false; }
+          if (ReferenceEquals(other, this)) { return true; }
           if (CurVersion != other.CurVersion) return false;
           if (AppId != other.AppId) return false;
           if (Platform != other.Platform) return false;
@@ -225,19 +171,13 @@ namespace Evlalor.Services.Update.V3 {
           if (Channel != global::Evlalor.Types.Channel.Home) hash ^= Channel.GetHashCode();
           if (BundleId.Length != 0) hash ^= BundleId.GetHashCode();
           if (ChipArchitecture != global::Evlalor.Types.Architecture.Unspecified) hash ^= ChipArchitecture.GetHashCode();
-          if (_unknownFields != null) {
-            hash ^= _unknownFields.GetHashCode();
-          }
+          if (_unknownFields != null) { hash ^= _unknownFields.GetHashCode(); }
           return hash;
         }
 
-        public override string ToString() {
-          return pb::JsonFormatter.ToDiagnosticString(this);
-        }
+        public override string ToString() => pb::JsonFormatter.ToDiagnosticString(this);
 
-        public void WriteTo(pb::CodedOutputStream output) {
-          output.WriteRawMessage(this);
-        }
+        public void WriteTo(pb::CodedOutputStream output) => output.WriteRawMessage(this);
 
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
           if (CurVersion.Length != 0) {
@@ -264,72 +204,38 @@ namespace Evlalor.Services.Update.V3 {
             output.WriteRawTag(56);
             output.WriteEnum((int) ChipArchitecture);
           }
-          if (_unknownFields != null) {
-            _unknownFields.WriteTo(ref output);
-          }
+          if (_unknownFields != null) { _unknownFields.WriteTo(ref output); }
         }
 
         public int CalculateSize() {
           int size = 0;
-          if (CurVersion.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(CurVersion);
-          }
-          if (AppId != global::Evlalor.Types.AppId.EvlaLor) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppId);
-          }
-          if (Platform != global::Evlalor.Types.OsType.Windows) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Platform);
-          }
-          if (Channel != global::Evlalor.Types.Channel.Home) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Channel);
-          }
-          if (BundleId.Length != 0) {
-            size += 1 + pb::CodedOutputStream.ComputeStringSize(BundleId);
-          }
-          if (ChipArchitecture != global::Evlalor.Types.Architecture.Unspecified) {
-            size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChipArchitecture);
-          }
-          if (_unknownFields != null) {
-            size += _unknownFields.CalculateSize();
-          }
+          if (CurVersion.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(CurVersion); }
+          if (AppId != global::Evlalor.Types.AppId.EvlaLor) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) AppId); }
+          if (Platform != global::Evlalor.Types.OsType.Windows) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Platform); }
+          if (Channel != global::Evlalor.Types.Channel.Home) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Channel); }
+          if (BundleId.Length != 0) { size += 1 + pb::CodedOutputStream.ComputeStringSize(BundleId); }
+          if (ChipArchitecture != global::Evlalor.Types.Architecture.Unspecified) { size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ChipArchitecture); }
+          if (_unknownFields != null) { size += _unknownFields.CalculateSize(); }
           return size;
         }
 
         public void MergeFrom(Request other) {
-          if (other == null) {
-            return;
-          }
-          if (other.CurVersion.Length != 0) {
-            CurVersion = other.CurVersion;
-          }
-          if (other.AppId != global::Evlalor.Types.AppId.EvlaLor) {
-            AppId = other.AppId;
-          }
-          if (other.Platform != global::Evlalor.Types.OsType.Windows) {
-            Platform = other.Platform;
-          }
-          if (other.Channel != global::Evlalor.Types.Channel.Home) {
-            Channel = other.Channel;
-          }
-          if (other.BundleId.Length != 0) {
-            BundleId = other.BundleId;
-          }
-          if (other.ChipArchitecture != global::Evlalor.Types.Architecture.Unspecified) {
-            ChipArchitecture = other.ChipArchitecture;
-          }
+          if (other == null) { return; }
+          if (other.CurVersion.Length != 0) { CurVersion = other.CurVersion; }
+          if (other.AppId != global::Evlalor.Types.AppId.EvlaLor) { AppId = other.AppId; }
+          if (other.Platform != global::Evlalor.Types.OsType.Windows) { Platform = other.Platform; }
+          if (other.Channel != global::Evlalor.Types.Channel.Home) { Channel = other.Channel; }
+          if (other.BundleId.Length != 0) { BundleId = other.BundleId; }
+          if (other.ChipArchitecture != global::Evlalor.Types.Architecture.Unspecified) { ChipArchitecture = other.ChipArchitecture; }
           _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
         }
 
-        public void MergeFrom(pb::CodedInputStream input) {
-          input.ReadRawMessage(this);
-        }
+        public void MergeFrom(pb::CodedInputStream input) => input.ReadRawMessage(this);
 
         void pb::IBufferMessage.InternalMergeFrom(ref pb::ParseContext input) {
           uint tag;
           while ((tag = input.ReadTag()) != 0) {
-          if ((tag & 7) == 4) {
-            return;
-          }
+          if ((tag & 7) == 4) { return; }
           switch(tag) {
               default:
                 _unknownFields = pb::UnknownFieldSet.MergeFieldFrom(_unknownFields, ref input);
