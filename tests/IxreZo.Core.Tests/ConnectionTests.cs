@@ -210,6 +210,12 @@ public sealed class ConnectionTests : IDisposable
         Assert.Equal(new[] { "jp-1", "jp-2", "jp-3" }, outbounds.Select(o => o.Tag));
         Assert.Single(outbounds, o => o.IsSelected);
 
+        // The rule-set browser reads the config of this connection.
+        var scan = await RuleSetInspector.CollectAsync(_state);
+        var payment = Assert.Single(scan.Items, i => i.Tag == "geosite-payment");
+        Assert.True(payment.IsDownloadManaged);
+        Assert.Equal(new[] { "route -> direct" }, payment.UsedByRules);
+
         await _serverManager.DisconnectFromServer(_proxy, "0");
         Assert.Null(await api.GetOutboundNodesAsync("urltest"));
     }
