@@ -194,12 +194,11 @@ namespace IxreZo.Desktop.ViewModels
                     if (tp == null) return 0;
                     return tp.Period switch
                     {
-                        Evlalor.Types.Period.PeriodDays => tp.Num,
-                        Evlalor.Types.Period.PeriodWeek => tp.Num * 7,
-                        Evlalor.Types.Period.PeriodMonth => tp.Num * 30,
-                        Evlalor.Types.Period.PeriodYear => tp.Num * 365,
-                        Evlalor.Types.Period.PeriodForever => 0,
-                        Evlalor.Types.Period.PeriodData => 0,
+                        Evlalor.Types.Period.Day => tp.Num,
+                        Evlalor.Types.Period.Week => tp.Num * 7,
+                        Evlalor.Types.Period.Month => tp.Num * 30,
+                        Evlalor.Types.Period.Year => tp.Num * 365,
+                        // Forever and data plans have no Period value of their own; they take the default arm.
                         _ => 0
                     };
                 }
@@ -550,7 +549,7 @@ namespace IxreZo.Desktop.ViewModels
                 double amountPerUnit = DiscountedAmount / totalUnits;
                 
                 double finalPrice;
-                if (normalTimePeriod.Period == Evlalor.Types.Period.PeriodWeek)
+                if (normalTimePeriod.Period == Evlalor.Types.Period.Week)
                 {
                     finalPrice = amountPerUnit / 7.0;
                 }

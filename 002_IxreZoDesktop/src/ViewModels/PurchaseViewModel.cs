@@ -290,7 +290,7 @@ namespace IxreZo.Desktop.ViewModels
 							});
 							return;
 						}
-						else if (state == OrderState.Timeout || state == OrderState.Expired || state == OrderState.Closed || state == OrderState.Rejected)
+						else if (state == OrderState.Timeout || state == OrderState.Fail || state == OrderState.Close || state == OrderState.Cancel)
 						{
 							Dispatcher.UIThread.Post(() =>
 							{
@@ -369,7 +369,7 @@ namespace IxreZo.Desktop.ViewModels
 								if (!success)
 								{
 									LogHelper.Error("Failed to launch purchase URI", nameof(CreateOrderAsync));
-									_notificationService.Notify("Failed to open purchase page. Please try again later.", NotificationType.Error);
+									_notificationService.Notify("MessageGenericError_Text", NotificationType.Error);
 								}
 								else
 								{
@@ -383,7 +383,7 @@ namespace IxreZo.Desktop.ViewModels
 				}
 				else
 				{
-					var errorMessage = result.Message ?? "Failed to create order. Please try again later.";
+					var errorMessage = result.Message ?? "MessageGenericError_Text";
 					LogHelper.Error($"Failed to create order: {errorMessage}", nameof(CreateOrderAsync));
 					Dispatcher.UIThread.Post(() =>
 					{
@@ -396,7 +396,7 @@ namespace IxreZo.Desktop.ViewModels
 				LogHelper.Error($"Failed to create order", nameof(CreateOrderAsync));
 				Dispatcher.UIThread.Post(() =>
 				{
-					_notificationService.Notify("Failed to create order. Please try again later.", NotificationType.Error);
+					_notificationService.Notify("MessageGenericError_Text", NotificationType.Error);
 				});
 			}
 			finally
@@ -581,7 +581,7 @@ namespace IxreZo.Desktop.ViewModels
 				{
 					Dispatcher.UIThread.Post(() =>
 					{
-						_notificationService.Notify("Failed to load products. Please try again later.", NotificationType.Error);
+						_notificationService.Notify("MessageGenericError_Text", NotificationType.Error);
 					});
 				}
 			}
@@ -675,7 +675,7 @@ namespace IxreZo.Desktop.ViewModels
 				{
 					Dispatcher.UIThread.Post(() =>
 					{
-						_notificationService.Notify("Failed to load payment methods. Please try again later.", NotificationType.Error);
+						_notificationService.Notify("MessageGenericError_Text", NotificationType.Error);
 					});
 				}
 			}
@@ -693,8 +693,8 @@ namespace IxreZo.Desktop.ViewModels
 				// Any language other than En falls back to "zhs".
 				var language = StateManager.SettingState.Language switch
 				{
-					LanguageEnum.ZhCn => "zhs",
-					LanguageEnum.En => "en",
+					LanguageEnum.zh_Hans => "zhs",
+					LanguageEnum.en_US => "en",
 					_ => "zhs"
 				};
 
@@ -709,7 +709,7 @@ namespace IxreZo.Desktop.ViewModels
 				{
 					// Only unused vouchers are kept. They are shown as the voucher count.
 					tempVouchers.AddRange(userPromotionsResult.Data
-						.Where(p => p.Status == VoucherStatus.NotUsed)
+						.Where(p => p.Status == VoucherStatus.Available)
 						.Select(p => new IxreZo.Core.Models.Data.Voucher(p, language)));
 				}
 

@@ -1,3 +1,7 @@
+using Evlalor.Types;
+using ReactiveUI;
+using IxreZo.Core.Models.Data;
+
 namespace IxreZo.Desktop.ViewModels
 {
     /// <summary>
@@ -67,7 +71,7 @@ namespace IxreZo.Desktop.ViewModels
             // BTCPAY 特殊限制：必须是 USD 才能使用折扣
             if (
                 Applicable
-                && parent.PurchaseViewModel?.SelectedPaymentMethod?.Method == PayMethod.btcpay
+                && parent.PurchaseViewModel?.SelectedPaymentMethod?.Method == PayMethod.Crypto
                 && !voucher.OriginPriceList.Any(p =>
                     p.Currency.Equals("USD", StringComparison.OrdinalIgnoreCase)
                 )

@@ -1,4 +1,17 @@
+using System.Collections.ObjectModel;
+using System.Reactive.Linq;
 using System.Windows.Input;
+using Avalonia.Controls.Notifications;
+using Avalonia.Threading;
+using ReactiveUI;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Helpers;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Models.Data;
+using IxreZo.Core.Services;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.Services;
+using IxreZo.Desktop.States;
 using IxreZo.Desktop.ViewModels;
 
 namespace IxreZo.Desktop.ViewModels
@@ -97,7 +110,7 @@ namespace IxreZo.Desktop.ViewModels
             if (SelectedVoucher != null && !SelectedVoucher.Applicable)
             {
                 _notificationService.Notify(
-                    "This voucher is not applicable to the selected plan.",
+                    "VoucherNotApplicable_Text",
                     NotificationType.Warning
                 );
                 return;
@@ -137,10 +150,10 @@ namespace IxreZo.Desktop.ViewModels
             IsLoading = true;
             try
             {
-                // Only en_US maps to "en"; every other language, including ZhHant, requests "zhs".
+                // Only en_US maps to "en"; every other language, including zh_Hans, requests "zhs".
                 var language = StateManager.SettingState.Language switch
                 {
-                    LanguageEnum.ZhHant => "zhs",
+                    LanguageEnum.zh_Hans => "zhs",
                     LanguageEnum.en_US => "en",
                     _ => "zhs",
                 };
@@ -150,16 +163,16 @@ namespace IxreZo.Desktop.ViewModels
                 // 1. 获取专属优惠券
                 var userPromotionsResult = await _promotionService.GetUserPromotionsAsync(
                     token,
-                    page: 0,
-                    pageSize: 10
+                    0,
+                    10
                 );
 
                 // 2. 获取公共优惠券
                 var commonPromotionsResult = await _promotionService.GetPromotionsAsync(
                     token,
                     language.ToString(),
-                    page: 0,
-                    pageSize: 10
+                    0,
+                    10
                 );
 
                 // 3. 合并数据
@@ -277,7 +290,8 @@ namespace IxreZo.Desktop.ViewModels
                 var result = await _promotionService.ClaimPromotionAsync(
                     deviceId,
                     token,
-                    voucher.Id.GetValueOrDefault()
+                    voucher.Id.GetValueOrDefault(),
+                    10
                 );
                 if (result.Success)
                 {

@@ -24,4 +24,11 @@ public class DeviceItem
     public string DeviceName { get; set; }
 
     public bool IsCurrentDevice { get; set; }
+
+    /// <summary>
+    /// Set by the device page: the platform as shown, and the platform's image.
+    /// </summary>
+    public string Description { get; set; }
+
+    public string ImagePath { get; set; }
 }
