@@ -20,7 +20,6 @@ using IxreZo.Core.Services;
 using IxreZo.Core.Services.Grpc;
 using IxreZo.Core.States;
 using IxreZo.Core.Toolbox.Connection;
-using IxreZo.Desktop.Assets.Localizations;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.Factories;
 using IxreZo.Desktop.Options;
@@ -34,6 +33,7 @@ using IxreZo.Desktop.ViewModels.Pages.Account;
 using IxreZo.Desktop.ViewModels.Pages.Settings;
 using IxreZo.Desktop.Views;
 using WindowState = IxreZo.Desktop.States.WindowState;
+using LocalizedStrings = IxreZo.Desktop.Assets.Localizations.Resources;
 
 namespace IxreZo.Desktop;
 
@@ -69,13 +69,13 @@ public partial class App : Application
         // The culture follows the saved language from the start and on every later change, before
         // the view models that listen to the same change read their texts again.
         var settingState = Services.GetRequiredService<IStateManager>().SettingState;
-        Resources.Culture = GetCulture(settingState.Language);
+        LocalizedStrings.Culture = GetCulture(settingState.Language);
         if (settingState is INotifyPropertyChanged notifier)
         {
             notifier.PropertyChanged += (_, e) =>
             {
                 if (e.PropertyName == nameof(ISettingState.Language))
-                    Resources.Culture = GetCulture(settingState.Language);
+                    LocalizedStrings.Culture = GetCulture(settingState.Language);
             };
         }
 

@@ -110,7 +110,7 @@ namespace IxreZo.Desktop.ViewModels
                         Token = "",
                         Language = "",
                         AppChannel = OperatingSystem.IsMacOS()? AppChannel.Macos : AppChannel.Windows,
-                        ProductType = ProductType.Vpn,
+                        ProductType = ProductType.Base,
                         ProductUnit = ProductUnit.Month,
                         VipType = 1
                     };

@@ -138,8 +138,8 @@ public class LoginViewModel : PageViewModel
             // falls back to the invariant culture name.
             Resources.Culture = _stateManager.SettingState.Language switch
             {
-                LanguageEnum.SimplifiedChinese => new System.Globalization.CultureInfo("zh-Hans"),
-                LanguageEnum.English => new System.Globalization.CultureInfo("en-US"),
+                LanguageEnum.zh_Hans => new System.Globalization.CultureInfo("zh-Hans"),
+                LanguageEnum.en_US => new System.Globalization.CultureInfo("en-US"),
                 _ => new System.Globalization.CultureInfo(System.Globalization.CultureInfo.InvariantCulture.Name),
             };
         }
@@ -250,9 +250,9 @@ public class LoginViewModel : PageViewModel
         // This flips between SimplifiedChinese and English only. Any other current language
         // switches to SimplifiedChinese.
         var currentLang = (LanguageEnum)_selectedLanguage.Value;
-        var newLanguage = currentLang == LanguageEnum.SimplifiedChinese
-            ? LanguageEnum.English
-            : LanguageEnum.SimplifiedChinese;
+        var newLanguage = currentLang == LanguageEnum.zh_Hans
+            ? LanguageEnum.en_US
+            : LanguageEnum.zh_Hans;
 
         // The change goes through the setter so that saving, the culture switch and the icon
         // refresh all run.
@@ -333,8 +333,8 @@ public class LoginViewModel : PageViewModel
 
             Resources.Culture = newSettings.Language switch
             {
-                LanguageEnum.SimplifiedChinese => new System.Globalization.CultureInfo("zh-Hans"),
-                LanguageEnum.English => new System.Globalization.CultureInfo("en-US"),
+                LanguageEnum.zh_Hans => new System.Globalization.CultureInfo("zh-Hans"),
+                LanguageEnum.en_US => new System.Globalization.CultureInfo("en-US"),
                 _ => new System.Globalization.CultureInfo(System.Globalization.CultureInfo.InvariantCulture.Name),
             };
 

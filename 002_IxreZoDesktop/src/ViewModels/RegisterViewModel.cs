@@ -106,7 +106,7 @@ public class RegisterViewModel : PageViewModel
 
             var culture = _stateManager.SettingState.Language switch
             {
-                LanguageEnum.zn_CN => new CultureInfo("zh-Hans"),
+                LanguageEnum.zh_Hans => new CultureInfo("zh-Hans"),
                 LanguageEnum.en_US => new CultureInfo("en-US"),
                 _ => new CultureInfo(CultureInfo.InvariantCulture.Name)
             };
@@ -205,9 +205,9 @@ public class RegisterViewModel : PageViewModel
             LanguageEnum currentLanguage = (LanguageEnum)_selectedLanguage.Value;
             // This flips between the two languages only. Any other current language switches to
             // Chinese.
-            LanguageEnum newLanguage = currentLanguage == LanguageEnum.zn_CN
+            LanguageEnum newLanguage = currentLanguage == LanguageEnum.zh_Hans
                 ? LanguageEnum.en_US
-                : LanguageEnum.zn_CN;
+                : LanguageEnum.zh_Hans;
 
             // First throws if the target language is missing from Languages.
             SelectedLanguage = _languages.First(l => l.Value == (int)newLanguage);
@@ -319,7 +319,7 @@ public class RegisterViewModel : PageViewModel
 
             var culture = settings.Language switch
             {
-                LanguageEnum.zn_CN => new CultureInfo("zh-Hans"),
+                LanguageEnum.zh_Hans => new CultureInfo("zh-Hans"),
                 LanguageEnum.en_US => new CultureInfo("en-US"),
                 _ => new CultureInfo(CultureInfo.InvariantCulture.Name)
             };

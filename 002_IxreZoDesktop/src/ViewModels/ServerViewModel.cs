@@ -94,7 +94,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
         {
             Dispatcher.UIThread.Post(() =>
             {
-                EnableServerSelection = status is ConnectionStatusEnum.Connected or ConnectionStatusEnum.Disconnected or ConnectionStatusEnum.Disconnecting or ConnectionStatusEnum.Failed;
+                EnableServerSelection = status is ConnectionStatusEnum.Connected or ConnectionStatusEnum.Disconnected;
                 StateManager.ServerState.IsRefreshing = status == ConnectionStatusEnum.Connecting;
             });
         });
@@ -490,7 +490,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 if (StateManager.ServerState.IsConnected)
                 {
-                    if (StateManager.ServerState.IsPreviousNodeType is NodeType.Smart)
+                    if (StateManager.ServerState.IsPreviousNodeType is NodeType.SmartConnect)
                     {
                         await ReconnectAsync();
                         return;
@@ -535,9 +535,9 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 if (StateManager.ServerState.IsConnected)
                 {
-                    // Unlike the group-missing case above, NewNode connections also reconnect
+                    // Unlike the group-missing case above, Node connections also reconnect
                     // here.
-                    if (StateManager.ServerState.IsPreviousNodeType is NodeType.Smart or NodeType.NewNode)
+                    if (StateManager.ServerState.IsPreviousNodeType is NodeType.SmartConnect or NodeType.Node)
                     {
                         await ReconnectAsync();
                         return;

@@ -85,7 +85,7 @@ public class UpdateVersionDialogViewModel : ViewModelBase
                     if(HasStartedDownloading)
                     {
                         var percent = (double)totalRead / totalBytes * 100;
-                        progress.Report(percent);
+                        ((IProgress<double>)progress).Report(percent);
                     }
                 }
                 await fs.FlushAsync();

@@ -260,7 +260,7 @@ public class ReferFriendsViewModel : AccountViewModel
         // ── Resolve language enum → server language string ──
         var language = StateManager.SettingState.Language switch
         {
-            LanguageEnum.SimplifiedChinese  => "zhs",
+            LanguageEnum.zh_Hans  => "zhs",
             _                               => "en"
         };
 
@@ -271,11 +271,11 @@ public class ReferFriendsViewModel : AccountViewModel
         var externalToken = StateManager.UserState.User?.ExternalToken ?? string.Empty;
 
         // Kick off all three requests in parallel before awaiting any result.
-        var referralTask = _promotionService.GetReferralAsync(language);
-        var sharingUrlTask = _userService.GetSharingUrlAsync(_appName); 
+        var referralTask = _promotionService.GetReferralAsync(language, 10);
+        var sharingUrlTask = _userService.GetSharingUrlAsync(_appName, 10); 
         var userReferralTask = string.IsNullOrEmpty(externalToken)
             ? Task.FromResult<BaseResult<UserReferral>?>(null)
-            : _promotionService.GetUserReferralAsync(externalToken);
+            : _promotionService.GetUserReferralAsync(externalToken, 10);
 
         // All three results are awaited together, so a slow request holds back every update below,
         // and a faulted one throws out of this fire-and-forget method before any UI update.
@@ -390,7 +390,7 @@ public class ReferFriendsViewModel : AccountViewModel
 		Period.Month => tp.Num * 30d,
 		Period.Year  => tp.Num * 365d,
 		Period.Hour  => tp.Num / 24d,
-		Period.Minute => tp.Num / 1440d,
+		Period.Minutes => tp.Num / 1440d,
 		_            => (double)tp.Num
 	};
 

@@ -17,6 +17,8 @@ using IxreZo.Desktop.ViewModels.Pages.Settings.Abstractions;
 using IxreZo.Desktop.Options;
 using Microsoft.Extensions.Options;
 
+using IxreZo.Desktop.Localizations;
+
 namespace IxreZo.Desktop.ViewModels.Pages.Settings
 {
     public class RegionViewModel : SettingPageViewModel
@@ -39,11 +41,8 @@ namespace IxreZo.Desktop.ViewModels.Pages.Settings
             _serverManager = serverManager ?? throw new ArgumentNullException(nameof(serverManager));
             _proxysetting = proxySetting ?? throw new ArgumentNullException(nameof(proxySetting));
 
-            // Custom is left out of the list, so a saved Custom region shows the first entry
-            // instead.
             _regionRules = new ObservableCollection<ListBoxItemData>(
                   Enum.GetValues<RegionEnum>()
-                      .Where(region => region != RegionEnum.Custom)
                       .Select(region => new ListBoxItemData((int)region, LocalizationManager.GetLocalizedString(region.GetTranslationKey()), ""))
               );
 
