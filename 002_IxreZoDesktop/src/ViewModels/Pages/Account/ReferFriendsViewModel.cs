@@ -260,7 +260,7 @@ public class ReferFriendsViewModel : AccountViewModel
         // ── Resolve language enum → server language string ──
         var language = StateManager.SettingState.Language switch
         {
-            LanguageEnum.zh_Hans            => "zhs",
+            LanguageEnum.zh_Hans  => "zhs",
             _                               => "en"
         };
 
