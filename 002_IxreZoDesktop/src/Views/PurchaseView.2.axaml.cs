@@ -17,9 +17,7 @@ using System;
 using System.Linq;
 using System.Reactive;
 using System.Security.Cryptography;
-using IxreZo.Core.Api;
 using IxreZo.Core.Helpers;
-using IxreZo.Core.Models;
 using IxreZo.Desktop.Assets.Localizations;
 using IxreZo.Desktop.Converters;
 using IxreZo.Desktop.Models;
@@ -162,7 +160,7 @@ public partial class PurchaseView : UserControl
 
     /// <summary>
     /// Built with its countdown already in place; visibility follows the view model's
-    /// IsLimitedTimeOfferVisible flag, so the banner takes no space when the offer is hidden.
+    /// IsPromotion flag, so the banner takes no space when the offer is hidden.
     /// </summary>
     private static Border CreateOfferBanner()
     {
@@ -180,7 +178,7 @@ public partial class PurchaseView : UserControl
                 Stretch = Stretch.UniformToFill
             }
         };
-        banner.Bind(Visual.IsVisibleProperty, new Binding("IsLimitedTimeOfferVisible"));
+        banner.Bind(Visual.IsVisibleProperty, new Binding("IsPromotion"));
 
         var countdownPanel = new StackPanel
         {
@@ -199,13 +197,13 @@ public partial class PurchaseView : UserControl
             VerticalAlignment = VerticalAlignment.Center,
             Margin = new Thickness(0, 0, 10, 0)
         });
-        countdownPanel.Children.Add(CreateCountdownUnit("RemainingDays", LocalizedStrings.VipDurationDays_Text));
+        countdownPanel.Children.Add(CreateCountdownUnit("PromotionDays", LocalizedStrings.VipDurationDays_Text));
         countdownPanel.Children.Add(CreateCountdownSeparator());
-        countdownPanel.Children.Add(CreateCountdownUnit("RemainingHours", LocalizedStrings.VipDurationHours_Text));
+        countdownPanel.Children.Add(CreateCountdownUnit("PromotionHours", LocalizedStrings.VipDurationHours_Text));
         countdownPanel.Children.Add(CreateCountdownSeparator());
-        countdownPanel.Children.Add(CreateCountdownUnit("RemainingMinutes", LocalizedStrings.VipDurationMinutes_Text));
+        countdownPanel.Children.Add(CreateCountdownUnit("PromotionMinutes", LocalizedStrings.VipDurationMinutes_Text));
         countdownPanel.Children.Add(CreateCountdownSeparator());
-        countdownPanel.Children.Add(CreateCountdownUnit("RemainingSeconds", LocalizedStrings.VipDurationSeconds_Text));
+        countdownPanel.Children.Add(CreateCountdownUnit("PromotionSeconds", LocalizedStrings.VipDurationSeconds_Text));
 
         banner.Child = countdownPanel;
         return banner;

@@ -6,10 +6,7 @@ namespace IxreZo.Desktop.Views
 {
     public partial class PurchaseView : UserControl
     {
-        public PurchaseView()
-        {
-            InitializeComponent();
-        }
+        // The constructor is the one in PurchaseView.axaml.cs.
 
         /// <summary>
         /// Typed as object, so callers get the converter without depending on its type; each call

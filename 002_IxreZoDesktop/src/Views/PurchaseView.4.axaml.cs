@@ -19,11 +19,7 @@ using Avalonia.Styling;
 using DialogHostAvalonia;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
-using SQLite;
-using IxreZo.Core.Data;
-using IxreZo.Core.Extensions;
 using IxreZo.Core.Helpers;
-using IxreZo.Core.ViewModels;
 using IxreZo.Desktop.ViewModels;
 
 namespace IxreZo.Desktop.Views
@@ -35,7 +31,6 @@ namespace IxreZo.Desktop.Views
         /// background, because both reuse it.
         /// </summary>
         private static readonly IBrush CardBackgroundBrush = new ImmutableSolidColorBrush(0xFFFFFFFF);
-        private static readonly IBrush AccentBrush = new ImmutableSolidColorBrush(0xFFF36445);
         private static readonly IBrush TextBrush = new ImmutableSolidColorBrush(0xFF333333);
         private static readonly IBrush DividerBrush = new ImmutableSolidColorBrush(0xFFE5E5E5);
         private static readonly IBrush MutedBrush = new ImmutableSolidColorBrush(0xFF666666);
@@ -85,10 +80,10 @@ namespace IxreZo.Desktop.Views
             Grid.SetColumn(titlePanel, 0);
             grid.Children.Add(titlePanel);
 
-            // The plan name always shows. Only the discount badge below it depends on HasDiscount.
+            // The plan name always shows. Only the discount badge below it depends on IsPromotion.
             titlePanel.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("Title"),
+                [!TextBlock.TextProperty] = new Binding("DisplayName"),
                 FontSize = 13,
                 FontWeight = FontWeight.Medium,
                 Foreground = TextBrush,
@@ -97,7 +92,7 @@ namespace IxreZo.Desktop.Views
 
             titlePanel.Children.Add(new Border
             {
-                [!Visual.IsVisibleProperty] = new Binding("HasDiscount"),
+                [!Visual.IsVisibleProperty] = new Binding("IsPromotion"),
                 Background = AccentBrush,
                 CornerRadius = new CornerRadius(4),
                 Margin = new Thickness(0, 4, 0, 0),
@@ -105,7 +100,7 @@ namespace IxreZo.Desktop.Views
                 HorizontalAlignment = HorizontalAlignment.Center,
                 Child = new TextBlock
                 {
-                    [!TextBlock.TextProperty] = new Binding("DiscountText"),
+                    [!TextBlock.TextProperty] = new Binding("DiscountBadgeText"),
                     Foreground = CardBackgroundBrush,
                     FontSize = 10,
                     FontWeight = FontWeight.Bold
@@ -136,12 +131,12 @@ namespace IxreZo.Desktop.Views
             };
             pricePanel.Children.Add(priceRow);
 
-            // The two currency-and-price pairs differ only in colour. Bindings on HasDiscount and
+            // The two currency-and-price pairs differ only in colour. Bindings on IsPromotion and
             // its negation make exactly one pair visible.
             priceRow.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("CurrencySymbol"),
-                [!Visual.IsVisibleProperty] = new Binding("!HasDiscount"),
+                [!TextBlock.TextProperty] = new Binding("Currency"),
+                [!Visual.IsVisibleProperty] = new Binding("!IsPromotion"),
                 FontSize = 9,
                 FontWeight = FontWeight.Medium,
                 Foreground = TextBrush,
@@ -152,8 +147,8 @@ namespace IxreZo.Desktop.Views
             // "0.00" always shows two decimals, so 4.5 appears as "4.50" and 12.345 as "12.35".
             priceRow.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("Price") { StringFormat = "{0:0.00}" },
-                [!Visual.IsVisibleProperty] = new Binding("!HasDiscount"),
+                [!TextBlock.TextProperty] = new Binding("DiscountedAmount") { StringFormat = "{0:0.00}" },
+                [!Visual.IsVisibleProperty] = new Binding("!IsPromotion"),
                 FontSize = 16,
                 FontWeight = FontWeight.SemiBold,
                 Foreground = TextBrush,
@@ -164,8 +159,8 @@ namespace IxreZo.Desktop.Views
             // 16pt price.
             priceRow.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("CurrencySymbol"),
-                [!Visual.IsVisibleProperty] = new Binding("HasDiscount"),
+                [!TextBlock.TextProperty] = new Binding("Currency"),
+                [!Visual.IsVisibleProperty] = new Binding("IsPromotion"),
                 FontSize = 9,
                 FontWeight = FontWeight.Medium,
                 Foreground = AccentBrush,
@@ -175,8 +170,8 @@ namespace IxreZo.Desktop.Views
 
             priceRow.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("Price") { StringFormat = "{0:0.00}" },
-                [!Visual.IsVisibleProperty] = new Binding("HasDiscount"),
+                [!TextBlock.TextProperty] = new Binding("DiscountedAmount") { StringFormat = "{0:0.00}" },
+                [!Visual.IsVisibleProperty] = new Binding("IsPromotion"),
                 FontSize = 16,
                 FontWeight = FontWeight.SemiBold,
                 Foreground = AccentBrush,
@@ -194,16 +189,16 @@ namespace IxreZo.Desktop.Views
             // in its place.
             noteRow.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("PriceNote"),
-                [!Visual.IsVisibleProperty] = new Binding("!HasDiscount"),
+                [!TextBlock.TextProperty] = new Binding("FormattedPricePerDay"),
+                [!Visual.IsVisibleProperty] = new Binding("!IsPromotion"),
                 FontSize = 10,
                 Foreground = MutedBrush
             });
 
             noteRow.Children.Add(new TextBlock
             {
-                [!TextBlock.TextProperty] = new Binding("OriginalPriceText"),
-                [!Visual.IsVisibleProperty] = new Binding("HasDiscount"),
+                [!TextBlock.TextProperty] = new Binding("FormattedOriginalPrice"),
+                [!Visual.IsVisibleProperty] = new Binding("IsPromotion"),
                 TextDecorations = TextDecorations.Strikethrough,
                 FontSize = 10,
                 Foreground = MutedBrush
@@ -233,10 +228,10 @@ namespace IxreZo.Desktop.Views
             badge.Child = badgeContent;
 
             // The converter is looked up once, when the card is built. If the resource is missing,
-            // the "as" cast gives null and BadgeIcon is bound without conversion.
+            // the "as" cast gives null and BadgeImagePath is bound without conversion.
             badgeContent.Children.Add(new Image
             {
-                [!Image.SourceProperty] = new Binding("BadgeIcon")
+                [!Image.SourceProperty] = new Binding("BadgeImagePath")
                 {
                     Converter = this.FindResource("BitmapAssetValueConverter") as IValueConverter
                 },

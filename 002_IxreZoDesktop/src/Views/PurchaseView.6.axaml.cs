@@ -14,6 +14,7 @@ using Avalonia.Styling;
 using Material.Icons;
 using Material.Icons.Avalonia;
 using IxreZo.Desktop.Assets.Localizations;
+using LocalizedStrings = IxreZo.Desktop.Assets.Localizations.Resources;
 namespace IxreZo.Desktop.Views;
 public partial class PurchaseView : UserControl
 {
@@ -21,8 +22,8 @@ public partial class PurchaseView : UserControl
 	{
 		/// <summary>
 		/// Builds the content for one payment method in a ListBox. The item's DataContext is the
-		/// payment method, which supplies Name, IconPath and IsSvgIcon. Order, Currency, the
-		/// commands and Settings come from the view model through ViewModelBinding.
+		/// payment method, which supplies Title, IconPath and IsSvg. SelectedProduct,
+		/// CurrentCurrencySuffix and the commands come from the view model through ViewModelBinding.
 		/// </summary>
 		public static object Build_5(IServiceProvider serviceProvider)
 		{
@@ -41,17 +42,16 @@ public partial class PurchaseView : UserControl
 				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
 			};
 
-			// Looks up the converter through the service provider on each call. The resource key
-			// must be reachable from where this content is built.
+			// A new converter on each call, from the view's own converter builder.
 			IValueConverter BitmapAssetConverter() =>
-				(IValueConverter)new StaticResourceExtension("BitmapAssetValueConverter").ProvideValue(serviceProvider);
+				(IValueConverter)CreateBitmapAssetConverter();
 
 			// Both cards sit in the same single cell. Their IsVisible bindings are IsSelected and
 			// !IsSelected, so exactly one of them is laid out at a time.
 			Grid root = new Grid();
 
 			// Collapsed card with a fixed height of 48. Both the Image and the Svg bind IconPath,
-			// and IsSvgIcon decides which one is shown. The same pair is repeated in the header.
+			// and IsSvg decides which one is shown. The same pair is repeated in the header.
 			Border unselectedCard = new Border
 			{
 				Classes = { "payment-card-unselected" },
@@ -81,19 +81,19 @@ public partial class PurchaseView : UserControl
 							Width = 20,
 							Height = 20,
 							Margin = new Thickness(0, 0, 12, 0),
-							[!Visual.IsVisibleProperty] = new Binding("!IsSvgIcon")
+							[!Visual.IsVisibleProperty] = new Binding("!IsSvg")
 						},
-						new Avalonia.Svg.Svg(serviceProvider)
+						new Avalonia.Svg.Skia.Svg(serviceProvider)
 						{
-							[!Avalonia.Svg.Svg.PathProperty] = new Binding("IconPath"),
+							[!Avalonia.Svg.Skia.Svg.PathProperty] = new Binding("IconPath"),
 							Width = 20,
 							Height = 20,
 							Margin = new Thickness(0, 0, 12, 0),
-							[!Visual.IsVisibleProperty] = new Binding("IsSvgIcon")
+							[!Visual.IsVisibleProperty] = new Binding("IsSvg")
 						},
 						new TextBlock
 						{
-							[!TextBlock.TextProperty] = new Binding("Name"),
+							[!TextBlock.TextProperty] = new Binding("Title"),
 							VerticalAlignment = VerticalAlignment.Center,
 							FontSize = 13,
 							FontWeight = FontWeight.Medium,
@@ -131,19 +131,19 @@ public partial class PurchaseView : UserControl
 							Width = 20,
 							Height = 20,
 							Margin = new Thickness(0, 0, 12, 0),
-							[!Visual.IsVisibleProperty] = new Binding("!IsSvgIcon")
+							[!Visual.IsVisibleProperty] = new Binding("!IsSvg")
 						},
-						new Avalonia.Svg.Svg(serviceProvider)
+						new Avalonia.Svg.Skia.Svg(serviceProvider)
 						{
-							[!Avalonia.Svg.Svg.PathProperty] = new Binding("IconPath"),
+							[!Avalonia.Svg.Skia.Svg.PathProperty] = new Binding("IconPath"),
 							Width = 20,
 							Height = 20,
 							Margin = new Thickness(0, 0, 12, 0),
-							[!Visual.IsVisibleProperty] = new Binding("IsSvgIcon")
+							[!Visual.IsVisibleProperty] = new Binding("IsSvg")
 						},
 						new TextBlock
 						{
-							[!TextBlock.TextProperty] = new Binding("Name"),
+							[!TextBlock.TextProperty] = new Binding("Title"),
 							VerticalAlignment = VerticalAlignment.Center,
 							FontSize = 13,
 							FontWeight = FontWeight.Medium,
@@ -153,21 +153,20 @@ public partial class PurchaseView : UserControl
 				}
 			};
 
-			// Hidden entirely when Settings.Features.IsVoucherEnabled is false. MinHeight 0 and a
+			// MinHeight 0 and a
 			// NaN height let the button size to its content. Column 1 stacks three texts in the
-			// same cell, shown by HasVoucher, IsVoucherEmpty and IsVoucherRejected. If more than
+			// same cell, shown by HasVoucherApplied, PurchaseSelectVoucher and ShowVoucherWarning. If more than
 			// one of these is true at once, the texts overlap.
 			Button voucherButton = new Button
 			{
 				Classes = { "btn-transparent" },
-				[!Button.CommandProperty] = ViewModelBinding("SelectVoucherCommand"),
+				[!Button.CommandProperty] = ViewModelBinding("GoToVouchersCommand"),
 				Padding = new Thickness(0),
 				Margin = new Thickness(0),
 				MinHeight = 0,
 				Height = double.NaN,
 				Background = new ImmutableSolidColorBrush(0x00FFFFFF),
 				HorizontalAlignment = HorizontalAlignment.Right,
-				[!Visual.IsVisibleProperty] = ViewModelBinding("Settings.Features.IsVoucherEnabled"),
 				Cursor = new Cursor(StandardCursorType.Hand),
 				Content = new Grid
 				{
@@ -188,8 +187,8 @@ public partial class PurchaseView : UserControl
 						new TextBlock
 						{
 							[Grid.ColumnProperty] = 1,
-							[!Visual.IsVisibleProperty] = ViewModelBinding("Order.HasVoucher"),
-							[!TextBlock.TextProperty] = ViewModelBinding("Order.VoucherCode"),
+							[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.HasVoucherApplied"),
+							[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.FormattedAppliedVoucherAmount"),
 							FontSize = 12,
 							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
 							VerticalAlignment = VerticalAlignment.Center
@@ -197,8 +196,8 @@ public partial class PurchaseView : UserControl
 						new TextBlock
 						{
 							[Grid.ColumnProperty] = 1,
-							Text = Resources.PurchaseSelectVoucher_Text,
-							[!Visual.IsVisibleProperty] = ViewModelBinding("Order.IsVoucherEmpty"),
+							Text = LocalizedStrings.PurchaseSelectVoucher_Text,
+							[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.PurchaseSelectVoucher"),
 							FontSize = 12,
 							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
 							VerticalAlignment = VerticalAlignment.Center
@@ -206,8 +205,8 @@ public partial class PurchaseView : UserControl
 						new TextBlock
 						{
 							[Grid.ColumnProperty] = 1,
-							Text = Resources.VoucherRejectDesc_Text,
-							[!Visual.IsVisibleProperty] = ViewModelBinding("Order.IsVoucherRejected"),
+							Text = LocalizedStrings.VoucherRejectDesc_Text,
+							[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.ShowVoucherWarning"),
 							FontSize = 11,
 							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
 							TextWrapping = TextWrapping.Wrap,
@@ -219,7 +218,7 @@ public partial class PurchaseView : UserControl
 			};
 
 			// Row 0 holds the plan and price, row 1 the discount badge and amount, and row 2 the
-			// voucher picker across both columns. Both row-1 elements follow HasDiscount, so with
+			// voucher picker across both columns. Both row-1 elements follow IsPromotion, so with
 			// no discount that Auto row, including its top margin, collapses to zero height.
 			Grid summaryGrid = new Grid
 			{
@@ -231,7 +230,7 @@ public partial class PurchaseView : UserControl
 					{
 						[Grid.RowProperty] = 0,
 						[Grid.ColumnProperty] = 0,
-						[!TextBlock.TextProperty] = ViewModelBinding("Order.PlanName"),
+						[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.DisplayName"),
 						FontSize = 13,
 						Foreground = new ImmutableSolidColorBrush(0xFF333333)
 					},
@@ -250,9 +249,9 @@ public partial class PurchaseView : UserControl
 								HorizontalAlignment = HorizontalAlignment.Right,
 								Inlines =
 								{
-									new Run { [!Run.TextProperty] = ViewModelBinding("Order.Price") },
+									new Run { [!Run.TextProperty] = ViewModelBinding("SelectedProduct.CheckoutFormattedOriginalPrice") },
 									" ",
-									new Run { [!Run.TextProperty] = ViewModelBinding("Currency") }
+									new Run { [!Run.TextProperty] = ViewModelBinding("CurrentCurrencySuffix") }
 								}
 							}
 						}
@@ -261,7 +260,7 @@ public partial class PurchaseView : UserControl
 					{
 						[Grid.RowProperty] = 1,
 						[Grid.ColumnProperty] = 0,
-						[!Visual.IsVisibleProperty] = ViewModelBinding("Order.HasDiscount"),
+						[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.IsPromotion"),
 						Background = new ImmutableSolidColorBrush(0x2BFF0000),
 						CornerRadius = new CornerRadius(10),
 						Padding = new Thickness(8, 3, 8, 3),
@@ -270,7 +269,7 @@ public partial class PurchaseView : UserControl
 						VerticalAlignment = VerticalAlignment.Top,
 						Child = new TextBlock
 						{
-							[!TextBlock.TextProperty] = ViewModelBinding("Order.DiscountLabel"),
+							[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.PromotionDiscountPercentageText"),
 							FontSize = 10,
 							Foreground = new ImmutableSolidColorBrush(0xFFFF0000)
 						}
@@ -282,18 +281,18 @@ public partial class PurchaseView : UserControl
 						Orientation = Orientation.Horizontal,
 						HorizontalAlignment = HorizontalAlignment.Right,
 						Margin = new Thickness(0, 5, 0, 0),
-						[!Visual.IsVisibleProperty] = ViewModelBinding("Order.HasDiscount"),
+						[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.IsPromotion"),
 						Children =
 						{
 							new TextBlock
 							{
-								[!TextBlock.TextProperty] = ViewModelBinding("Order.DiscountAmount"),
+								[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.FormattedCheckoutPromotionDiscountAmount"),
 								FontSize = 12,
 								Foreground = new ImmutableSolidColorBrush(0xFF333333)
 							},
 							new TextBlock
 							{
-								[!TextBlock.TextProperty] = ViewModelBinding("Currency"),
+								[!TextBlock.TextProperty] = ViewModelBinding("CurrentCurrencySuffix"),
 								FontSize = 12,
 								Foreground = new ImmutableSolidColorBrush(0xFF333333),
 								Margin = new Thickness(4, 0, 0, 0)
@@ -323,7 +322,7 @@ public partial class PurchaseView : UserControl
 					new TextBlock
 					{
 						[Grid.ColumnProperty] = 0,
-						Text = Resources.PurchaseTotal_Text,
+						Text = LocalizedStrings.PurchaseTotal_Text,
 						FontSize = 14,
 						FontWeight = FontWeight.Bold,
 						Foreground = new ImmutableSolidColorBrush(0xFF333333)
@@ -344,13 +343,13 @@ public partial class PurchaseView : UserControl
 								Foreground = new ImmutableSolidColorBrush(0xFF333333),
 								Inlines =
 								{
-									new Run { Text = Resources.PurchasePay_Text },
+									new Run { Text = LocalizedStrings.PurchasePay_Text },
 									" ",
 									new Run { Text = " " },
 									" ",
-									new Run { [!Run.TextProperty] = ViewModelBinding("Order.TotalPrice") },
+									new Run { [!Run.TextProperty] = ViewModelBinding("SelectedProduct.CheckoutFormattedDiscountedPrice") },
 									" ",
-									new Run { [!Run.TextProperty] = ViewModelBinding("Currency") }
+									new Run { [!Run.TextProperty] = ViewModelBinding("CurrentCurrencySuffix") }
 								}
 							}
 						}
@@ -363,8 +362,8 @@ public partial class PurchaseView : UserControl
 			// shades rather than the theme's grey.
 			Button payButton = new Button
 			{
-				Content = Resources.PurchasePay_Text,
-				[!Button.CommandProperty] = ViewModelBinding("PayCommand"),
+				Content = LocalizedStrings.PurchasePay_Text,
+				[!Button.CommandProperty] = ViewModelBinding("CreateOrderCommand"),
 				Margin = new Thickness(20, 0, 20, 0),
 				HorizontalAlignment = HorizontalAlignment.Stretch,
 				HorizontalContentAlignment = HorizontalAlignment.Center,
@@ -409,11 +408,11 @@ public partial class PurchaseView : UserControl
 							{
 								new TextBlock
 								{
-									// Resources strings are assigned once, when this content is
+									// LocalizedStrings texts are assigned once, when this content is
 									// built, not bound. A culture change afterwards does not
 									// update them until the content is rebuilt. The same applies
-									// to the other Resources texts here.
-									Text = Resources.PurchaseOrderSummary_Text,
+									// to the other LocalizedStrings texts here.
+									Text = LocalizedStrings.PurchaseOrderSummary_Text,
 									FontSize = 14,
 									FontWeight = FontWeight.Bold,
 									Foreground = new ImmutableSolidColorBrush(0xFF333333),

@@ -1,5 +1,8 @@
+using System;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Markup.Xaml;
+using IxreZo.Desktop.ViewModels;
 
 namespace IxreZo.Desktop.Views;
 
@@ -39,8 +42,31 @@ public partial class PurchaseView : UserControl
         };
     }
 
+    /// <summary>
+    /// The page has no XAML: its layout is built in code (PurchaseView.2), with the product card
+    /// (PurchaseView.4) and the payment card (PurchaseView.6) as item templates.
+    /// </summary>
     private void InitializeComponent()
     {
-        AvaloniaXamlLoader.Load(this);
+        BuildLayout();
+    }
+
+    private static ITemplate<Panel> CreateProductItemsPanel() => new FuncTemplate<Panel>(() => new StackPanel { Spacing = 8d });
+
+    private static ITemplate<Panel> CreatePaymentItemsPanel() => new FuncTemplate<Panel>(() => new StackPanel { Spacing = 8d });
+
+    private IDataTemplate CreateProductItemTemplate() => new FuncDataTemplate<ProductViewModel>((_, _) => BuildProductCard());
+
+    private static IDataTemplate CreatePaymentItemTemplate() =>
+        new FuncDataTemplate<PaymentMethodViewModel>((_, _) => (Control)XamlClosure_13.Build_5(new AssetUriContext()));
+
+    /// <summary>
+    /// The service provider the payment card's Svg reads its base address from.
+    /// </summary>
+    private sealed class AssetUriContext : IServiceProvider, IUriContext
+    {
+        public Uri BaseUri { get; set; } = new Uri("avares://IxreZo.Desktop/");
+
+        public object? GetService(Type serviceType) => serviceType == typeof(IUriContext) ? this : null;
     }
 }
