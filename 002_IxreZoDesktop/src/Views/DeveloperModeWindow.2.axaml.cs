@@ -64,7 +64,7 @@ public partial class DeveloperModeWindow : Window
             FontSize = 12d,
             TextTrimming = TextTrimming.CharacterEllipsis
         };
-        endpoint.Bind(TextBlock.TextProperty, new Binding("Endpoint"));
+        endpoint.Bind(TextBlock.TextProperty, new Binding("Status"));
 
         var root = new StackPanel { Margin = new Thickness(0d, 2d, 0d, 2d) };
         root.Children.Add(header);
@@ -130,7 +130,7 @@ public partial class DeveloperModeWindow : Window
             TextWrapping = TextWrapping.NoWrap,
             TextTrimming = TextTrimming.CharacterEllipsis
         };
-        content.Bind(TextBlock.TextProperty, new Binding("Content"));
+        content.Bind(TextBlock.TextProperty, new Binding("Message"));
         Grid.SetColumn(content, 1);
         grid.Children.Add(content);
 

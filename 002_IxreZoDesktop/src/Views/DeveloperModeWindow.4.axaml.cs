@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Markup.Xaml.MarkupExtensions;
@@ -33,26 +34,26 @@ namespace IxreZo.Desktop.Views
                 var targetCell = new TextBlock();
                 Grid.SetColumn(targetCell, 1);
                 targetCell.Classes.Add("conn-cell");
-                targetCell.Bind(TextBlock.TextProperty, new Binding("Target"));
+                targetCell.Bind(TextBlock.TextProperty, new Binding("Name"));
                 grid.Children.Add(targetCell);
 
                 var reachCell = new TextBlock();
                 Grid.SetColumn(reachCell, 2);
                 reachCell.Classes.Add("conn-cell");
                 reachCell.Classes.Add("conn-reach");
-                reachCell.BindClass("ok", new Binding("IsReachable"), null);
+                reachCell.BindClass("ok", new Binding("Success"), null);
                 // The "!" prefix negates the bound value, so exactly one of "ok" and "fail" is set
-                // for a true or false IsReachable; styles keyed on these classes give the result
+                // for a true or false Success; styles keyed on these classes give the result
                 // its colour.
-                reachCell.BindClass("fail", new Binding("!IsReachable"), null);
-                reachCell.Bind(TextBlock.TextProperty, new Binding("ReachText"));
+                reachCell.BindClass("fail", new Binding("!Success"), null);
+                reachCell.Bind(TextBlock.TextProperty, new Binding("ResultText"));
                 grid.Children.Add(reachCell);
 
                 var detailCell = new TextBlock();
                 Grid.SetColumn(detailCell, 3);
                 detailCell.Classes.Add("conn-cell");
                 detailCell.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-                detailCell.Bind(TextBlock.TextProperty, new Binding("Detail"));
+                detailCell.Bind(TextBlock.TextProperty, new Binding("Url"));
                 grid.Children.Add(detailCell);
 
                 return grid;

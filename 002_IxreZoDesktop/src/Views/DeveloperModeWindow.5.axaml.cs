@@ -40,17 +40,17 @@ public partial class DeveloperModeWindow : Window
             statusText.Classes.Add("conn-status");
             // Each class is present only while its bound value is true, so styles can colour the
             // status by state.
-            statusText.BindClass("active", new Binding("Active"), null);
-            statusText.BindClass("missing", new Binding("Missing"), null);
+            statusText.BindClass("active", new Binding("InUse"), null);
+            statusText.BindClass("missing", new Binding("IsMissing"), null);
             // A local value outranks style setters, so class styles cannot change this weight.
             statusText.FontWeight = FontWeight.Bold;
-            statusText.Bind(TextBlock.TextProperty, new Binding("Status"));
+            statusText.Bind(TextBlock.TextProperty, new Binding("StatusText"));
 
             TextBlock serverText = new TextBlock();
             grid.Children.Add(serverText);
             Grid.SetColumn(serverText, 1);
             serverText.Classes.Add("conn-cell");
-            serverText.Bind(TextBlock.TextProperty, new Binding("ServerDisplay"));
+            serverText.Bind(TextBlock.TextProperty, new Binding("Name"));
 
             TextBlock portText = new TextBlock();
             grid.Children.Add(portText);
@@ -58,7 +58,7 @@ public partial class DeveloperModeWindow : Window
             portText.Classes.Add("conn-cell");
             // Right alignment lines up port digits across rows.
             portText.HorizontalAlignment = HorizontalAlignment.Right;
-            portText.Bind(TextBlock.TextProperty, new Binding("PortDisplay"));
+            portText.Bind(TextBlock.TextProperty, new Binding("SizeText"));
 
             TextBlock transportText = new TextBlock();
             grid.Children.Add(transportText);
@@ -68,27 +68,27 @@ public partial class DeveloperModeWindow : Window
             transportText.Margin = new Thickness(8.0, 0.0, 0.0, 0.0);
             // A dynamic resource makes the muted colour follow theme changes.
             transportText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            transportText.Bind(TextBlock.TextProperty, new Binding("TransportDisplay"));
+            transportText.Bind(TextBlock.TextProperty, new Binding("SourceKindText"));
 
             TextBlock timeText = new TextBlock();
             grid.Children.Add(timeText);
             Grid.SetColumn(timeText, 4);
             timeText.Classes.Add("conn-cell");
             timeText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            timeText.Bind(TextBlock.TextProperty, new Binding("TimeDisplay"));
+            timeText.Bind(TextBlock.TextProperty, new Binding("VersionText"));
 
             TextBlock reasonText = new TextBlock();
             grid.Children.Add(reasonText);
             Grid.SetColumn(reasonText, 5);
             reasonText.Classes.Add("conn-cell");
-            reasonText.Bind(TextBlock.TextProperty, new Binding("ReasonDisplay"));
+            reasonText.Bind(TextBlock.TextProperty, new Binding("ModifiedText"));
 
             TextBlock durationText = new TextBlock();
             grid.Children.Add(durationText);
             Grid.SetColumn(durationText, 6);
             durationText.Classes.Add("conn-cell");
             durationText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            durationText.Bind(TextBlock.TextProperty, new Binding("DurationDisplay"));
+            durationText.Bind(TextBlock.TextProperty, new Binding("LastDownloadText"));
 
             return grid;
         }

@@ -1,3 +1,4 @@
+using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Data;
 using Avalonia.Layout;
@@ -32,9 +33,9 @@ namespace IxreZo.Desktop.Views
                 Text = "●"
             };
             Grid.SetColumn(runningIndicator, 0);
-            // The dot's column is a fixed 24 px, so hiding it while not running leaves the gap in
+            // The dot's column is a fixed 24 px, so hiding it while not selected leaves the gap in
             // place and the other columns don't shift.
-            runningIndicator.Bind(Visual.IsVisibleProperty, new Binding("IsRunning"));
+            runningIndicator.Bind(Visual.IsVisibleProperty, new Binding("IsSelected"));
             grid.Children.Add(runningIndicator);
 
             var gatewayText = new TextBlock
@@ -43,9 +44,9 @@ namespace IxreZo.Desktop.Views
                 TextTrimming = TextTrimming.CharacterEllipsis
             };
             // The star column gets whatever width is left after the three fixed columns (24 + 110
-            // + 90 = 224 px), which is what lets long gateway names trim with an ellipsis.
+            // + 90 = 224 px), which is what lets long tags trim with an ellipsis.
             Grid.SetColumn(gatewayText, 1);
-            gatewayText.Bind(TextBlock.TextProperty, new Binding("ConnectionGateway"));
+            gatewayText.Bind(TextBlock.TextProperty, new Binding("Tag"));
             grid.Children.Add(gatewayText);
 
             var regionText = new TextBlock
@@ -57,7 +58,7 @@ namespace IxreZo.Desktop.Views
             // This is a dynamic resource, so the colour follows the resource at runtime instead of
             // being fixed when the row is built.
             regionText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            regionText.Bind(TextBlock.TextProperty, new Binding("NetworkRegionStatus"));
+            regionText.Bind(TextBlock.TextProperty, new Binding("Type"));
             grid.Children.Add(regionText);
 
             var versionText = new TextBlock
@@ -66,7 +67,7 @@ namespace IxreZo.Desktop.Views
                 HorizontalAlignment = HorizontalAlignment.Right
             };
             Grid.SetColumn(versionText, 3);
-            versionText.Bind(TextBlock.TextProperty, new Binding("VersionText"));
+            versionText.Bind(TextBlock.TextProperty, new Binding("DelayText"));
             grid.Children.Add(versionText);
 
             return grid;

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
 using Avalonia.Interactivity;
 using Microsoft.Extensions.DependencyInjection;
 using IxreZo.Desktop.ViewModels;
@@ -16,6 +17,15 @@ public partial class DeveloperModeWindow : Window
     public DeveloperModeWindow()
     {
         InitializeComponent();
+
+        // The row templates built in code (the other DeveloperModeWindow pieces), one per list.
+        GrpcList.ItemTemplate = ActivityItemTemplate;
+        AppLogList.ItemTemplate = LogItemTemplate;
+        SingBoxLogList.ItemTemplate = PayloadItemTemplate;
+        OutboundList.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildStatusRow());
+        ConnectionList.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildConnectionRow());
+        RuleSetList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_7(null));
+        RuleSetDownloadList.ItemTemplate = new FuncDataTemplate<object>((_, _) => ConnectionRowTemplate.Build());
     }
 
     public static void Open(Window owner)
