@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace IxreZo.Desktop.Views;
+
+public partial class AccountView : UserControl
+{
+    public AccountView()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,11 @@
+using Avalonia.Controls;
+
+namespace IxreZo.Desktop.Views;
+
+public partial class VoucherView : UserControl
+{
+    public VoucherView()
+    {
+        InitializeComponent();
+    }
+}
