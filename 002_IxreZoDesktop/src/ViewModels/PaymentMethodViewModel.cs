@@ -65,13 +65,13 @@ public class PaymentMethodViewModel : ReactiveObject
     /// </summary>
     private string GetTitle(PayMethod method) => method switch
     {
-        PayMethod.PayMethodGoogle => LocalizationManager.GetLocalizedString("PayMethodGoogle_Text"),
-        PayMethod.PayMethodApple => LocalizationManager.GetLocalizedString("PayMethodApple_Text"),
-        PayMethod.PayMethodAlipay => LocalizationManager.GetLocalizedString("PayMethodAlipay_Text"),
-        PayMethod.PayMethodWechat => LocalizationManager.GetLocalizedString("PayMethodWechat_Text"),
-        PayMethod.PayMethodCard => LocalizationManager.GetLocalizedString("PayMethodCard_Text"),
-        PayMethod.PayMethodCrypto => LocalizationManager.GetLocalizedString("PayMethodCrypto_Text"), 
-        PayMethod.PayMethodPayPal =>"PayPal" ,
+        PayMethod.Google => LocalizationManager.GetLocalizedString("PayMethodGoogle_Text"),
+        PayMethod.Apple => LocalizationManager.GetLocalizedString("PayMethodApple_Text"),
+        PayMethod.Ali => LocalizationManager.GetLocalizedString("PayMethodAlipay_Text"),
+        PayMethod.Wechat => LocalizationManager.GetLocalizedString("PayMethodWechat_Text"),
+        PayMethod.Card => LocalizationManager.GetLocalizedString("PayMethodCard_Text"),
+        PayMethod.Crypto => LocalizationManager.GetLocalizedString("PayMethodCrypto_Text"), 
+        PayMethod.Paypal =>"PayPal" ,
         _ => method.ToString()
     };
 
@@ -81,13 +81,13 @@ public class PaymentMethodViewModel : ReactiveObject
     /// </summary>
     private string GetIcon(PayMethod method) => method switch
     {
-        PayMethod.PayMethodGoogle => "avares://IxreZo.Desktop/Assets/Images/pay_google_icon.webp",
-        PayMethod.PayMethodApple => "avares://IxreZo.Desktop/Assets/Images/pay_applestore_icon.webp",
-        PayMethod.PayMethodAlipay => "avares://IxreZo.Desktop/Assets/Images/pay_alipay_icon.webp",
-        PayMethod.PayMethodWechat => "avares://IxreZo.Desktop/Assets/Images/pay_wechatpay_icon.webp",
-        PayMethod.PayMethodCard => "avares://IxreZo.Desktop/Assets/Images/pay_card_icon.webp",
-        PayMethod.PayMethodCrypto => "avares://IxreZo.Desktop/Assets/Images/pay_crypto_icon.webp",
-        PayMethod.PayMethodPayPal => "avares://IxreZo.Desktop/Assets/Images/pay_card_icon.webp",
+        PayMethod.Google => "avares://IxreZo.Desktop/Assets/Images/pay_google_icon.webp",
+        PayMethod.Apple => "avares://IxreZo.Desktop/Assets/Images/pay_applestore_icon.webp",
+        PayMethod.Ali => "avares://IxreZo.Desktop/Assets/Images/pay_alipay_icon.webp",
+        PayMethod.Wechat => "avares://IxreZo.Desktop/Assets/Images/pay_wechatpay_icon.webp",
+        PayMethod.Card => "avares://IxreZo.Desktop/Assets/Images/pay_card_icon.webp",
+        PayMethod.Crypto => "avares://IxreZo.Desktop/Assets/Images/pay_crypto_icon.webp",
+        PayMethod.Paypal => "avares://IxreZo.Desktop/Assets/Images/pay_card_icon.webp",
         _ => "avares://IxreZo.Desktop/Assets/Images/pay_card_icon.webp" // 默认图标
     };
 }

@@ -187,19 +187,17 @@ namespace IxreZo.Desktop.ViewModels
         {
             get
             {
-                // Months count as 30 days and years as 365. Forever and data plans add 0, so a
+                // Months count as 30 days and years as 365. Hours and minutes add 0, so a
                 // product with only those periods has 0 total days.
                 int GetDays(TimePeriod? tp)
                 {
                     if (tp == null) return 0;
                     return tp.Period switch
                     {
-                        Evlalor.Types.Period.PeriodDays => tp.Num,
-                        Evlalor.Types.Period.PeriodWeek => tp.Num * 7,
-                        Evlalor.Types.Period.PeriodMonth => tp.Num * 30,
-                        Evlalor.Types.Period.PeriodYear => tp.Num * 365,
-                        Evlalor.Types.Period.PeriodForever => 0,
-                        Evlalor.Types.Period.PeriodData => 0,
+                        Evlalor.Types.Period.Day => tp.Num,
+                        Evlalor.Types.Period.Week => tp.Num * 7,
+                        Evlalor.Types.Period.Month => tp.Num * 30,
+                        Evlalor.Types.Period.Year => tp.Num * 365,
                         _ => 0
                     };
                 }
@@ -550,7 +548,7 @@ namespace IxreZo.Desktop.ViewModels
                 double amountPerUnit = DiscountedAmount / totalUnits;
                 
                 double finalPrice;
-                if (normalTimePeriod.Period == Evlalor.Types.Period.PeriodWeek)
+                if (normalTimePeriod.Period == Evlalor.Types.Period.Week)
                 {
                     finalPrice = amountPerUnit / 7.0;
                 }

@@ -290,7 +290,7 @@ namespace IxreZo.Desktop.ViewModels
 							});
 							return;
 						}
-						else if (state == OrderState.Timeout || state == OrderState.Expired || state == OrderState.Closed || state == OrderState.Rejected)
+						else if (state == OrderState.Timeout || state == OrderState.Fail || state == OrderState.Close || state == OrderState.Cancel)
 						{
 							Dispatcher.UIThread.Post(() =>
 							{
@@ -693,8 +693,8 @@ namespace IxreZo.Desktop.ViewModels
 				// Any language other than En falls back to "zhs".
 				var language = StateManager.SettingState.Language switch
 				{
-					LanguageEnum.ZhCn => "zhs",
-					LanguageEnum.En => "en",
+					LanguageEnum.zh_Hans => "zhs",
+					LanguageEnum.en_US => "en",
 					_ => "zhs"
 				};
 
@@ -709,7 +709,7 @@ namespace IxreZo.Desktop.ViewModels
 				{
 					// Only unused vouchers are kept. They are shown as the voucher count.
 					tempVouchers.AddRange(userPromotionsResult.Data
-						.Where(p => p.Status == VoucherStatus.NotUsed)
+						.Where(p => p.Status == VoucherStatus.Available)
 						.Select(p => new IxreZo.Core.Models.Data.Voucher(p, language)));
 				}
 

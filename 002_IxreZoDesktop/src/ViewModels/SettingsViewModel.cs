@@ -5,6 +5,7 @@ using Avalonia.Threading;
 using Microsoft.Extensions.Options;
 using ReactiveUI;
 using IxreZo.Core.Enums;
+using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Proxies;
 using IxreZo.Core.States;

@@ -1,3 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Avalonia.Controls.Notifications;
+using Avalonia.Threading;
+using ReactiveUI;
+using Evlalor.Types;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Models.Data;
+using IxreZo.Core.Services;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.Localizations;
+using IxreZo.Desktop.Services;
+using IxreZo.Desktop.States;
 namespace IxreZo.Desktop.ViewModels
 {
     /// <summary>
@@ -67,7 +86,7 @@ namespace IxreZo.Desktop.ViewModels
             // BTCPAY 特殊限制：必须是 USD 才能使用折扣
             if (
                 Applicable
-                && parent.PurchaseViewModel?.SelectedPaymentMethod?.Method == PayMethod.btcpay
+                && parent.PurchaseViewModel?.SelectedPaymentMethod?.Method == PayMethod.Crypto
                 && !voucher.OriginPriceList.Any(p =>
                     p.Currency.Equals("USD", StringComparison.OrdinalIgnoreCase)
                 )

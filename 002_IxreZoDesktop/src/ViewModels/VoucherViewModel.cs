@@ -1,3 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Avalonia.Controls.Notifications;
+using Avalonia.Threading;
+using ReactiveUI;
+using Evlalor.Types;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Helpers;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Models.Data;
+using IxreZo.Core.Services;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.Localizations;
+using IxreZo.Desktop.Services;
+using IxreZo.Desktop.States;
 using System.Windows.Input;
 using IxreZo.Desktop.ViewModels;
 
@@ -137,10 +157,10 @@ namespace IxreZo.Desktop.ViewModels
             IsLoading = true;
             try
             {
-                // Only en_US maps to "en"; every other language, including ZhHant, requests "zhs".
+                // Only en_US maps to "en"; every other language requests "zhs".
                 var language = StateManager.SettingState.Language switch
                 {
-                    LanguageEnum.ZhHant => "zhs",
+                    LanguageEnum.zh_Hans => "zhs",
                     LanguageEnum.en_US => "en",
                     _ => "zhs",
                 };
@@ -150,16 +170,16 @@ namespace IxreZo.Desktop.ViewModels
                 // 1. 获取专属优惠券
                 var userPromotionsResult = await _promotionService.GetUserPromotionsAsync(
                     token,
-                    page: 0,
-                    pageSize: 10
+                    promoteType: 0,
+                    cancellationTokenSec: 10
                 );
 
                 // 2. 获取公共优惠券
                 var commonPromotionsResult = await _promotionService.GetPromotionsAsync(
                     token,
                     language.ToString(),
-                    page: 0,
-                    pageSize: 10
+                    promoteType: 0,
+                    cancellationTokenSec: 10
                 );
 
                 // 3. 合并数据
@@ -277,7 +297,8 @@ namespace IxreZo.Desktop.ViewModels
                 var result = await _promotionService.ClaimPromotionAsync(
                     deviceId,
                     token,
-                    voucher.Id.GetValueOrDefault()
+                    voucher.Id.GetValueOrDefault(),
+                    10
                 );
                 if (result.Success)
                 {
