@@ -37,8 +37,8 @@ public class SpeedTestChecker : ISpeedTestChecker
         var totalMbps = totalKbps / 1000;
         var speedInMbps = totalMbps / elapsedS;
         // Example: 102,400,000 bytes in 10 s gives 100000 KB, 100 per the /1000 step, 10 per
-        // second, then 1.25 after the division by 8.
-        var finalSpeed  = Math.Round(speedInMbps / 8 , 2);
+        // second, then 80 after converting bytes to bits (x 8).
+        var finalSpeed  = Math.Round(speedInMbps * 8 , 2);
         return finalSpeed;
     }
     
