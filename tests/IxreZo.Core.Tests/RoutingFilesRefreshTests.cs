@@ -18,6 +18,7 @@ namespace IxreZo.Core.Tests;
 /// The rule-file refresh (IAppManager.RefreshRoutingFilesAsync) against a file server on 127.0.0.1
 /// that serves every file but one.
 /// </summary>
+[Collection("gui.db")]
 public class RoutingFilesRefreshTests
 {
     private sealed class TestAppSettings : IAppSettings
@@ -69,7 +70,7 @@ public class RoutingFilesRefreshTests
             file.Url = prefix + file.Name;
         }
 
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-rules").FullName);
+        GuiDbCollection.UseOwnConfigFolder();
         var stateManager = new StateManager(new ServerState(), new AppState(null, new RegistryEditor()), new UserState(),
             new SettingState(), new DataContext());
         var settings = new TestAppSettings();

@@ -10,9 +10,27 @@ using Xunit;
 namespace IxreZo.Core.Tests;
 
 /// <summary>
+/// Tests that open gui.db run one at a time, on a config folder of their own.
+/// </summary>
+[CollectionDefinition("gui.db", DisableParallelization = true)]
+public class GuiDbCollection
+{
+    private static readonly Lazy<string> ConfigHome = new(() =>
+    {
+        // DataContext resolves gui.db under the user's config folder; a fresh one keeps runs apart.
+        var path = Directory.CreateTempSubdirectory("ixrezo-config").FullName;
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", path);
+        return path;
+    });
+
+    public static void UseOwnConfigFolder() => _ = ConfigHome.Value;
+}
+
+/// <summary>
 /// Settings saved through StateManager are read back by a new StateManager on the same gui.db, as
 /// on the next start of the app.
 /// </summary>
+[Collection("gui.db")]
 public class SettingsPersistenceTests
 {
     private static StateManager StartApp()
@@ -24,8 +42,7 @@ public class SettingsPersistenceTests
     [Fact]
     public async Task SavedSettings_AreLoadedOnRestart_FromTheSingleRow()
     {
-        // DataContext resolves gui.db under the user's config folder; a fresh one keeps runs apart.
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-settings").FullName);
+        GuiDbCollection.UseOwnConfigFolder();
 
         var first = StartApp();
         var s = first.SettingState;
