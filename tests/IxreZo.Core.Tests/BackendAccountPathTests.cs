@@ -1,0 +1,76 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using Evlalor.Types;
+using IxreZo.Backend;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Options;
+using IxreZo.Core.Services;
+using IxreZo.Core.Services.Grpc;
+using Xunit;
+
+namespace IxreZo.Core.Tests;
+
+/// <summary>
+/// One account's path through the core's services against the backend stand-in, reached over TLS
+/// through GrpcChannelProvider (pinned CA, host "Local", fastest-URL test over the saved list).
+/// </summary>
+public class BackendAccountPathTests
+{
+    private sealed class TestAppSettings : IAppSettings
+    {
+        public string AppId => "0";
+        public string SourceId => "0";
+        public string RsaPublicKey => "";
+    }
+
+    private static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        var port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    [Fact]
+    public async Task RegisterLoginNodesOrder_OrderStaysUnpaid()
+    {
+        var port = FreePort();
+        var store = new Store();
+        await using var backend = BackendServer.Create(port, store: store);
+        await backend.StartAsync();
+
+        var state = new StateManager();
+        state.AppState.DeviceId = "test-device-1";
+        state.SettingState.ProductionBaseurls = JsonSerializer.Serialize(new[] { $"https://127.0.0.1:{port}" });
+        var settings = new TestAppSettings();
+        var interceptor = new ClientMetadataInterceptor(state, settings);
+        using var channels = new GrpcChannelProvider(state, interceptor);
+        var auth = new AuthService(state, settings, channels, interceptor);
+        var servers = new ServerService(state, settings, channels, interceptor);
+        var orders = new OrderService(state, settings, channels, interceptor);
+
+        var registered = await auth.RegisterAsync("secret-1", "", "0", "test-device-1", "en-US", 10);
+        Assert.True(registered.Success, registered.Message);
+        var userId = registered.Data.User.UserId;
+        Assert.Equal(0, registered.Data.User.ExpireTime);
+        Assert.Equal($"https://127.0.0.1:{port}", state.SettingState.primaryUrl);
+
+        var login = await auth.LoginAsync(userId, "secret-1", "1.0.0", "0", "test-device-1", "0", "en-US", 10);
+        Assert.True(login.Success, login.Message);
+        var token = login.Data.Token;
+
+        var nodes = await servers.GetSubscribedServersAsync("", token, "all", 10);
+        Assert.True(nodes.Success, nodes.Message);
+        Assert.NotEmpty(nodes.Data.NodesResponse.Nodes.Servers);
+        Assert.All(nodes.Data.NodesResponse.Nodes.Servers, s => Assert.Equal("127.0.0.1", new Uri(s.Url).Host));
+
+        var order = await orders.CreateOrderAsync(token, 1, PayMethod.PayMethodCard, OrderVendor.Stripe, "USD", 1, 0, 10);
+        Assert.True(order.Success, order.Message);
+        var again = await orders.GetOrderAsync(token, order.Data.Id, 10);
+        Assert.True(again.Success, again.Message);
+        Assert.NotEqual(OrderState.Completed, again.Data.State);
+        Assert.Equal(0, (await auth.CheckSessionAsync(token, "0", "en-US", 10)).Data.User.ExpireTime);
+    }
+}
