@@ -183,14 +183,13 @@ public partial class App : Application
         services.AddTransient<SettingsViewModel>();
         services.AddTransient<AccountViewModel>();
         services.AddTransient<VerifyEmailViewModel>();
-        services.AddTransient<DeviceViewModel>();
         services.AddTransient<ReferFriendsViewModel>();
         services.AddTransient<RoutingViewModel>();
         services.AddTransient<LanguageViewModel>();
         services.AddTransient<RegionViewModel>();
         services.AddTransient<ConnectivityCheckUrlViewModel>();
         services.AddTransient<ConnectionModeViewModel>();
-        services.AddTransient<AdvancedSettingsViewModel>();
+        // The Device and AdvancedSettings pages join when their view models compile (see the .csproj).
 
         // Desktop: view models resolved by their views
         services.AddTransient<UnBindDeviceDialogViewModel>();
@@ -208,14 +207,12 @@ public partial class App : Application
             PageName.Settings => sp.GetRequiredService<SettingsViewModel>(),
             PageName.Account => sp.GetRequiredService<AccountViewModel>(),
             PageName.Email => sp.GetRequiredService<VerifyEmailViewModel>(),
-            PageName.Device => sp.GetRequiredService<DeviceViewModel>(),
             PageName.ReferFriends => sp.GetRequiredService<ReferFriendsViewModel>(),
             PageName.Routing => sp.GetRequiredService<RoutingViewModel>(),
             PageName.Language => sp.GetRequiredService<LanguageViewModel>(),
             PageName.Region => sp.GetRequiredService<RegionViewModel>(),
             PageName.ConnectivityCheck => sp.GetRequiredService<ConnectivityCheckUrlViewModel>(),
             PageName.ConnectionMode => sp.GetRequiredService<ConnectionModeViewModel>(),
-            PageName.AdvancedSettings => sp.GetRequiredService<AdvancedSettingsViewModel>(),
             _ => throw new ArgumentOutOfRangeException(nameof(pageName), pageName, null),
         });
         services.AddSingleton<IPageFactory, PageFactory>();
