@@ -190,7 +190,7 @@ public partial class App : Application
         services.AddTransient<RegionViewModel>();
         services.AddTransient<ConnectivityCheckUrlViewModel>();
         services.AddTransient<ConnectionModeViewModel>();
-        services.AddTransient<AdvancedSettingsViewModel>();
+        // The AdvancedSettings page joins when its view model compiles (see the .csproj).
 
         // Desktop: view models resolved by their views
         services.AddTransient<UnBindDeviceDialogViewModel>();
@@ -215,7 +215,6 @@ public partial class App : Application
             PageName.Region => sp.GetRequiredService<RegionViewModel>(),
             PageName.ConnectivityCheck => sp.GetRequiredService<ConnectivityCheckUrlViewModel>(),
             PageName.ConnectionMode => sp.GetRequiredService<ConnectionModeViewModel>(),
-            PageName.AdvancedSettings => sp.GetRequiredService<AdvancedSettingsViewModel>(),
             _ => throw new ArgumentOutOfRangeException(nameof(pageName), pageName, null),
         });
         services.AddSingleton<IPageFactory, PageFactory>();

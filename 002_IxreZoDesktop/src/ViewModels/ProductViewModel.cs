@@ -187,7 +187,7 @@ namespace IxreZo.Desktop.ViewModels
         {
             get
             {
-                // Months count as 30 days and years as 365. Forever and data plans add 0, so a
+                // Months count as 30 days and years as 365. Hours and minutes add 0, so a
                 // product with only those periods has 0 total days.
                 int GetDays(TimePeriod? tp)
                 {
@@ -198,7 +198,10 @@ namespace IxreZo.Desktop.ViewModels
                         Evlalor.Types.Period.Week => tp.Num * 7,
                         Evlalor.Types.Period.Month => tp.Num * 30,
                         Evlalor.Types.Period.Year => tp.Num * 365,
+<<<<<<< HEAD
                         // Forever and data plans have no Period value of their own; they take the default arm.
+=======
+>>>>>>> desktop
                         _ => 0
                     };
                 }

@@ -1,7 +1,29 @@
+<<<<<<< HEAD
 using Evlalor.Types;
 using ReactiveUI;
 using IxreZo.Core.Models.Data;
 
+=======
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Linq;
+using System.Threading.Tasks;
+using Avalonia.Controls.Notifications;
+using Avalonia.Threading;
+using ReactiveUI;
+using Evlalor.Types;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Models.Data;
+using IxreZo.Core.Services;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.Localizations;
+using IxreZo.Desktop.Services;
+using IxreZo.Desktop.States;
+>>>>>>> desktop
 namespace IxreZo.Desktop.ViewModels
 {
     /// <summary>

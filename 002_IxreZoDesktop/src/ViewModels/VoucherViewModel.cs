@@ -1,17 +1,24 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reactive;
 using System.Reactive.Linq;
-using System.Windows.Input;
+using System.Threading.Tasks;
 using Avalonia.Controls.Notifications;
 using Avalonia.Threading;
 using ReactiveUI;
+using Evlalor.Types;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Models.Data;
 using IxreZo.Core.Services;
 using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.Localizations;
 using IxreZo.Desktop.Services;
 using IxreZo.Desktop.States;
+using System.Windows.Input;
 using IxreZo.Desktop.ViewModels;
 
 namespace IxreZo.Desktop.ViewModels
@@ -150,7 +157,7 @@ namespace IxreZo.Desktop.ViewModels
             IsLoading = true;
             try
             {
-                // Only en_US maps to "en"; every other language, including zh_Hans, requests "zhs".
+                // Only en_US maps to "en"; every other language requests "zhs".
                 var language = StateManager.SettingState.Language switch
                 {
                     LanguageEnum.zh_Hans => "zhs",
@@ -163,16 +170,16 @@ namespace IxreZo.Desktop.ViewModels
                 // 1. 获取专属优惠券
                 var userPromotionsResult = await _promotionService.GetUserPromotionsAsync(
                     token,
-                    0,
-                    10
+                    promoteType: 0,
+                    cancellationTokenSec: 10
                 );
 
                 // 2. 获取公共优惠券
                 var commonPromotionsResult = await _promotionService.GetPromotionsAsync(
                     token,
                     language.ToString(),
-                    0,
-                    10
+                    promoteType: 0,
+                    cancellationTokenSec: 10
                 );
 
                 // 3. 合并数据
