@@ -198,10 +198,6 @@ namespace IxreZo.Desktop.ViewModels
                         Evlalor.Types.Period.Week => tp.Num * 7,
                         Evlalor.Types.Period.Month => tp.Num * 30,
                         Evlalor.Types.Period.Year => tp.Num * 365,
-<<<<<<< HEAD
-                        // Forever and data plans have no Period value of their own; they take the default arm.
-=======
->>>>>>> desktop
                         _ => 0
                     };
                 }

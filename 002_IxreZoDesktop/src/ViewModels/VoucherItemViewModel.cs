@@ -1,9 +1,3 @@
-<<<<<<< HEAD
-using Evlalor.Types;
-using ReactiveUI;
-using IxreZo.Core.Models.Data;
-
-=======
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -23,7 +17,6 @@ using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.Localizations;
 using IxreZo.Desktop.Services;
 using IxreZo.Desktop.States;
->>>>>>> desktop
 namespace IxreZo.Desktop.ViewModels
 {
     /// <summary>
