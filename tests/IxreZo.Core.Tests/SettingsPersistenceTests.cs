@@ -10,20 +10,16 @@ using Xunit;
 namespace IxreZo.Core.Tests;
 
 /// <summary>
-/// Tests that open gui.db run one at a time, on a config folder of their own.
+/// Tests that open gui.db run one at a time, each on a config folder of its own.
 /// </summary>
 [CollectionDefinition("gui.db", DisableParallelization = true)]
 public class GuiDbCollection
 {
-    private static readonly Lazy<string> ConfigHome = new(() =>
-    {
-        // DataContext resolves gui.db under the user's config folder; a fresh one keeps runs apart.
-        var path = Directory.CreateTempSubdirectory("ixrezo-config").FullName;
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", path);
-        return path;
-    });
-
-    public static void UseOwnConfigFolder() => _ = ConfigHome.Value;
+    /// <summary>
+    /// DataContext resolves gui.db under the user's config folder; a fresh one keeps tests apart.
+    /// </summary>
+    public static void UseOwnConfigFolder() =>
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-config").FullName);
 }
 
 /// <summary>
