@@ -20,6 +20,7 @@ namespace IxreZo.Core.Tests;
 /// core starts from its engine folder (bin/vpn under the current directory; stubs/Engine/install.sh
 /// puts it there). The engine ports are fixed, so these tests run one after another in one class.
 /// </summary>
+[Collection("gui.db")]
 public sealed class ConnectionTests : IDisposable
 {
     private const string Token = "0123456789abcdef0123456789abcdef";
@@ -90,7 +91,7 @@ public sealed class ConnectionTests : IDisposable
             }
         });
 
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-connection").FullName);
+        GuiDbCollection.UseOwnConfigFolder();
         _state = new StateManager(new ServerState(), new AppState(null, new RegistryEditor()), new UserState(), new SettingState(), new DataContext());
         _state.UserState.SetUser(new User { ExternalToken = Token, IsVIP = true });
         _state.SettingState.ProductionBaseurls = "[\"https://127.0.0.1:50443\"]";
