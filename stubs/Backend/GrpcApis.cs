@@ -107,11 +107,18 @@ public sealed class DeviceApi(Store store) : Dev.Api.ApiBase
         foreach (var d in store.Devices(r.Token))
         {
             var dev = new AppInfo.Types.Dev { Id = d.Id, Arch = d.Arch, Name = d.Name };
-            if (d.Os == "macos") dev.Macos = new AppInfo.Types.Dev.Types.MacOS { Version = d.OsVersion };
+            if (d.Os.Contains("mac", StringComparison.OrdinalIgnoreCase)) dev.Macos = new AppInfo.Types.Dev.Types.MacOS { Version = d.OsVersion };
             else dev.Windows = new AppInfo.Types.Dev.Types.Windows { Version = d.OsVersion };
             res.Devs.Add(dev);
         }
         return Task.FromResult(res);
+    }
+
+    public override Task<Empty> BindDevice(Dev.BindDevice.Types.Request r, ServerCallContext c)
+    {
+        var d = GrpcApis.Device(c, r.DeviceId);
+        store.RegisterDevice(new DeviceRecord { Id = r.DeviceId, Os = r.Os, OsVersion = r.OsVersion, Name = d.Name, Arch = d.Arch });
+        return Task.FromResult(new Empty());
     }
 
     public override Task<Empty> UnbindDevice(Dev.UnbindDevice.Types.Request r, ServerCallContext c)
@@ -160,9 +167,9 @@ public sealed class OrderApi(Store store) : Ord.Api.ApiBase
     public override Task<Ord.GetPaymentMethods.Types.Response> GetPaymentMethods(Ord.GetPaymentMethods.Types.Request r, ServerCallContext c)
     {
         var res = new Ord.GetPaymentMethods.Types.Response();
-        res.PayGathers.Add(new PayGather { PayMethods = { PayMethod.PayMethodCard }, OrderVendor = OrderVendor.Stripe });
-        res.PayGathers.Add(new PayGather { PayMethods = { PayMethod.PayMethodAlipay }, OrderVendor = OrderVendor.Alipay });
-        res.PayGathers.Add(new PayGather { PayMethods = { PayMethod.Crypto }, OrderVendor = OrderVendor.Btcpay });
+        res.PayGathers.Add(new PayGather { PayMethods = { PayMethod.Card }, OrderVendor = OrderVendor.Stripe });
+        res.PayGathers.Add(new PayGather { PayMethods = { PayMethod.Ali }, OrderVendor = OrderVendor.Payssion });
+        res.PayGathers.Add(new PayGather { PayMethods = { PayMethod.Crypto }, OrderVendor = OrderVendor.Cryptomus });
         return Task.FromResult(res);
     }
 
@@ -174,8 +181,7 @@ public sealed class OrderApi(Store store) : Ord.Api.ApiBase
 
     Order ToOrder(OrderRecord o) => new()
     {
-        Id = o.Id, ProductId = o.ProductId, State = o.State == "Completed" ? OrderState.Completed : OrderState.Pending,
-        PayUrl = $"{store.PublicUrl}/pay/{o.Id}", Amount = o.Amount, Currency = o.Currency.ToUpperInvariant(),
+        Id = o.Id, State = o.State == "Completed" ? OrderState.Completed : OrderState.Paying, PayUrl = $"{store.PublicUrl}/pay/{o.Id}",
     };
 }
 
@@ -289,5 +295,47 @@ public sealed class AssetsApi(Store store) : Assets.Api.ApiBase
 
 public sealed class NodesApi(Store store) : Nodes.Api.ApiBase
 {
-    // Filled in from the Evlalor Nodes/Zone types (GetNodes, GetVipZones).
+    static readonly Dictionary<string, (string En, string Cn)> CountryNames = new()
+    {
+        ["us"] = ("United States", "美国"), ["jp"] = ("Japan", "日本"), ["sg"] = ("Singapore", "新加坡"),
+        ["de"] = ("Germany", "德国"), ["cn"] = ("China", "中国"), ["hk"] = ("Hong Kong", "香港"),
+    };
+
+    /// <summary>
+    /// One group per (country, VIP) with the servers the user may use; Meta.Token is the base64 of
+    /// the session token's bytes. An unknown token gets the free servers only. Each server's share
+    /// link carries the user's token as its VLESS id and points at 127.0.0.1.
+    /// </summary>
+    public override Task<Nodes.GetNodes.Types.Response> GetNodes(Nodes.GetNodes.Types.Request r, ServerCallContext c)
+    {
+        string token = "";
+        try { token = Convert.ToHexString(Convert.FromBase64String(r.Meta?.Token ?? "")).ToLowerInvariant(); } catch (FormatException) { }
+        var a = store.TryAuth(token);
+        var uuid = a == null ? Guid.Empty.ToString() : new Guid(Convert.FromHexString(token), true).ToString();
+        var nodes = new Evlalor.Types.Nodes();
+        foreach (var g in store.VisibleServers(a, r.Meta?.Region ?? "").GroupBy(s => (s.Country, s.Vip)))
+        {
+            var names = CountryNames.GetValueOrDefault(g.Key.Country, (En: g.Key.Country, Cn: g.Key.Country));
+            var node = new Evlalor.Types.Nodes.Types.Node
+            {
+                Id = g.Key.Vip ? g.Key.Country + "-vip" : g.Key.Country, Name = names.En, Country = g.Key.Country,
+                DisplayNameEn = names.En, DisplayNameCn = names.Cn, IsVip = g.Key.Vip,
+            };
+            foreach (var s in g)
+                node.Servers.Add(new Evlalor.Types.Nodes.Types.Server { Id = s.Id, Name = s.Name, Host = "127.0.0.1", Port = s.Port, Country = s.Country, Uri = store.ShareLink(s, uuid) });
+            nodes.Nodes_.Add(node);
+        }
+        return Task.FromResult(new Nodes.GetNodes.Types.Response { Nodes = nodes, SnapshotId = r.SnapshotId, StatusCode = 0 });
+    }
+
+    public override Task<Nodes.GetVipZones.Types.Response> GetVipZones(Nodes.GetVipZones.Types.Request r, ServerCallContext c)
+    {
+        var res = new Nodes.GetVipZones.Types.Response();
+        foreach (var z in store.SvipZones())
+        {
+            var names = CountryNames.GetValueOrDefault(z, (En: z, Cn: z));
+            res.Zones.Add(new Zone { Id = z, NameEn = names.En, NameZhs = names.Cn, NameZht = names.Cn });
+        }
+        return Task.FromResult(res);
+    }
 }

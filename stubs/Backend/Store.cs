@@ -60,7 +60,7 @@ public sealed class OrderRecord
 
 public sealed class NodeServer
 {
-    public string Id = "", Name = "", Country = "", Region = "";  // Region: "overseas" or "china"
+    public string Id = "", Name = "", Country = "", Region = "";  // "" = every region, else "china" or "overseas" only
     public int Port;
     public bool Vip, Svip;
 }
@@ -82,6 +82,7 @@ public sealed class Store
     public readonly Dictionary<long, OrderRecord> Orders = new();
     public readonly Dictionary<int, UserVoucher> Vouchers = new();
     public readonly HashSet<string> ReferralRedeemedDevices = new();
+    public readonly Dictionary<string, DeviceRecord> RegisteredDevices = new();
     private int _nextUser = 10000100, _nextVoucher = 500;
     private long _nextOrder = 90000000;
 
@@ -104,12 +105,13 @@ public sealed class Store
 
     public readonly List<NodeServer> Servers = new()
     {
-        new() { Id = "us-1", Name = "United States 01", Country = "us", Region = "overseas", Port = 20001 },
-        new() { Id = "jp-1", Name = "Japan 01", Country = "jp", Region = "overseas", Port = 20002 },
-        new() { Id = "jp-2", Name = "Japan 02", Country = "jp", Region = "overseas", Port = 20003, Vip = true },
-        new() { Id = "sg-1", Name = "Singapore 01", Country = "sg", Region = "overseas", Port = 20004, Vip = true },
-        new() { Id = "de-1", Name = "Germany SVIP", Country = "de", Region = "overseas", Port = 20005, Vip = true, Svip = true },
-        new() { Id = "cn-1", Name = "China 01", Country = "cn", Region = "china", Port = 20006, Vip = true },
+        new() { Id = "us-1", Name = "United States 01", Country = "us", Port = 20001 },
+        new() { Id = "jp-1", Name = "Japan 01", Country = "jp", Port = 20002 },
+        new() { Id = "jp-2", Name = "Japan 02", Country = "jp", Port = 20003, Vip = true },
+        new() { Id = "sg-1", Name = "Singapore 01", Country = "sg", Port = 20004, Vip = true },
+        new() { Id = "de-1", Name = "Germany SVIP", Country = "de", Port = 20005, Vip = true, Svip = true },
+        new() { Id = "cn-1", Name = "China 01", Country = "cn", Region = "overseas", Port = 20006, Vip = true },
+        new() { Id = "hk-1", Name = "Hong Kong 01", Country = "hk", Region = "china", Port = 20007 },
     };
 
     public Store()
@@ -213,6 +215,11 @@ public sealed class Store
     /// </summary>
     Session Bind(Account a, DeviceRecord dev)
     {
+        if (RegisteredDevices.TryGetValue(dev.Id ?? "", out var known))
+        {
+            dev.Os = known.Os;
+            dev.OsVersion = known.OsVersion;
+        }
         dev.LastSeen = DateTimeOffset.UtcNow;
         if (!string.IsNullOrEmpty(dev.Id))
         {
@@ -305,13 +312,26 @@ public sealed class Store
         }
     }
 
-    /// <summary>Servers the caller may see: free ones for everyone, VIP ones for VIP users, SVIP ones for SVIP users.</summary>
+    /// <summary>Countries whose servers are SVIP-only (the VIP zones).</summary>
+    public List<string> SvipZones() => Servers.Where(s => s.Svip).Select(s => s.Country).Distinct().ToList();
+
+    /// <summary>
+    /// Servers the caller may use: free ones for everyone, VIP ones for VIP users, SVIP ones for
+    /// SVIP users; "region_china"/"region_overseas" drop the servers meant for the other region.
+    /// </summary>
     public List<NodeServer> VisibleServers(Account a, string region)
     {
         var now = Now();
         bool vip = a != null && a.ExpireTime > now, svip = a != null && a.VipExpireTime > now;
         return Servers.Where(s => (!s.Vip || vip) && (!s.Svip || svip)
-            && (region == "region_china" ? s.Region == "china" : region == "region_overseas" ? s.Region == "overseas" : true)).ToList();
+            && (s.Region == "" || region is not ("region_china" or "region_overseas") || region == "region_" + s.Region)).ToList();
+    }
+
+    /// <summary>First-start device registration (before any login); a later login takes its details.</summary>
+    public void RegisterDevice(DeviceRecord dev)
+    {
+        if (string.IsNullOrEmpty(dev.Id)) throw F(Grpc.Core.StatusCode.InvalidArgument, "missing_device_id");
+        lock (this) RegisteredDevices[dev.Id] = dev;
     }
 
     public string ShareLink(NodeServer s, string uuid) =>
