@@ -3,10 +3,13 @@ using System.Net.Sockets;
 using System.Text.Json;
 using Evlalor.Types;
 using IxreZo.Backend;
+using IxreZo.Core.Data;
+using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Options;
 using IxreZo.Core.Services;
 using IxreZo.Core.Services.Grpc;
+using IxreZo.Core.States;
 using Xunit;
 
 namespace IxreZo.Core.Tests;
@@ -41,8 +44,8 @@ public class BackendAccountPathTests
         await using var backend = BackendServer.Create(port, store: store);
         await backend.StartAsync();
 
-        var state = new StateManager();
-        state.AppState.DeviceId = "test-device-1";
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-backend").FullName);
+        var state = new StateManager(new ServerState(), new AppState(null, new RegistryEditor()), new UserState(), new SettingState(), new DataContext());
         state.SettingState.ProductionBaseurls = JsonSerializer.Serialize(new[] { $"https://127.0.0.1:{port}" });
         var settings = new TestAppSettings();
         var interceptor = new ClientMetadataInterceptor(state, settings);
@@ -63,10 +66,12 @@ public class BackendAccountPathTests
 
         var nodes = await servers.GetSubscribedServersAsync("", token, "all", 10);
         Assert.True(nodes.Success, nodes.Message);
-        Assert.NotEmpty(nodes.Data.NodesResponse.Nodes.Servers);
-        Assert.All(nodes.Data.NodesResponse.Nodes.Servers, s => Assert.Equal("127.0.0.1", new Uri(s.Url).Host));
+        var groups = nodes.Data.NodesResponse.Nodes.Nodes_;
+        Assert.NotEmpty(groups);
+        Assert.DoesNotContain(groups, g => g.IsVip);
+        Assert.All(groups.SelectMany(g => g.Servers), s => Assert.Equal("127.0.0.1", new Uri(s.Uri).Host));
 
-        var order = await orders.CreateOrderAsync(token, 1, PayMethod.PayMethodCard, OrderVendor.Stripe, "USD", 1, 0, 10);
+        var order = await orders.CreateOrderAsync(token, 1, PayMethod.Card, OrderVendor.Stripe, "USD", 1, 0, 10);
         Assert.True(order.Success, order.Message);
         var again = await orders.GetOrderAsync(token, order.Data.Id, 10);
         Assert.True(again.Success, again.Message);
