@@ -53,11 +53,13 @@ namespace IxreZo.Backend
             store.PublicUrl = $"https://127.0.0.1:{port}";
             builder.Services.AddSingleton(store);
             builder.Services.AddGrpc(o => o.Interceptors.Add<FaultInterceptor>());
-            builder.Services.AddGrpcHealthChecks();
+            var health = new Grpc.HealthCheck.HealthServiceImpl();
+            health.SetStatus("", Grpc.Health.V1.HealthCheckResponse.Types.ServingStatus.Serving);
+            builder.Services.AddSingleton(health);
 
             var app = builder.Build();
             GrpcApis.Map(app);
-            app.MapGrpcHealthChecksService();
+            app.MapGrpcService<Grpc.HealthCheck.HealthServiceImpl>();
             RestApis.Map(app, store, admin);
             return app;
         }
