@@ -1,10 +1,11 @@
 using IxreZo.Core.Enums;
+using IxreZo.Core.Models.Abstractions;
 using IxreZo.Core.Models.Config.Outbound;
 using IxreZo.Core.Models.Config.Transport;
 
 namespace IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 
-public abstract class BaseProtocolFormat : IProtocolFormat
+public abstract partial class BaseProtocolFormat : IProtocolFormat
 {
     public abstract OutboundConfigSetting ResolveOutboundConfigSetting();
     public abstract OutboundProtocolEnum ResolveProtocol();
