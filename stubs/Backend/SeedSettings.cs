@@ -16,6 +16,8 @@ public static class SeedSettings
     /// </summary>
     public static string Run(string path, string url)
     {
+        // The config folder must exist, or the core resolves a path relative to the working folder.
+        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
         path ??= Path.Combine(CoreConstants.Folder.GetConfigPath(), "gui.db");
         using var db = new SQLiteConnection(path, false);
         db.CreateTable<Settings>();
