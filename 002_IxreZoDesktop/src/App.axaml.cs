@@ -131,9 +131,12 @@ public partial class App : Application
         services.AddSingleton<IRegistryEditor, RegistryEditor>();
         if (OperatingSystem.IsWindows())
             services.AddSingleton<IProxySetting, WindowProxySetting>();
-        else
+        else if (OperatingSystem.IsMacOS())
             services.AddSingleton<IProxySetting, MacProxySetting>();
+        else
+            services.AddSingleton<IProxySetting, NoSystemProxySetting>();
         services.AddSingleton<ILatencyChecker, LatencyChecker>();
+        services.AddSingleton<IConnectivityChecker, ConnectivityChecker>();
 
         // Core: backend services
         services.AddSingleton<ClientMetadataInterceptor>();
@@ -217,6 +220,6 @@ public partial class App : Application
         });
         services.AddSingleton<IPageFactory, PageFactory>();
 
-        return services.BuildServiceProvider();
+        return services.BuildServiceProvider(new ServiceProviderOptions { ValidateOnBuild = true });
     }
 }

@@ -138,12 +138,21 @@ internal class Program
             {
                 var pipeName = (Assembly.GetEntryAssembly()?.GetName().Name ?? string.Empty) + "Pipe";
                 using var client = new NamedPipeClientStream(".", pipeName, PipeDirection.Out);
-                client.Connect();
-                var buffer = Encoding.UTF8.GetBytes("SHOW_WINDOW");
-                client.Write(buffer, 0, buffer.Length);
-                client.Close();
+                try
+                {
+                    // A process of the same name that doesn't answer on the pipe within a few
+                    // seconds is not a running copy (for example another "dotnet" host), so this
+                    // copy starts.
+                    client.Connect(3000);
+                    var buffer = Encoding.UTF8.GetBytes("SHOW_WINDOW");
+                    client.Write(buffer, 0, buffer.Length);
+                    client.Close();
 
-                return;
+                    return;
+                }
+                catch (TimeoutException)
+                {
+                }
             }
 
             // Outside Windows tunnel mode is enabled without any rights check.

@@ -395,13 +395,13 @@ public partial class MainWindowViewModel : ViewModelBase
         var pipeName = ($"{System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name}" ?? string.Empty) + "Pipe";
         NamedPipeServerStream pipeServer = null;
 
-        if (!StateManager.AppState.IsAdministrator)
+        // Pipe access rules exist only on Windows, so elsewhere the plain pipe is used.
+        if (!OperatingSystem.IsWindows() || !StateManager.AppState.IsAdministrator)
         {
             pipeServer = new NamedPipeServerStream(pipeName, PipeDirection.In);
         }
         else
         {
-            // Pipe access rules exist only on Windows, so they are made only on this branch.
             var pipeSecurity = new PipeSecurity();
             // When running elevated, the pipe grants the built-in Users group full control so that
             // a non-elevated second instance can still connect.
