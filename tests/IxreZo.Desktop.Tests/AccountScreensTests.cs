@@ -33,3 +33,91 @@ public class AccountScreensTests
         Assert.False(Store.Sessions.ContainsKey(token));
     }
 }
+
+public class AccountPagesTests
+{
+    [AvaloniaFact]
+    public async Task Account_EmailStateAndDeviceCount_VerifyEmailRequestsLinkAndShowsVerified()
+    {
+        var userId = await SignUpAsync();
+        var account = (AccountViewModel)(await ShowPage<AccountView>(PageName.Account)).DataContext;
+        await WaitUntil(() => account.CountOfDevice == 1);
+        Assert.False(account.IsEnabledVerify);
+
+        var verify = (ViewModels.Pages.Account.VerifyEmailViewModel)(await ShowPage<Views.Pages.Account.VerifyEmailView>(PageName.Email)).DataContext;
+        verify.Email = "not-an-address";
+        await verify.OnSendClicked();
+        Assert.DoesNotContain(Store.VerifyLinks.Values, v => v.UserId == userId);
+        verify.Email = "me@example.test";
+        await verify.OnSendClicked();
+        var code = Store.VerifyLinks.Single(v => v.Value.UserId == userId).Key;
+
+        Assert.True(Store.VerifyEmail(code));
+        await Get<IAuthManager>().CheckSessionAsync("0");
+        account = (AccountViewModel)(await ShowPage<AccountView>(PageName.Account)).DataContext;
+        await WaitUntil(() => account.IsEnabledVerify);
+        Assert.Contains("me@example.test", account.EmailView);
+    }
+
+    [AvaloniaFact]
+    public async Task Devices_ListMarksCurrent_UnbindAnotherThroughDialog()
+    {
+        var userId = await SignUpAsync();
+        Store.Accounts[userId].Devices["other-device"] = new Backend.DeviceRecord { Id = "other-device", Name = "Phone", Os = "Android" };
+        var view = await ShowPage<Views.Pages.Account.DeviceView>(PageName.Device);
+        var vm = (ViewModels.Pages.Account.DeviceViewModel)view.DataContext;
+        await WaitUntil(() => vm.Devices.Count == 2);
+        Assert.Single(vm.Devices, d => d.IsCurrentDevice);
+        Assert.Contains("3", vm.DeviceSupportLimitText);
+
+        var other = vm.Devices.Single(d => !d.IsCurrentDevice);
+        var closed = vm.OpenUnBindDialogAsync(other);
+        Views.Dialogs.UnBindDeviceDialogView dialog = null;
+        await WaitUntil(() => (dialog = TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<Views.Dialogs.UnBindDeviceDialogView>().FirstOrDefault()) != null);
+        dialog.OnConfirmClick(null, null);
+        await closed;
+
+        await WaitUntil(() => vm.Devices.Count == 1);
+        Assert.False(Store.Accounts[userId].Devices.ContainsKey("other-device"));
+    }
+
+    [AvaloniaFact]
+    public async Task ReferFriends_CodeQrCountsAndCopies()
+    {
+        var userId = await SignUpAsync();
+        Store.Accounts[userId].ReferralCount = 2;
+        var view = await ShowPage<Views.Pages.Account.ReferFriendsView>(PageName.ReferFriends);
+        var vm = (ViewModels.Pages.Account.ReferFriendsViewModel)view.DataContext;
+        await WaitUntil(() => vm.QrCodeBitmap != null && vm.FriendsRegistered == 2);
+        Assert.Equal(userId, vm.ReferralCode);
+        Assert.Contains($"{Store.PublicUrl}/share?app=", vm.GetShareMessage());
+        Assert.Contains("?id=" + userId, vm.GetShareMessage());
+
+        var window = (Window)TopLevel.GetTopLevel(view);
+        await vm.CopyReferralCodeAsync(window);
+        Assert.Equal(userId, await window.Clipboard.GetTextAsync());
+        await vm.CopyShareMessageAsync(window);
+        Assert.Equal(vm.GetShareMessage(), await window.Clipboard.GetTextAsync());
+    }
+
+    [AvaloniaFact]
+    public async Task VipDuration_TimeLeft_Expired_ExtendOpensPurchase()
+    {
+        var userId = await SignUpAsync();
+        var vm = Get<ViewModels.Common.VipDuration.VipDurationViewModel>();
+        var control = new Views.Common.VipDuration.VipDuration { DataContext = vm };
+        new Window { Content = control }.Show();
+
+        Store.Accounts[userId].ExpireTime = Backend.Store.Now() + 2 * 86400 + 3 * 3600 + 600;
+        await Get<IAuthManager>().CheckSessionAsync("0");
+        await WaitUntil(() => vm.FirstVipDurationCounter.DisplayValue == "02" && vm.SecondVipDurationCounter.DisplayValue == "03");
+        Assert.False(vm.ShowExpiredView);
+        Assert.Contains("02", control.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text));
+
+        Store.Accounts[userId].ExpireTime = Backend.Store.Now() - 60;
+        await Get<IAuthManager>().CheckSessionAsync("0");
+        await WaitUntil(() => vm.ShowExpiredView);
+        vm.OnOpenPurchasePage();
+        Assert.Equal(PageName.Purchase, Get<IWindowState>().CurrentPage);
+    }
+}

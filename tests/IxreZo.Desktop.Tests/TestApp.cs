@@ -34,6 +34,9 @@ public static class TestApp
         Store.PublicUrl = $"https://127.0.0.1:{port}";
         BackendServer.Create(port, store: Store).StartAsync().GetAwaiter().GetResult();
         SeedSettings.Run(null, Store.PublicUrl);
+        // The core computes a device id only on Windows and macOS; here one stands in for it.
+        typeof(Core.States.AppState).GetField("_deviceId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!
+            .SetValue(null, "test-desktop-device");
         return AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions()).UseReactiveUI();
     }
 
@@ -59,6 +62,7 @@ public static class TestApp
     }
 
     private static Views.MainWindow _window;
+    private static IServiceProvider _windowServices;
 
     /// <summary>
     /// Navigates the app's main window to a page, as its navigation does, and returns the view the
@@ -66,8 +70,12 @@ public static class TestApp
     /// </summary>
     public static async Task<TView> ShowPage<TView>(PageName page) where TView : Avalonia.Controls.Control
     {
-        if (_window == null)
+        // Each test runs in its own application instance, with its own container and window.
+        if (_windowServices != App.Services)
         {
+            // The previous test's window lets go of its dialog host, which is found by identifier.
+            if (_window != null) _window.Content = null;
+            _windowServices = App.Services;
             _window = Get<Views.MainWindow>();
             _window.DataContext = Get<ViewModels.MainWindowViewModel>();
             _window.Show();
