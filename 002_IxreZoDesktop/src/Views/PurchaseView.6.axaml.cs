@@ -34,12 +34,13 @@ public partial class PurchaseView : UserControl
 				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(ListBoxItem) }
 			};
 
-			// Prefixes "DataContext." and looks for the nearest UserControl ancestor. That lets
+			// Prefixes "DataContext." and looks for the nearest UserControl ancestor in the logical
+			// tree, which the Runs below belong to as well as the controls. That lets
 			// paths reach the view model past the item's own DataContext. A UserControl nested
 			// between this item and the view would capture these bindings instead.
 			Binding ViewModelBinding(string path) => new Binding("DataContext." + path)
 			{
-				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
+				RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl), Tree = TreeType.Logical }
 			};
 
 			// A new converter on each call, from the view's own converter builder.

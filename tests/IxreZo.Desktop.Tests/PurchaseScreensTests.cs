@@ -1,0 +1,90 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.VisualTree;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.ViewModels;
+using IxreZo.Desktop.Views;
+using static IxreZo.Desktop.Tests.TestApp;
+
+namespace IxreZo.Desktop.Tests;
+
+public class PurchaseScreensTests
+{
+    private static async Task<(PurchaseView, PurchaseViewModel)> ShowPlansAsync()
+    {
+        var view = await ShowPage<PurchaseView>(PageName.Purchase);
+        var vm = (PurchaseViewModel)view.DataContext;
+        await WaitUntil(() => vm.Products.Count == Store.Products.Count && vm.PaymentMethods.Count > 0 && vm.SelectedProduct != null);
+        return (view, vm);
+    }
+
+    [AvaloniaFact]
+    public async Task Plans_PricesDiscountCountdownAndPaymentMethods()
+    {
+        await SignUpAsync();
+        var (view, vm) = await ShowPlansAsync();
+
+        Assert.True(vm.IsPromotion);
+        Assert.InRange(vm.PromotionDays, 6, 7);
+        var discounted = Assert.Single(vm.Products, p => p.IsPromotion);
+        Assert.True(discounted.DiscountedAmount < discounted.OriginalAmount);
+        await WaitUntil(() => view.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == discounted.DiscountBadgeText));
+        var texts = view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList();
+        Assert.All(vm.Products, p => Assert.Contains(p.DisplayName, texts));
+        Assert.Contains(vm.SelectedPaymentMethod.Title, texts);
+    }
+
+    [AvaloniaFact]
+    public async Task CreateOrder_OrderPlacedOnBackendAndStaysUnpaid()
+    {
+        var userId = await SignUpAsync();
+        var (_, vm) = await ShowPlansAsync();
+        vm.SelectedProduct = vm.Products.First(p => p.Product.Id == 1);
+
+        vm.CreateOrderCommand.Execute(null);
+
+        await WaitUntil(() => Store.Orders.Values.Any(o => o.UserId == userId));
+        var order = Store.Orders.Values.Single(o => o.UserId == userId);
+        Assert.Equal(1, order.ProductId);
+        Assert.Equal("Pending", order.State);
+        Assert.Equal(0, Store.Accounts[userId].ExpireTime);
+    }
+
+    [AvaloniaFact]
+    public async Task Vouchers_ClaimOnce_PickOne_OrderPriceUsesIt()
+    {
+        var userId = await SignUpAsync();
+        var (_, purchase) = await ShowPlansAsync();
+        purchase.SelectedProduct = purchase.Products.First(p => p.Product.Id == 1);
+        purchase.GoToVouchersCommand.Execute(null);
+        var vm = (VoucherViewModel)(await ShowPage<VoucherView>(PageName.Voucher)).DataContext;
+        await WaitUntil(() => vm.VouchersToClaim.Count == Store.Promotions.Count);
+
+        var claimable = vm.VouchersToClaim.First(v => v.Voucher.Id == 11).Voucher;
+        vm.ClaimVoucherCommand.Execute(claimable);
+        await WaitUntil(() => vm.VouchersToUse.Count == 1);
+        vm.ClaimVoucherCommand.Execute(claimable);
+        await Task.Delay(500);
+        Assert.Single(Store.UserVouchers(Store.Accounts[userId]));
+
+        var mine = vm.VouchersToUse.Single();
+        Assert.True(mine.Applicable);
+        vm.SelectVoucherCommand.Execute(mine);
+        Assert.True(mine.IsSelected);
+        vm.ConfirmCommand.Execute(null);
+        await WaitUntil(() => purchase.SelectedVoucher?.Id == mine.Voucher.Id);
+        Assert.True(purchase.SelectedProduct.HasVoucherApplied);
+        Assert.Equal(purchase.SelectedProduct.CheckoutOriginalAmount - mine.Voucher.VoucherAmount, purchase.SelectedProduct.CheckoutDiscountedAmount, 2);
+    }
+
+    [AvaloniaFact]
+    public async Task BuyViaWebPage_ShopUrlFromBackendOpensItsDialog()
+    {
+        await SignUpAsync();
+        var view = await ShowPage<AccountView>(PageName.Account);
+        var open = Get<MainWindowViewModel>().OpenPurchasePackageAsync();
+        Views.Dialogs.OpenPurchasePageDialogView dialog = null;
+        await WaitUntil(() => (dialog = TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<Views.Dialogs.OpenPurchasePageDialogView>().FirstOrDefault()) != null);
+        Assert.Contains(dialog.GetVisualDescendants().OfType<TextBlock>(), t => t.IsEffectivelyVisible && t.Text == Assets.Localizations.Resources.OpenPurchasePageTitle_Text);
+    }
+}
