@@ -5,6 +5,7 @@ using Avalonia.Threading;
 using Microsoft.Extensions.Options;
 using ReactiveUI;
 using IxreZo.Core.Enums;
+using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Proxies;
 using IxreZo.Core.States;
@@ -114,6 +115,11 @@ public class SettingsViewModel : AuthenticatedPageViewModel
     public void GoToConnectivityCheck()
     {
         WindowState.SetCurrentPage(PageName.ConnectivityCheck);
+    }
+
+    public void GoToAdvancedSettings()
+    {
+        WindowState.SetCurrentPage(PageName.AdvancedSettings);
     }
 
     public EventHandler<UpdateVersionEventArgs>? PreventCloseDialog;

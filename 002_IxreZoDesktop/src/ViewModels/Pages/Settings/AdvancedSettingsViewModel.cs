@@ -419,17 +419,18 @@ public class AdvancedSettingsViewModel : SettingPageViewModel
             : FallbackTunMtu;
 
     /// <summary>
-    /// For booleans, the presence flag alone decides, since any boolean value is valid.
+    /// For booleans, the presence flag alone decides, since any boolean value is valid. The
+    /// configs response names the sniff override singbox_sniff.
     /// </summary>
     private bool DefaultSniffOverrideDestination =>
-        Remote?.HasSingboxSniffOverrideDesntination == true
-            ? Remote.SingboxSniffOverrideDesntination
+        Remote?.HasSingboxSniff == true
+            ? Remote.SingboxSniff
             : FallbackSniffOverrideDestination;
 
-    private bool DefaultTunIpv6 =>
-        Remote?.HasSingboxTunIpv6 == true
-            ? Remote.SingboxTunIpv6
-            : FallbackTunIpv6;
+    /// <summary>
+    /// The configs response carries no IPv6 field, so the fallback is the default.
+    /// </summary>
+    private bool DefaultTunIpv6 => FallbackTunIpv6;
 
     private string DefaultIpStrategy =>
         Remote?.HasSingboxStrategy == true && !string.IsNullOrWhiteSpace(Remote.SingboxStrategy)

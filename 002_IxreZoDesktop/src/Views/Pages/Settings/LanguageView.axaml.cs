@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+
+namespace IxreZo.Desktop.Views.Pages.Settings
+{
+    public partial class LanguageView : UserControl
+    {
+        public LanguageView()
+        {
+            InitializeComponent();
+        }
+    }
+}
