@@ -21,6 +21,7 @@ using IxreZo.Core.Proxies;
 using System.Net.Http;
 
 using System.Net.Sockets;
+using IxreZo.Core.Services.DeveloperMode;
 
 
 namespace IxreZo.Desktop.ViewModels;
@@ -96,6 +97,22 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 EnableServerSelection = status is ConnectionStatusEnum.Connected or ConnectionStatusEnum.Disconnected;
                 StateManager.ServerState.IsRefreshing = status == ConnectionStatusEnum.Connecting;
+
+                // The health check runs while connected: a real-delay check every 30 s.
+                if (status == ConnectionStatusEnum.Connected)
+                {
+                    _healthCheckFailCount = 0;
+                    if (_healthCheckTimer == null)
+                    {
+                        _healthCheckTimer = new() { Interval = TimeSpan.FromSeconds(30) };
+                        _healthCheckTimer.Tick += HealthCheckTimer_Tick;
+                    }
+                    _healthCheckTimer.Start();
+                }
+                else if (status == ConnectionStatusEnum.Disconnected)
+                {
+                    _healthCheckTimer?.Stop();
+                }
             });
         });
 
@@ -165,6 +182,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
                 try
                 {
                     await LoadNodesAsync(forceReload: true, isTimerTrigger: true);
+                    await PingListedNodesAsync();
                 }
                 catch (Exception)
                 {
@@ -289,6 +307,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
 
                 this.RaisePropertyChanged(nameof(ExpandedStates));
                 _notificationService.Notify("MessageRefreshNodesSuccess_Text", NotificationType.Success);
+                _ = PingListedNodesAsync();
             }
             catch (HttpRequestException httpEx) when (httpEx.InnerException is SocketException)
             {
@@ -777,7 +796,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             return false;
         }
 
-        Uri pingUrl = new("https://www.google.com/generate_204");
+        Uri pingUrl = new(SingBoxTemplateConfigBuilder.ResolvePingUrl(StateManager.SettingState, connectedServer.Country));
         // One 15-second budget is shared by all latency checks.
         using var timeoutCts = new CancellationTokenSource(15000);
 
@@ -798,6 +817,38 @@ public class ServerViewModel : AuthenticatedPageViewModel
         _processManager.KillProcess(processId.Value, _appSettings.AppId, true);
 
         return false;
+    }
+
+    /// <summary>
+    /// Measures the real delay of the listed groups' servers one group at a time, for the latency
+    /// shown beside each row; leaving the page (CleanUp) stops it before the next group.
+    /// </summary>
+    private async Task PingListedNodesAsync()
+    {
+        var cts = new CancellationTokenSource();
+        _pingCancellationTokens.Add(cts);
+        try
+        {
+            foreach (var node in StateManager.ServerState.Nodes.Where(n => !n.IsSmartConnect && !n.IsServer).ToList())
+            {
+                if (cts.IsCancellationRequested) break;
+                await _serverManager.PingNodeAsync(node, _appSettings.AppId);
+                // Raised again so the rows bound to the servers read the new latency.
+                node.Servers = node.Servers;
+                foreach (var row in StateManager.ServerState.Nodes.Where(n => n.IsServer && n.Country == node.Country).ToList())
+                {
+                    row.Servers = row.Servers;
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            LogHelper.Error($"Failed to ping nodes: {ex.Message}");
+        }
+        finally
+        {
+            _pingCancellationTokens.Remove(cts);
+        }
     }
 
     public void CleanUp()
