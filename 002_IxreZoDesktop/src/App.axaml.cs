@@ -183,7 +183,6 @@ public partial class App : Application
         services.AddTransient<SettingsViewModel>();
         services.AddTransient<AccountViewModel>();
         services.AddTransient<VerifyEmailViewModel>();
-        services.AddTransient<DeviceViewModel>();
         services.AddTransient<ReferFriendsViewModel>();
         services.AddTransient<RoutingViewModel>();
         services.AddTransient<LanguageViewModel>();
@@ -191,6 +190,7 @@ public partial class App : Application
         services.AddTransient<ConnectivityCheckUrlViewModel>();
         services.AddTransient<ConnectionModeViewModel>();
         services.AddTransient<AdvancedSettingsViewModel>();
+        // The Device page joins when its view model compiles (see the .csproj).
 
         // Desktop: view models resolved by their views
         services.AddTransient<UnBindDeviceDialogViewModel>();
@@ -208,7 +208,6 @@ public partial class App : Application
             PageName.Settings => sp.GetRequiredService<SettingsViewModel>(),
             PageName.Account => sp.GetRequiredService<AccountViewModel>(),
             PageName.Email => sp.GetRequiredService<VerifyEmailViewModel>(),
-            PageName.Device => sp.GetRequiredService<DeviceViewModel>(),
             PageName.ReferFriends => sp.GetRequiredService<ReferFriendsViewModel>(),
             PageName.Routing => sp.GetRequiredService<RoutingViewModel>(),
             PageName.Language => sp.GetRequiredService<LanguageViewModel>(),
