@@ -1,0 +1,165 @@
+using System.Net;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.LogicalTree;
+using Avalonia.VisualTree;
+using Microsoft.Extensions.DependencyInjection;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Managers;
+using IxreZo.Core.Models.Data;
+using IxreZo.Desktop.Enums;
+using IxreZo.Desktop.States;
+using IxreZo.Desktop.ViewModels;
+using IxreZo.Desktop.ViewModels.Dialogs;
+using IxreZo.Desktop.ViewModels.Pages.Settings;
+using IxreZo.Desktop.Views.Dialogs;
+using Xunit;
+using Loc = IxreZo.Desktop.Assets.Localizations.Resources;
+
+namespace IxreZo.Desktop.Tests;
+
+/// <summary>
+/// Each page as the app shows it: the view the ViewLocator finds for the view model the app's
+/// services make, in a window, driven through its controls.
+/// </summary>
+public class ViewTests
+{
+    private static T Get<T>() => App.Services.GetRequiredService<T>();
+
+    private static IStateManager State => Get<IStateManager>();
+
+    private static Window Show(object viewModel)
+    {
+        var window = new Window { Content = new ViewLocator().Build(viewModel), Width = 400, Height = 700 };
+        window.Show();
+        TestApp.WaitFor(() => false, 50);
+        return window;
+    }
+
+    private static T Find<T>(Window window, Func<T, bool> match = null) where T : Control =>
+        window.GetVisualDescendants().OfType<T>().First(c => match == null || match(c));
+
+    [AvaloniaFact]
+    public void ConnectivityCheckUrl_PickedInTheList_IsSaved()
+    {
+        var window = Show(Get<ConnectivityCheckUrlViewModel>());
+        Find<ListBox>(window).SelectedIndex = 2;
+        Assert.Equal("http://cp.cloudflare.com/generate_204", State.SettingState.ConnectivityCheckUrl);
+    }
+
+    [AvaloniaFact]
+    public void Routing_PickedInTheList_IsSaved()
+    {
+        var window = Show(Get<RoutingViewModel>());
+        Find<ListBox>(window).SelectedIndex = (int)RoutingEnum.Rule;
+        Assert.Equal(RoutingEnum.Rule, State.SettingState.Routing);
+        Find<ListBox>(window).SelectedIndex = (int)RoutingEnum.Global;
+        Assert.Equal(RoutingEnum.Global, State.SettingState.Routing);
+    }
+
+    [AvaloniaFact]
+    public void Language_PickedInTheList_SwitchesTheTexts()
+    {
+        var window = Show(Get<LanguageViewModel>());
+        Find<ListBox>(window).SelectedIndex = (int)LanguageEnum.en_US;
+        Assert.Equal("en-US", Loc.Culture.Name);
+        var english = Loc.PageSettings_Text;
+        Find<ListBox>(window).SelectedIndex = (int)LanguageEnum.zh_Hans;
+        Assert.Equal(LanguageEnum.zh_Hans, State.SettingState.Language);
+        Assert.NotEqual(english, Loc.PageSettings_Text);
+    }
+
+    [AvaloniaFact]
+    public void Settings_AdvancedButton_OpensAdvancedSettings_WhoseEditsAreSaved()
+    {
+        var window = Show(Get<SettingsViewModel>());
+        var button = Find<Button>(window, b => b.Content as string == Loc.PageAdvancedSettings_Text);
+        button.Command.Execute(button.CommandParameter);
+        Assert.Equal(PageName.AdvancedSettings, Get<IWindowState>().CurrentPage);
+
+        var advanced = Show(Get<AdvancedSettingsViewModel>());
+        Find<TextBox>(advanced, t => t.Text == State.SettingState.SingBoxTunMtu?.ToString()).Text = "1300";
+        Assert.True(TestApp.WaitFor(() => State.SettingState.SingBoxTunMtu == 1300));
+    }
+
+    [AvaloniaFact]
+    public void ApiStatus_ClosedServer_ShowsItsFailure()
+    {
+        var vm = Get<APIStatusViewModel>();
+        var window = Show(vm);
+        Assert.True(TestApp.WaitFor(() => vm.ApiStatusList.Count == 1, 10000));
+        Assert.Equal(-1, vm.ApiStatusList[0].GetSpeedMs);
+        TestApp.WaitFor(() => false, 50);
+        Assert.Contains(window.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "-1");
+    }
+
+    [AvaloniaFact]
+    public void Login_LanguagePicker_SwitchesTheTexts()
+    {
+        var vm = Get<LoginViewModel>();
+        var window = Show(vm);
+        Find<ComboBox>(window).SelectedIndex = (int)LanguageEnum.en_US;
+        Assert.True(TestApp.WaitFor(() => vm.LoginTitle == "Sign in" || vm.LoginTitle == Loc.LoginTitle_Text && Loc.Culture.Name == "en-US"));
+        Assert.Equal(LanguageEnum.en_US, State.SettingState.Language);
+    }
+
+    [AvaloniaFact]
+    public void Connect_FreeUserPickingVipNode_IsSentToPurchase_AndSecondPressDisconnects()
+    {
+        var window = Show(Get<ConnectViewModel>());
+        State.UserState.IsAuthenticated = true;
+        State.ServerState.IsRetriggerConnect = true;
+        State.ServerState.CurrentSelectedNode = new Node { Country = "jp", IsVip = true };
+        Assert.True(TestApp.WaitFor(() => Get<IWindowState>().CurrentPage == PageName.Purchase));
+        Assert.Equal(ConnectionStatusEnum.Disconnected, State.ServerState.ConnectionStatus);
+
+        State.ServerState.IsRetriggerConnect = false;
+        State.ServerState.ConnectionStatus = ConnectionStatusEnum.Connected;
+        var button = Find<Button>(window, b => b.Name == "ConnectButton");
+        button.Command.Execute(null);
+        Assert.True(TestApp.WaitFor(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Disconnected));
+        State.UserState.IsAuthenticated = false;
+        State.ServerState.CurrentSelectedNode = null;
+    }
+
+    [AvaloniaFact]
+    public void Server_PickingARow_SelectsItAsAUserChoice()
+    {
+        var group = new Node { Country = "jp", Name = "Japan", Servers = { new Server { Name = "jp1" } } };
+        State.ServerState.Nodes = new([group]);
+        var window = Show(Get<ServerViewModel>());
+        var list = Find<ListBox>(window, l => l.Name == "NodeListBox");
+        Assert.Equal(1, list.ItemCount);
+        list.SelectedIndex = 0;
+        Assert.Same(group, State.ServerState.CurrentSelectedNode);
+        Assert.True(State.ServerState.IsRetriggerConnect);
+        State.ServerState.IsRetriggerConnect = false;
+        State.ServerState.Reset(true);
+    }
+
+    [AvaloniaFact]
+    public async Task UpdateDialog_Forced_HasNoClose_AndDownloadsTheInstaller()
+    {
+        using var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:18391/");
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            var ctx = await listener.GetContextAsync();
+            var body = new byte[200_000];
+            ctx.Response.ContentLength64 = body.Length;
+            await ctx.Response.OutputStream.WriteAsync(body);
+            ctx.Response.Close();
+        });
+
+        var view = new UpdateVersionDialogView("9.9.9", "http://127.0.0.1:18391/setup.exe", true);
+        var window = new Window { Content = view };
+        window.Show();
+        Assert.DoesNotContain(view.GetVisualDescendants().OfType<Button>(), b => b.Command != null && b.IsEffectivelyVisible);
+
+        var vm = (UpdateVersionDialogViewModel)view.DataContext;
+        await vm.OnDownloadUpdateAsync();
+        Assert.True(vm.HasStartedDownloading);
+        Assert.True(TestApp.WaitFor(() => vm.DownloadProgress == 100));
+    }
+}
