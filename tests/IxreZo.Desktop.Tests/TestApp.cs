@@ -34,16 +34,16 @@ public static class TestApp
     }
 
     /// <summary>
-    /// Runs the UI thread's queued work until the condition holds or the time is up.
+    /// Lets the UI thread run (jobs and timers) until the condition holds or the time is up.
     /// </summary>
-    public static bool WaitFor(Func<bool> condition, int timeoutMs = 5000)
+    public static async Task<bool> WaitFor(Func<bool> condition, int timeoutMs = 5000)
     {
         var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
         while (!condition())
         {
             if (DateTime.UtcNow > end) return false;
             Dispatcher.UIThread.RunJobs();
-            Thread.Sleep(20);
+            await Task.Delay(20);
         }
         return true;
     }

@@ -28,11 +28,11 @@ public class ViewTests
 
     private static IStateManager State => Get<IStateManager>();
 
-    private static Window Show(object viewModel)
+    private static async Task<Window> Show(object viewModel)
     {
         var window = new Window { Content = new ViewLocator().Build(viewModel), Width = 400, Height = 700 };
         window.Show();
-        TestApp.WaitFor(() => false, 50);
+        await TestApp.WaitFor(() => false, 50);
         return window;
     }
 
@@ -40,17 +40,17 @@ public class ViewTests
         window.GetVisualDescendants().OfType<T>().First(c => match == null || match(c));
 
     [AvaloniaFact]
-    public void ConnectivityCheckUrl_PickedInTheList_IsSaved()
+    public async Task ConnectivityCheckUrl_PickedInTheList_IsSaved()
     {
-        var window = Show(Get<ConnectivityCheckUrlViewModel>());
+        var window = await Show(Get<ConnectivityCheckUrlViewModel>());
         Find<ListBox>(window).SelectedIndex = 2;
         Assert.Equal("http://cp.cloudflare.com/generate_204", State.SettingState.ConnectivityCheckUrl);
     }
 
     [AvaloniaFact]
-    public void Routing_PickedInTheList_IsSaved()
+    public async Task Routing_PickedInTheList_IsSaved()
     {
-        var window = Show(Get<RoutingViewModel>());
+        var window = await Show(Get<RoutingViewModel>());
         Find<ListBox>(window).SelectedIndex = (int)RoutingEnum.Rule;
         Assert.Equal(RoutingEnum.Rule, State.SettingState.Routing);
         Find<ListBox>(window).SelectedIndex = (int)RoutingEnum.Global;
@@ -58,9 +58,9 @@ public class ViewTests
     }
 
     [AvaloniaFact]
-    public void Language_PickedInTheList_SwitchesTheTexts()
+    public async Task Language_PickedInTheList_SwitchesTheTexts()
     {
-        var window = Show(Get<LanguageViewModel>());
+        var window = await Show(Get<LanguageViewModel>());
         Find<ListBox>(window).SelectedIndex = (int)LanguageEnum.en_US;
         Assert.Equal("en-US", Loc.Culture.Name);
         var english = Loc.PageSettings_Text;
@@ -70,64 +70,64 @@ public class ViewTests
     }
 
     [AvaloniaFact]
-    public void Settings_AdvancedButton_OpensAdvancedSettings_WhoseEditsAreSaved()
+    public async Task Settings_AdvancedButton_OpensAdvancedSettings_WhoseEditsAreSaved()
     {
-        var window = Show(Get<SettingsViewModel>());
+        var window = await Show(Get<SettingsViewModel>());
         var button = Find<Button>(window, b => b.Content as string == Loc.PageAdvancedSettings_Text);
         button.Command.Execute(button.CommandParameter);
         Assert.Equal(PageName.AdvancedSettings, Get<IWindowState>().CurrentPage);
 
-        var advanced = Show(Get<AdvancedSettingsViewModel>());
+        var advanced = await Show(Get<AdvancedSettingsViewModel>());
         Find<TextBox>(advanced, t => t.Text == State.SettingState.SingBoxTunMtu?.ToString()).Text = "1300";
-        Assert.True(TestApp.WaitFor(() => State.SettingState.SingBoxTunMtu == 1300));
+        Assert.True(await TestApp.WaitFor(() => State.SettingState.SingBoxTunMtu == 1300));
     }
 
     [AvaloniaFact]
-    public void ApiStatus_ClosedServer_ShowsItsFailure()
+    public async Task ApiStatus_ClosedServer_ShowsItsFailure()
     {
         var vm = Get<APIStatusViewModel>();
-        var window = Show(vm);
-        Assert.True(TestApp.WaitFor(() => vm.ApiStatusList.Count == 1, 10000));
+        var window = await Show(vm);
+        Assert.True(await TestApp.WaitFor(() => vm.ApiStatusList.Count == 1, 10000));
         Assert.Equal(-1, vm.ApiStatusList[0].GetSpeedMs);
-        TestApp.WaitFor(() => false, 50);
+        await TestApp.WaitFor(() => false, 50);
         Assert.Contains(window.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "-1");
     }
 
     [AvaloniaFact]
-    public void Login_LanguagePicker_SwitchesTheTexts()
+    public async Task Login_LanguagePicker_SwitchesTheTexts()
     {
         var vm = Get<LoginViewModel>();
-        var window = Show(vm);
+        var window = await Show(vm);
         Find<ComboBox>(window).SelectedIndex = (int)LanguageEnum.en_US;
-        Assert.True(TestApp.WaitFor(() => vm.LoginTitle == "Sign in" || vm.LoginTitle == Loc.LoginTitle_Text && Loc.Culture.Name == "en-US"));
+        Assert.True(await TestApp.WaitFor(() => vm.LoginTitle == "Sign in" || vm.LoginTitle == Loc.LoginTitle_Text && Loc.Culture.Name == "en-US"));
         Assert.Equal(LanguageEnum.en_US, State.SettingState.Language);
     }
 
     [AvaloniaFact]
-    public void Connect_FreeUserPickingVipNode_IsSentToPurchase_AndSecondPressDisconnects()
+    public async Task Connect_FreeUserPickingVipNode_IsSentToPurchase_AndSecondPressDisconnects()
     {
-        var window = Show(Get<ConnectViewModel>());
+        var window = await Show(Get<ConnectViewModel>());
         State.UserState.IsAuthenticated = true;
         State.ServerState.IsRetriggerConnect = true;
         State.ServerState.CurrentSelectedNode = new Node { Country = "jp", IsVip = true };
-        Assert.True(TestApp.WaitFor(() => Get<IWindowState>().CurrentPage == PageName.Purchase));
+        Assert.True(await TestApp.WaitFor(() => Get<IWindowState>().CurrentPage == PageName.Purchase));
         Assert.Equal(ConnectionStatusEnum.Disconnected, State.ServerState.ConnectionStatus);
 
         State.ServerState.IsRetriggerConnect = false;
         State.ServerState.ConnectionStatus = ConnectionStatusEnum.Connected;
         var button = Find<Button>(window, b => b.Name == "ConnectButton");
         button.Command.Execute(null);
-        Assert.True(TestApp.WaitFor(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Disconnected));
+        Assert.True(await TestApp.WaitFor(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Disconnected));
         State.UserState.IsAuthenticated = false;
         State.ServerState.CurrentSelectedNode = null;
     }
 
     [AvaloniaFact]
-    public void Server_PickingARow_SelectsItAsAUserChoice()
+    public async Task Server_PickingARow_SelectsItAsAUserChoice()
     {
         var group = new Node { Country = "jp", Name = "Japan", Servers = { new Server { Name = "jp1" } } };
         State.ServerState.Nodes = new([group]);
-        var window = Show(Get<ServerViewModel>());
+        var window = await Show(Get<ServerViewModel>());
         var list = Find<ListBox>(window, l => l.Name == "NodeListBox");
         Assert.Equal(1, list.ItemCount);
         list.SelectedIndex = 0;
@@ -160,6 +160,6 @@ public class ViewTests
         var vm = (UpdateVersionDialogViewModel)view.DataContext;
         await vm.OnDownloadUpdateAsync();
         Assert.True(vm.HasStartedDownloading);
-        Assert.True(TestApp.WaitFor(() => vm.DownloadProgress == 100));
+        Assert.True(await TestApp.WaitFor(() => vm.DownloadProgress == 100));
     }
 }
