@@ -88,8 +88,12 @@ public class ConnectViewModel : ViewModelBase
         this.WhenAnyValue(vm => vm.StateManager.ServerState.IsTunDetectedError)
             .Where(failed => failed)
             .Subscribe(_ => Dispatcher.UIThread.Post(async () =>
+            {
+                // Cleared once shown, so the next failure raises the alert again.
+                StateManager.ServerState.IsTunDetectedError = false;
                 await _dialogService.ShowDialogAsync(new ConflictWarningDialogView(new ConflictWarningDialogViewModel(
-                    new List<string> { LocalizationManager.GetLocalizedString("TunDetectedFailed") })))));
+                    new List<string> { LocalizationManager.GetLocalizedString("TunDetectedFailed") })));
+            }));
 
         this.WhenAnyValue(vm => vm.StateManager.ServerState.IsConnectionUnstable)
             .Where(unstable => unstable)

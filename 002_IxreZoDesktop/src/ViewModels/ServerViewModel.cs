@@ -699,6 +699,9 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 bool isHealthy = await PingNodesAsync();
                 
+                // A failed check marks the connection unstable until one passes again.
+                StateManager.ServerState.IsConnectionUnstable = !isHealthy;
+
                 if (isHealthy)
                 {
                     _healthCheckFailCount = 0;

@@ -87,9 +87,10 @@ namespace IxreZo.Desktop.ViewModels.Pages.Settings
                 if (value == null || value == _selectedConnectionMode)
                     return;
                 this.RaiseAndSetIfChanged(ref _selectedConnectionMode, value);
-                // Fire-and-forget: a failure in EnableTunMode is not observed here, and the
-                // selection has already changed.
-                _ = ApplyConnectionModeAsync(value.Value);
+                // Fire-and-forget: the selection has already changed; a failure in EnableTunMode
+                // is raised as the server state's TUN alert, which the home page shows.
+                _ = ApplyConnectionModeAsync(value.Value).ContinueWith(
+                    _ => StateManager.ServerState.IsTunDetectedError = true, TaskContinuationOptions.OnlyOnFaulted);
             }
         }
 
