@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Models.Data;
+using IxreZo.Core.States;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.States;
 using IxreZo.Desktop.ViewModels;
@@ -80,6 +81,26 @@ public class ViewTests
         var advanced = await Show(Get<AdvancedSettingsViewModel>());
         Find<TextBox>(advanced, t => t.Text == State.SettingState.SingBoxTunMtu?.ToString()).Text = "1300";
         Assert.True(await TestApp.WaitFor(() => State.SettingState.SingBoxTunMtu == 1300));
+    }
+
+    [AvaloniaFact]
+    public async Task ConnectionMode_Tun_IsSaved_AndProxyAgain()
+    {
+        var window = await Show(Get<ConnectionModeViewModel>());
+        var list = Find<ListBox>(window);
+        list.SelectedIndex = 0;
+        Assert.True(await TestApp.WaitFor(() => State.SettingState.IsTunEnabled == true && AppState.IsTunEnabled == true));
+        list.SelectedIndex = 1;
+        Assert.True(await TestApp.WaitFor(() => State.SettingState.IsTunEnabled == false && AppState.IsTunEnabled == false));
+    }
+
+    [AvaloniaFact]
+    public async Task Region_Picked_IsSaved_AndGoesBackToTheServerList()
+    {
+        var window = await Show(Get<RegionViewModel>());
+        Find<ListBox>(window).SelectedIndex = (int)RegionEnum.region_overseas;
+        Assert.Equal(RegionEnum.region_overseas, State.SettingState.Region);
+        Assert.Equal(PageName.Server, Get<IWindowState>().CurrentPage);
     }
 
     [AvaloniaFact]
