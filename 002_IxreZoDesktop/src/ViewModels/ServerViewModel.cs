@@ -40,6 +40,10 @@ public class ServerViewModel : AuthenticatedPageViewModel
     private readonly IProxySetting _proxysetting;
 
     private readonly object _lock = new();
+    /// <summary>
+    /// The latency checks each start an xray on the same ports, so one runs at a time.
+    /// </summary>
+    private readonly SemaphoreSlim _xrayGate = new(1, 1);
     private readonly List<CancellationTokenSource> _pingCancellationTokens = [];
     private string _serverTitleBar = string.Empty;
     private string _serverNodesEmptyMessage = string.Empty;
@@ -697,7 +701,9 @@ public class ServerViewModel : AuthenticatedPageViewModel
 
             if (StateManager.ServerState.ConnectionStatus == ConnectionStatusEnum.Connected)
             {
-                bool isHealthy = await PingNodesAsync();
+                await _xrayGate.WaitAsync();
+                bool isHealthy;
+                try { isHealthy = await PingNodesAsync(); } finally { _xrayGate.Release(); }
                 
                 // A failed check marks the connection unstable until one passes again.
                 StateManager.ServerState.IsConnectionUnstable = !isHealthy;
@@ -835,7 +841,8 @@ public class ServerViewModel : AuthenticatedPageViewModel
             foreach (var node in StateManager.ServerState.Nodes.Where(n => !n.IsSmartConnect && !n.IsServer).ToList())
             {
                 if (cts.IsCancellationRequested) break;
-                await _serverManager.PingNodeAsync(node, _appSettings.AppId);
+                await _xrayGate.WaitAsync();
+                try { await _serverManager.PingNodeAsync(node, _appSettings.AppId); } finally { _xrayGate.Release(); }
                 // Raised again so the rows bound to the servers read the new latency.
                 node.Servers = node.Servers;
                 foreach (var row in StateManager.ServerState.Nodes.Where(n => n.IsServer && n.Country == node.Country).ToList())
