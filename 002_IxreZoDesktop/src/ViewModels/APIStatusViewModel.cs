@@ -56,7 +56,7 @@ namespace IxreZo.Desktop.ViewModels
             IOptions<AppSettings> appSettings,
             ICopyService copyService,
             ClientMetadataInterceptor interceptor)
-            : base(PageName.Login)
+            : base(PageName.APIStatus)
         {
             _stateManager = stateManager ?? throw new ArgumentNullException(nameof(stateManager));
             _appSettings = appSettings.Value;
