@@ -109,6 +109,8 @@ public partial class MainWindowViewModel : ViewModelBase
                 // The admin text is fetched again on every language change so it follows the
                 // selected language.
                 AdminText = StateManager.AppState.IsAdministrator ? LocalizationManager.GetLocalizedString("RunAsAdmin_Text") : "";
+                // The page title follows the language too.
+                if (CurrentPage != null) CurrentPageName = LocalizationManager.GetLocalizedString(CurrentPage.PageName.GetTranslationKey());
             }));
 
         this.WhenAnyValue(vm => vm.StateManager.UserState!.User.IsSVIP)
