@@ -8,8 +8,6 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
-using Serilog;
-using IxreZo.Core.Constants;
 using IxreZo.Core.Data;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Helpers;
@@ -52,10 +50,9 @@ public partial class App : Application
 
     public override void Initialize()
     {
-        Log.Logger = new LoggerConfiguration()
-            .MinimumLevel.Debug()
-            .WriteTo.File(Path.Combine(CoreConstants.Folder.GetLogPath(), "app-.log"), rollingInterval: RollingInterval.Day)
-            .CreateLogger();
+        // The core's LogHelper sets up Serilog's shared logger (the app's log folder), which the
+        // direct Serilog.Log calls use too.
+        LogHelper.Information("Starting", nameof(App));
 
         var configuration = new ConfigurationBuilder()
             .SetBasePath(AppContext.BaseDirectory)
