@@ -137,6 +137,7 @@ public sealed class ConnectionTests : IDisposable
         var pid = _processManager.ConnectionProcessId!.Value;
         Assert.True(_processManager.IsProcessRunning(pid));
         Assert.True(_siteHits > 0);
+        Assert.Contains(DeveloperModeStore.GetSingBoxLogs(), l => l.Message.Contains("127.0.0.1:11801"));
 
         await _serverManager.DisconnectFromServer(_proxy, "0", isInvalidAccount: false);
 

@@ -308,6 +308,7 @@ public class ServerManager : IServerManager
 
         try
         {
+            await WaitForPortAsync(servers[^1].Routing.AssignedInboundPort);
             var target = new Server(new Uri(SingBoxTemplateConfigBuilder.ResolvePingUrl(_stateManager.SettingState, node.Country)));
             using var timeout = new CancellationTokenSource(15000);
             await Task.WhenAll(servers.Select(server => _latencyChecker.CheckRealDelayAsync(server, target, timeout)));
@@ -315,6 +316,27 @@ public class ServerManager : IServerManager
         finally
         {
             _processManager.KillProcess(processId.Value, appId, true);
+        }
+    }
+
+    /// <summary>
+    /// Waits up to five seconds for the engine to accept on its inbound port, so that the first
+    /// probe does not meet a port that is not open yet.
+    /// </summary>
+    private static async Task WaitForPortAsync(int port)
+    {
+        for (var attempt = 0; attempt < 50; attempt++)
+        {
+            try
+            {
+                using var client = new System.Net.Sockets.TcpClient();
+                await client.ConnectAsync(CoreConstants.Urls.Loopback, port);
+                return;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                await Task.Delay(100);
+            }
         }
     }
 
