@@ -40,7 +40,7 @@ public class ViewTests
     private static T Find<T>(Window window, Func<T, bool> match = null) where T : Control =>
         window.GetVisualDescendants().OfType<T>().First(c => match == null || match(c));
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task ConnectivityCheckUrl_PickedInTheList_IsSaved()
     {
         var window = await Show(Get<ConnectivityCheckUrlViewModel>());
@@ -48,7 +48,7 @@ public class ViewTests
         Assert.Equal("http://cp.cloudflare.com/generate_204", State.SettingState.ConnectivityCheckUrl);
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Routing_PickedInTheList_IsSaved()
     {
         var window = await Show(Get<RoutingViewModel>());
@@ -58,7 +58,7 @@ public class ViewTests
         Assert.Equal(RoutingEnum.Global, State.SettingState.Routing);
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Language_PickedInTheList_SwitchesTheTexts()
     {
         var window = await Show(Get<LanguageViewModel>());
@@ -70,7 +70,7 @@ public class ViewTests
         Assert.NotEqual(english, Loc.PageSettings_Text);
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Settings_AdvancedButton_OpensAdvancedSettings_WhoseEditsAreSaved()
     {
         var window = await Show(Get<SettingsViewModel>());
@@ -83,7 +83,7 @@ public class ViewTests
         Assert.True(await TestApp.WaitFor(() => State.SettingState.SingBoxTunMtu == 1300));
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task ConnectionMode_Tun_IsSaved_AndProxyAgain()
     {
         var window = await Show(Get<ConnectionModeViewModel>());
@@ -94,7 +94,7 @@ public class ViewTests
         Assert.True(await TestApp.WaitFor(() => State.SettingState.IsTunEnabled == false && AppState.IsTunEnabled == false));
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Region_Picked_IsSaved_AndGoesBackToTheServerList()
     {
         var window = await Show(Get<RegionViewModel>());
@@ -103,7 +103,7 @@ public class ViewTests
         Assert.Equal(PageName.Server, Get<IWindowState>().CurrentPage);
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task ApiStatus_ClosedServer_ShowsItsFailure()
     {
         var vm = Get<APIStatusViewModel>();
@@ -114,7 +114,7 @@ public class ViewTests
         Assert.Contains(window.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == "-1");
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Login_LanguagePicker_SwitchesTheTexts()
     {
         var vm = Get<LoginViewModel>();
@@ -124,7 +124,7 @@ public class ViewTests
         Assert.Equal(LanguageEnum.en_US, State.SettingState.Language);
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Connect_FreeUserPickingVipNode_IsSentToPurchase_AndSecondPressDisconnects()
     {
         var window = await Show(Get<ConnectViewModel>());
@@ -143,7 +143,7 @@ public class ViewTests
         State.ServerState.CurrentSelectedNode = null;
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task Server_PickingARow_SelectsItAsAUserChoice()
     {
         var group = new Node { Country = "jp", Name = "Japan", Servers = { new Server { Name = "jp1" } } };
@@ -158,7 +158,7 @@ public class ViewTests
         State.ServerState.Reset(true);
     }
 
-    [AvaloniaFact]
+    [OfflineAvaloniaFact]
     public async Task UpdateDialog_Forced_HasNoClose_AndDownloadsTheInstaller()
     {
         using var listener = new HttpListener();
