@@ -186,7 +186,6 @@ public class ServerViewModel : AuthenticatedPageViewModel
                 try
                 {
                     await LoadNodesAsync(forceReload: true, isTimerTrigger: true);
-                    await PingListedNodesAsync();
                 }
                 catch (Exception)
                 {
@@ -870,6 +869,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
     public async Task InitializeNodesAsync()
     {
         await LoadNodesAsync(forceReload: true, isTimerTrigger: true);
+        _ = PingListedNodesAsync();
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ using Avalonia.Controls;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using ReactiveUI;
+using IxreZo.Core.Helpers;
 using IxreZo.Desktop.ViewModels;
 
 namespace IxreZo.Desktop.Views
@@ -21,6 +22,14 @@ namespace IxreZo.Desktop.Views
                 {
                     if (context is not ServerViewModel serverViewModel)
                         return;
+
+                    // Showing the page loads the nodes (after sign-in the list is still empty),
+                    // unless a caller asked to skip the next load.
+                    if (serverViewModel.StateManager.ServerState.SuppressAutoLoadOnce)
+                        serverViewModel.StateManager.ServerState.SuppressAutoLoadOnce = false;
+                    else if (serverViewModel.StateManager.UserState.IsAuthenticated)
+                        serverViewModel.InitializeNodesAsync().ContinueWith(
+                            t => LogHelper.Error($"Loading nodes failed: {t.Exception?.InnerException?.Message}"), TaskContinuationOptions.OnlyOnFaulted);
                     
                     // This subscription spins the icon and disables the button for as long as a
                     // refresh runs, so a second refresh cannot start.
