@@ -41,6 +41,10 @@ public class ConnectViewModel : ViewModelBase
     private readonly IDialogService _dialogService;
     private readonly AppSettings _appSettings;
     private string _connectionStatusText = string.Empty;
+    private string _vipBannerTitle = string.Empty;
+    private string _vipBannerContent = string.Empty;
+    private string _vipBannerButton = string.Empty;
+    private string _voucherNewText = string.Empty;
     private int _unclaimedVoucherCount;
 
     public ConnectViewModel(
@@ -74,6 +78,11 @@ public class ConnectViewModel : ViewModelBase
             .Subscribe(_ => Dispatcher.UIThread.Post(() =>
             {
                 ConnectionStatusText = LocalizationManager.GetLocalizedString(StateManager.ServerState.ConnectionStatus.GetTranslationKey());
+                // The home page stays up across language changes, so its texts follow here.
+                VipBannerTitle = LocalizationManager.GetLocalizedString("VipBannerTitle_Text");
+                VipBannerContent = LocalizationManager.GetLocalizedString("VipBannerContent_Text");
+                VipBannerButton = LocalizationManager.GetLocalizedString("VipBannerButton_Text");
+                VoucherNewText = LocalizationManager.GetLocalizedString("VoucherNew_Text");
                 this.RaisePropertyChanged(nameof(IsConnected));
                 this.RaisePropertyChanged(nameof(IsConnecting));
             }));
@@ -117,6 +126,30 @@ public class ConnectViewModel : ViewModelBase
     {
         get => _connectionStatusText;
         set => this.RaiseAndSetIfChanged(ref _connectionStatusText, value);
+    }
+
+    public string VipBannerTitle
+    {
+        get => _vipBannerTitle;
+        set => this.RaiseAndSetIfChanged(ref _vipBannerTitle, value);
+    }
+
+    public string VipBannerContent
+    {
+        get => _vipBannerContent;
+        set => this.RaiseAndSetIfChanged(ref _vipBannerContent, value);
+    }
+
+    public string VipBannerButton
+    {
+        get => _vipBannerButton;
+        set => this.RaiseAndSetIfChanged(ref _vipBannerButton, value);
+    }
+
+    public string VoucherNewText
+    {
+        get => _voucherNewText;
+        set => this.RaiseAndSetIfChanged(ref _voucherNewText, value);
     }
 
     public bool IsConnected => StateManager.ServerState.IsConnected;
