@@ -104,6 +104,18 @@ public class ViewTests
     }
 
     [OfflineAvaloniaFact]
+    public async Task Settings_ReconnectToggle_SwitchesAutoReconnect()
+    {
+        var window = await Show(Get<SettingsViewModel>());
+        var toggle = Find<ToggleSwitch>(window, t => t.Name == "togEnableReconnecting");
+        var was = AppState.IsReconnectingEnabled == true;
+        toggle.IsChecked = !was;
+        Assert.True(await TestApp.WaitFor(() => AppState.IsReconnectingEnabled == !was && State.SettingState.ReconnectSetting == !was));
+        toggle.IsChecked = was;
+        Assert.True(await TestApp.WaitFor(() => AppState.IsReconnectingEnabled == was));
+    }
+
+    [OfflineAvaloniaFact]
     public async Task ApiStatus_ClosedServer_ShowsItsFailure()
     {
         var vm = Get<APIStatusViewModel>();

@@ -60,7 +60,7 @@ public sealed class AppManager : IAppManager
         {
             AppState.IsTunEnabled = false;
         }
-        AppState.IsReconnectingEnabled = _stateManager.SettingState.ReconnectSetting;
+        AppState.IsReconnectingEnabled = _stateManager.SettingState.ReconnectSetting ?? false;
 
         LogHelper.Information($"App {appId} initialized, version {_stateManager.AppState.Version}.", nameof(InitApp));
         _ = RefreshRemoteConfigAsync();
