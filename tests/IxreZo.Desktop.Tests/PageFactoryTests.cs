@@ -10,7 +10,7 @@ namespace IxreZo.Desktop.Tests;
 
 public class PageFactoryTests
 {
-    [OfflineAvaloniaFact]
+    [AvaloniaFact]
     public void Container_makes_every_page_the_shell_routes_to()
     {
         var factory = App.Services.GetRequiredService<IPageFactory>();

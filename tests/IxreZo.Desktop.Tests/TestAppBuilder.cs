@@ -1,8 +1,10 @@
+using System.Net;
+using System.Net.Sockets;
 using System.Text.Json;
 using Avalonia;
 using Avalonia.Headless;
 using Avalonia.ReactiveUI;
-using IxreZo.Core.Constants;
+using IxreZo.Backend;
 using IxreZo.Core.Data;
 using IxreZo.Core.Models.Entities;
 
@@ -11,9 +13,10 @@ using IxreZo.Core.Models.Entities;
 namespace IxreZo.Desktop.Tests;
 
 /// <summary>
-/// Starts the app's own App headless. The app's folders go to a fresh temporary config home, with
-/// the saved backend list pointing at a closed port on 127.0.0.1, so nothing the view models start
-/// leaves this machine.
+/// Starts the app's own App headless against the backend stand-in on a free port of 127.0.0.1,
+/// with the app's folders in a fresh temporary config home whose saved backend list names only the
+/// stand-in. The stand-in runs for the whole test run: the view models call the backend as they are
+/// made, and the core tries its built-in addresses when the saved one doesn't answer.
 /// </summary>
 public static class TestAppBuilder
 {
@@ -22,14 +25,21 @@ public static class TestAppBuilder
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME",
             Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName);
 
-        var backend = JsonSerializer.Serialize(new[] { "https://127.0.0.1:9" });
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        BackendServer.Create(port).StartAsync().GetAwaiter().GetResult();
+
+        var backend = $"https://127.0.0.1:{port}";
+        var backends = JsonSerializer.Serialize(new[] { backend });
         var dataContext = new DataContext();
         dataContext.CreateTable<Settings>();
         dataContext.Insert(new Settings
         {
-            productionbaseurls = backend,
-            stagingbaseurls = backend,
-            primaryUrl = "https://127.0.0.1:9",
+            productionbaseurls = backends,
+            stagingbaseurls = backends,
+            primaryUrl = backend,
         });
 
         return AppBuilder.Configure<App>()
