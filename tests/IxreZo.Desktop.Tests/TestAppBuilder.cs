@@ -22,8 +22,9 @@ public static class TestAppBuilder
 {
     public static AppBuilder BuildAvaloniaApp()
     {
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME",
-            Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName);
+        var configHome = Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName;
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(configHome, true);
 
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
