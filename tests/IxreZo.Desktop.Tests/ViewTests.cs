@@ -140,6 +140,38 @@ public class ViewTests
     }
 
     [AvaloniaFact]
+    public async Task Login_WrongThenRightPassword_SignsInWithTheUsersVip()
+    {
+        State.UserState.IsAuthenticated = false;
+        var vm = Get<LoginViewModel>();
+        var window = await Show(vm);
+        Find<TextBox>(window, t => t.Name != "PasswordText").Text = "vip@example.test";
+        Find<TextBox>(window, t => t.Name == "PasswordText").Text = "wrongpass";
+        var signIn = Find<Button>(window, b => b.IsDefault);
+        signIn.Command.Execute(null);
+        Assert.True(await TestApp.WaitFor(() => !vm.IsLoggingIn));
+        Assert.False(State.UserState.IsAuthenticated);
+
+        Find<TextBox>(window, t => t.Name == "PasswordText").Text = "password";
+        signIn.Command.Execute(null);
+        Assert.True(await TestApp.WaitFor(() => State.UserState.IsAuthenticated && Get<IWindowState>().CurrentPage == PageName.Server));
+        Assert.True(State.UserState.User.IsVIP);
+        State.UserState.IsAuthenticated = false;
+    }
+
+    [AvaloniaFact]
+    public async Task Register_MatchingPasswords_SignsIn()
+    {
+        State.UserState.IsAuthenticated = false;
+        var window = await Show(Get<RegisterViewModel>());
+        Find<TextBox>(window, t => t.Name == "PasswordTextBox").Text = "newpass123";
+        Find<TextBox>(window, t => t.Name == "ConfirmPasswordTextBox").Text = "newpass123";
+        Find<Button>(window, b => b.IsDefault).Command.Execute(null);
+        Assert.True(await TestApp.WaitFor(() => State.UserState.IsAuthenticated && Get<IWindowState>().CurrentPage == PageName.Server));
+        State.UserState.IsAuthenticated = false;
+    }
+
+    [AvaloniaFact]
     public async Task Connect_FreeUserPickingVipNode_IsSentToPurchase_AndSecondPressDisconnects()
     {
         var window = await Show(Get<ConnectViewModel>());
