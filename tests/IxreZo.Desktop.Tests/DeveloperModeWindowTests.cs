@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Xunit;
 using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
 using IxreZo.Core.Services.DeveloperMode;

@@ -1,44 +1,32 @@
-using System.Net;
-using System.Net.Sockets;
-using Avalonia;
-using Avalonia.Headless;
-using Avalonia.ReactiveUI;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
-using IxreZo.Backend;
 using IxreZo.Core.Managers;
-using IxreZo.Desktop;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.States;
 using Microsoft.Extensions.DependencyInjection;
-
-[assembly: Avalonia.Headless.AvaloniaTestApplication(typeof(IxreZo.Desktop.Tests.TestApp))]
+using Xunit;
 
 namespace IxreZo.Desktop.Tests;
 
-/// <summary>
-/// Starts the app headless, as Program does, against the backend stand-in on 127.0.0.1: its
-/// settings folder is a fresh temporary one whose saved API list holds only the stand-in.
-/// </summary>
 public static class TestApp
 {
-    public static Store Store { get; } = new();
-
-    public static AppBuilder BuildAvaloniaApp()
+    /// <summary>
+    /// Lets the UI thread run (jobs and timers) until the condition holds or the time is up.
+    /// </summary>
+    public static async Task<bool> WaitFor(Func<bool> condition, int timeoutMs = 5000)
     {
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName);
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        Store.PublicUrl = $"https://127.0.0.1:{port}";
-        BackendServer.Create(port, store: Store).StartAsync().GetAwaiter().GetResult();
-        SeedSettings.Run(null, Store.PublicUrl);
-        // The core computes a device id only on Windows and macOS; here one stands in for it.
-        typeof(Core.States.AppState).GetField("_deviceId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!
-            .SetValue(null, "test-desktop-device");
-        return AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions()).UseReactiveUI();
+        var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+        while (!condition())
+        {
+            if (DateTime.UtcNow > end) return false;
+            Dispatcher.UIThread.RunJobs();
+            await Task.Delay(20);
+        }
+        return true;
     }
+
+    /// <summary>The backend stand-in's state, which a test reads and changes as the backend would.</summary>
+    public static Backend.Store Store => TestAppBuilder.Store;
 
     public static T Get<T>() => App.Services.GetRequiredService<T>();
 
@@ -50,16 +38,8 @@ public static class TestApp
         return Get<IStateManager>().UserState.User.ExternalId;
     }
 
-    /// <summary>Runs the UI loop until the condition holds or 10 s pass.</summary>
-    public static async Task WaitUntil(Func<bool> condition)
-    {
-        for (var i = 0; i < 200 && !condition(); i++)
-        {
-            await Task.Delay(50);
-            Dispatcher.UIThread.RunJobs();
-        }
-        Assert.True(condition());
-    }
+    /// <summary>Runs the UI loop until the condition holds; fails after 10 s.</summary>
+    public static async Task WaitUntil(Func<bool> condition) => Assert.True(await WaitFor(condition, 10000));
 
     private static Views.MainWindow _window;
     private static IServiceProvider _windowServices;

@@ -109,6 +109,8 @@ public partial class MainWindowViewModel : ViewModelBase
                 // The admin text is fetched again on every language change so it follows the
                 // selected language.
                 AdminText = StateManager.AppState.IsAdministrator ? LocalizationManager.GetLocalizedString("RunAsAdmin_Text") : "";
+                // The page title follows the language too.
+                if (CurrentPage != null) CurrentPageName = LocalizationManager.GetLocalizedString(CurrentPage.PageName.GetTranslationKey());
             }));
 
         this.WhenAnyValue(vm => vm.StateManager.UserState!.User.IsSVIP)
@@ -298,8 +300,8 @@ public partial class MainWindowViewModel : ViewModelBase
         // Any routed page reopens the split view that GoToHome collapses.
         if (!SplitViewExpanded) SplitViewExpanded = true;
 
-        var titleSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
-        var backSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
+        var titleSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode, PageName.AdvancedSettings };
+        var backSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode, PageName.AdvancedSettings };
 
         DisplayPageTitle = titleSkip.Contains(page);
         DisplayBackButton = backSkip.Contains(page);

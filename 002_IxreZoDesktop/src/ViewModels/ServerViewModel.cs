@@ -21,6 +21,7 @@ using IxreZo.Core.Proxies;
 using System.Net.Http;
 
 using System.Net.Sockets;
+using IxreZo.Core.Services.DeveloperMode;
 
 
 namespace IxreZo.Desktop.ViewModels;
@@ -39,6 +40,10 @@ public class ServerViewModel : AuthenticatedPageViewModel
     private readonly IProxySetting _proxysetting;
 
     private readonly object _lock = new();
+    /// <summary>
+    /// The latency checks each start an xray on the same ports, so one runs at a time.
+    /// </summary>
+    private readonly SemaphoreSlim _xrayGate = new(1, 1);
     private readonly List<CancellationTokenSource> _pingCancellationTokens = [];
     private string _serverTitleBar = string.Empty;
     private string _serverNodesEmptyMessage = string.Empty;
@@ -96,6 +101,22 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 EnableServerSelection = status is ConnectionStatusEnum.Connected or ConnectionStatusEnum.Disconnected;
                 StateManager.ServerState.IsRefreshing = status == ConnectionStatusEnum.Connecting;
+
+                // The health check runs while connected: a real-delay check every 30 s.
+                if (status == ConnectionStatusEnum.Connected)
+                {
+                    _healthCheckFailCount = 0;
+                    if (_healthCheckTimer == null)
+                    {
+                        _healthCheckTimer = new() { Interval = TimeSpan.FromSeconds(30) };
+                        _healthCheckTimer.Tick += HealthCheckTimer_Tick;
+                    }
+                    _healthCheckTimer.Start();
+                }
+                else if (status == ConnectionStatusEnum.Disconnected)
+                {
+                    _healthCheckTimer?.Stop();
+                }
             });
         });
 
@@ -289,6 +310,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
 
                 this.RaisePropertyChanged(nameof(ExpandedStates));
                 _notificationService.Notify("MessageRefreshNodesSuccess_Text", NotificationType.Success);
+                _ = PingListedNodesAsync();
             }
             catch (HttpRequestException httpEx) when (httpEx.InnerException is SocketException)
             {
@@ -678,8 +700,13 @@ public class ServerViewModel : AuthenticatedPageViewModel
 
             if (StateManager.ServerState.ConnectionStatus == ConnectionStatusEnum.Connected)
             {
-                bool isHealthy = await PingNodesAsync();
+                await _xrayGate.WaitAsync();
+                bool isHealthy;
+                try { isHealthy = await PingNodesAsync(); } finally { _xrayGate.Release(); }
                 
+                // A failed check marks the connection unstable until one passes again.
+                StateManager.ServerState.IsConnectionUnstable = !isHealthy;
+
                 if (isHealthy)
                 {
                     _healthCheckFailCount = 0;
@@ -777,7 +804,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             return false;
         }
 
-        Uri pingUrl = new("https://www.google.com/generate_204");
+        Uri pingUrl = new(SingBoxTemplateConfigBuilder.ResolvePingUrl(StateManager.SettingState, connectedServer.Country));
         // One 15-second budget is shared by all latency checks.
         using var timeoutCts = new CancellationTokenSource(15000);
 
@@ -800,6 +827,39 @@ public class ServerViewModel : AuthenticatedPageViewModel
         return false;
     }
 
+    /// <summary>
+    /// Measures the real delay of the listed groups' servers one group at a time, for the latency
+    /// shown beside each row; leaving the page (CleanUp) stops it before the next group.
+    /// </summary>
+    private async Task PingListedNodesAsync()
+    {
+        var cts = new CancellationTokenSource();
+        _pingCancellationTokens.Add(cts);
+        try
+        {
+            foreach (var node in StateManager.ServerState.Nodes.Where(n => !n.IsSmartConnect && !n.IsServer).ToList())
+            {
+                if (cts.IsCancellationRequested) break;
+                await _xrayGate.WaitAsync();
+                try { await _serverManager.PingNodeAsync(node, _appSettings.AppId); } finally { _xrayGate.Release(); }
+                // Raised again so the rows bound to the servers read the new latency.
+                node.Servers = node.Servers;
+                foreach (var row in StateManager.ServerState.Nodes.Where(n => n.IsServer && n.Country == node.Country).ToList())
+                {
+                    row.Servers = row.Servers;
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            LogHelper.Error($"Failed to ping nodes: {ex.Message}");
+        }
+        finally
+        {
+            _pingCancellationTokens.Remove(cts);
+        }
+    }
+
     public void CleanUp()
     {
         // Cancellation is requested on each token and is not awaited.
@@ -809,6 +869,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
     public async Task InitializeNodesAsync()
     {
         await LoadNodesAsync(forceReload: true, isTimerTrigger: true);
+        _ = PingListedNodesAsync();
     }
 
     /// <summary>

@@ -1,0 +1,56 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.ReactiveUI;
+using IxreZo.Backend;
+using IxreZo.Core.Data;
+using IxreZo.Core.Models.Entities;
+
+[assembly: AvaloniaTestApplication(typeof(IxreZo.Desktop.Tests.TestAppBuilder))]
+
+namespace IxreZo.Desktop.Tests;
+
+/// <summary>
+/// Starts the app's own App headless against the backend stand-in on a free port of 127.0.0.1,
+/// with the app's folders in a fresh temporary config home whose saved backend list names only the
+/// stand-in. The stand-in runs for the whole test run: the view models call the backend as they are
+/// made, and the core tries its built-in addresses when the saved one doesn't answer.
+/// </summary>
+public static class TestAppBuilder
+{
+    public static Store Store { get; } = new();
+
+    public static AppBuilder BuildAvaloniaApp()
+    {
+        var configHome = Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName;
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(configHome, true);
+
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var backend = $"https://127.0.0.1:{port}";
+        Store.PublicUrl = backend;
+        BackendServer.Create(port, store: Store).StartAsync().GetAwaiter().GetResult();
+        // The core computes a device id only on Windows and macOS; here one stands in for it.
+        typeof(Core.States.AppState).GetField("_deviceId", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!
+            .SetValue(null, "test-desktop-device");
+
+        var backends = JsonSerializer.Serialize(new[] { backend });
+        var dataContext = new DataContext();
+        dataContext.CreateTable<Settings>();
+        dataContext.Insert(new Settings
+        {
+            productionbaseurls = backends,
+            stagingbaseurls = backends,
+            primaryUrl = backend,
+        });
+
+        return AppBuilder.Configure<App>()
+            .UseHeadless(new AvaloniaHeadlessPlatformOptions())
+            .UseReactiveUI();
+    }
+}
