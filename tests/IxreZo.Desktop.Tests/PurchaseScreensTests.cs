@@ -1,7 +1,9 @@
+using System.Reflection;
 using Avalonia.Controls;
 using Xunit;
 using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
+using IxreZo.Core.Managers;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.ViewModels;
 using IxreZo.Desktop.Views;
@@ -36,10 +38,10 @@ public class PurchaseScreensTests
     }
 
     [AvaloniaFact]
-    public async Task CreateOrder_OrderPlacedOnBackendAndStaysUnpaid()
+    public async Task CreateOrder_StaysUnpaid_PaidByTheTestShowsSuccessAndRefreshesVip()
     {
         var userId = await SignUpAsync();
-        var (_, vm) = await ShowPlansAsync();
+        var (view, vm) = await ShowPlansAsync();
         vm.SelectedProduct = vm.Products.First(p => p.Product.Id == 1);
 
         vm.CreateOrderCommand.Execute(null);
@@ -48,7 +50,17 @@ public class PurchaseScreensTests
         var order = Store.Orders.Values.Single(o => o.UserId == userId);
         Assert.Equal(1, order.ProductId);
         Assert.Equal("Pending", order.State);
-        Assert.Equal(0, Store.Accounts[userId].ExpireTime);
+        Assert.False(Get<IStateManager>().UserState.User.IsVIP);
+
+        // The headless window has no browser to open the pay URL in, which is what starts the
+        // status polling; the test starts it for that order instead.
+        Assert.True(Store.PayOrder(order.Id));
+        typeof(PurchaseViewModel).GetMethod("StartPollingOrderStatus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, [order.Id]);
+        DialogHostAvalonia.DialogHost host = null;
+        await WaitUntil(() => (host = TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<DialogHostAvalonia.DialogHost>()
+            .FirstOrDefault(h => h.DialogContent is Views.Dialogs.PaymentSuccessDialogView)) != null);
+        ((Views.Dialogs.PaymentSuccessDialogView)host.DialogContent).OnConfirmClick(null, null);
+        await WaitUntil(() => Get<IStateManager>().UserState.User.IsVIP);
     }
 
     [AvaloniaFact]
