@@ -20,6 +20,10 @@ public class AccountScreensTests
         var token = Get<IStateManager>().UserState.User.ExternalToken;
         var view = await ShowPage<ProfileView>(PageName.Profile);
         var vm = (ProfileViewModel)view.DataContext;
+        // The window's account button leads a signed-in user to this page.
+        Get<IWindowState>().SetCurrentPage(PageName.Server);
+        Get<MainWindowViewModel>().GoToLogin();
+        Assert.Equal(PageName.Profile, Get<IWindowState>().CurrentPage);
 
         var texts = view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList();
         Assert.Contains(userId, texts);

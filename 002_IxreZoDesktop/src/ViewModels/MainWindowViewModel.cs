@@ -235,8 +235,8 @@ public partial class MainWindowViewModel : ViewModelBase
 
     public void GoToLogin()
     {
-        // Logged-in users are sent to Account instead of Login.
-        var page = !StateManager.UserState.IsAuthenticated ? PageName.Login : PageName.Account;
+        // Logged-in users are sent to their Profile instead of Login.
+        var page = !StateManager.UserState.IsAuthenticated ? PageName.Login : PageName.Profile;
         WindowState!.SetCurrentPage(page);
     }
 
