@@ -121,10 +121,9 @@ public class ViewTests
         var vm = Get<APIStatusViewModel>();
         var window = await Show(vm);
         Assert.True(await TestApp.WaitFor(() => vm.ApiStatusList.Count == 1, 10000));
-        // The check makes its own channel without the core's pinned CA, so the stand-in's
-        // certificate fails it: the row shows the failure (a latency only on "OK").
         var row = vm.ApiStatusList[0];
-        Assert.Equal(row.GetStatus == "OK", row.GetSpeedMs >= 0);
+        Assert.Equal("OK", row.GetStatus);
+        Assert.True(row.GetSpeedMs >= 0);
         await TestApp.WaitFor(() => false, 50);
         Assert.Contains(window.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == row.GetStatus);
     }

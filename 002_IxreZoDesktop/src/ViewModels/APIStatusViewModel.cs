@@ -94,10 +94,8 @@ namespace IxreZo.Desktop.ViewModels
                 {
                     // Bypasses any system proxy so the timing reflects a direct connection to the
                     // server.
-                    var handler = new SocketsHttpHandler
-                    {
-                        UseProxy = false
-                    };
+                    var handler = GrpcChannelProvider.CreateHttpHandler(await GrpcChannelProvider.GetCaCertAsync());
+                    handler.UseProxy = false;
 
                     using var channel = Grpc.Net.Client.GrpcChannel.ForAddress(url, new Grpc.Net.Client.GrpcChannelOptions
                     {

@@ -4,6 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 using IxreZo.Core.Constants;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Options;
+using IxreZo.Core.Services.Grpc;
 
 namespace IxreZo.Core.Services;
 
@@ -78,31 +79,6 @@ public abstract class BaseService
         using var reader = new StreamReader(stream!);
         var caCert = X509Certificate2.CreateFromPem(reader.ReadToEnd());
 
-        var handler = new SocketsHttpHandler
-        {
-            UseProxy = false,
-            SslOptions =
-            {
-                TargetHost = "Local",
-                // Accepted only when the bundled CA is the certificate itself or part of its chain.
-                RemoteCertificateValidationCallback = (_, cert, _, _) =>
-                {
-                    if (cert == null)
-                    {
-                        return false;
-                    }
-
-                    using var chain = new X509Chain();
-                    chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
-                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllowUnknownCertificateAuthority;
-                    chain.ChainPolicy.ExtraStore.Add(caCert);
-                    chain.Build((X509Certificate2)cert);
-                    return chain.ChainElements.Any(e => e.Certificate.Thumbprint == caCert.Thumbprint)
-                           && chain.ChainStatus.All(s => (s.Status & (X509ChainStatusFlags.NotSignatureValid | X509ChainStatusFlags.NotTimeValid)) == 0);
-                }
-            }
-        };
-
-        return new HttpClient(handler);
+        return new HttpClient(GrpcChannelProvider.CreateHttpHandler(caCert));
     }
 }

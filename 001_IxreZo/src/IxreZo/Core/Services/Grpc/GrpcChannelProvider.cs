@@ -90,7 +90,7 @@ namespace IxreZo.Core.Services.Grpc
         /// Reads the bundled CA from an embedded resource; the resource name must match the
         /// project's default namespace plus folder path, otherwise this throws.
         /// </summary>
-        private async Task<X509Certificate2> GetCaCertAsync()
+        public static async Task<X509Certificate2> GetCaCertAsync()
         {
             var assembly = Assembly.GetExecutingAssembly();
             var resourceName = "IxreZo.Core.Resources.ixrezo.pem";
@@ -109,6 +109,20 @@ namespace IxreZo.Core.Services.Grpc
         /// Each call builds a new handler and channel; callers own the result and must dispose it.
         /// </summary>
         private GrpcChannel CreateChannelForUrl(string baseUrl, X509Certificate2 caCert)
+        {
+            // UseProxy is false so test calls and real calls bypass the system proxy this client
+            // itself enables.
+            return GrpcChannel.ForAddress(baseUrl, new GrpcChannelOptions
+            {
+                HttpHandler = CreateHttpHandler(caCert),
+            });
+        }
+
+        /// <summary>
+        /// The handler every backend call goes through: no system proxy, TLS to host "Local",
+        /// trusted only through caCert (the bundled CA). Each call builds a new one.
+        /// </summary>
+        public static SocketsHttpHandler CreateHttpHandler(X509Certificate2 caCert)
         {
             var httpHandler = new SocketsHttpHandler
             {
@@ -190,12 +204,7 @@ namespace IxreZo.Core.Services.Grpc
                 UseProxy = false,
             };
 
-            // UseProxy is false so test calls and real calls bypass the system proxy this client
-            // itself enables.
-            return GrpcChannel.ForAddress(baseUrl, new GrpcChannelOptions
-            {
-                HttpHandler = httpHandler,
-            });
+            return httpHandler;
         }
 
         /// <summary>
