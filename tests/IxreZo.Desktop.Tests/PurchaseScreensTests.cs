@@ -1,4 +1,3 @@
-using System.Reflection;
 using Avalonia.Controls;
 using Xunit;
 using Avalonia.Headless.XUnit;
@@ -49,13 +48,12 @@ public class PurchaseScreensTests
         await WaitUntil(() => Store.Orders.Values.Any(o => o.UserId == userId));
         var order = Store.Orders.Values.Single(o => o.UserId == userId);
         Assert.Equal(1, order.ProductId);
+        // The pay URL goes to the browser (the xdg-open stand-in records it); the order stays unpaid.
+        await WaitUntil(() => TestAppBuilder.OpenedUrls.Contains($"{Store.PublicUrl}/pay/{order.Id}"));
         Assert.Equal("Pending", order.State);
         Assert.False(Get<IStateManager>().UserState.User.IsVIP);
 
-        // The headless window has no browser to open the pay URL in, which is what starts the
-        // status polling; the test starts it for that order instead.
         Assert.True(Store.PayOrder(order.Id));
-        typeof(PurchaseViewModel).GetMethod("StartPollingOrderStatus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(vm, [order.Id]);
         DialogHostAvalonia.DialogHost host = null;
         await WaitUntil(() => (host = TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<DialogHostAvalonia.DialogHost>()
             .FirstOrDefault(h => h.DialogContent is Views.Dialogs.PaymentSuccessDialogView)) != null);
@@ -99,5 +97,7 @@ public class PurchaseScreensTests
         Views.Dialogs.OpenPurchasePageDialogView dialog = null;
         await WaitUntil(() => (dialog = TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<Views.Dialogs.OpenPurchasePageDialogView>().FirstOrDefault()) != null);
         Assert.Contains(dialog.GetVisualDescendants().OfType<TextBlock>(), t => t.IsEffectivelyVisible && t.Text == Assets.Localizations.Resources.OpenPurchasePageTitle_Text);
+        dialog.OnConfirmClick(null, null);
+        await WaitUntil(() => TestAppBuilder.OpenedUrls.Any(u => u.StartsWith($"{Store.PublicUrl}/shop?lang=")));
     }
 }

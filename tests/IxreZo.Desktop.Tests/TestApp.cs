@@ -1,3 +1,5 @@
+using System.Reflection;
+using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using IxreZo.Core.Managers;
@@ -58,6 +60,9 @@ public static class TestApp
             _windowServices = App.Services;
             _window = Get<Views.MainWindow>();
             _window.DataContext = Get<ViewModels.MainWindowViewModel>();
+            // The main window of the desktop lifetime, as App makes it under Program's start.
+            typeof(Avalonia.Application).GetField("_applicationLifetime", BindingFlags.NonPublic | BindingFlags.Instance)!
+                .SetValue(Avalonia.Application.Current, new ClassicDesktopStyleApplicationLifetime { MainWindow = _window });
             _window.Show();
         }
         Get<IWindowState>().SetCurrentPage(page);

@@ -1,7 +1,10 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text.Json;
 using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Platform.Storage;
 using Avalonia.Headless;
 using Avalonia.ReactiveUI;
 using IxreZo.Backend;
@@ -49,8 +52,51 @@ public static class TestAppBuilder
             primaryUrl = backend,
         });
 
+        // The URLs the app opens go to the xdg-open stand-in, which records them in this file.
+        Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs")) + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("XDG_OPEN_LOG", Path.Combine(configHome, "xdg-open.log"));
+
         return AppBuilder.Configure<App>()
             .UseHeadless(new AvaloniaHeadlessPlatformOptions())
+            .AfterPlatformServicesSetup(_ => DesktopLauncher.Install())
             .UseReactiveUI();
+    }
+
+    /// <summary>The URLs the app has opened, as the xdg-open stand-in recorded them.</summary>
+    public static string[] OpenedUrls => File.Exists(Environment.GetEnvironmentVariable("XDG_OPEN_LOG"))
+        ? File.ReadAllLines(Environment.GetEnvironmentVariable("XDG_OPEN_LOG")) : [];
+}
+
+/// <summary>
+/// Gives the headless windows what a Linux desktop window has and they lack: Avalonia's own
+/// launcher (BclLauncher, which runs xdg-open). The headless windowing platform is wrapped so that
+/// each window it makes answers for ILauncher with it.
+/// </summary>
+public class DesktopLauncher : DispatchProxy
+{
+    private static readonly object Launcher = Activator.CreateInstance(
+        typeof(ILauncher).Assembly.GetType("Avalonia.Platform.Storage.FileIO.BclLauncher")!, true);
+    private object _inner;
+
+    public static void Install()
+    {
+        var platformType = typeof(Window).Assembly.GetType("Avalonia.Platform.IWindowingPlatform")!;
+        var locator = typeof(AvaloniaLocator).GetProperty("CurrentMutable")!.GetValue(null);
+        var platform = typeof(AvaloniaLocator).GetMethod("GetService")!.Invoke(locator, [platformType]);
+        typeof(AvaloniaLocator).GetMethod("BindToSelf")!.MakeGenericMethod(platformType).Invoke(locator, [Wrap(platformType, platform)]);
+    }
+
+    private static object Wrap(Type type, object inner)
+    {
+        var proxy = Create(type, typeof(DesktopLauncher));
+        ((DesktopLauncher)proxy)._inner = inner;
+        return proxy;
+    }
+
+    protected override object Invoke(MethodInfo method, object[] args)
+    {
+        if (method.Name == "TryGetFeature" && (Type)args[0] == typeof(ILauncher)) return Launcher;
+        var result = method.Invoke(_inner, args);
+        return method.Name == "CreateWindow" ? Wrap(method.ReturnType, result) : result;
     }
 }
