@@ -97,8 +97,10 @@ public class ViewTests
     [AvaloniaFact]
     public async Task Region_Picked_IsSaved_AndGoesBackToTheServerList()
     {
-        var window = await Show(Get<RegionViewModel>());
-        Find<ListBox>(window).SelectedIndex = (int)RegionEnum.region_overseas;
+        var vm = Get<RegionViewModel>();
+        var window = await Show(vm);
+        Assert.All(vm.RegionRules, r => Assert.NotEmpty(r.Content));
+        Find<ListBox>(window).SelectedIndex = vm.RegionRules.IndexOf(vm.RegionRules.Single(r => r.Value == (int)RegionEnum.region_overseas));
         Assert.Equal(RegionEnum.region_overseas, State.SettingState.Region);
         Assert.Equal(PageName.Server, Get<IWindowState>().CurrentPage);
     }

@@ -41,13 +41,16 @@ namespace IxreZo.Desktop.ViewModels.Pages.Settings
             _serverManager = serverManager ?? throw new ArgumentNullException(nameof(serverManager));
             _proxysetting = proxySetting ?? throw new ArgumentNullException(nameof(proxySetting));
 
+            // All (the unset region, which has no text) is left out of the list, so a saved All
+            // region shows the first entry instead.
             _regionRules = new ObservableCollection<ListBoxItemData>(
                   Enum.GetValues<RegionEnum>()
+                      .Where(region => region != RegionEnum.all)
                       .Select(region => new ListBoxItemData((int)region, LocalizationManager.GetLocalizedString(region.GetTranslationKey()), ""))
               );
 
             // Falls back to the first region when the saved one is absent from the list, for
-            // example Custom.
+            // example All.
             _selectedRegionRule = _regionRules.Where(region => region.Value == (int)StateManager.SettingState.Region).FirstOrDefault()
                                   ?? _regionRules.First();
 
