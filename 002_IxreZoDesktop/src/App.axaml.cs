@@ -12,6 +12,7 @@ using IxreZo.Core.Data;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
+using IxreZo.Core.Managers.DI;
 using IxreZo.Core.Options;
 using IxreZo.Core.Proxies;
 using IxreZo.Core.Services;
@@ -132,8 +133,7 @@ public partial class App : Application
             services.AddSingleton<IProxySetting, MacProxySetting>();
         else
             services.AddSingleton<IProxySetting, NoSystemProxySetting>();
-        services.AddSingleton<ILatencyChecker, LatencyChecker>();
-        services.AddSingleton<IConnectivityChecker, ConnectivityChecker>();
+        services.AddConnectionToolbox();
 
         // Core: backend services
         services.AddSingleton<ClientMetadataInterceptor>();

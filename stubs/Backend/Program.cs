@@ -5,7 +5,7 @@
 //   dotnet run --project stubs/Backend                         serve on 127.0.0.1:50443 (--port N or BACKEND_PORT)
 //   dotnet run --project stubs/Backend -- --seed-db [PATH]     point the app's saved ProductionBaseurls/
 //                                                              StagingBaseurls at this stand-in, then exit
-//   --admin                                                    also serve POST /admin/orders/{id}/pay (tests only)
+//   An order is paid only by a test's own call of Store.PayOrder.
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using Grpc.Core;
@@ -23,7 +23,7 @@ if (args.Contains("--seed-db"))
     return;
 }
 
-var app = BackendServer.Create(port, args.Contains("--admin"));
+var app = BackendServer.Create(port);
 Console.WriteLine($"Backend stand-in listening on https://127.0.0.1:{port} (TLS host \"Local\")");
 app.Run();
 
@@ -38,7 +38,7 @@ namespace IxreZo.Backend
         }
 
         /// <summary>Builds the stand-in on 127.0.0.1:port; the caller starts it (Run or StartAsync).</summary>
-        public static WebApplication Create(int port, bool admin = false, Store store = null)
+        public static WebApplication Create(int port, Store store = null)
         {
             var builder = WebApplication.CreateSlimBuilder();
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
@@ -60,7 +60,7 @@ namespace IxreZo.Backend
             var app = builder.Build();
             GrpcApis.Map(app);
             app.MapGrpcService<Grpc.HealthCheck.HealthServiceImpl>();
-            RestApis.Map(app, store, admin);
+            RestApis.Map(app, store);
             return app;
         }
     }

@@ -1,11 +1,11 @@
 // Stand-in for the provider's backend: its REST paths (/info, /fetch-profile-2 that the core's
 // UserService calls, the e-mail verification link, the shop and pay pages the app opens), answered
-// from Store. Paying an order is possible only through the test-only admin path.
+// from Store. An order is paid only by a test's own call of Store.PayOrder.
 namespace IxreZo.Backend;
 
 public static class RestApis
 {
-    public static void Map(WebApplication app, Store store, bool admin)
+    public static void Map(WebApplication app, Store store)
     {
         Account Caller(HttpRequest r) => store.TryAuth(r.Headers.Authorization.ToString());
         IResult Unauthorized() => Results.Json(new { status = "fail", message = "unauthorized" }, statusCode: 401);
@@ -51,10 +51,5 @@ public static class RestApis
         app.MapGet("/shop", () => Results.Text("Shop (stand-in): choose a plan in the app."));
         app.MapGet("/pay/{id:long}", (long id) => Results.Text($"Order {id}: payment is not possible on this stand-in; the order stays unpaid."));
         app.MapGet("/share", () => Results.Text("Invitation page (stand-in)."));
-
-        if (admin)
-        {
-            app.MapPost("/admin/orders/{id:long}/pay", (long id) => store.PayOrder(id) ? Results.Ok() : Results.NotFound());
-        }
     }
 }

@@ -127,7 +127,7 @@ public sealed class Store
     }
 
     public static long Now() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-    public static string Sha1(string s) => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
+    public static string Sha1(string s) => IxreZo.Core.Helpers.HashHelper.ComputeSha1Hash(s);
     public static string NewToken() => Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 
     /// <summary>A rule broken by a request: the gRPC layer answers it with this status and detail.</summary>

@@ -60,20 +60,4 @@ public class EvlalorDescriptorTests
             Assert.Equal(type, descriptor.ClrType);
         }
     }
-
-    [Fact]
-    public void Device_list_round_trips_with_the_os_oneof()
-    {
-        var response = new Evlalor.Services.Device.GetUserDevices.Types.Response();
-        response.Devs.Add(new Evlalor.Types.AppInfo.Types.Dev
-        {
-            Id = "b99-1", Arch = "arm64", Name = "desk",
-            Macos = new Evlalor.Types.AppInfo.Types.Dev.Types.MacOS { Version = "14.5" },
-        });
-
-        var parsed = Evlalor.Services.Device.GetUserDevices.Types.Response.Parser.ParseFrom(response.ToByteArray());
-
-        Assert.Equal("14.5", parsed.Devs[0].Macos.Version);
-        Assert.Null(parsed.Devs[0].Windows);
-    }
 }

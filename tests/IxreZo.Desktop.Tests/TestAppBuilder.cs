@@ -24,6 +24,14 @@ public static class TestAppBuilder
 
     public static AppBuilder BuildAvaloniaApp()
     {
+        // No test may reach the backend addresses written in the core: its fallback lists name a
+        // closed port of this machine for the test run.
+        foreach (var urls in new[] { IxreZo.Core.Constants.CoreConstants.Urls.ProductionUrls, IxreZo.Core.Constants.CoreConstants.Urls.StagingUrl })
+        {
+            urls.Clear();
+            urls.Add("https://127.0.0.1:1");
+        }
+
         var configHome = Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
         AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(configHome, true);

@@ -10,7 +10,7 @@ namespace IxreZo.Core.Managers
         IUserState UserState { get; }
         ISettingState SettingState { get; }
         /// <summary>
-        /// Clears server, app and user state together; the saved settings are kept.
+        /// Clears server, app, user and setting state together.
         /// </summary>
         void Reset();
         Task<bool> UpdateSettingsAsync(ISettingState settingState);
