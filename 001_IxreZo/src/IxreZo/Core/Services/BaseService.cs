@@ -39,13 +39,9 @@ public abstract class BaseService
         Dictionary<string, string>? query, Dictionary<string, string>? headers, HttpContent? body,
         int timeoutSec, bool ensureSuccess)
     {
-        var baseUrl = _stateManager.SettingState.primaryUrl;
-        if (string.IsNullOrEmpty(baseUrl))
-        {
-            baseUrl = CoreConstants.Urls.ProductionUrls.First();
-        }
-
-        var url = baseUrl.TrimEnd('/') + path;
+        // The backend the gRPC channel picked; before it picked one there is no base, and the
+        // request fails into the caller's error branch.
+        var url = (_stateManager.SettingState.primaryUrl ?? string.Empty).TrimEnd('/') + path;
         if (query is { Count: > 0 })
         {
             url += "?" + string.Join("&", query.Select(q => $"{Uri.EscapeDataString(q.Key)}={Uri.EscapeDataString(q.Value ?? "")}"));
