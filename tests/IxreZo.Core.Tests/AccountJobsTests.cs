@@ -1,13 +1,9 @@
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using IxreZo.Backend;
 using IxreZo.Core.Data;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
-using IxreZo.Core.Options;
-using IxreZo.Core.Proxies;
 using IxreZo.Core.Services;
 using IxreZo.Core.Services.Grpc;
 using IxreZo.Core.States;
@@ -26,25 +22,6 @@ public class AccountJobsTests : IAsyncLifetime
 {
     private const string AppId = "0";
 
-    private sealed class TestAppSettings : IAppSettings
-    {
-        public string AppId => "0";
-        public string SourceId => "0";
-        public string RsaPublicKey => "";
-    }
-
-    /// <summary>
-    /// Linux has no system-proxy implementation; none of these jobs touches the proxy.
-    /// </summary>
-    private sealed class NoSystemProxy : IProxySetting
-    {
-        public bool EnableProxy(string host, int port) => true;
-        public bool EnableProxy(Uri uri) => true;
-        public bool DisableProxy() => true;
-        public bool SetProxy(string host, int port) => true;
-        public bool ResetProxy() => true;
-    }
-
     private readonly Store _store = new();
     private WebApplication _backend;
     private string _url;
@@ -57,10 +34,7 @@ public class AccountJobsTests : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        var port = TestSupport.FreePort();
         _url = $"https://127.0.0.1:{port}";
         _backend = BackendServer.Create(port, store: _store);
         await _backend.StartAsync();

@@ -1,12 +1,9 @@
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using Evlalor.Types;
 using IxreZo.Backend;
 using IxreZo.Core.Data;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
-using IxreZo.Core.Options;
 using IxreZo.Core.Services;
 using IxreZo.Core.Services.Grpc;
 using IxreZo.Core.States;
@@ -20,31 +17,15 @@ namespace IxreZo.Core.Tests;
 /// </summary>
 public class BackendAccountPathTests
 {
-    private sealed class TestAppSettings : IAppSettings
-    {
-        public string AppId => "0";
-        public string SourceId => "0";
-        public string RsaPublicKey => "";
-    }
-
-    private static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     [Fact]
     public async Task RegisterLoginNodesOrder_OrderStaysUnpaid()
     {
-        var port = FreePort();
+        var port = TestSupport.FreePort();
         var store = new Store();
         await using var backend = BackendServer.Create(port, store: store);
         await backend.StartAsync();
 
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-backend").FullName);
+        GuiDbCollection.UseOwnConfigFolder();
         var state = new StateManager(new ServerState(), new AppState(null, new RegistryEditor()), new UserState(), new SettingState(), new DataContext());
         state.SettingState.ProductionBaseurls = JsonSerializer.Serialize(new[] { $"https://127.0.0.1:{port}" });
         var settings = new TestAppSettings();

@@ -74,10 +74,7 @@ public sealed class ConnectionTests : IDisposable
         var engine = Path.Combine(CoreConstants.Folder.GetVPNBinaryPath(), CoreConstants.ExternalApp.ProxyConnectorExe);
         Assert.True(File.Exists(engine), $"engine stand-in missing at {engine}: run stubs/Engine/install.sh {Directory.GetCurrentDirectory()}");
 
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        _siteUrl = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/generate_204";
-        probe.Stop();
+        _siteUrl = $"http://127.0.0.1:{TestSupport.FreePort()}/generate_204";
         _site.Prefixes.Add(_siteUrl[.._siteUrl.LastIndexOf('/')] + "/");
         _site.Start();
         _ = Task.Run(async () =>

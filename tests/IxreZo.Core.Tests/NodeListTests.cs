@@ -1,13 +1,9 @@
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using IxreZo.Backend;
 using IxreZo.Core.Data;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
 using IxreZo.Core.Models.Data;
-using IxreZo.Core.Options;
-using IxreZo.Core.Proxies;
 using IxreZo.Core.Services;
 using IxreZo.Core.Services.DeveloperMode;
 using IxreZo.Core.Services.Grpc;
@@ -24,29 +20,10 @@ namespace IxreZo.Core.Tests;
 [Collection("gui.db")]
 public class NodeListTests
 {
-    private sealed class TestAppSettings : IAppSettings
-    {
-        public string AppId => "0";
-        public string SourceId => "0";
-        public string RsaPublicKey => "";
-    }
-
-    private sealed class NoProxySetting : IProxySetting
-    {
-        public bool EnableProxy(string host, int port) => true;
-        public bool EnableProxy(Uri uri) => true;
-        public bool DisableProxy() => true;
-        public bool SetProxy(string host, int port) => true;
-        public bool ResetProxy() => true;
-    }
-
     [Fact]
     public async Task GetNodes_ShowsWhatTheAccountMayUse_MarksVipZones_AndExpandsACountry()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var url = $"https://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
-        listener.Stop();
+        var url = $"https://127.0.0.1:{TestSupport.FreePort()}";
         await using var backend = BackendServer.Create(new Uri(url).Port, store: new Store());
         await backend.StartAsync();
 
@@ -58,7 +35,7 @@ public class NodeListTests
         using var channels = new GrpcChannelProvider(state, interceptor);
         var auth = new AuthService(state, settings, channels, interceptor);
         var manager = new ServerManager(state, new ServerService(state, settings, channels, interceptor), new ProcessManager(),
-            new ConnectivityChecker(), new LatencyChecker(), new NoProxySetting());
+            new ConnectivityChecker(), new LatencyChecker(), new NoSystemProxy());
 
         async Task<List<Node>> NodesOf(string email)
         {

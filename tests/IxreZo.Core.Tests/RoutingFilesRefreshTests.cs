@@ -1,11 +1,9 @@
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using IxreZo.Core.Constants;
 using IxreZo.Core.Data;
 using IxreZo.Core.Helpers;
 using IxreZo.Core.Managers;
-using IxreZo.Core.Options;
 using IxreZo.Core.Services;
 using IxreZo.Core.Services.DeveloperMode;
 using IxreZo.Core.Services.Grpc;
@@ -21,21 +19,10 @@ namespace IxreZo.Core.Tests;
 [Collection("gui.db")]
 public class RoutingFilesRefreshTests
 {
-    private sealed class TestAppSettings : IAppSettings
-    {
-        public string AppId => "0";
-        public string SourceId => "0";
-        public string RsaPublicKey => "";
-    }
-
     [Fact]
     public async Task Refresh_WritesServedFiles_AndRecordsTheFailedOne()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        var prefix = $"http://127.0.0.1:{port}/";
+        var prefix = $"http://127.0.0.1:{TestSupport.FreePort()}/";
 
         using var http = new HttpListener();
         http.Prefixes.Add(prefix);

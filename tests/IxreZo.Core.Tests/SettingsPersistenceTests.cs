@@ -10,19 +10,6 @@ using Xunit;
 namespace IxreZo.Core.Tests;
 
 /// <summary>
-/// Tests that open gui.db run one at a time, each on a config folder of its own.
-/// </summary>
-[CollectionDefinition("gui.db", DisableParallelization = true)]
-public class GuiDbCollection
-{
-    /// <summary>
-    /// DataContext resolves gui.db under the user's config folder; a fresh one keeps tests apart.
-    /// </summary>
-    public static void UseOwnConfigFolder() =>
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory("ixrezo-config").FullName);
-}
-
-/// <summary>
 /// Settings saved through StateManager are read back by a new StateManager on the same gui.db, as
 /// on the next start of the app.
 /// </summary>
