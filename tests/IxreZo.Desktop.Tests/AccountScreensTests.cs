@@ -97,6 +97,13 @@ public class AccountPagesTests
         Assert.Equal(userId, vm.ReferralCode);
         Assert.Contains($"{Store.PublicUrl}/share?app=", vm.GetShareMessage());
         Assert.Contains("?id=" + userId, vm.GetShareMessage());
+        // The shown QR image, read back as pixels, decodes to the sharing URL the backend served.
+        var png = new MemoryStream();
+        vm.QrCodeBitmap.Save(png);
+        var pixels = SkiaSharp.SKBitmap.Decode(png.ToArray()).Copy(SkiaSharp.SKColorType.Bgra8888);
+        var qr = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(
+            new ZXing.RGBLuminanceSource(pixels.Bytes, pixels.Width, pixels.Height, ZXing.RGBLuminanceSource.BitmapFormat.BGRA32))));
+        Assert.Equal($"{Store.PublicUrl}/share?app=EvlaLor?id={userId}", qr.Text);
 
         var window = (Window)TopLevel.GetTopLevel(view);
         await vm.CopyReferralCodeAsync(window);

@@ -64,8 +64,9 @@ public static class TestAppBuilder
         Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs")) + ":" + Environment.GetEnvironmentVariable("PATH"));
         Environment.SetEnvironmentVariable("XDG_OPEN_LOG", Path.Combine(configHome, "xdg-open.log"));
 
+        // Skia draws the bitmaps for real (headless drawing keeps no pixels), so a test can read the QR image back.
         return AppBuilder.Configure<App>()
-            .UseHeadless(new AvaloniaHeadlessPlatformOptions())
+            .UseSkia().UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
             .AfterPlatformServicesSetup(_ => DesktopLauncher.Install())
             .UseReactiveUI();
     }
