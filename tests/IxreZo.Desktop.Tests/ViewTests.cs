@@ -71,13 +71,8 @@ public class ViewTests
     }
 
     [AvaloniaFact]
-    public async Task Settings_AdvancedButton_OpensAdvancedSettings_WhoseEditsAreSaved()
+    public async Task AdvancedSettings_EditsAreSaved()
     {
-        var window = await Show(Get<SettingsViewModel>());
-        var button = Find<Button>(window, b => b.Content as string == Loc.PageAdvancedSettings_Text);
-        button.Command.Execute(button.CommandParameter);
-        Assert.Equal(PageName.AdvancedSettings, Get<IWindowState>().CurrentPage);
-
         var advanced = await Show(Get<AdvancedSettingsViewModel>());
         Find<TextBox>(advanced, t => t.Text == State.SettingState.SingBoxTunMtu?.ToString()).Text = "1300";
         Assert.True(await TestApp.WaitFor(() => State.SettingState.SingBoxTunMtu == 1300));

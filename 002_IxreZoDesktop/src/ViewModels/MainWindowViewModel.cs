@@ -300,8 +300,8 @@ public partial class MainWindowViewModel : ViewModelBase
         // Any routed page reopens the split view that GoToHome collapses.
         if (!SplitViewExpanded) SplitViewExpanded = true;
 
-        var titleSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode, PageName.AdvancedSettings };
-        var backSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode, PageName.AdvancedSettings };
+        var titleSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
+        var backSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
 
         DisplayPageTitle = titleSkip.Contains(page);
         DisplayBackButton = backSkip.Contains(page);

@@ -117,11 +117,6 @@ public class SettingsViewModel : AuthenticatedPageViewModel
         WindowState.SetCurrentPage(PageName.ConnectivityCheck);
     }
 
-    public void GoToAdvancedSettings()
-    {
-        WindowState.SetCurrentPage(PageName.AdvancedSettings);
-    }
-
     public EventHandler<UpdateVersionEventArgs>? PreventCloseDialog;
 
     /// <summary>

@@ -3,7 +3,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings;
+using Avalonia.Data;
 using Avalonia.Media;
 using Avalonia.Media.Immutable;
 
@@ -36,8 +36,8 @@ namespace IxreZo.Desktop.Views
                 Grid.SetColumnSpan(headerText, 2);
                 // This template doubles as a section heading: when this property is true, the
                 // heading shows and both row cells hide.
-                headerText.Bind(Visual.IsVisibleProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(CompiledAvaloniaXaml.XamlIlHelpers.cbn(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
-                headerText.Bind(TextBlock.TextProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(CompiledAvaloniaXaml.XamlIlHelpers.cbp(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
+                headerText.Bind(Visual.IsVisibleProperty, new Binding("IsSection"));
+                headerText.Bind(TextBlock.TextProperty, new Binding("Section"));
                 grid.Children.Add(headerText);
 
                 // Labels are trimmed with an ellipsis rather than wrapped because their column
@@ -52,8 +52,8 @@ namespace IxreZo.Desktop.Views
                 labelText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
                 // Bound to the negation of the heading's visibility source, so a row shows either
                 // the heading or the label and value, never both.
-                labelText.Bind(Visual.IsVisibleProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Not().Property(CompiledAvaloniaXaml.XamlIlHelpers.cbn(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
-                labelText.Bind(TextBlock.TextProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(CompiledAvaloniaXaml.XamlIlHelpers.cbr(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
+                labelText.Bind(Visual.IsVisibleProperty, new Binding("!IsSection"));
+                labelText.Bind(TextBlock.TextProperty, new Binding("Key"));
                 grid.Children.Add(labelText);
 
                 SelectableTextBlock valueText = new SelectableTextBlock
@@ -64,8 +64,8 @@ namespace IxreZo.Desktop.Views
                     TextWrapping = TextWrapping.Wrap
                 };
                 Grid.SetColumn(valueText, 1);
-                valueText.Bind(Visual.IsVisibleProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Not().Property(CompiledAvaloniaXaml.XamlIlHelpers.cbn(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
-                valueText.Bind(TextBlock.TextProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(CompiledAvaloniaXaml.XamlIlHelpers.cbt(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
+                valueText.Bind(Visual.IsVisibleProperty, new Binding("!IsSection"));
+                valueText.Bind(TextBlock.TextProperty, new Binding("Value"));
                 grid.Children.Add(valueText);
 
                 return grid;
@@ -91,7 +91,7 @@ namespace IxreZo.Desktop.Views
                 };
                 Grid.SetColumn(markerText, 0);
                 // Only the dot's visibility is bound. The name shows for every line.
-                markerText.Bind(Visual.IsVisibleProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(CompiledAvaloniaXaml.XamlIlHelpers.ccg(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
+                markerText.Bind(Visual.IsVisibleProperty, new Binding("IsActive"));
                 markerText.Text = "●";
                 grid.Children.Add(markerText);
 
@@ -101,7 +101,7 @@ namespace IxreZo.Desktop.Views
                     TextTrimming = TextTrimming.CharacterEllipsis
                 };
                 Grid.SetColumn(nameText, 1);
-                nameText.Bind(TextBlock.TextProperty, new CompiledBindingExtension(new CompiledBindingPathBuilder(1).Property(CompiledAvaloniaXaml.XamlIlHelpers.ccj(), PropertyInfoAccessorFactory.CreateInpcPropertyAccessor).Build()));
+                nameText.Bind(TextBlock.TextProperty, new Binding("Display"));
                 grid.Children.Add(nameText);
 
                 return grid;

@@ -26,6 +26,8 @@ public partial class DeveloperModeWindow : Window
         ConnectionList.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildConnectionRow());
         RuleSetList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_7(null));
         RuleSetDownloadList.ItemTemplate = new FuncDataTemplate<object>((_, _) => ConnectionRowTemplate.Build());
+        DeviceInfoList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_8(null));
+        ApiUrlList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_9(null));
     }
 
     public static void Open(Window owner)
