@@ -93,7 +93,7 @@ public sealed class UserApi(Store store) : User.Api.ApiBase
     }
 
     public override Task<User.GetSharingUrls.Types.Response> GetSharingUrls(User.GetSharingUrls.Types.Request r, ServerCallContext c) =>
-        Task.FromResult(new User.GetSharingUrls.Types.Response { Urls = { $"{store.PublicUrl}/share?app={Uri.EscapeDataString(r.AppName)}" } });
+        Task.FromResult(new User.GetSharingUrls.Types.Response { Urls = { $"{store.PublicUrl}/share/{Uri.EscapeDataString(r.AppName)}" } });
 
     public override Task<User.GetAppConfig.Types.Response> GetAppConfig(User.GetAppConfig.Types.Request r, ServerCallContext c) =>
         Task.FromResult(new User.GetAppConfig.Types.Response { MaxOnlineDevices = Store.MaxOnlineDevices, TransferVipMinKeep = GrpcApis.Days(1) });

@@ -50,6 +50,6 @@ public static class RestApis
             : Results.NotFound("Unknown or used verification link."));
         app.MapGet("/shop", () => Results.Text("Shop (stand-in): choose a plan in the app."));
         app.MapGet("/pay/{id:long}", (long id) => Results.Text($"Order {id}: payment is not possible on this stand-in; the order stays unpaid."));
-        app.MapGet("/share", () => Results.Text("Invitation page (stand-in)."));
+        app.MapGet("/share/{app}", (string app) => Results.Text("Invitation page (stand-in)."));
     }
 }

@@ -95,7 +95,7 @@ public class AccountPagesTests
         var vm = (ViewModels.Pages.Account.ReferFriendsViewModel)view.DataContext;
         await WaitUntil(() => vm.QrCodeBitmap != null && vm.FriendsRegistered == 2);
         Assert.Equal(userId, vm.ReferralCode);
-        Assert.Contains($"{Store.PublicUrl}/share?app=", vm.GetShareMessage());
+        Assert.Contains($"{Store.PublicUrl}/share/", vm.GetShareMessage());
         Assert.Contains("?id=" + userId, vm.GetShareMessage());
         // The shown QR image, read back as pixels, decodes to the sharing URL the backend served.
         var png = new MemoryStream();
@@ -103,7 +103,7 @@ public class AccountPagesTests
         var pixels = SkiaSharp.SKBitmap.Decode(png.ToArray()).Copy(SkiaSharp.SKColorType.Bgra8888);
         var qr = new ZXing.QrCode.QRCodeReader().decode(new ZXing.BinaryBitmap(new ZXing.Common.HybridBinarizer(
             new ZXing.RGBLuminanceSource(pixels.Bytes, pixels.Width, pixels.Height, ZXing.RGBLuminanceSource.BitmapFormat.BGRA32))));
-        Assert.Equal($"{Store.PublicUrl}/share?app=EvlaLor?id={userId}", qr.Text);
+        Assert.Equal($"{Store.PublicUrl}/share/EvlaLor?id={userId}", qr.Text);
 
         var window = (Window)TopLevel.GetTopLevel(view);
         await vm.CopyReferralCodeAsync(window);
