@@ -69,7 +69,8 @@ public class PurchaseScreensTests
         purchase.SelectedProduct = purchase.Products.First(p => p.Product.Id == 1);
         purchase.GoToVouchersCommand.Execute(null);
         var vm = (VoucherViewModel)(await ShowPage<VoucherView>(PageName.Voucher)).DataContext;
-        await WaitUntil(() => vm.VouchersToClaim.Count == Store.Promotions.Count);
+        // The page ignores a reload while its own load runs, so the claim waits until that load is done.
+        await WaitUntil(() => vm.VouchersToClaim.Count == Store.Promotions.Count && !vm.IsLoading);
 
         var claimable = vm.VouchersToClaim.First(v => v.Voucher.Id == 11).Voucher;
         vm.ClaimVoucherCommand.Execute(claimable);
