@@ -205,8 +205,12 @@ public class ViewTests
     [AvaloniaFact]
     public async Task UpdateDialog_Forced_HasNoClose_AndDownloadsTheInstaller()
     {
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var site = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+        probe.Stop();
         using var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:18391/");
+        listener.Prefixes.Add(site);
         listener.Start();
         _ = Task.Run(async () =>
         {
@@ -217,7 +221,7 @@ public class ViewTests
             ctx.Response.Close();
         });
 
-        var view = new UpdateVersionDialogView("9.9.9", "http://127.0.0.1:18391/setup.exe", true);
+        var view = new UpdateVersionDialogView("9.9.9", site + "setup.exe", true);
         var window = new Window { Content = view };
         window.Show();
         Assert.DoesNotContain(view.GetVisualDescendants().OfType<Button>(), b => b.Command != null && b.IsEffectivelyVisible);
