@@ -39,6 +39,22 @@ public class AccountScreensTests
     }
 }
 
+public class SessionCheckTests
+{
+    [AvaloniaFact]
+    public async Task SessionEndedOnTheBackend_IsSignedOutToLogin_WithinTheCheckInterval()
+    {
+        await SignUpAsync();
+        var token = Get<IStateManager>().UserState.User.ExternalToken;
+        await ShowPage<ProfileView>(PageName.Profile);
+
+        lock (Store) Store.Sessions.Remove(token);
+
+        Assert.True(await WaitFor(() => Get<IWindowState>().CurrentPage == PageName.Login, 70000));
+        Assert.False(Get<IStateManager>().UserState.IsAuthenticated);
+    }
+}
+
 public class AccountPagesTests
 {
     [AvaloniaFact]

@@ -349,7 +349,8 @@ public partial class MainWindowViewModel : ViewModelBase
                     // checks it.
                     Dispatcher.UIThread.Post(async () =>
                     {
-                        await _authManager.LogoutAsync(_appSettings.AppId);
+                        // The backend has already ended the session, so only the local one is cleared.
+                        await _authManager.LogoutAsync(_appSettings.AppId, forceLogout: true);
                         // Register, APIStatus and Purchase can be used without a session, so they
                         // stay open after logout. Purchase only drops to Login when the user had
                         // been logged in.
