@@ -55,6 +55,21 @@ public class SessionCheckTests
     }
 }
 
+public class TrayTests
+{
+    [AvaloniaFact]
+    public async Task TrayExit_RestoresTheWindow_AndAsksBeforeExiting()
+    {
+        var view = await ShowPage<LoginView>(PageName.Login);
+        Get<IWindowState>().IsMinimizedToTray = true;
+
+        Get<AppViewModel>().OnTrayExitClick();
+
+        Assert.False(Get<IWindowState>().IsMinimizedToTray);
+        await WaitUntil(() => TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<Views.Dialogs.ExitDialogView>().Any());
+    }
+}
+
 public class AccountPagesTests
 {
     [AvaloniaFact]
