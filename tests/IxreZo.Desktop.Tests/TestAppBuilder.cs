@@ -25,6 +25,16 @@ public static class TestAppBuilder
 {
     public static Store Store { get; } = new();
 
+    /// <summary>A port of 127.0.0.1 that nothing listens on right now.</summary>
+    internal static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     public static AppBuilder BuildAvaloniaApp()
     {
         // No test may reach the backend addresses written in the core: its fallback lists name a
@@ -39,10 +49,7 @@ public static class TestAppBuilder
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
         AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(configHome, true);
 
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        var port = FreePort();
         var backend = $"https://127.0.0.1:{port}";
         Store.PublicUrl = backend;
         BackendServer.Create(port, store: Store).StartAsync().GetAwaiter().GetResult();

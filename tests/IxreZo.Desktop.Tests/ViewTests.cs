@@ -205,10 +205,7 @@ public class ViewTests
     [AvaloniaFact]
     public async Task UpdateDialog_Forced_HasNoClose_AndDownloadsTheInstaller()
     {
-        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var site = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
-        probe.Stop();
+        var site = $"http://127.0.0.1:{TestAppBuilder.FreePort()}/";
         using var listener = new HttpListener();
         listener.Prefixes.Add(site);
         listener.Start();
