@@ -11,6 +11,7 @@ out="$base/bin/vpn"
 mkdir -p "$out"
 dotnet publish "$here/Engine.csproj" -c Release -o "$out" --nologo -v q
 for name in vpn-service vpn-service-x64 tun-service tun-service-x64 xray; do
+    rm -f "$out/$name"  # a copy still running stays as it is
     cp "$out/Engine" "$out/$name"
 done
 echo "engine stand-in placed in $out"

@@ -1,7 +1,12 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using Avalonia.Controls;
 using Xunit;
 using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
+using IxreZo.Core.Enums;
+using IxreZo.Core.Managers;
 using IxreZo.Core.Services.DeveloperMode;
 using IxreZo.Desktop.Enums;
 using IxreZo.Desktop.ViewModels;
@@ -76,6 +81,45 @@ public class DeveloperModeWindowTests
         finally
         {
             window.Close();
+        }
+    }
+
+    [AvaloniaFact]
+    public async Task WhileConnected_EngineConfigLogOutboundLatencyAndLiveConnections()
+    {
+        await SignUpAsync();
+        // Showing the server page after sign-in connects Smart Connect.
+        await ShowPage<ServerView>(PageName.Server);
+        await WaitUntil(() => Get<IStateManager>().ServerState.ConnectionStatus == ConnectionStatusEnum.Connected);
+        // The status reads Connected a moment before the engine listens (the check goes direct).
+        await WaitUntil(() =>
+        {
+            try { using var api = new TcpClient(); api.Connect(IPAddress.Loopback, 9090); return true; }
+            catch (SocketException) { return false; }
+        });
+        using var tunnel = new TcpClient();
+        var (window, vm) = await OpenAsync();
+        try
+        {
+            Assert.Contains("\"outbounds\"", vm.SingBoxConfigText);
+            await WaitUntil(() => vm.FilteredSingBoxLogs.Any(l => l.Message.Contains("127.0.0.1:11801")));
+
+            vm.TestOutboundLatency.Execute().Subscribe();
+            await WaitUntil(() => vm.OutboundNodes.Any(n => n.DelayMs > 0));
+
+            // A tunnel kept open through the HTTP inbound is a live connection of the engine.
+            var port = new Uri(TestAppBuilder.SiteUrl).Port;
+            await tunnel.ConnectAsync(IPAddress.Loopback, 11801);
+            await tunnel.GetStream().WriteAsync(Encoding.ASCII.GetBytes($"CONNECT 127.0.0.1:{port} HTTP/1.1\r\nHost: 127.0.0.1:{port}\r\n\r\n"));
+            await tunnel.GetStream().ReadAsync(new byte[64]).AsTask().WaitAsync(TimeSpan.FromSeconds(10));
+            await WaitUntil(() => vm.FilteredConnectionItems.Any(i => i.Entry.DestinationPort == port.ToString() && i.Entry.IsActive));
+        }
+        finally
+        {
+            window.Close();
+            Get<IProcessManager>().KillProxyProcess();
+            Get<IStateManager>().ServerState.ConnectionStatus = ConnectionStatusEnum.Disconnected;
+            Get<IStateManager>().UserState.IsAuthenticated = false;
         }
     }
 }

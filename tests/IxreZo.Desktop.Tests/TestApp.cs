@@ -57,6 +57,9 @@ public static class TestApp
         {
             // The previous test's window lets go of its dialog host, which is found by identifier.
             if (_window != null) _window.Content = null;
+            // The previous test's app stops its engine and, signed out, its timers load and connect no more.
+            _windowServices?.GetRequiredService<IProcessManager>().KillProxyProcess();
+            if (_windowServices != null) _windowServices.GetRequiredService<IStateManager>().UserState.IsAuthenticated = false;
             _windowServices = App.Services;
             _window = Get<Views.MainWindow>();
             _window.DataContext = Get<ViewModels.MainWindowViewModel>();

@@ -10,6 +10,7 @@ using Avalonia.ReactiveUI;
 using IxreZo.Backend;
 using IxreZo.Core.Data;
 using IxreZo.Core.Models.Entities;
+using IxreZo.Core.Toolbox.Connection;
 
 [assembly: AvaloniaTestApplication(typeof(IxreZo.Desktop.Tests.TestAppBuilder))]
 
@@ -35,8 +36,38 @@ public static class TestAppBuilder
         return port;
     }
 
+    /// <summary>
+    /// A site of this machine answering 204, for the checks the app makes against public sites:
+    /// the connectivity check after connecting and the real-delay ping URL of the settings.
+    /// </summary>
+    public static string SiteUrl { get; private set; }
+
+    public static int SiteHits;
+
+    private static void StartSite()
+    {
+        var site = new HttpListener();
+        SiteUrl = $"http://127.0.0.1:{FreePort()}/generate_204";
+        site.Prefixes.Add(SiteUrl[..SiteUrl.LastIndexOf('/')] + "/");
+        site.Start();
+        _ = Task.Run(async () =>
+        {
+            while (site.IsListening)
+            {
+                var context = await site.GetContextAsync();
+                Interlocked.Increment(ref SiteHits);
+                context.Response.StatusCode = 204;
+                context.Response.Close();
+            }
+        });
+        // No test may reach the public sites the connectivity check names: they become the site.
+        var checkedUrls = (string[])typeof(ConnectivityChecker).GetField("TestUrls", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+        Array.Fill(checkedUrls, SiteUrl);
+    }
+
     public static AppBuilder BuildAvaloniaApp()
     {
+        StartSite();
         // No test may reach the backend addresses written in the core: its fallback lists name a
         // closed port of this machine for the test run.
         foreach (var urls in new[] { IxreZo.Core.Constants.CoreConstants.Urls.ProductionUrls, IxreZo.Core.Constants.CoreConstants.Urls.StagingUrl })
@@ -47,7 +78,16 @@ public static class TestAppBuilder
 
         var configHome = Directory.CreateTempSubdirectory("ixrezo-desktop-tests").FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
-        AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(configHome, true);
+        AppDomain.CurrentDomain.ProcessExit += (_, _) =>
+        {
+            Directory.Delete(configHome, true);
+            // A test's app that signed in connected on its own; no engine outlives the run.
+            foreach (var engine in System.Diagnostics.Process.GetProcesses())
+            {
+                try { if (engine.MainModule?.FileName?.StartsWith(Path.Combine(Environment.CurrentDirectory, "bin", "vpn")) == true) engine.Kill(); }
+                catch (Exception) { }
+            }
+        };
 
         var port = FreePort();
         var backend = $"https://127.0.0.1:{port}";
@@ -65,7 +105,11 @@ public static class TestAppBuilder
             productionbaseurls = backends,
             stagingbaseurls = backends,
             primaryUrl = backend,
+            // Latency checks go through the engine stand-in to this URL instead of the public one.
+            ConnectivityCheckUrl = SiteUrl,
         });
+        // The core pings China's servers at a fixed public URL whatever the settings say.
+        Store.Servers.RemoveAll(s => s.Country == "cn");
 
         // The URLs the app opens go to the xdg-open stand-in, which records them in this file.
         Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs")) + ":" + Environment.GetEnvironmentVariable("PATH"));

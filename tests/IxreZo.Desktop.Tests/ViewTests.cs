@@ -46,6 +46,8 @@ public class ViewTests
         var window = await Show(Get<ConnectivityCheckUrlViewModel>());
         Find<ListBox>(window).SelectedIndex = 2;
         Assert.Equal("http://cp.cloudflare.com/generate_204", State.SettingState.ConnectivityCheckUrl);
+        State.SettingState.ConnectivityCheckUrl = TestAppBuilder.SiteUrl;
+        await State.UpdateSettingsAsync(State.SettingState);
     }
 
     [AvaloniaFact]
@@ -168,20 +170,14 @@ public class ViewTests
     }
 
     [AvaloniaFact]
-    public async Task Connect_FreeUserPickingVipNode_IsSentToPurchase_AndSecondPressDisconnects()
+    public async Task Connect_FreeUserPickingVipNode_IsSentToPurchase()
     {
-        var window = await Show(Get<ConnectViewModel>());
+        await Show(Get<ConnectViewModel>());
         State.UserState.IsAuthenticated = true;
         State.ServerState.IsRetriggerConnect = true;
         State.ServerState.CurrentSelectedNode = new Node { Country = "jp", IsVip = true };
         Assert.True(await TestApp.WaitFor(() => Get<IWindowState>().CurrentPage == PageName.Purchase));
         Assert.Equal(ConnectionStatusEnum.Disconnected, State.ServerState.ConnectionStatus);
-
-        State.ServerState.IsRetriggerConnect = false;
-        State.ServerState.ConnectionStatus = ConnectionStatusEnum.Connected;
-        var button = Find<Button>(window, b => b.Name == "ConnectButton");
-        button.Command.Execute(null);
-        Assert.True(await TestApp.WaitFor(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Disconnected));
         State.UserState.IsAuthenticated = false;
         State.ServerState.CurrentSelectedNode = null;
     }

@@ -394,6 +394,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             if (StateManager.ServerState.IsFirstLoad)
             {
                 StateManager.ServerState.CurrentSelectedNode = StateManager.ServerState.SmartConnectNode;
+                StateManager.ServerState.IsFirstLoad = false;
             }
 
         }
@@ -841,10 +842,12 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 if (cts.IsCancellationRequested) break;
                 await _xrayGate.WaitAsync();
+                var measured = node.Servers;
                 try { await _serverManager.PingNodeAsync(node, _appSettings.AppId); } finally { _xrayGate.Release(); }
-                // Raised again so the rows bound to the servers read the new latency.
-                node.Servers = node.Servers;
-                foreach (var row in StateManager.ServerState.Nodes.Where(n => n.IsServer && n.Country == node.Country).ToList())
+                // A reload during the check gives the group new servers, which take the measured latency.
+                PreserveLatency(measured, node.Servers);
+                // Raised again so the rows showing these servers read the new latency.
+                foreach (var row in StateManager.ServerState.Nodes.Where(n => n == node || n.IsSmartConnect || n.IsServer && n.Country == node.Country).ToList())
                 {
                     row.Servers = row.Servers;
                 }

@@ -38,7 +38,23 @@ public class Node : INotifyPropertyChanged
 
     public bool IsSmartConnect { get; set; }
 
-    public List<Server> Servers { get => _servers; set => SetField(ref _servers, value); }
+    /// <summary>
+    /// Setting it (again) also raises Delay, so the row shows a newly measured latency.
+    /// </summary>
+    public List<Server> Servers
+    {
+        get => _servers;
+        set
+        {
+            SetField(ref _servers, value);
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Delay)));
+        }
+    }
+
+    /// <summary>
+    /// The first server's measured latency in ms, 0 until measured.
+    /// </summary>
+    public long Delay => Servers?.FirstOrDefault()?.ServerLatency?.Latency ?? 0;
 
     public string Tags { get => _tags; set => SetField(ref _tags, value); }
 
