@@ -69,7 +69,7 @@ public class DeveloperModeWindowTests
     }
 
     [AvaloniaFact]
-    public async Task DeviceInfoAndRuleSets_Listed()
+    public async Task DeviceInfo_AndRuleSetsDownloadedFromHere_Listed()
     {
         await SignUpAsync();
         var (window, vm) = await OpenAsync();
@@ -77,6 +77,10 @@ public class DeveloperModeWindowTests
         {
             await WaitUntil(() => vm.FilteredDeviceInfoItems.Any(i => !i.IsSection) && vm.RuleSetStatusText != "Scanning...");
             Assert.Contains(vm.FilteredDeviceInfoItems, i => i.IsSection);
+
+            // Downloaded from here, the rule files are listed on disk with their last download.
+            vm.DownloadRuleSets.Execute().Subscribe();
+            await WaitUntil(() => vm.RuleSetItems.Any(i => i.Exists && i.LastDownload is { Success: true }) && vm.RuleSetDownloads.Count > 0);
         }
         finally
         {

@@ -63,6 +63,11 @@ public static class TestAppBuilder
         // No test may reach the public sites the connectivity check names: they become the site.
         var checkedUrls = (string[])typeof(ConnectivityChecker).GetField("TestUrls", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
         Array.Fill(checkedUrls, SiteUrl);
+        // Nor the download mirror of the rule files: the site serves each of them (empty).
+        foreach (var file in typeof(IxreZo.Core.Constants.CoreConstants.FileData).GetProperties().Select(p => p.GetValue(null)).OfType<IxreZo.Core.Constants.CoreConstants.ConfigFile>())
+        {
+            file.Url = SiteUrl[..SiteUrl.LastIndexOf('/')] + "/" + file.Name;
+        }
     }
 
     public static AppBuilder BuildAvaloniaApp()
