@@ -41,18 +41,6 @@ public class ConnectionTests
     private static Button ConnectButton(Control view) =>
         WindowOf(view).GetVisualDescendants().OfType<Button>().First(b => b.Name == "ConnectButton");
 
-    private static async Task StopEngineAsync()
-    {
-        // The server page's latency checks stop with it, as when the app leaves the page.
-        Get<ServerViewModel>().CleanUp();
-        await WaitFor(() => Get<IProcessManager>().DelayProcessId is not int pid || !Get<IProcessManager>().IsProcessRunning(pid), 15000);
-        Get<IProcessManager>().KillProxyProcess();
-        State.ServerState.ConnectionStatus = ConnectionStatusEnum.Disconnected;
-        State.ServerState.IsRetriggerConnect = false;
-        // Signed out, this test's app makes no more node loads (nor reconnects) on its timers.
-        State.UserState.IsAuthenticated = false;
-    }
-
     /// <summary>
     /// A request through the engine's HTTP inbound reaches the local site. The status may read
     /// Connected a moment before the engine listens (the connectivity check goes direct).

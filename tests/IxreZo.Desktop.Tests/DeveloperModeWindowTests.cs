@@ -121,9 +121,7 @@ public class DeveloperModeWindowTests
         finally
         {
             window.Close();
-            Get<IProcessManager>().KillProxyProcess();
-            Get<IStateManager>().ServerState.ConnectionStatus = ConnectionStatusEnum.Disconnected;
-            Get<IStateManager>().UserState.IsAuthenticated = false;
+            await StopEngineAsync();
         }
     }
 }

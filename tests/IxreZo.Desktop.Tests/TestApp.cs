@@ -43,6 +43,21 @@ public static class TestApp
     /// <summary>Runs the UI loop until the condition holds; fails after 10 s.</summary>
     public static async Task WaitUntil(Func<bool> condition) => Assert.True(await WaitFor(condition, 10000));
 
+    /// <summary>
+    /// Ends a test that connected: the server page's latency checks stop (as when the app leaves
+    /// the page), the engine stops, and, signed out, the app loads and connects no more on its timers.
+    /// </summary>
+    public static async Task StopEngineAsync()
+    {
+        var state = Get<IStateManager>();
+        Get<ViewModels.ServerViewModel>().CleanUp();
+        await WaitFor(() => Get<IProcessManager>().DelayProcessId is not int pid || !Get<IProcessManager>().IsProcessRunning(pid), 15000);
+        Get<IProcessManager>().KillProxyProcess();
+        state.ServerState.ConnectionStatus = Core.Enums.ConnectionStatusEnum.Disconnected;
+        state.ServerState.IsRetriggerConnect = false;
+        state.UserState.IsAuthenticated = false;
+    }
+
     private static Views.MainWindow _window;
     private static IServiceProvider _windowServices;
 
