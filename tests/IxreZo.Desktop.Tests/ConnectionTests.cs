@@ -173,10 +173,15 @@ public class ConnectionTests
         // The timer is one per process, made by the first server page to see a connection; this
         // test's app makes its own page.
         typeof(ServerViewModel).GetField("_healthCheckTimer", BindingFlags.NonPublic | BindingFlags.Static)!.SetValue(null, null);
-        var view = await SignInAndShowServersAsync();
+        // A VIP user sees a free and a VIP group of Japan; the connection goes to the free one.
+        var view = await SignInAndShowServersAsync("vip@example.test");
         try
         {
+            Assert.Equal(2, State.ServerState.Nodes.Count(n => n.Country == "jp" && !n.IsServer));
             await WaitUntil(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Connected);
+            view.GetVisualDescendants().OfType<ListBox>().First(l => l.Name == "NodeListBox").SelectedItem =
+                State.ServerState.Nodes.First(n => n.Country == "jp" && !n.IsVip);
+            await WaitUntil(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Connected && State.ServerState.ServerConnected.Country == "jp");
             var engine = Get<IProcessManager>().ConnectionProcessId!.Value;
 
             // The ping URL stops answering: checks at 30 s, then 5 s and 5 s later fail.

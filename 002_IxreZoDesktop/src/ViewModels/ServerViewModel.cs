@@ -780,12 +780,12 @@ public class ServerViewModel : AuthenticatedPageViewModel
             return false;
         }
 
-        // Only country groups are used, excluding Smart Connect. Two groups with the same country
-        // make ToDictionary throw, and that is logged by the caller's catch. Servers are matched
-        // to the connected one by Name, Host and Port.
+        // Only country groups are used, excluding Smart Connect, keyed by country and VIP as the
+        // backend sends a VIP and a non-VIP group of one country. Servers are matched to the
+        // connected one by Name, Host and Port.
         var serversToCheck = StateManager.ServerState.Nodes
             .Where(node => !node.IsSmartConnect && !node.IsServer)
-            .ToDictionary(node => node.Country ?? "Unknown", node => node)
+            .ToDictionary(node => (node.Country, node.IsVip), node => node)
             .SelectMany(node => node.Value.Servers)
             .Where(s => s.Name == connectedServer.Name && s.Host == connectedServer.Host && s.Port == connectedServer.Port)
             .ToList();
