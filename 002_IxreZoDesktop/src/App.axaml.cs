@@ -8,6 +8,7 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Markup.Xaml;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using IxreZo.Core.Constants;
 using IxreZo.Core.Data;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Helpers;
@@ -58,9 +59,20 @@ public partial class App : Application
         var configuration = new ConfigurationBuilder()
             .SetBasePath(AppContext.BaseDirectory)
             .AddJsonFile("appsettings.json", optional: false)
+            .AddEnvironmentVariables()
             .Build();
         _appSettings = configuration.GetSection(nameof(AppSettings)).Get<AppSettings>()
                        ?? throw new InvalidOperationException("appsettings.json has no AppSettings section");
+
+        // Backend URLs from the settings take the place of the built-in lists before any service starts.
+        if (_appSettings.BackendUrls is { Count: > 0 } backendUrls)
+        {
+            foreach (var urls in new[] { CoreConstants.Urls.ProductionUrls, CoreConstants.Urls.StagingUrl })
+            {
+                urls.Clear();
+                urls.AddRange(backendUrls);
+            }
+        }
 
         Services = ConfigureServices(_appSettings);
 
