@@ -25,9 +25,8 @@ public class AccountScreensTests
         Get<MainWindowViewModel>().GoToLogin();
         Assert.Equal(PageName.Profile, Get<IWindowState>().CurrentPage);
 
-        var texts = view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList();
-        Assert.Contains(userId, texts);
-        Assert.Contains(vm.LiteText, texts);
+        await WaitUntil(() => view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList() is var texts
+            && texts.Contains(userId) && texts.Contains(vm.LiteText));
         Assert.Contains(Get<IStateManager>().AppState.Version, vm.LiteText);
 
         await vm.OnCopyClicked(TopLevel.GetTopLevel(view) as Window);
@@ -155,7 +154,7 @@ public class AccountPagesTests
         await Get<IAuthManager>().CheckSessionAsync("0");
         await WaitUntil(() => vm.FirstVipDurationCounter.DisplayValue == "02" && vm.SecondVipDurationCounter.DisplayValue == "03");
         Assert.False(vm.ShowExpiredView);
-        Assert.Contains("02", control.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text));
+        await WaitUntil(() => control.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == "02"));
 
         Store.Accounts[userId].ExpireTime = Backend.Store.Now() - 60;
         await Get<IAuthManager>().CheckSessionAsync("0");

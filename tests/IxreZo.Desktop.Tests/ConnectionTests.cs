@@ -70,7 +70,7 @@ public class ConnectionTests
             Assert.True(nodes[0].IsSmartConnect);
             Assert.Contains(nodes, n => n.Country == "us" && !n.ShowSVIP);
             Assert.Contains(nodes, n => n.Country == "de" && n.ShowSVIP);
-            Assert.Equal(nodes.Count, view.GetVisualDescendants().OfType<ListBox>().First(l => l.Name == "NodeListBox").ItemCount);
+            await WaitUntil(() => view.GetVisualDescendants().OfType<ListBox>().First(l => l.Name == "NodeListBox").ItemCount == nodes.Count);
 
             // Each listed group's latency is measured through xray and drawn as a "good" mark.
             Assert.True(await WaitFor(() => nodes.All(n => n.Servers[0].ServerLatency?.Latency > 0), 30000));

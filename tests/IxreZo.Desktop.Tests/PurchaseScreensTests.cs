@@ -30,10 +30,8 @@ public class PurchaseScreensTests
         Assert.InRange(vm.PromotionDays, 6, 7);
         var discounted = Assert.Single(vm.Products, p => p.IsPromotion);
         Assert.True(discounted.DiscountedAmount < discounted.OriginalAmount);
-        await WaitUntil(() => view.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == discounted.DiscountBadgeText));
-        var texts = view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList();
-        Assert.All(vm.Products, p => Assert.Contains(p.DisplayName, texts));
-        Assert.Contains(vm.SelectedPaymentMethod.Title, texts);
+        await WaitUntil(() => view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList() is var texts
+            && texts.Contains(discounted.DiscountBadgeText) && vm.Products.All(p => texts.Contains(p.DisplayName)) && texts.Contains(vm.SelectedPaymentMethod.Title));
     }
 
     [AvaloniaFact]
@@ -97,7 +95,7 @@ public class PurchaseScreensTests
         var open = Get<MainWindowViewModel>().OpenPurchasePackageAsync();
         Views.Dialogs.OpenPurchasePageDialogView dialog = null;
         await WaitUntil(() => (dialog = TopLevel.GetTopLevel(view).GetVisualDescendants().OfType<Views.Dialogs.OpenPurchasePageDialogView>().FirstOrDefault()) != null);
-        Assert.Contains(dialog.GetVisualDescendants().OfType<TextBlock>(), t => t.IsEffectivelyVisible && t.Text == Assets.Localizations.Resources.OpenPurchasePageTitle_Text);
+        await WaitUntil(() => dialog.GetVisualDescendants().OfType<TextBlock>().Any(t => t.IsEffectivelyVisible && t.Text == Assets.Localizations.Resources.OpenPurchasePageTitle_Text));
         dialog.OnConfirmClick(null, null);
         await WaitUntil(() => TestAppBuilder.OpenedUrls.Any(u => u.StartsWith($"{Store.PublicUrl}/shop?lang=")));
     }

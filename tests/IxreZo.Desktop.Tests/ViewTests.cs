@@ -123,8 +123,7 @@ public class ViewTests
         var row = vm.ApiStatusList[0];
         Assert.Equal("OK", row.GetStatus);
         Assert.True(row.GetSpeedMs >= 0);
-        await TestApp.WaitFor(() => false, 50);
-        Assert.Contains(window.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == row.GetStatus);
+        await TestApp.WaitUntil(() => window.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == row.GetStatus));
     }
 
     [AvaloniaFact]
