@@ -253,11 +253,13 @@ public sealed class PromotionApi(Store store) : Promo.Api.ApiBase
     }
 }
 
-public sealed class UpdateApi(Store store) : Upd.Api.ApiBase
+public sealed class UpdateApi(Store store, Microsoft.AspNetCore.Hosting.Server.IServer server) : Upd.Api.ApiBase
 {
+    /// <summary>The installer links point at the plain-HTTP listener, which a plain HttpClient can fetch.</summary>
     public override Task<AppVersion> GetAppVersion(Upd.GetAppVersion.Types.Request r, ServerCallContext c)
     {
-        AppVersion.Types.Package Pkg(string file) => new() { DownloadUrl = { $"{store.PublicUrl}/download/{file}" } };
+        var http = server.Features.Get<Microsoft.AspNetCore.Hosting.Server.Features.IServerAddressesFeature>().Addresses.First(a => a.StartsWith("http://"));
+        AppVersion.Types.Package Pkg(string file) => new() { DownloadUrl = { $"{http}/download/{file}" } };
         var win = store.LatestVersions["windows"];
         var mac = store.LatestVersions["macos"];
         return Task.FromResult(new AppVersion

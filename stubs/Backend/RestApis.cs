@@ -1,6 +1,6 @@
 // Stand-in for the provider's backend: its REST paths (/info, /fetch-profile-2 that the core's
-// UserService calls, the e-mail verification link, the shop and pay pages the app opens), answered
-// from Store. An order is paid only by a test's own call of Store.PayOrder.
+// UserService calls, the e-mail verification link, the installer download, the shop and pay pages
+// the app opens), answered from Store. An order is paid only by a test's own call of Store.PayOrder.
 namespace IxreZo.Backend;
 
 public static class RestApis
@@ -48,6 +48,8 @@ public static class RestApis
         app.MapGet("/verify-email", (string code) => store.VerifyEmail(code)
             ? Results.Text("E-mail address verified.")
             : Results.NotFound("Unknown or used verification link."));
+        // The installer the update service offers: some bytes, with their Content-Length.
+        app.MapGet("/download/{file}", (string file) => Results.Bytes(new byte[200_000], "application/octet-stream", file));
         app.MapGet("/shop", () => Results.Text("Shop (stand-in): choose a plan in the app."));
         app.MapGet("/pay/{id:long}", (long id) => Results.Text($"Order {id}: payment is not possible on this stand-in; the order stays unpaid."));
         app.MapGet("/share/{app}", (string app) => Results.Text("Invitation page (stand-in)."));
