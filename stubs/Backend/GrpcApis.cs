@@ -57,6 +57,7 @@ public static class GrpcApis
     };
 
     public static TimePeriod Days(int n) => new() { Num = n, Period = Period.Day };
+    public static TimePeriod Months(int n) => new() { Num = n, Period = Period.Month };
 }
 
 public sealed class AuthApi(Store store) : Auth.Api.ApiBase
@@ -140,7 +141,7 @@ public sealed class ProductApi(Store store) : Prod.Api.ApiBase
             var m = new Product
             {
                 Id = p.Id, Name = p.Name, Desc = p.Desc,
-                NormalTimePeriod = GrpcApis.Days(p.Days), PresenterTimePeriod = GrpcApis.Days(p.GiftDays),
+                NormalTimePeriod = GrpcApis.Months(p.Months), PresenterTimePeriod = GrpcApis.Months(p.GiftMonths),
                 Price = { new Price { Amount = p.Usd, Currency = "USD" }, new Price { Amount = p.Rmb, Currency = "RMB" } },
             };
             if (p.Discount > 0)
@@ -195,11 +196,10 @@ public sealed class PromotionApi(Store store) : Promo.Api.ApiBase
         {
             var m = new Promotion
             {
-                Id = p.Id, Promotype = p.Type, Title = p.Title, Discount = p.Discount, RedeemMax = 1, DailyRedeemMax = 1,
+                Id = p.Id, Promotype = (int)PromotionType.Voucher, Title = p.Title, RedeemMax = 1, DailyRedeemMax = 1,
                 StartTime = now - 86400, EndTime = now + 30 * 86400, ValidPeriod = GrpcApis.Days(p.ValidDays),
             };
-            if (p.UsdAmount > 0) m.Voucher.Add(new[] { new Price { Amount = p.UsdAmount, Currency = "USD" }, new Price { Amount = p.RmbAmount, Currency = "RMB" } });
-            if (p.FreeVipDays > 0) m.FreeVip = GrpcApis.Days(p.FreeVipDays);
+            m.Voucher.Add(new[] { new Price { Amount = p.UsdAmount, Currency = "USD" }, new Price { Amount = p.RmbAmount, Currency = "RMB" } });
             res.Promotions.Add(m);
         }
         return Task.FromResult(res);
@@ -215,10 +215,10 @@ public sealed class PromotionApi(Store store) : Promo.Api.ApiBase
             var p = store.Promotions.First(x => x.Id == v.PromotionId);
             var m = new UserPromotion
             {
-                Id = v.Id, PromotionId = p.Id, Promotype = (PromotionType)p.Type, Discount = p.Discount,
+                Id = v.Id, PromotionId = p.Id, Promotype = PromotionType.Voucher,
                 StartTime = v.StartTime, EndTime = v.EndTime, Status = v.Used ? VoucherStatus.Used : VoucherStatus.Available,
             };
-            if (p.UsdAmount > 0) m.Voucher.Add(new[] { new Price { Amount = p.UsdAmount, Currency = "USD" }, new Price { Amount = p.RmbAmount, Currency = "RMB" } });
+            m.Voucher.Add(new[] { new Price { Amount = p.UsdAmount, Currency = "USD" }, new Price { Amount = p.RmbAmount, Currency = "RMB" } });
             m.Extends["promo_code"] = $"P{p.Id}";
             res.Promotions.Add(m);
         }

@@ -36,9 +36,11 @@ public sealed class Session
     public string Token = "", UserId = "", DeviceId = "";
 }
 
-public sealed record ProductItem(int Id, string Name, string Desc, int Days, int GiftDays, bool Svip, double Usd, double Rmb, double Discount);
+/// <summary>A plan: its period and gift in months (the app counts a month as 30 days), its discount in percent.</summary>
+public sealed record ProductItem(int Id, string Name, string Desc, int Months, int GiftMonths, bool Svip, double Usd, double Rmb, double Discount);
 
-public sealed record PromotionItem(int Id, int Type, string Title, double UsdAmount, double RmbAmount, double Discount, int FreeVipDays, int ValidDays);
+/// <summary>An amount voucher: its price off in USD and in RMB.</summary>
+public sealed record PromotionItem(int Id, string Title, double UsdAmount, double RmbAmount, int ValidDays);
 
 public sealed class UserVoucher
 {
@@ -88,16 +90,16 @@ public sealed class Store
 
     public readonly List<ProductItem> Products = new()
     {
-        new(1, "1 Month", "VIP for 30 days", 30, 0, false, 9.99, 68, 0),
-        new(2, "12 Months", "VIP for 365 days", 365, 30, false, 59.99, 398, 0.2),
-        new(3, "SVIP 1 Month", "SVIP zones for 30 days", 30, 0, true, 19.99, 138, 0),
+        new(1, "1 Month", "VIP for 1 month", 1, 0, false, 9.99, 68, 0),
+        new(2, "12 Months", "VIP for 12 months, 1 month free", 12, 1, false, 59.99, 398, 20),
+        new(3, "SVIP 1 Month", "SVIP zones for 1 month", 1, 0, true, 19.99, 138, 0),
     };
 
     public readonly List<PromotionItem> Promotions = new()
     {
-        new(11, 0, "USD 2 off", 2, 14, 0, 0, 30),
-        new(12, 1, "10% off", 0, 0, 0.1, 0, 30),
-        new(13, 2, "3 free VIP days", 0, 0, 0, 3, 0),
+        new(11, "USD 2 off", 2, 14, 30),
+        new(12, "USD 5 off", 5, 35, 30),
+        new(13, "USD 1 off", 1, 7, 30),
     };
 
     /// <summary>Referral reward: days of VIP for the new user and for the referrer.</summary>
@@ -119,7 +121,16 @@ public sealed class Store
         var now = Now();
         // Seed accounts, all with the password "password".
         Add(new Account { UserId = "10000001", Email = "free@example.test" });
-        Add(new Account { UserId = "10000002", Email = "vip@example.test", EmailVerified = true, UserType = "VIP", ExpireTime = now + 30 * 86400 });
+        // 10000002 has devices bound from a Windows and a macOS machine (the app binds none on Linux).
+        Add(new Account
+        {
+            UserId = "10000002", Email = "vip@example.test", EmailVerified = true, UserType = "VIP", ExpireTime = now + 30 * 86400,
+            Devices =
+            {
+                ["seed-windows-pc"] = new() { Id = "seed-windows-pc", Name = "PC 2.0.0", Arch = "x86_64", Os = "windows", OsVersion = "v:10 (22631)", LastSeen = DateTimeOffset.UtcNow.AddDays(-2) },
+                ["seed-macbook"] = new() { Id = "seed-macbook", Name = "Mac 2.0.0", Arch = "arm64", Os = "macos", OsVersion = "v:14.5", LastSeen = DateTimeOffset.UtcNow.AddDays(-1) },
+            },
+        });
         Add(new Account { UserId = "10000003", Email = "svip@example.test", EmailVerified = true, UserType = "SVIP", ExpireTime = now + 30 * 86400, VipExpireTime = now + 30 * 86400 });
         Add(new Account { UserId = "10000004", Email = "deleted@example.test", Deleted = true });
         Add(new Account { UserId = "10000005", Email = "disabled@example.test", Disabled = true });
@@ -297,7 +308,10 @@ public sealed class Store
             if (other != null && other != a) throw F(Grpc.Core.StatusCode.Unknown, "already_registered");
             var code = NewToken();
             VerifyLinks[code] = (a.UserId, email);
-            return $"{PublicUrl}/verify-email?code={code}";
+            var link = $"{PublicUrl}/verify-email?code={code}";
+            // The outbox: the message this stand-in "sends", for a person to open its link.
+            Console.WriteLine($"Outbox: e-mail to {email}: verify your address at {link}");
+            return link;
         }
     }
 
@@ -346,13 +360,13 @@ public sealed class Store
             var cur = (currency ?? "").Split(',')[0].ToLowerInvariant();
             if (cur != "usd" && cur != "rmb" && cur != "cny") throw F(Grpc.Core.StatusCode.InvalidArgument, "invalid_currency");
             var q = Math.Max(1, quantity);
-            double amount = (cur == "usd" ? p.Usd : p.Rmb) * q * (1 - p.Discount);
+            double amount = (cur == "usd" ? p.Usd : p.Rmb) * q * (1 - p.Discount / 100);
             if (voucherId != 0)
             {
                 if (!Vouchers.TryGetValue(voucherId, out var v) || v.UserId != a.UserId) throw F(Grpc.Core.StatusCode.NotFound, "voucher_not_found");
                 if (v.Used || v.EndTime < Now()) throw F(Grpc.Core.StatusCode.FailedPrecondition, "voucher_unavailable");
                 var promo = Promotions.First(x => x.Id == v.PromotionId);
-                amount = promo.Discount > 0 ? amount * (1 - promo.Discount) : Math.Max(0, amount - (cur == "usd" ? promo.UsdAmount : promo.RmbAmount));
+                amount = Math.Max(0, amount - (cur == "usd" ? promo.UsdAmount : promo.RmbAmount));
             }
             var o = new OrderRecord
             {
@@ -381,7 +395,7 @@ public sealed class Store
         {
             if (!Orders.TryGetValue(id, out var o) || o.State != "Pending") return false;
             var p = Products.First(x => x.Id == o.ProductId);
-            AddVip(Accounts[o.UserId], (p.Days + p.GiftDays) * o.Quantity, p.Svip);
+            AddVip(Accounts[o.UserId], (p.Months + p.GiftMonths) * 30 * o.Quantity, p.Svip);
             if (o.VoucherId != 0) Vouchers[o.VoucherId].Used = true;
             o.State = "Completed";
             o.PaidAt = Now();
@@ -389,7 +403,7 @@ public sealed class Store
         }
     }
 
-    /// <summary>Claims a public promotion once per account: a voucher, or free VIP days at once.</summary>
+    /// <summary>Claims a public promotion once per account: a voucher of the user's.</summary>
     public void ClaimPromotion(string token, int promotionId)
     {
         lock (this)
@@ -397,11 +411,6 @@ public sealed class Store
             var a = Auth(token);
             var p = Promotions.FirstOrDefault(x => x.Id == promotionId) ?? throw F(Grpc.Core.StatusCode.NotFound, "promotion_not_found");
             if (!a.ClaimedPromotions.Add(p.Id)) throw F(Grpc.Core.StatusCode.AlreadyExists, "already_claimed");
-            if (p.FreeVipDays > 0)
-            {
-                AddVip(a, p.FreeVipDays);
-                return;
-            }
             var v = new UserVoucher { Id = _nextVoucher++, PromotionId = p.Id, UserId = a.UserId, StartTime = Now(), EndTime = Now() + p.ValidDays * 86400L };
             Vouchers[v.Id] = v;
         }
