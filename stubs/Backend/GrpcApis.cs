@@ -150,7 +150,7 @@ public sealed class ProductApi(Store store) : Prod.Api.ApiBase
                 m.Extends["discount_start"] = (now - 86400).ToString();
                 m.Extends["discount_end"] = (now + 7 * 86400).ToString();
             }
-            if (p.Id == 2) m.Extends["default"] = "true";
+            if (p.Id == 2) m.Extends["default"] = "1";
             res.Products.Add(m);
         }
         return Task.FromResult(res);
