@@ -1,5 +1,6 @@
 using Avalonia.Controls;
 using Xunit;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.VisualTree;
 using IxreZo.Core.Managers;
@@ -36,6 +37,46 @@ public class AccountScreensTests
         await vm.OnSignOutClicked();
         Assert.Equal(PageName.Login, Get<IWindowState>().CurrentPage);
         Assert.False(Store.Sessions.ContainsKey(token));
+    }
+}
+
+public class VipBadgeTests
+{
+    private static IEnumerable<Avalonia.Svg.Skia.Svg> Icons(TopLevel window, string file) => window.GetVisualDescendants()
+        .OfType<Avalonia.Svg.Skia.Svg>().Where(s => s.Path?.Contains(file) == true && s.IsEffectivelyVisible);
+
+    /// <summary>
+    /// A VIP user's way to signing out with frames rendered at each step: the server list (its
+    /// latency marks swap once measured), Profile (the title bar's and the page's VIP badges), then
+    /// Sign out (the badges hide, Login shows). The app keeps drawing.
+    /// </summary>
+    [AvaloniaFact]
+    public async Task SignOutAsVip_FromTheServerListThroughProfile_WithFramesRendered()
+    {
+        var userId = await SignUpAsync();
+        lock (Store) { Store.Accounts[userId].UserType = "VIP"; Store.Accounts[userId].ExpireTime = Backend.Store.Now() + 86400; }
+        await Get<IAuthManager>().CheckSessionAsync("0");
+        try
+        {
+            var window = TopLevel.GetTopLevel(await ShowPage<ServerView>(PageName.Server));
+            await WaitUntil(() => Icons(window, "lightning-").Any());
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            await WaitUntil(() => !Icons(window, "lightning-bad.svg").Any() && Icons(window, "lightning-good.svg").Any());
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+
+            var profile = await ShowPage<ProfileView>(PageName.Profile);
+            await WaitUntil(() => Icons(window, "VPN-vip.svg").Count() == 2);
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+
+            await ((ProfileViewModel)profile.DataContext).OnSignOutClicked();
+            await WaitUntil(() => window.GetVisualDescendants().OfType<LoginView>().Any() && !Get<MainWindowViewModel>().IsIconVisible);
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            Assert.Empty(Icons(window, "VPN-vip.svg"));
+        }
+        finally
+        {
+            await StopEngineAsync();
+        }
     }
 }
 
