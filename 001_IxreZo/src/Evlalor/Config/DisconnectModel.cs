@@ -14,6 +14,6 @@ using pbr = global::Google.Protobuf.Reflection;
 /// </summary>
 public enum DisconnectModel {
   [pbr::OriginalName("NONE")] None = 0,
-  [pbr::OriginalName("DurationChanged")] DurationChanged = 1,
+  [pbr::OriginalName("DURATION_CHANGED")] DurationChanged = 1,
   [pbr::OriginalName("USEDTIME")] Usedtime = 2
 }
