@@ -155,6 +155,10 @@ public class ConfigGeneratorTests
         var tags = json["outbounds"].AsArray().Select(o => (string)o["tag"]).ToList();
         Assert.All(json["route"]["rules"].AsArray().Where(r => r["outbound"] != null), r => Assert.Contains((string)r["outbound"], tags));
         Assert.Equal("shadowsocks", (string)Find(json["outbounds"], "tag", "proxy11830")["type"]);
+
+        // The link format also allows URL-safe base64 and plain percent-encoded user info.
+        Assert.Equal("pass?>", new SingBoxOutboundConfigGenerator(new Uri("ss://YWVzLTI1Ni1nY206cGFzcz8-@127.0.0.4:8388")).Generate()[0].Password);
+        Assert.Equal("pa+ss", new SingBoxOutboundConfigGenerator(new Uri("ss://aes-256-gcm:pa%2Bss@127.0.0.4:8388")).Generate()[0].Password);
     }
 
     [Fact]

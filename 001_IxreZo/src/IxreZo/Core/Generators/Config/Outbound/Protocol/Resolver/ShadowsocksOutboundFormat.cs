@@ -59,17 +59,7 @@ public class ShadowsocksOutboundFormat : IProtocolFormat
     /// <returns>返回Shadowsocks配置</returns>
     public OutboundConfigSetting ResolveOutboundConfigSetting()
     {
-        string userInfoStr = System.Web.HttpUtility.UrlDecode(_uri.UserInfo);
-
-        if (userInfoStr.Length % 4 > 0)
-        {
-            userInfoStr = userInfoStr.PadRight(userInfoStr.Length + 4 - userInfoStr.Length % 4, '=');
-        }
-
-        var userInfoParts = Encoding
-            .UTF8
-            .GetString(Convert.FromBase64String(userInfoStr))
-            .Split(":");
+        var userInfoParts = DecodeUserInfo(_uri.UserInfo).Split(":");
 
         var method = userInfoParts[0];
         var password = userInfoParts[1];
@@ -103,21 +93,34 @@ public class ShadowsocksOutboundFormat : IProtocolFormat
     }
 
     /// <summary>
-    /// 解析协议URI来获得SingBox Shadowsocks出站配置
+    /// 解码URI中的用户信息（支持标准/URL安全Base64及明文百分号编码）
     /// </summary>
-    /// <returns>返回SingBox Shadowsocks出站配置列表</returns>
-    public List<SingBoxOutboundConfig> ResolveSingBoxOutBoundConfig()
+    /// <param name="userInfo">URI用户信息</param>
+    /// <returns>返回"method:password"格式字符串</returns>
+    private static string DecodeUserInfo(string userInfo)
     {
-        string userInfoStr = System.Web.HttpUtility.UrlDecode(_uri.UserInfo);
+        string userInfoStr = Uri.UnescapeDataString(userInfo);
+        if (userInfoStr.Contains(':'))
+        {
+            return userInfoStr;
+        }
+
+        userInfoStr = userInfoStr.Replace('-', '+').Replace('_', '/');
         if (userInfoStr.Length % 4 > 0)
         {
             userInfoStr = userInfoStr.PadRight(userInfoStr.Length + 4 - userInfoStr.Length % 4, '=');
         }
 
-        var userInfoParts = Encoding
-            .UTF8
-            .GetString(Convert.FromBase64String(userInfoStr))
-            .Split(":");
+        return Encoding.UTF8.GetString(Convert.FromBase64String(userInfoStr));
+    }
+
+    /// <summary>
+    /// 解析协议URI来获得SingBox Shadowsocks出站配置
+    /// </summary>
+    /// <returns>返回SingBox Shadowsocks出站配置列表</returns>
+    public List<SingBoxOutboundConfig> ResolveSingBoxOutBoundConfig()
+    {
+        var userInfoParts = DecodeUserInfo(_uri.UserInfo).Split(":");
 
         var method = userInfoParts[0];
         var password = userInfoParts[1];
