@@ -41,7 +41,7 @@ public class XLessOutboundFormat : IProtocolFormat
             TlsSettings = isReality ? null : new TlsConfig
             {
                 AllowInsecure = false,
-                ServerName = _uri.IdnHost
+                ServerName = HttpUtility.ParseQueryString(_uri.Query)["host"] ?? _uri.IdnHost
             },
             RealitySettings = isReality ? new RealityConfig
             {
