@@ -169,11 +169,11 @@ public sealed class AuthManager : IAuthManager
             return BaseResult<bool>.CreateSuccessResult(false);
         }
             
-        // A reply without Data still counts as a valid session, and the cached user is left as it
-        // is.
+        // A reply without Data counts as a valid session only when the reply succeeded, and the
+        // cached user is left as it is.
         if (result.Data == null)
         {
-            return BaseResult<bool>.CreateSuccessResult(true);
+            return BaseResult<bool>.CreateSuccessResult(result.Success);
         }
 
         if (result.Data.User == null || string.IsNullOrEmpty(result.Data.User.UserId))
