@@ -25,6 +25,7 @@ namespace IxreZo.Core.Proxies
         private readonly List<string> _privateIpAddresses = [
             "localhost",           // Localhost
             "127.*",              // Loopback (IPv4)
+            "10.*",               // Private Class A
             "172.16.*", "172.17.*", "172.18.*", "172.19.*", "172.20.*", "172.21.*", "172.22.*", "172.23.*",
             "172.24.*", "172.25.*", "172.26.*", "172.27.*", "172.28.*", "172.29.*", "172.30.*", "172.31.*",  // Private Class B
             "192.168.*"           // Private Class C (IPv4)
