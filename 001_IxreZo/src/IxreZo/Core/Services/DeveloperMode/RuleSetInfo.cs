@@ -47,7 +47,7 @@ public sealed record RuleSetInfo
     public RuleSetDownloadRecord? LastDownload { get; init; }
 
     /// <summary>Value shown in the STATUS column.</summary>
-    public string StatusText => !Exists ? "MISSING" : "In use";
+    public string StatusText => !Exists ? "MISSING" : InUse ? "In use" : "Not in use";
 
     /// <summary>True when the file is absent from disk.</summary>
     public bool IsMissing => !Exists;
