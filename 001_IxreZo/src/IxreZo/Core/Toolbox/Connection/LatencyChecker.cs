@@ -16,8 +16,16 @@ public class LatencyChecker : ILatencyChecker
     {
         // An ICMP echo to the target host; any status other than success is reported as -1.
         var httpClient = new Ping();
-        var response = await httpClient.SendPingAsync(toServer.Uri.IdnHost, TimeSpan.FromSeconds(3));
-        var resultLatency = response.Status == IPStatus.Success ? response.RoundtripTime : -1;
+        long resultLatency;
+        try
+        {
+            var response = await httpClient.SendPingAsync(toServer.Uri.IdnHost, TimeSpan.FromSeconds(3));
+            resultLatency = response.Status == IPStatus.Success ? response.RoundtripTime : -1;
+        }
+        catch (PingException)
+        {
+            resultLatency = -1;
+        }
         
         return new ServerLatency(fromServer, toServer, resultLatency);
     }
@@ -79,7 +87,8 @@ public class LatencyChecker : ILatencyChecker
                 var lowestDelay = delays
                     .Where(delay => delay > 0) // Ensure we only consider valid successful requests
                     .OrderBy(delay => delay)
-                    .FirstOrDefault(); // Get the lowest delay, or 0 if no valid requests succeeded
+                    .DefaultIfEmpty(-1L)
+                    .First(); // Get the lowest delay, or -1 if no valid requests succeeded
 
                 // Update the server's latency with the lowest delay
                 fromServer.ServerLatency = new ServerLatency(fromServer, toServer, lowestDelay);
