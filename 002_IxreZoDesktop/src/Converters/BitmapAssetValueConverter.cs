@@ -15,7 +15,7 @@ public class BitmapAssetValueConverter : IValueConverter
         {
             try
             {
-                if (!uri.IsAbsoluteUri)
+                if (!uri.IsAbsoluteUri || rawUri.StartsWith('/'))
                 {
                     var assemblyName = Assembly.GetEntryAssembly()?.GetName().Name ?? "IxreZo.Desktop";
 
