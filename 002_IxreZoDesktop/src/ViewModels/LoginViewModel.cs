@@ -121,9 +121,8 @@ public class LoginViewModel : PageViewModel
         set
         {
             // Writes are dropped while the language list is being rebuilt. They are also dropped
-            // once _selectedLanguage is null, so a null selection can never be cleared by a later
-            // write.
-            if (_isUpdatingLanguages || _selectedLanguage == null)
+            // when the new value is null, so the selection is never cleared.
+            if (_isUpdatingLanguages || value == null)
                 return;
 
             this.RaiseAndSetIfChanged(ref _selectedLanguage, value);
