@@ -44,8 +44,8 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
             // valid.
             Devices = new ObservableCollection<DeviceItem>();
             // Loading is not awaited; the limit text and device list appear when the calls finish,
-            // and errors are not observed here.
-            _ = LoadAsync();
+            // and errors are logged.
+            _ = LoadAsync().ContinueWith(t => Log.Error(t.Exception, "Failed to load device information"), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         public ObservableCollection<DeviceItem> Devices { get; }
