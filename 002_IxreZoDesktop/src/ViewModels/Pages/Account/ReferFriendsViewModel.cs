@@ -319,6 +319,7 @@ public class ReferFriendsViewModel : AccountViewModel
                 {
                     RefPeriodNum  = tp.Num;
                     RefPeriodUnit = unit;
+                    ReferrerStep3 = RefStep03Text;
                 });
             }
 
