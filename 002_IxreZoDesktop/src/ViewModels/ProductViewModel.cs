@@ -290,6 +290,10 @@ namespace IxreZo.Desktop.ViewModels
                 {
                     _isVoucherApplicable = value;
                     this.RaisePropertyChanged(nameof(IsVoucherApplicable));
+                    this.RaisePropertyChanged(nameof(CheckoutDiscountedAmount));
+                    this.RaisePropertyChanged(nameof(CheckoutDiscountValue));
+                    this.RaisePropertyChanged(nameof(CheckoutFormattedDiscountValue));
+                    this.RaisePropertyChanged(nameof(CheckoutFormattedDiscountedPrice));
                     this.RaisePropertyChanged(nameof(HasVoucherApplied));
                     this.RaisePropertyChanged(nameof(HasInvalidVoucherSelected));
                     this.RaisePropertyChanged(nameof(ShowVoucherWarning));
@@ -307,6 +311,10 @@ namespace IxreZo.Desktop.ViewModels
                 {
                     _hasVoucherSelected = value;
                     this.RaisePropertyChanged(nameof(HasVoucherSelected));
+                    this.RaisePropertyChanged(nameof(CheckoutDiscountedAmount));
+                    this.RaisePropertyChanged(nameof(CheckoutDiscountValue));
+                    this.RaisePropertyChanged(nameof(CheckoutFormattedDiscountValue));
+                    this.RaisePropertyChanged(nameof(CheckoutFormattedDiscountedPrice));
                     this.RaisePropertyChanged(nameof(HasVoucherApplied));
                     this.RaisePropertyChanged(nameof(HasInvalidVoucherSelected));
                     this.RaisePropertyChanged(nameof(ShowVoucherWarning));
