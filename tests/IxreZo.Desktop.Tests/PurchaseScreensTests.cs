@@ -85,6 +85,11 @@ public class PurchaseScreensTests
         await WaitUntil(() => purchase.SelectedVoucher?.Id == mine.Voucher.Id);
         Assert.True(purchase.SelectedProduct.HasVoucherApplied);
         Assert.Equal(purchase.SelectedProduct.CheckoutOriginalAmount - mine.Voucher.VoucherAmount, purchase.SelectedProduct.CheckoutDiscountedAmount, 2);
+
+        // Back on the plans, the page counts the claimed voucher; signed out, it keeps none of the account's.
+        await WaitUntil(() => purchase.AvailableVoucherCount == 1);
+        await Get<IAuthManager>().LogoutAsync("0");
+        await WaitUntil(() => purchase.AvailableVoucherCount == 0 && purchase.SelectedVoucher == null);
     }
 
     [AvaloniaFact]

@@ -687,8 +687,17 @@ namespace IxreZo.Desktop.ViewModels
 			{
 				var token = StateManager.UserState.User?.ExternalToken ?? string.Empty;
 				// Without a login there is no token, so the voucher list from the previous session
-				// stays as it was. The selected voucher is cleared separately on logout.
-				if (token == string.Empty) return;
+				// is emptied. The selected voucher is cleared separately on logout.
+				if (token == string.Empty)
+				{
+					Dispatcher.UIThread.Post(() =>
+					{
+						_availableVouchers = new List<IxreZo.Core.Models.Data.Voucher>();
+						AvailableVoucherCount = 0;
+						AutoSelectBestVoucher();
+					});
+					return;
+				}
 
 				// Any language other than En falls back to "zhs".
 				var language = StateManager.SettingState.Language switch
