@@ -94,9 +94,8 @@ public class RegisterViewModel : PageViewModel
         set
         {
             // Returns early while the language list is being rebuilt, so that pass cannot persist
-            // a language. It also ignores every assignment while the current selection is null;
-            // the constructor's fallback is what keeps it non-null.
-            if (_isUpdatingLanguages || _selectedLanguage == null) return;
+            // a language. It also ignores a null selection, so the current one stays non-null.
+            if (_isUpdatingLanguages || value == null) return;
             this.RaiseAndSetIfChanged(ref _selectedLanguage, value);
 
             this.RaisePropertyChanged(nameof(LanguageIconPath));
