@@ -129,11 +129,11 @@ namespace IxreZo.Desktop.ViewModels
 
         /// <summary>
         /// Pops twice: the first pop is taken to be this page's own entry and the second the page
-        /// to return to. The second pop throws if the history holds only one entry.
+        /// to return to. With fewer than two entries it falls back to the server page.
         /// </summary>
         private void GoBack()
         {
-            if (WindowState.PageHistory.Count > 0)
+            if (WindowState.PageHistory.Count > 1)
             {
                 WindowState.PageHistory.Pop();
                 var previousPage = WindowState.PageHistory.Pop();
