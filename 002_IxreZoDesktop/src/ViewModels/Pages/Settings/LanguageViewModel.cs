@@ -52,8 +52,9 @@ namespace IxreZo.Desktop.ViewModels.Pages.Settings
             get => _selectedLanguage;
             set
             {
-                // There is no null or same-value guard, so every assignment fires the event and
-                // saves again.
+                // A null selection is ignored. There is no same-value guard, so every other
+                // assignment fires the event and saves again.
+                if (value == null) return;
                 this.RaiseAndSetIfChanged(ref _selectedLanguage, value);
                 StateManager.SettingState.Language = (LanguageEnum)SelectedLanguage.Value;
                 OnLanguageChanged?.Invoke(this, EventArgs.Empty);

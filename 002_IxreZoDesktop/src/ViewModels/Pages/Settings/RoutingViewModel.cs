@@ -71,8 +71,8 @@ namespace IxreZo.Desktop.ViewModels.Pages.Settings
             get => _selectedRoutingRule;
             set
             {
-                // There is no null guard: a null value would throw on the cast below after the
-                // change was already raised.
+                // A null selection is ignored, so the current rule stays set.
+                if (value == null) return;
                 this.RaiseAndSetIfChanged(ref _selectedRoutingRule, value);
                 StateManager.SettingState.Routing = (RoutingEnum)SelectedRoutingRule.Value;
                 SaveSettings();
