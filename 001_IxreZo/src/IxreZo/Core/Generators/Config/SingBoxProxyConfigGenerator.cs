@@ -39,7 +39,7 @@ namespace IxreZo.Core.Generators.Config {
                 Dns = GenerateDns(),
                 Route = GenerateRouting(),
                 Log = new SingBoxLoggingConfig { Level = "debug" },
-                Experimental = new SingBoxExperimentalConfig { ClashApi = new SingBoxClashApiConfig { ExternalController = $"127.0.0.1:{9090}", Secret = null, DefaultMode = "rule" } },
+                Experimental = new SingBoxExperimentalConfig { ClashApi = new SingBoxClashApiConfig { ExternalController = $"127.0.0.1:{CoreConstants.Ports.SingBoxApiPort}", Secret = null, DefaultMode = "rule" } },
             };
 
             // Serialize configuration to JSON

@@ -51,7 +51,7 @@ namespace IxreZo.Core.Generators.Config
                 {
                     ClashApi = new SingBoxClashApiConfig
                     {
-                        ExternalController = $"127.0.0.1:{9090}",
+                        ExternalController = $"127.0.0.1:{CoreConstants.Ports.SingBoxApiPort}",
                         Secret = null,
                         DefaultMode = "rule"
                     }

@@ -1,3 +1,4 @@
+using IxreZo.Core.Constants;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Inbound.Protocol.Factory;
 using IxreZo.Core.Models.Config.Inbound;
@@ -39,17 +40,17 @@ public class SpeedTestInboundConfigGenerator : IInboundConfigGenerator
             },
         }).ToList();
         // Ports count up from 11830 in server order, so three servers get 11830, 11831 and 11832.
-        var socksPort = 11830;
+        var inboundPort = CoreConstants.Ports.SpeedTestStartingPort;
         foreach (var outboundServer in _outboundServers)
         {
             var protocolFormat = protocolFactory.CreateProtocolFormat(InboundProtocolEnum.Http);
             // Tag is the HTTP format's tag with the port appended, which makes it unique per
             // server.
-            var inboundTag = $"{protocolFormat.ResolveTag()}{socksPort}";
+            var inboundTag = $"{protocolFormat.ResolveTag()}{inboundPort}";
             inboundConfigs.Add( new InboundConfig
             {
                 Protocol = protocolFormat.ResolveProtocolType(),
-                Port = protocolFormat.ResolvePort(socksPort),
+                Port = protocolFormat.ResolvePort(inboundPort),
                 Listen = protocolFormat.ResolveListeningIp(),
                 Tag = protocolFormat.ResolveTag(inboundTag),
                 Settings = protocolFormat.ResolveInboundConfigSetting(),
@@ -63,8 +64,8 @@ public class SpeedTestInboundConfigGenerator : IInboundConfigGenerator
             // Mutates each server so that routing sends traffic from its own inbound to that
             // server.
             outboundServer.Routing.InboundTags = [ inboundTag ];
-            outboundServer.Routing.AssignedInboundPort = socksPort;
-            socksPort++;
+            outboundServer.Routing.AssignedInboundPort = inboundPort;
+            inboundPort++;
         }
         return inboundConfigs;
     }

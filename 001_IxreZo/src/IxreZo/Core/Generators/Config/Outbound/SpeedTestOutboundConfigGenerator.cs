@@ -1,3 +1,4 @@
+using IxreZo.Core.Constants;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Abstractions;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Factory;
@@ -51,7 +52,7 @@ public class SpeedTestOutboundConfigGenerator : IOutboundConfigGenerator
             }
         ];
 
-        int outboundPort = 11830;
+        int outboundPort = CoreConstants.Ports.SpeedTestStartingPort;
         foreach (var outboundServer in _outboundServers)
         {
             var outboundProtocolFormatter = outboundProtocolConfigFactory.CreateProtocolFormatter(outboundServer.Uri);

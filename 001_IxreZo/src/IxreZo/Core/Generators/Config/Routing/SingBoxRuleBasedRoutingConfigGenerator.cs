@@ -31,10 +31,9 @@ public class SingBoxRuleBasedRoutingConfigGenerator : ISingBoxRoutingConfigGener
             .Distinct()
             .OrderBy(ip => ip)
             .ToList();
-        // The proxy outbound tag is built from this port, giving "proxy11830"; it must match the
-        // tag of an existing outbound.
-        var port = 11830;
-        var proxyTag = $"proxy{port}";
+        // The proxy outbound tag is built from the first speed-test port, giving "proxy11830"; it
+        // must match the tag of an existing outbound.
+        var proxyTag = $"proxy{CoreConstants.Ports.SpeedTestStartingPort}";
         // Every Rule_set name used below must appear among these tags, and each .srs file must
         // exist under the VPN binary folder.
         var singBoxRoutingConfig = new SingBoxRoutingConfig()

@@ -1,5 +1,6 @@
 using System.Text;
 using System.Web;
+using IxreZo.Core.Constants;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 using IxreZo.Core.Models.Abstractions;
@@ -128,7 +129,7 @@ public class ShadowsocksOutboundFormat : IProtocolFormat
         var shadowsocksConfig = new SingBoxOutboundConfig
         {
             Type = ResolveProtocol().ToString().ToLower(),
-            Tag = $"proxy{11830}",
+            Tag = $"proxy{CoreConstants.Ports.SpeedTestStartingPort}",
             Method = method,
             Password = password,
             Server = _uri.IdnHost,

@@ -1,4 +1,5 @@
 using System.Web;
+using IxreZo.Core.Constants;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 using IxreZo.Core.Models.Abstractions;
@@ -80,7 +81,7 @@ public class TrojanOutboundFormat : BaseProtocolFormat, IProtocolFormat
     /// <returns>返回SingBox Trojan出站配置列表</returns>
     public List<SingBoxOutboundConfig> ResolveSingBoxOutBoundConfig()
     {
-        string outboundTag = $"proxy{11830}";
+        string outboundTag = $"proxy{CoreConstants.Ports.SpeedTestStartingPort}";
         var queryParams = HttpUtility.ParseQueryString(_uri.Query);
 
         var vlessConfig = new SingBoxOutboundConfig

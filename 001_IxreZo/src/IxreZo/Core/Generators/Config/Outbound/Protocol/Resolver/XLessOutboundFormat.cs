@@ -1,4 +1,5 @@
 using System.Web;
+using IxreZo.Core.Constants;
 using IxreZo.Core.Enums;
 using IxreZo.Core.Generators.Config.Outbound.Protocol.Resolver.Abstractions;
 using IxreZo.Core.Models.Abstractions;
@@ -95,8 +96,7 @@ public class XLessOutboundFormat : IProtocolFormat
     {
         // The tag suffix starts at the same 11830 used for the first speed-test port, so the tag
         // here is always "proxy11830".
-        var socksPort = 11830;
-        var tag = $"proxy{socksPort}";
+        var tag = $"proxy{CoreConstants.Ports.SpeedTestStartingPort}";
         // Same Reality test as in the stream settings, so both engines agree on which mode a link
         // uses.
         var isReality = string.Equals(HttpUtility.ParseQueryString(_uri.Query)["security"], "reality", StringComparison.OrdinalIgnoreCase);
