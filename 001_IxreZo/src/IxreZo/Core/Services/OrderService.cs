@@ -140,7 +140,7 @@ public class OrderService(
                 // USDT is sent as USD; every other code passes through unchanged. The server
                 // receives the lowercased code with ",discount" appended, for example "EUR"
                 // becomes "eur,discount" and "USDT" becomes "usd,discount".
-                string curCur = currency == "USDT" ? "USD" : currency;
+                string currencyCode = currency == "USDT" ? "USD" : currency;
 
                 // AppName here differs from the one GetPaymentMethodsAsync sends; the backend
                 // receives whichever string each request sets.
@@ -150,7 +150,7 @@ public class OrderService(
                     ProductId = productId,
                     PayMethod = payMethod,
                     OrderVendor = orderVendor,
-                    Currency = curCur.ToLower() + ",discount",
+                    Currency = currencyCode.ToLower() + ",discount",
                     Quantity = quantity,
                     VoucherId = voucherId,
                     AppName = "EvlaLor",

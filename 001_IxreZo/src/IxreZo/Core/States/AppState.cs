@@ -118,8 +118,8 @@ public sealed partial class AppState : INotifyPropertyChanged, IAppState
 
                 // MD5 gives 16 bytes, exactly the size of a Guid, so the hash formats as a
                 // standard GUID string.
-                var forString = machineUid + biosId + deviceId;
-                var hash = MD5.HashData(Encoding.UTF8.GetBytes(forString));
+                var hashInput = machineUid + biosId + deviceId;
+                var hash = MD5.HashData(Encoding.UTF8.GetBytes(hashInput));
                 deviceId = new Guid(hash).ToString();
 
                 // The prefix tells a Windows-derived ID apart from a macOS one ("e99-").
@@ -127,16 +127,16 @@ public sealed partial class AppState : INotifyPropertyChanged, IAppState
             }
             else if (OperatingSystem.IsMacOS())
             {
-                var dm = new KeychainAccess();
-                var ud = dm.GetUnifiedData();
-                var deviceId = ud.DeviceId;
+                var keychainAccess = new KeychainAccess();
+                var unifiedData = keychainAccess.GetUnifiedData();
+                var deviceId = unifiedData.DeviceId;
 
                 if (string.IsNullOrEmpty(deviceId))
                 {
                     deviceId = Guid.NewGuid().ToString();
                     LogHelper.Information("New Device ID generated.", nameof(DeviceId));
-                    ud.DeviceId = deviceId;
-                    dm.SaveUnifiedData(ud);
+                    unifiedData.DeviceId = deviceId;
+                    keychainAccess.SaveUnifiedData(unifiedData);
                 }
                 else
                 {
@@ -144,8 +144,8 @@ public sealed partial class AppState : INotifyPropertyChanged, IAppState
                 }
 
                 // If ioreg gives nothing, the hash rests only on the stored random ID.
-                var forString = GetMacOsDeviceId() + deviceId;
-                var hash = MD5.HashData(Encoding.UTF8.GetBytes(forString));
+                var hashInput = GetMacOsDeviceId() + deviceId;
+                var hash = MD5.HashData(Encoding.UTF8.GetBytes(hashInput));
                 deviceId = new Guid(hash).ToString();
 
                 _deviceId = "e99-" + deviceId;

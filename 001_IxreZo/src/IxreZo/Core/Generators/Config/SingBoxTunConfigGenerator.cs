@@ -351,7 +351,7 @@ namespace IxreZo.Core.Generators.Config
               .Distinct()
               .OrderBy(ip => ip)
               .ToList();
-            var wireGuardConfig = new SingBoxRoutingConfig
+            var routingConfig = new SingBoxRoutingConfig
             {
                 Auto_detect_interface = true,
                 RuleSets =
@@ -418,35 +418,35 @@ namespace IxreZo.Core.Generators.Config
             {
                 // Rule mode adds the cn and private rule sets; the geosite-cn file must exist for
                 // the DNS rule referencing it.
-                wireGuardConfig.RuleSets.Add(new SingBoxRoutingRuleSet
+                routingConfig.RuleSets.Add(new SingBoxRoutingRuleSet
                 {
                     Tag = "geosite-cn",
                     Type = "local",
                     Format = "binary",
                     Path = Path.Combine(toolPath, @"geosite-cn.srs")
                 });
-                wireGuardConfig.RuleSets.Add(new SingBoxRoutingRuleSet
+                routingConfig.RuleSets.Add(new SingBoxRoutingRuleSet
                 {
                     Tag = "geoip-cn",
                     Type = "local",
                     Format = "binary",
                     Path = Path.Combine(toolPath, @"geoip-cn.srs")
                 });
-                wireGuardConfig.RuleSets.Add(new SingBoxRoutingRuleSet
+                routingConfig.RuleSets.Add(new SingBoxRoutingRuleSet
                 {
                     Tag = "geoip-private",
                     Type = "local",
                     Format = "binary",
                     Path = Path.Combine(toolPath, @"geoip-private.srs")
                 });
-                wireGuardConfig.RuleSets.Add(new SingBoxRoutingRuleSet
+                routingConfig.RuleSets.Add(new SingBoxRoutingRuleSet
                 {
                     Tag = "geosite-private",
                     Type = "local",
                     Format = "binary",
                     Path = Path.Combine(toolPath, @"geosite-private.srs")
                 });
-                wireGuardConfig.RuleSets.Add(new SingBoxRoutingRuleSet
+                routingConfig.RuleSets.Add(new SingBoxRoutingRuleSet
                 {
                     Tag = "geosite-google",
                     Type = "local",
@@ -455,24 +455,24 @@ namespace IxreZo.Core.Generators.Config
                 });
 
                 // Rule mode: China direct connection (private and cn rules fetched from local)
-                wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+                routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
                 {
                     OutBound = "selector",
                     Rule_set = ["geosite-google"],
                 });
-                wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+                routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
                 {
                     OutBound = "direct",
                     Rule_set = ["geoip-private"],
                 });
-                wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+                routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
                 {
                     OutBound = "direct",
                     Rule_set = ["geosite-private"],
                 });
                 // Chinese destinations go through the proxy only when the node itself is in "cn";
                 // otherwise they bypass it.
-                wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+                routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
                 {
                     OutBound = _selectedNode.Country == "cn" ? "selector" : "direct",
                     Rule_set = ["geosite-cn", "geoip-cn"],
@@ -481,13 +481,13 @@ namespace IxreZo.Core.Generators.Config
 
             // The listed processes bypass the proxy; because these rules come after the rule-mode
             // rules, earlier matches still take precedence.
-            wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+            routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
             {
                 OutBound = "direct",
                 Process_Name = ["xray", CoreConstants.ExternalApp.ProxyConnectorExe],
             });
 
-            wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+            routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
             {
                 OutBound = "direct",
                 Process_Name = ["Weixin.exe",
@@ -496,13 +496,13 @@ namespace IxreZo.Core.Generators.Config
                 "WeChatAppEx.exe", "Thunder.exe", "DownloadSDKServer.exe", "BitComet.exe", "aria2c.exe", "baidunetdisk.exe", "MEGAsync.exe", "claws-mail.exe", "TencentMeeting.exe"]
             });
 
-            wireGuardConfig.Rules.Add(new SingBoxRoutingRuleConfig
+            routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
             {
                 OutBound = "direct",
                 Ip_cidr = routeExAddress
             });
 
-            return wireGuardConfig;
+            return routingConfig;
         }
         /// <summary>
         /// True only when TLS, REALITY, flow, server name, public key and short ID are all present;

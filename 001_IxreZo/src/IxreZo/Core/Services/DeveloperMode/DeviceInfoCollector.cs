@@ -227,10 +227,10 @@ namespace IxreZo.Core.Services.DeveloperMode
             });
             Add(items, "Application", "Connection", () =>
             {
-                var server = stateManager.ServerState;
-                return server.CurrentSelectedNode != null
-                    ? $"{server.ConnectionStatus}  node: {server.CurrentSelectedNode.DisplayNameEn} [{server.CurrentSelectedNode.Country}]"
-                    : server.ConnectionStatus.ToString();
+                var serverState = stateManager.ServerState;
+                return serverState.CurrentSelectedNode != null
+                    ? $"{serverState.ConnectionStatus}  node: {serverState.CurrentSelectedNode.DisplayNameEn} [{serverState.CurrentSelectedNode.Country}]"
+                    : serverState.ConnectionStatus.ToString();
             });
             // These two rows read static state instead of the injected stateManager.
             Add(items, "Application", "Mode", () => States.AppState.IsTunEnabled ? "TUN" : "Proxy");

@@ -150,19 +150,19 @@ namespace IxreZo.Core.Services.Grpc
                         customChain.Build((X509Certificate2)cert!);
 
                         // Verify the root is our CA
-                        var chainRoot = false;
+                        var chainContainsOurCa = false;
                         // The chain counts as trusted when any element's hash equals the bundled
                         // CA, not only the root.
                         foreach (var element in customChain.ChainElements)
                         {
                             if (string.Equals(element.Certificate.GetCertHashString(), caCert.GetCertHashString(), StringComparison.OrdinalIgnoreCase))
                             {
-                                chainRoot = true;
+                                chainContainsOurCa = true;
                                 break;
                             }
                         }
 
-                        if (chainRoot)
+                        if (chainContainsOurCa)
                         {
                             // Check for important errors (like expiration)
                             foreach (var status in customChain.ChainStatus)
@@ -216,20 +216,20 @@ namespace IxreZo.Core.Services.Grpc
         {
             List<string>? configUrls = _baseUrls;
 
-            var baseurlBytes = _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production
+            var savedUrlsJson = _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production
                 ? _stateManager.SettingState.ProductionBaseurls
                 : _stateManager.SettingState.StagingBaseurls;
 
             // A malformed or empty JSON list in settings is ignored and the built-in list is kept.
-            if (!string.IsNullOrEmpty(baseurlBytes)
+            if (!string.IsNullOrEmpty(savedUrlsJson)
                         && !fallback)
             {
                 try
                 {
-                    var context = JsonSerializer.Deserialize<List<string>>(baseurlBytes);
-                    if (context != null && context.Count > 0)
+                    var savedUrls = JsonSerializer.Deserialize<List<string>>(savedUrlsJson);
+                    if (savedUrls != null && savedUrls.Count > 0)
                     {
-                        configUrls = context;
+                        configUrls = savedUrls;
                     }
                 }
                 catch

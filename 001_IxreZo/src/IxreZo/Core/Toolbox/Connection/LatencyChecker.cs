@@ -15,11 +15,11 @@ public class LatencyChecker : ILatencyChecker
     public async Task<ServerLatency> CheckLatencyAsync(Server fromServer, Server toServer)
     {
         // An ICMP echo to the target host; any status other than success is reported as -1.
-        var httpClient = new Ping();
+        var ping = new Ping();
         long resultLatency;
         try
         {
-            var response = await httpClient.SendPingAsync(toServer.Uri.IdnHost, TimeSpan.FromSeconds(3));
+            var response = await ping.SendPingAsync(toServer.Uri.IdnHost, TimeSpan.FromSeconds(3));
             resultLatency = response.Status == IPStatus.Success ? response.RoundtripTime : -1;
         }
         catch (PingException)

@@ -32,13 +32,13 @@ public class SpeedTestChecker : ISpeedTestChecker
         stopWatch.Stop();
         Log.Debug($"Speedtest ended");
         // A zero elapsed time makes the division below throw DivideByZeroException.
-        var elapsedS = (decimal)stopWatch.ElapsedMilliseconds / 1000;
-        var totalKbps = (decimal)receivedBytes / 1024;
-        var totalMbps = totalKbps / 1000;
-        var speedInMbps = totalMbps / elapsedS;
+        var elapsedSeconds = (decimal)stopWatch.ElapsedMilliseconds / 1000;
+        var receivedKilobytes = (decimal)receivedBytes / 1024;
+        var receivedMegabytes = receivedKilobytes / 1000;
+        var megabytesPerSecond = receivedMegabytes / elapsedSeconds;
         // Example: 102,400,000 bytes in 10 s gives 100000 KB, 100 per the /1000 step, 10 per
         // second, then 80 after converting bytes to bits (x 8).
-        var finalSpeed  = Math.Round(speedInMbps * 8 , 2);
+        var finalSpeed  = Math.Round(megabytesPerSecond * 8 , 2);
         return finalSpeed;
     }
     

@@ -10,14 +10,14 @@ using IxreZo.Core.Models.Config;
 namespace IxreZo.Core.Generators.Config.Builder
 {
     /// <summary>
-    /// Fluent builder that fills two separate configs: Xray (_config) and sing-box (_Sconfig). Each
-    /// section is generated when its Configure call runs, and calling it again replaces that
-    /// section.
+    /// Fluent builder that fills two separate configs: Xray (_config) and sing-box
+    /// (_singBoxConfig). Each section is generated when its Configure call runs, and calling it
+    /// again replaces that section.
     /// </summary>
     public class ConfigBuilder
     {
         private readonly XrayConfig _config = new();
-        private readonly SingboxConfig _Sconfig = new();
+        private readonly SingboxConfig _singBoxConfig = new();
 
         /// <summary>
         /// The private constructor makes Create the only entry point.
@@ -43,7 +43,7 @@ namespace IxreZo.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxLog(ISingBoxLogConfigGenerator configGenerator)
         {
-            _Sconfig.Log = configGenerator.Generate();
+            _singBoxConfig.Log = configGenerator.Generate();
 
             return this;
         }
@@ -68,7 +68,7 @@ namespace IxreZo.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxInbound(ISingBoxInboundConfigGenerator configGenerator)
         {
-            _Sconfig.Inbounds = configGenerator.Generate();
+            _singBoxConfig.Inbounds = configGenerator.Generate();
 
             return this;
         }
@@ -82,7 +82,7 @@ namespace IxreZo.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxOutbound(ISingBoxOutboundConfigGenerator configGenerator)
         {
-            _Sconfig.Outbounds = configGenerator.Generate();
+            _singBoxConfig.Outbounds = configGenerator.Generate();
 
             return this;
         }
@@ -96,7 +96,7 @@ namespace IxreZo.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxDns(ISingBoxDnsConfigGenerator configGenerator)
         {
-            _Sconfig.Dns = configGenerator.Generate();
+            _singBoxConfig.Dns = configGenerator.Generate();
 
             return this;
         }
@@ -110,7 +110,7 @@ namespace IxreZo.Core.Generators.Config.Builder
 
         public ConfigBuilder ConfigureSingBoxRouting(ISingBoxRoutingConfigGenerator configGenerator)
         {
-            _Sconfig.Route = configGenerator.Generate();
+            _singBoxConfig.Route = configGenerator.Generate();
 
             return this;
         }
@@ -127,6 +127,6 @@ namespace IxreZo.Core.Generators.Config.Builder
         /// <summary>
         /// Serializes only the sing-box config, with null members omitted.
         /// </summary>
-        public string BuildSingBoxJson() => _Sconfig.SerializeJson();
+        public string BuildSingBoxJson() => _singBoxConfig.SerializeJson();
     }
 }

@@ -10,8 +10,8 @@ public class GlobalRoutingConfigGenerator : IRoutingConfigGenerator
 {
     public RoutingConfig Generate()
     {
-        var routingcconfig = new RoutingConfig();
-        routingcconfig.Rules = [
+        var routingConfig = new RoutingConfig();
+        routingConfig.Rules = [
                 new RoutingRuleConfig()
                 {
                     // Both transports are listed so ad lookups over UDP are dropped as well as
@@ -23,6 +23,6 @@ public class GlobalRoutingConfigGenerator : IRoutingConfigGenerator
                     OutboundTag = "block"
                 }
             ];
-        return routingcconfig;
+        return routingConfig;
     }
 }

@@ -10,8 +10,8 @@ public class RuleBasedRoutingConfigGenerator : IRoutingConfigGenerator
 {
     public RoutingConfig Generate()
     {
-        var routingcconfig = new RoutingConfig();
-        routingcconfig.Rules = [
+        var routingConfig = new RoutingConfig();
+        routingConfig.Rules = [
                 new RoutingRuleConfig()
                 {
                     // Rules are checked top to bottom, so a mainland or private address goes
@@ -56,6 +56,6 @@ public class RuleBasedRoutingConfigGenerator : IRoutingConfigGenerator
                     OutboundTag = "block"
                 }
             ];
-        return routingcconfig;
+        return routingConfig;
     }
 }

@@ -27,7 +27,7 @@ public class SingBoxGlobalRoutingConfigGenerator : ISingBoxRoutingConfigGenerato
         var matches = Regex.Matches(input, @"https?:\/\/([\d\.]+):\d+");
         // Duplicates are removed and the list sorted so the same settings always produce the same
         // rule; if nothing matches, the list is empty.
-        var LMIs = matches
+        var apiHostIps = matches
             .Cast<Match>()
             .Select(m => m.Groups[1].Value)
             .Distinct()
@@ -69,7 +69,7 @@ public class SingBoxGlobalRoutingConfigGenerator : ISingBoxRoutingConfigGenerato
         singBoxRoutingRuleConfig.Add(new SingBoxRoutingRuleConfig()
         {
             OutBound = "direct",
-            Ip_cidr = LMIs
+            Ip_cidr = apiHostIps
         });
         // The tunnel processes themselves go direct; routing them back into the tunnel would loop
         // their traffic.

@@ -25,7 +25,7 @@ public class SingBoxRuleBasedRoutingConfigGenerator : ISingBoxRoutingConfigGener
         // pinned as direct.
         string input = _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production ? _stateManager.SettingState.ProductionBaseurls : _stateManager.SettingState.StagingBaseurls;
         var matches = Regex.Matches(input, @"https?:\/\/([\d\.]+):\d+");
-        var LMIs = matches
+        var apiHostIps = matches
             .Cast<Match>()
             .Select(m => m.Groups[1].Value)
             .Distinct()
@@ -161,7 +161,7 @@ public class SingBoxRuleBasedRoutingConfigGenerator : ISingBoxRoutingConfigGener
         singBoxRoutingRuleConfig.Add(new SingBoxRoutingRuleConfig()
         {
             OutBound = "direct",
-            Ip_cidr = LMIs
+            Ip_cidr = apiHostIps
         });
         singBoxRoutingConfig.Rules = singBoxRoutingRuleConfig;
         return singBoxRoutingConfig;

@@ -84,7 +84,7 @@ public class TrojanOutboundFormat : BaseProtocolFormat, IProtocolFormat
         string outboundTag = $"proxy{CoreConstants.Ports.SpeedTestStartingPort}";
         var queryParams = HttpUtility.ParseQueryString(_uri.Query);
 
-        var vlessConfig = new SingBoxOutboundConfig
+        var trojanConfig = new SingBoxOutboundConfig
         {
             Type = ResolveProtocol().ToString().ToLower(),
             Tag = outboundTag,
@@ -116,6 +116,6 @@ public class TrojanOutboundFormat : BaseProtocolFormat, IProtocolFormat
             Tag = OutboundProtocolEnum.Dns_Out.ToString().ToLower()
         };
 
-        return [vlessConfig, directConfig, blockConfig, dnsOutConfig];
+        return [trojanConfig, directConfig, blockConfig, dnsOutConfig];
     }
 }
