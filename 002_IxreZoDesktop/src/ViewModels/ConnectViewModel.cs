@@ -230,8 +230,8 @@ public class ConnectViewModel : ViewModelBase
         {
             var language = StateManager.SettingState.Language == LanguageEnum.en_US ? "en" : "zhs";
             var token = StateManager.UserState.User?.ExternalToken ?? string.Empty;
-            var held = await _promotionService.GetUserPromotionsAsync(token, promoteType: 0, cancellationTokenSec: 10);
-            var common = await _promotionService.GetPromotionsAsync(token, language, promoteType: 0, cancellationTokenSec: 10);
+            var held = await _promotionService.GetUserPromotionsAsync(token, promoteType: 0, timeoutSeconds: 10);
+            var common = await _promotionService.GetPromotionsAsync(token, language, promoteType: 0, timeoutSeconds: 10);
             var heldCodes = (held.Success ? held.Data : null)?.Select(p => new Voucher(p, language).PromoCode).ToHashSet() ?? new HashSet<string>();
             UnclaimedVoucherCount = (common.Success ? common.Data : null)?
                 .Select(p => new Voucher(p, language))

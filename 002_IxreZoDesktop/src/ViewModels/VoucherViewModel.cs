@@ -171,7 +171,7 @@ namespace IxreZo.Desktop.ViewModels
                 var userPromotionsResult = await _promotionService.GetUserPromotionsAsync(
                     token,
                     promoteType: 0,
-                    cancellationTokenSec: 10
+                    timeoutSeconds: 10
                 );
 
                 // 2. 获取公共优惠券
@@ -179,7 +179,7 @@ namespace IxreZo.Desktop.ViewModels
                     token,
                     language.ToString(),
                     promoteType: 0,
-                    cancellationTokenSec: 10
+                    timeoutSeconds: 10
                 );
 
                 // 3. 合并数据

@@ -47,7 +47,7 @@ public sealed class AuthManager : IAuthManager
             deviceId: _stateManager.AppState.DeviceId.ToString(),
             sourceId: sourceId,
             language: language,
-            cancellationTokenSec: timeoutSeconds
+            timeoutSeconds: timeoutSeconds
         );
             
         // A reply without Data counts as failed even when Success is set, so the backend message
@@ -112,7 +112,7 @@ public sealed class AuthManager : IAuthManager
                 externalToken: _stateManager.UserState.User?.ExternalToken,
                 appId: appId,
                 language: language,
-                cancellationTokenSec: timeoutSeconds
+                timeoutSeconds: timeoutSeconds
             );
                 
             // If the backend refuses, its result is returned and the local session and stored
@@ -160,7 +160,7 @@ public sealed class AuthManager : IAuthManager
             externalToken: _stateManager.UserState.User?.ExternalToken,
             appId: appId,
             language: language,
-            cancellationTokenSec: timeoutSeconds
+            timeoutSeconds: timeoutSeconds
         );
 
         // No reply at all reports the session as invalid without touching state.
@@ -216,7 +216,7 @@ public sealed class AuthManager : IAuthManager
             appId: appId,
             deviceId: _stateManager.AppState.DeviceId.ToString(),
             language: language,
-            cancellationTokenSec: timeoutSeconds
+            timeoutSeconds: timeoutSeconds
         );
 
         // Same checks as sign-in: both a user id and a token are needed before anything is stored.
@@ -265,7 +265,7 @@ public sealed class AuthManager : IAuthManager
             email: email,
             appId: appId,
             language: language,
-            cancellationTokenSec: timeoutSeconds
+            timeoutSeconds: timeoutSeconds
         );
         
         // Data is a nullable value; a null Data counts as failure even when Success is set.

@@ -28,7 +28,7 @@ public class AuthService : BaseService, IAuthService
     /// <summary>
     /// User login
     /// </summary>
-    public async Task<BaseResult<Evlalor.Services.Auth.Login.Types.Response>>  LoginAsync(string username, string password, string appVersion,string appId, string deviceId, string sourceId,string language,int cancellationTokenSec)
+    public async Task<BaseResult<Evlalor.Services.Auth.Login.Types.Response>>  LoginAsync(string username, string password, string appVersion,string appId, string deviceId, string sourceId,string language,int timeoutSeconds)
     {
         int attempt = 0;
         while (attempt < 2)
@@ -46,7 +46,7 @@ public class AuthService : BaseService, IAuthService
                     DeviceId = deviceId
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
                 var stopwatch = new Stopwatch();
@@ -143,7 +143,7 @@ public class AuthService : BaseService, IAuthService
     /// <summary>
     /// User registration
     /// </summary>
-    public async Task<BaseResult<Evlalor.Services.User.Create.Types.Response>> RegisterAsync(string password,string refercode, string appId,string deviceId, string language, int cancellationTokenSec)
+    public async Task<BaseResult<Evlalor.Services.User.Create.Types.Response>> RegisterAsync(string password,string refercode, string appId,string deviceId, string language, int timeoutSeconds)
     {
         var channel = _stateManager.SettingState.Language switch
         {
@@ -180,7 +180,7 @@ public class AuthService : BaseService, IAuthService
                     ReferCode = refercode,
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
                 var requestMessage = request;
@@ -258,7 +258,7 @@ public class AuthService : BaseService, IAuthService
     /// <summary>
     /// User exit
     /// </summary>
-    public async Task<BaseResult<bool>> LogoutAsync(string externalToken,string appId, string language, int cancellationTokenSec)
+    public async Task<BaseResult<bool>> LogoutAsync(string externalToken,string appId, string language, int timeoutSeconds)
     {
         int attempt = 0;
         while (attempt < 2)
@@ -274,7 +274,7 @@ public class AuthService : BaseService, IAuthService
                     Token = externalToken
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
                 var requestMessage = request;
@@ -314,7 +314,7 @@ public class AuthService : BaseService, IAuthService
     /// <summary>
     /// Send email verification
     /// </summary>
-    public async Task<BaseResult<bool?>> VerifyEmailAsync(string externalToken, string email, string appId, string language, int cancellationTokenSec)
+    public async Task<BaseResult<bool?>> VerifyEmailAsync(string externalToken, string email, string appId, string language, int timeoutSeconds)
     {
         var channel = _stateManager.SettingState.Language switch
         {
@@ -342,7 +342,7 @@ public class AuthService : BaseService, IAuthService
                     AppName = appId,
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
                 var requestMessage = request;
@@ -392,7 +392,7 @@ public class AuthService : BaseService, IAuthService
     /// <summary>
     /// Check login status
     /// </summary>
-    public async Task<BaseResult<Evlalor.Services.User.Get.Types.Response>> CheckSessionAsync(string externalToken, string appId, string language, int cancellationTokenSec)
+    public async Task<BaseResult<Evlalor.Services.User.Get.Types.Response>> CheckSessionAsync(string externalToken, string appId, string language, int timeoutSeconds)
     {
         Evlalor.Services.User.Get.Types.Response? userinfo = null;
 
@@ -411,7 +411,7 @@ public class AuthService : BaseService, IAuthService
                     DeviceId = _stateManager.AppState.DeviceId.ToString()
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
                 var requestMessage = request;

@@ -30,7 +30,7 @@ public class DeviceService : BaseService, IDeviceService
     /// </summary>
     public async Task CreateDeviceAsync(string deviceId, string appVersion, string os, string osVersion)
     {
-        const int cancellationTokenSec = 10;
+        const int timeoutSeconds = 10;
         int attempt = 0;
 
         while (attempt < 2)
@@ -49,7 +49,7 @@ public class DeviceService : BaseService, IDeviceService
                     OsVersion = osVersion
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 await client.BindDeviceAsync(request, cancellationToken: cts.Token);
                 LogHelper.Information("Device registered.", nameof(CreateDeviceAsync));
                 return;

@@ -8,15 +8,15 @@ namespace IxreZo.Core.Services;
 public interface IOrderService
 {
     /// <summary>
-    /// cancellationTokenSec is a timeout in seconds.
+    /// timeoutSeconds is a timeout in seconds.
     /// </summary>
-    Task<BaseResult<Response>> GetPaymentMethodsAsync(string language, int cancellationTokenSec);
+    Task<BaseResult<Response>> GetPaymentMethodsAsync(string language, int timeoutSeconds);
     /// <summary>
     /// Creates one order for the product; voucherId and quantity are passed as given.
     /// </summary>
-    Task<BaseResult<Order>> CreateOrderAsync(string token, int productId, PayMethod payMethod, OrderVendor orderVendor, string currency, int quantity, int voucherId, int cancellationTokenSec);
+    Task<BaseResult<Order>> CreateOrderAsync(string token, int productId, PayMethod payMethod, OrderVendor orderVendor, string currency, int quantity, int voucherId, int timeoutSeconds);
     /// <summary>
     /// orderId is a long, while productId is an int.
     /// </summary>
-    Task<BaseResult<Order>> GetOrderAsync(string token, long orderId, int cancellationTokenSec);
+    Task<BaseResult<Order>> GetOrderAsync(string token, long orderId, int timeoutSeconds);
 }

@@ -11,10 +11,10 @@ public interface IProductService
     /// <summary>
     /// Returns a URL as a string.
     /// </summary>
-    Task<BaseResult<string>> GetProductUrlAsync(string appId, string externalToken, string language, int cancellationTokenSec);
+    Task<BaseResult<string>> GetProductUrlAsync(string appId, string externalToken, string language, int timeoutSeconds);
 
     /// <summary>
     /// Returns products wrapped in a BaseResult.
     /// </summary>
-    Task<BaseResult<List<Product>>> GetProductsAsync(string externalToken, string language, int cancellationTokenSec);
+    Task<BaseResult<List<Product>>> GetProductsAsync(string externalToken, string language, int timeoutSeconds);
 }

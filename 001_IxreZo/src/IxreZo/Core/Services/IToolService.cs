@@ -15,21 +15,21 @@ public interface IToolService
     /// <summary>
     /// Get app configuration like MaxOnlineDevices.
     /// </summary>
-    /// <param name="cancellationTokenSec">Timeout in seconds.</param>
-    Task<BaseResult<int>> GetAppConfigAsync(int cancellationTokenSec);
+    /// <param name="timeoutSeconds">Timeout in seconds.</param>
+    Task<BaseResult<int>> GetAppConfigAsync(int timeoutSeconds);
     
     /// <summary>
     /// Get latest app version for updates.
     /// </summary>
-    Task<BaseResult<UpdateVersionInfo>> GetLatestAppVersionAsync(string appId, string language, int cancellationTokenSec);
+    Task<BaseResult<UpdateVersionInfo>> GetLatestAppVersionAsync(string appId, string language, int timeoutSeconds);
 
     /// <summary>
     /// Get list of connected devices.
     /// </summary>
-    Task<BaseResult<List<DeviceItem>>> GetDeviceListAsync(string appId, string language, int cancellationTokenSec);
+    Task<BaseResult<List<DeviceItem>>> GetDeviceListAsync(string appId, string language, int timeoutSeconds);
 
     /// <summary>
     /// Remove a connected session by device.
     /// </summary>
-    Task<BaseResult<bool>> RemoveSessionAsync(string appId, string language, int cancellationTokenSec, DeviceItem device);
+    Task<BaseResult<bool>> RemoveSessionAsync(string appId, string language, int timeoutSeconds, DeviceItem device);
 }

@@ -10,10 +10,10 @@ public interface IUserService
     /// <summary>
     /// Returns only a success flag, not the user data.
     /// </summary>
-    Task<BaseResult<bool>> GetUserInfo(string accessToken, int cancellationTokenSec);
-    Task<BaseResult<SubscriptionInfo>> GetSubscriptionInfo(string accessToken, string appVersion, int cancellationTokenSec);
+    Task<BaseResult<bool>> GetUserInfo(string accessToken, int timeoutSeconds);
+    Task<BaseResult<SubscriptionInfo>> GetSubscriptionInfo(string accessToken, string appVersion, int timeoutSeconds);
     /// <summary>
     /// Needs no access token.
     /// </summary>
-    Task<BaseResult<string>> GetSharingUrlAsync(string appName, int cancellationTokenSec);
+    Task<BaseResult<string>> GetSharingUrlAsync(string appName, int timeoutSeconds);
 }

@@ -29,7 +29,7 @@ public class OrderService(
 
     public async Task<BaseResult<GetPaymentMethods.Types.Response>> GetPaymentMethodsAsync(
         string language,
-        int cancellationTokenSec)
+        int timeoutSeconds)
     {
         // Allow one retry if a connection-related error (Unavailable / DeadlineExceeded / Unknown) occurs.
         int attempt = 0;
@@ -57,10 +57,10 @@ public class OrderService(
                 };
 
                 // A fresh timeout per attempt, so two attempts can take up to twice
-                // cancellationTokenSec in total (for example 10 s becomes up to 20 s). A cancelled
+                // timeoutSeconds in total (for example 10 s becomes up to 20 s). A cancelled
                 // token normally surfaces as RpcException with StatusCode.Cancelled, which falls
                 // to the generic-error branch and is not retried.
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetPaymentMethodsAsync(request, null, null, cts.Token);
 
                 return BaseResult<GetPaymentMethods.Types.Response>.CreateSuccessResult(response);
@@ -124,7 +124,7 @@ public class OrderService(
         string currency,
         int quantity,
         int voucherId,
-        int cancellationTokenSec)
+        int timeoutSeconds)
     {
         int attempt = 0;
 
@@ -160,7 +160,7 @@ public class OrderService(
                         : new Types.AppVersion { Windows = new Types.AppVersion.Types.Windows { Version = _stateManager.AppState.Version } }
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.CreateOrderAsync(request, null, null, cts.Token);
 
                 return BaseResult<Types.Order>.CreateSuccessResult(response);
@@ -206,7 +206,7 @@ public class OrderService(
     public async Task<BaseResult<Types.Order>> GetOrderAsync(
         string token,
         long orderId,
-        int cancellationTokenSec)
+        int timeoutSeconds)
     {
         int attempt = 0;
 
@@ -225,7 +225,7 @@ public class OrderService(
                 };
 
                 // The timeout restarts for each attempt.
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetOrderAsync(request, null, null, cts.Token);
 
                 return BaseResult<Types.Order>.CreateSuccessResult(response);

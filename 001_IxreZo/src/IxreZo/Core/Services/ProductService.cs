@@ -36,7 +36,7 @@ public class ProductService(
         string appId,
         string externalToken,
         string language,
-        int cancellationTokenSec)
+        int timeoutSeconds)
     {
         int attempt = 0;
 
@@ -55,8 +55,8 @@ public class ProductService(
                     Language = language
                 };
 
-                // Each attempt gets its own timeout of cancellationTokenSec seconds.
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                // Each attempt gets its own timeout of timeoutSeconds seconds.
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetProductPageAsync(request, null, null, cts.Token);
 
                 // The returned link is whatever the server puts in RedirectUrl. Protobuf string
@@ -107,7 +107,7 @@ public class ProductService(
     public async Task<BaseResult<List<Types.Product>>> GetProductsAsync(
         string externalToken,
         string language,
-        int cancellationTokenSec)
+        int timeoutSeconds)
     {
         int attempt = 0;
 
@@ -127,7 +127,7 @@ public class ProductService(
                     ProductUnit = ProductUnit.All
                 };
 
-                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetProductsAsync(request, null, null, cts.Token);
 
                 // Copies the repeated field into a new List. An empty catalogue is a success with

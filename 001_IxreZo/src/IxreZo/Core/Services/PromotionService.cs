@@ -35,7 +35,7 @@ public class PromotionService : BaseService, IPromotionService
     /// The list may be empty, and an empty list still counts as success. On the second pass a fresh
     /// channel is fetched, so the retry goes to whichever endpoint the provider switched to.
     /// </summary>
-    public async System.Threading.Tasks.Task<BaseResult<System.Collections.Generic.List<Promotion>>> GetPromotionsAsync(string token, string language, int promoteType, int cancellationTokenSec)
+    public async System.Threading.Tasks.Task<BaseResult<System.Collections.Generic.List<Promotion>>> GetPromotionsAsync(string token, string language, int promoteType, int timeoutSeconds)
     {
         // One retry means two attempts in all: attempt 0, then attempt 1.
         const int maxRetries = 1;
@@ -57,9 +57,9 @@ public class PromotionService : BaseService, IPromotionService
                     PromoteType = promoteType
                 };
 
-                // The timeout is per attempt. With cancellationTokenSec = 10, two attempts can
+                // The timeout is per attempt. With timeoutSeconds = 10, two attempts can
                 // take up to about 20 seconds before the network failure key is returned.
-                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetPromotionsAsync(request, cancellationToken: cts.Token);
                 return BaseResult<System.Collections.Generic.List<Promotion>>.CreateSuccessResult(response.Promotions.ToList());
             }
@@ -93,7 +93,7 @@ public class PromotionService : BaseService, IPromotionService
     /// This follows the same two-attempt pattern as GetPromotionsAsync. The request carries the
     /// user token but no language.
     /// </summary>
-    public async System.Threading.Tasks.Task<BaseResult<System.Collections.Generic.List<UserPromotion>>> GetUserPromotionsAsync(string token, int promoteType, int cancellationTokenSec)
+    public async System.Threading.Tasks.Task<BaseResult<System.Collections.Generic.List<UserPromotion>>> GetUserPromotionsAsync(string token, int promoteType, int timeoutSeconds)
     {
         const int maxRetries = 1;
         for (int attempt = 0; attempt <= maxRetries; attempt++)
@@ -112,8 +112,8 @@ public class PromotionService : BaseService, IPromotionService
                 };
 
                 // The timeout is per attempt, so the total wait can reach twice
-                // cancellationTokenSec.
-                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                // timeoutSeconds.
+                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetUserPromotionsAsync(request, cancellationToken: cts.Token);
                 return BaseResult<System.Collections.Generic.List<UserPromotion>>.CreateSuccessResult(response.Promotions.ToList());
             }
@@ -146,7 +146,7 @@ public class PromotionService : BaseService, IPromotionService
     /// Success carries only true. The response body is not read, so any completed call counts as a
     /// claim.
     /// </summary>
-    public async System.Threading.Tasks.Task<BaseResult<bool>> ClaimPromotionAsync(string deviceId, string token, int promoteId, int cancellationTokenSec)
+    public async System.Threading.Tasks.Task<BaseResult<bool>> ClaimPromotionAsync(string deviceId, string token, int promoteId, int timeoutSeconds)
     {
         const int maxRetries = 1;
         for (int attempt = 0; attempt <= maxRetries; attempt++)
@@ -167,7 +167,7 @@ public class PromotionService : BaseService, IPromotionService
 
                 // Because attempts are retried after a timeout, a claim that reached the server
                 // but timed out on the client is sent a second time.
-                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 await client.ClaimPromotionAsync(request, cancellationToken: cts.Token);
                 return BaseResult<bool>.CreateSuccessResult(true);
             }
@@ -199,7 +199,7 @@ public class PromotionService : BaseService, IPromotionService
     /// <summary>
     /// This sends no user token; only the app channel and language go in the request.
     /// </summary>
-    public async System.Threading.Tasks.Task<BaseResult<Referral>> GetReferralAsync(string language, int cancellationTokenSec)
+    public async System.Threading.Tasks.Task<BaseResult<Referral>> GetReferralAsync(string language, int timeoutSeconds)
     {
         const int maxRetries = 1;
         for (int attempt = 0; attempt <= maxRetries; attempt++)
@@ -216,7 +216,7 @@ public class PromotionService : BaseService, IPromotionService
                     Language = language
                 };
 
-                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetReferralAsync(request, cancellationToken: cts.Token);
                 // response.Referral is passed through as is, so success may carry whatever the
                 // response holds for that field.
@@ -250,7 +250,7 @@ public class PromotionService : BaseService, IPromotionService
     /// <summary>
     /// The token is the only field in the request. There is no app channel or language.
     /// </summary>
-    public async System.Threading.Tasks.Task<BaseResult<UserReferral>> GetUserReferralAsync(string token, int cancellationTokenSec)
+    public async System.Threading.Tasks.Task<BaseResult<UserReferral>> GetUserReferralAsync(string token, int timeoutSeconds)
     {
         const int maxRetries = 1;
         for (int attempt = 0; attempt <= maxRetries; attempt++)
@@ -267,8 +267,8 @@ public class PromotionService : BaseService, IPromotionService
                 };
 
                 // The timeout is per attempt; two attempts can together last up to twice
-                // cancellationTokenSec.
-                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                // timeoutSeconds.
+                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var response = await client.GetUserReferralAsync(request, cancellationToken: cts.Token);
                 return BaseResult<UserReferral>.CreateSuccessResult(response.Referral);
             }

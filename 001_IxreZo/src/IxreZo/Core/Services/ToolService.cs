@@ -34,7 +34,7 @@ namespace IxreZo.Core.Services
         /// <summary>
         /// Get the latest version of the application (gRPC)
         /// </summary>
-        public async Task<BaseResult<UpdateVersionInfo>> GetLatestAppVersionAsync(string appId, string language, int cancellationTokenSec)
+        public async Task<BaseResult<UpdateVersionInfo>> GetLatestAppVersionAsync(string appId, string language, int timeoutSeconds)
         {
             // Two attempts in total: the first call, plus one retry after the channel provider has
             // been told to switch servers. A second connectivity failure ends the loop.
@@ -80,9 +80,9 @@ namespace IxreZo.Core.Services
                     };
 
                     // The timeout covers only this one call. The token source is created anew on
-                    // each attempt, so a retry gets a full new budget of cancellationTokenSec
+                    // each attempt, so a retry gets a full new budget of timeoutSeconds
                     // seconds.
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                     var cancellationToken = cts.Token;
 
                     var response = await client.GetAppVersionAsync(request, cancellationToken: cancellationToken);
@@ -168,7 +168,7 @@ namespace IxreZo.Core.Services
         /// <summary>
         /// Get device list (gRPC)
         /// </summary>
-        public async Task<BaseResult<List<DeviceItem>>> GetDeviceListAsync(string appId, string language, int cancellationTokenSec)
+        public async Task<BaseResult<List<DeviceItem>>> GetDeviceListAsync(string appId, string language, int timeoutSeconds)
         {
             // This uses the same two-attempt, switch-server-on-connectivity-failure pattern as
             // GetLatestAppVersionAsync.
@@ -188,7 +188,7 @@ namespace IxreZo.Core.Services
                         Token = _stateManager.UserState.User?.ExternalToken ?? ""
                     };
 
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                     var cancellationToken = cts.Token;
 
                     var response = await client.GetUserDevicesAsync(request, cancellationToken: cancellationToken);
@@ -270,7 +270,7 @@ namespace IxreZo.Core.Services
         public async Task<BaseResult<bool>> RemoveSessionAsync(
             string appId,
             string language,
-            int cancellationTokenSec,
+            int timeoutSeconds,
             DeviceItem device)
         {
             // This uses the same two-attempt retry pattern. If the unbind reached the server but
@@ -292,7 +292,7 @@ namespace IxreZo.Core.Services
                         DevId = device.DeviceID
                     };
 
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                     var cancellationToken = cts.Token;
 
                     // The reply body is ignored: any call that completes without an exception
@@ -342,7 +342,7 @@ namespace IxreZo.Core.Services
         /// <summary>
         /// Get App Configuration
         /// </summary>
-        public async Task<BaseResult<int>> GetAppConfigAsync(int cancellationTokenSec)
+        public async Task<BaseResult<int>> GetAppConfigAsync(int timeoutSeconds)
         {
             // Unlike the other gRPC methods, this one has no HttpRequestException branch. Socket
             // errors fall to the generic handler and are not retried.
@@ -373,7 +373,7 @@ namespace IxreZo.Core.Services
                         AppVersion = appVersion
                     };
 
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                     var cancellationToken = cts.Token;
 
                     // Only MaxOnlineDevices is taken from the config response. An unset field

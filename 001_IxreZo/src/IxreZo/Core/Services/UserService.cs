@@ -29,7 +29,7 @@ namespace IxreZo.Core.Services
             _interceptor = interceptor;
         }
 
-        public async Task<BaseResult<bool>> GetUserInfo(string accessToken, int cancellationTokenSec)
+        public async Task<BaseResult<bool>> GetUserInfo(string accessToken, int timeoutSeconds)
         {
             // A blank token is rejected before any request is made, so no call is sent without an
             // Authorization header.
@@ -48,7 +48,7 @@ namespace IxreZo.Core.Services
                 // The HTTP status is not checked here. The outcome depends only on the
                 // deserialized body, and a non-JSON error body makes Deserialize throw into the
                 // generic-error branch.
-                HttpResponseMessage response = await SendAsync("/info", HttpMethod.Post, null, headers, null, cancellationTokenSec, false);
+                HttpResponseMessage response = await SendAsync("/info", HttpMethod.Post, null, headers, null, timeoutSeconds, false);
                 var json = await response.Content.ReadAsStringAsync();
                 var responseDeserializeObject = System.Text.Json.JsonSerializer.Deserialize<CommonResponse<bool>>(json);
                 if (responseDeserializeObject == null)
@@ -74,7 +74,7 @@ namespace IxreZo.Core.Services
         }
 
         public async Task<BaseResult<SubscriptionInfo>> GetSubscriptionInfo(string accessToken, string appVersion,
-            int cancellationTokenSec)
+            int timeoutSeconds)
         {
             try
             {
@@ -94,7 +94,7 @@ namespace IxreZo.Core.Services
                 };
 
                 HttpResponseMessage response =
-                    await SendAsync("/fetch-profile-2", HttpMethod.Get, query, headers, null, cancellationTokenSec, false);
+                    await SendAsync("/fetch-profile-2", HttpMethod.Get, query, headers, null, timeoutSeconds, false);
                 // Any non-success HTTP status is turned into a ServiceException, which the generic
                 // catch below maps to MessageGenericError_Text. The exception's message is never
                 // shown to the user.
@@ -127,7 +127,7 @@ namespace IxreZo.Core.Services
             }
         }
 
-        public async Task<BaseResult<string>> GetSharingUrlAsync(string appName, int cancellationTokenSec)
+        public async Task<BaseResult<string>> GetSharingUrlAsync(string appName, int timeoutSeconds)
         {
             // This uses the same two-attempt retry on connectivity failures as ToolService. There
             // is no HttpRequestException branch, so socket errors are not retried.
@@ -147,7 +147,7 @@ namespace IxreZo.Core.Services
                         AppName = appName
                     };
 
-                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(cancellationTokenSec));
+                    var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                     var cancellationToken = cts.Token;
 
                     var response = await client.GetSharingUrlsAsync(request, cancellationToken: cancellationToken);
