@@ -146,13 +146,13 @@ public class AccountJobsTests : IAsyncLifetime
         _store.Login(_state.UserState.User.ExternalId, Store.Sha1("secret-1"), new DeviceRecord { Id = "other-pc", Name = "Other PC", Os = "windows" });
 
         Assert.Equal(Store.MaxOnlineDevices, await _app.GetMaxOnlineDevicesAsync());
-        var devices = await _app.RetrieveDevicelst(AppId);
+        var devices = await _app.RetrieveDeviceList(AppId);
         var other = Assert.Single(devices, d => d.DeviceID == "other-pc");
         Assert.Equal(devices.Count, _state.AppState.CountOfDevice);
 
-        Assert.True((await _app.RemoveDeviceBinded(AppId, other)).Success);
-        Assert.DoesNotContain(await _app.RetrieveDevicelst(AppId), d => d.DeviceID == "other-pc");
-        Assert.False((await _app.RemoveDeviceBinded(AppId, other)).Success);
+        Assert.True((await _app.RemoveBoundDevice(AppId, other)).Success);
+        Assert.DoesNotContain(await _app.RetrieveDeviceList(AppId), d => d.DeviceID == "other-pc");
+        Assert.False((await _app.RemoveBoundDevice(AppId, other)).Success);
     }
 
     [Fact]

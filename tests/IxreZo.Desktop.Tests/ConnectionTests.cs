@@ -129,7 +129,7 @@ public class ConnectionTests
             await WaitUntil(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Disconnected);
             ConnectButton(view).Command.Execute(null);
             await WaitUntil(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Connected);
-            Assert.Equal(NodeType.SmartConnect, State.ServerState.IsPreviousNodeType);
+            Assert.Equal(NodeType.SmartConnect, State.ServerState.PreviousNodeType);
             ConnectButton(view).Command.Execute(null);
             await WaitUntil(() => State.ServerState.ConnectionStatus == ConnectionStatusEnum.Disconnected);
 

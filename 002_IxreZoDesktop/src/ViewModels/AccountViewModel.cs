@@ -103,7 +103,7 @@ namespace IxreZo.Desktop.ViewModels
 
         public async Task GetDeviceCountAsync()
         {
-            var DeviceLst = await _appManager.RetrieveDevicelst(_appSettings.AppId);
+            var DeviceLst = await _appManager.RetrieveDeviceList(_appSettings.AppId);
             CountOfDevice = DeviceLst.Count;
             // Stores the count in app state so the next AccountViewModel starts from it.
             _stateManager.AppState.CountOfDevice = DeviceLst.Count;

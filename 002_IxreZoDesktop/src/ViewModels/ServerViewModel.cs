@@ -513,7 +513,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             {
                 if (StateManager.ServerState.IsConnected)
                 {
-                    if (StateManager.ServerState.IsPreviousNodeType is NodeType.SmartConnect)
+                    if (StateManager.ServerState.PreviousNodeType is NodeType.SmartConnect)
                     {
                         await ReconnectAsync();
                         return;
@@ -560,7 +560,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
                 {
                     // Unlike the group-missing case above, Node connections also reconnect
                     // here.
-                    if (StateManager.ServerState.IsPreviousNodeType is NodeType.SmartConnect or NodeType.Node)
+                    if (StateManager.ServerState.PreviousNodeType is NodeType.SmartConnect or NodeType.Node)
                     {
                         await ReconnectAsync();
                         return;

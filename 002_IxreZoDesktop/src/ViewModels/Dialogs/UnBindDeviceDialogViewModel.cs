@@ -66,7 +66,7 @@ public class UnBindDeviceDialogViewModel : AccountViewModel
             // With no Device set, confirming just closes the dialog without a request.
             if (Device!= null)
             {
-                var response = await _appManager.RemoveDeviceBinded(_appSettings.AppId, Device);
+                var response = await _appManager.RemoveBoundDevice(_appSettings.AppId, Device);
                 // A null response or one that succeeds closes the dialog quietly; only an explicit
                 // failure shows its message.
                 if (response != null && response.Success == false)

@@ -105,7 +105,7 @@ namespace IxreZo.Core.Constants
             /// <summary>
             /// Null on anything other than Windows.
             /// </summary>
-            public static string TunInterFaceName => OperatingSystem.IsWindows() ? "utun99" : null;
+            public static string TunInterfaceName => OperatingSystem.IsWindows() ? "utun99" : null;
         }
 
         // folders

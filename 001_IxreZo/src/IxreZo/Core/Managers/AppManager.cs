@@ -86,7 +86,7 @@ public sealed class AppManager : IAppManager
     /// <summary>
     /// An empty list on failure; the count is kept in AppState.CountOfDevice.
     /// </summary>
-    public async Task<List<DeviceItem>> RetrieveDevicelst(string appId)
+    public async Task<List<DeviceItem>> RetrieveDeviceList(string appId)
     {
         var result = await _toolService.GetDeviceListAsync(appId, GetLanguage(), TimeoutSeconds);
         var devices = result.Success && result.Data != null ? result.Data : new List<DeviceItem>();
@@ -94,7 +94,7 @@ public sealed class AppManager : IAppManager
         return devices;
     }
 
-    public Task<BaseResult<bool>> RemoveDeviceBinded(string appId, DeviceItem device)
+    public Task<BaseResult<bool>> RemoveBoundDevice(string appId, DeviceItem device)
     {
         return _toolService.RemoveSessionAsync(appId, GetLanguage(), TimeoutSeconds, device);
     }

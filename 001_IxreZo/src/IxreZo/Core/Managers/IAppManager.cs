@@ -16,8 +16,8 @@ namespace IxreZo.Core.Managers
         void InitApp(string appId);
 
         Task<AppVersionInfo> CheckForVersionUpdate(string appId);
-        Task<List<DeviceItem>> RetrieveDevicelst(string appId);
-        Task<BaseResult<bool>> RemoveDeviceBinded(string appId, DeviceItem device);
+        Task<List<DeviceItem>> RetrieveDeviceList(string appId);
+        Task<BaseResult<bool>> RemoveBoundDevice(string appId, DeviceItem device);
         /// <summary>
         /// Returns false when the settings could not be saved.
         /// </summary>

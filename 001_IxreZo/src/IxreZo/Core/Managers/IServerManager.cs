@@ -14,7 +14,7 @@ namespace IxreZo.Core.Managers
         /// Get subscribed servers.
         /// </summary>
         /// <returns></returns>
-        Task<SubscribedServersResponse> GetSubscribedServersAsync(string url,string token,bool frmIpUrl,string region,bool isTimerTrigger=false);
+        Task<SubscribedServersResponse> GetSubscribedServersAsync(string url,string token,bool fromIpUrl,string region,bool isTimerTrigger=false);
 
         /// <summary>
         /// Returns the config as JSON text, while GenerateConfig below has no return value.

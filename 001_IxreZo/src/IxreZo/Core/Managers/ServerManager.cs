@@ -58,9 +58,9 @@ public class ServerManager : IServerManager
 
     public Func<Task> RequestNodeReloadAsync { get; set; }
 
-    public async Task<SubscribedServersResponse> GetSubscribedServersAsync(string url, string token, bool frmIpUrl, string region, bool isTimerTrigger = false)
+    public async Task<SubscribedServersResponse> GetSubscribedServersAsync(string url, string token, bool fromIpUrl, string region, bool isTimerTrigger = false)
     {
-        var result = await _serverService.GetSubscribedServersAsync(url, token, region, 10, frmIpUrl, isTimerTrigger);
+        var result = await _serverService.GetSubscribedServersAsync(url, token, region, 10, fromIpUrl, isTimerTrigger);
         return result.Success ? result.Data : null;
     }
 
@@ -230,7 +230,7 @@ public class ServerManager : IServerManager
             }
 
             serverState.ServerConnected = serverState.CurrentSelectedServer ?? node.Servers[0];
-            serverState.IsPreviousNodeType = node.IsSmartConnect ? NodeType.SmartConnect : node.IsServer ? NodeType.Server : NodeType.Node;
+            serverState.PreviousNodeType = node.IsSmartConnect ? NodeType.SmartConnect : node.IsServer ? NodeType.Server : NodeType.Node;
             serverState.ConnectionStatus = online ? ConnectionStatusEnum.Connected : ConnectionStatusEnum.NoInternet;
             if (node.IsServer)
             {

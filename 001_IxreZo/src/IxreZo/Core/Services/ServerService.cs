@@ -44,7 +44,7 @@ public class ServerService : BaseService, IServerService
     /// The cancellationToken parameter is a number of seconds, not a token. When isTimerTrigger is
     /// set, it is replaced by a fixed 15 and the timing logs are skipped.
     /// </summary>
-    public async Task<BaseResult<SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int cancellationToken, bool frmIpUrl = false, bool isTimerTrigger = false)
+    public async Task<BaseResult<SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int cancellationToken, bool fromIpUrl = false, bool isTimerTrigger = false)
     {
         const int maxRetries = 1;
 

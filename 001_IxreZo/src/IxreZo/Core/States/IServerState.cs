@@ -25,7 +25,7 @@ namespace IxreZo.Core.States
         bool IsRefreshing { get; set; }
 
         bool IsRetriggerConnect { get; set; }
-        NodeType? IsPreviousNodeType { get; set; }
+        NodeType? PreviousNodeType { get; set; }
         bool IsTunDetectedError { get; set; }
         bool IsTunCancelNeeded { get; set; }
         bool IsConnectionUnstable { get; set; }
@@ -45,8 +45,8 @@ namespace IxreZo.Core.States
         Dictionary<string, bool> ExpandedStates { get; set; }
 
         /// <summary>
-        /// FlagValidSession defaults to false.
+        /// isValidSession defaults to false.
         /// </summary>
-        void Reset(bool FlagValidSession = false);
+        void Reset(bool isValidSession = false);
     }
 }

@@ -76,8 +76,8 @@ namespace IxreZo.Core.States
 
         public bool IsRetriggerConnect { get => _isRetriggerConnect; set { _isRetriggerConnect = value; OnPropertyChanged(nameof(IsRetriggerConnect)); } }
 
-        private NodeType? _isPreviousNodeType;
-        public NodeType? IsPreviousNodeType { get => _isPreviousNodeType; set { _isPreviousNodeType = value; OnPropertyChanged(nameof(IsPreviousNodeType)); } }
+        private NodeType? _previousNodeType;
+        public NodeType? PreviousNodeType { get => _previousNodeType; set { _previousNodeType = value; OnPropertyChanged(nameof(PreviousNodeType)); } }
 
         private bool _isTunDetectedError;
         public bool IsTunDetectedError { get => _isTunDetectedError; set { _isTunDetectedError = value; OnPropertyChanged(nameof(IsTunDetectedError)); } }
@@ -121,14 +121,14 @@ namespace IxreZo.Core.States
         /// Clears nodes, selection and status; with a valid session IsFirstLoad is kept as it was.
         /// ServerConnected and the flags are left untouched.
         /// </summary>
-        public void Reset(bool FlagValidSession = false)
+        public void Reset(bool isValidSession = false)
         {
             // Replaces the collection rather than clearing it, so subscribers to the old
             // collection get no change events.
             Nodes = [];
             CurrentSelectedNode = null;
             ConnectionStatus = ConnectionStatusEnum.Disconnected;
-            if (!FlagValidSession)
+            if (!isValidSession)
             {
                 IsFirstLoad = true;
             }

@@ -77,7 +77,7 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
         {
             // Devices is cleared only after the fetch returns, so the old list stays visible while
             // the request is pending.
-            List<DeviceItem> devices = await _appManager.RetrieveDevicelst(_appSettings.AppId);
+            List<DeviceItem> devices = await _appManager.RetrieveDeviceList(_appSettings.AppId);
 
             Devices.Clear();
             for (int i = 0; i < devices.Count; i++)

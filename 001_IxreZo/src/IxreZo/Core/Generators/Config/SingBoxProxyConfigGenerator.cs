@@ -409,7 +409,7 @@ namespace IxreZo.Core.Generators.Config {
             // Check if all required REALITY configuration fields are present and not empty
             return !string.IsNullOrWhiteSpace(config.Flow) &&
                    !string.IsNullOrWhiteSpace(config.Tls.ServerName) &&
-                   !string.IsNullOrWhiteSpace(config.Tls.Reality.Publickey) &&
+                   !string.IsNullOrWhiteSpace(config.Tls.Reality.PublicKey) &&
                    !string.IsNullOrWhiteSpace(config.Tls.Reality.ShortId);
         }
     }

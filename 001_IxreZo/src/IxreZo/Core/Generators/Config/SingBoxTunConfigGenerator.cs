@@ -88,7 +88,7 @@ namespace IxreZo.Core.Generators.Config
                 Protocol = "tun",
                 Tag = "tun-in",
                 Sniff = true,
-                InterfaceName = CoreConstants.ExternalApp.TunInterFaceName,
+                InterfaceName = CoreConstants.ExternalApp.TunInterfaceName,
                 Address = ["172.18.0.1/30"],
                 Mtu = 1400,
                 AutoRoute = true,
@@ -97,7 +97,7 @@ namespace IxreZo.Core.Generators.Config
                 Stack = "system", //gvisor,system
                 SniffOverrideDestination = true,
                 EndpointIndependent = true,
-                RouteExAddress = routeExAddress
+                RouteExcludeAddress = routeExAddress
             });
             // Local SOCKS entry on 11803 and HTTP entry on 11801; both listen on loopback only.
             inbounds.Add(new SingBoxInboundConfig
@@ -522,8 +522,8 @@ namespace IxreZo.Core.Generators.Config
                 !string.IsNullOrWhiteSpace(config.Flow) &&
                // REALITY requires ServerName
                !string.IsNullOrWhiteSpace(tls.ServerName) &&
-                // REALITY must have Publickey
-                !string.IsNullOrWhiteSpace(reality.Publickey) &&
+                // REALITY must have PublicKey
+                !string.IsNullOrWhiteSpace(reality.PublicKey) &&
                 // REALITY must have ShortId
                 !string.IsNullOrWhiteSpace(reality.ShortId);
         }

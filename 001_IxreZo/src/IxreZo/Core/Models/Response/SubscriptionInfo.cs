@@ -45,7 +45,7 @@ namespace IxreZo.Core.Models.Response
         [JsonPropertyName("subscribe_url_ip_list")]
         public List<string> SubscribeUrlIpList { get; set; } = [];
         [JsonPropertyName("domain_query_string")]
-        public string? DomianQueryString { get; set; }
+        public string? DomainQueryString { get; set; }
         [JsonPropertyName("ip_query_string")]
         public string? IpQueryString { get; set; }
         [JsonPropertyName("reset_day")]

@@ -31,7 +31,7 @@ public class SingBoxInboundConfigGenerator : ISingBoxInboundConfigGenerator
                 Tag = "tun-in",
                 Address = ["172.18.0.1/30", "2001:0470:f9da::1/64"],
                 AutoRoute = true,
-                InterfaceName = CoreConstants.ExternalApp.TunInterFaceName,
+                InterfaceName = CoreConstants.ExternalApp.TunInterfaceName,
                 Mtu = 1500,
                 Sniff = true,
                 Stack = "system",

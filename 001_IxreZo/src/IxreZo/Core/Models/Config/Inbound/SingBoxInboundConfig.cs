@@ -51,5 +51,5 @@ public class SingBoxInboundConfig
     public bool? EndpointIndependent { get; set; }
 
     [JsonPropertyName("route_exclude_address")]
-    public List<string>? RouteExAddress { get; set; }
+    public List<string>? RouteExcludeAddress { get; set; }
 }

@@ -79,7 +79,7 @@ public class SingBoxRealityConfig
     public bool Enabled { get; set; }
 
     [JsonPropertyName("public_key")]
-    public string? Publickey { get; set; }
+    public string? PublicKey { get; set; }
 
     [JsonPropertyName("short_id")]
     public string? ShortId { get; set; }

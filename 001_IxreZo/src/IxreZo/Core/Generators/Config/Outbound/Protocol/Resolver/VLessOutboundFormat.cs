@@ -130,7 +130,7 @@ public class VLessOutboundFormat : IProtocolFormat
                 Reality = isReality ? new SingBoxRealityConfig
                 {
                     Enabled = true,
-                    Publickey = Uri.UnescapeDataString(queryParams["pbk"] ?? string.Empty),
+                    PublicKey = Uri.UnescapeDataString(queryParams["pbk"] ?? string.Empty),
                     ShortId = Uri.UnescapeDataString(queryParams["sid"] ?? string.Empty)
                 } : null,
                 Utls = isReality ? new SingBoxUtlsConfig

@@ -118,7 +118,7 @@ public class XLessOutboundFormat : IProtocolFormat
                 Reality = isReality ? new SingBoxRealityConfig()
                 {
                     Enabled = true,
-                    Publickey = Uri.UnescapeDataString(HttpUtility.ParseQueryString(_uri.Query)["pbk"] ?? ""),
+                    PublicKey = Uri.UnescapeDataString(HttpUtility.ParseQueryString(_uri.Query)["pbk"] ?? ""),
                     ShortId = Uri.UnescapeDataString(HttpUtility.ParseQueryString(_uri.Query)["sid"] ?? "")
                 } : null,
                 Utls = isReality ? new SingBoxUtlsConfig()
