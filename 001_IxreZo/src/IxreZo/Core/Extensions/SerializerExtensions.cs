@@ -20,8 +20,7 @@ public static class SerializerExtensions
     /// </summary>
     public static string SerializeJson<TData>(this TData data) where TData : class
     {
-        var json = JsonSerializer.Serialize(data, DefaultSerializerOptions);
-        return json;
+        return JsonSerializer.Serialize(data, DefaultSerializerOptions);
     }
 
     public static TData DeserializeJson<TData>(this string data) where TData : class

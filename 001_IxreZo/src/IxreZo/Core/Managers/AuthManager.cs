@@ -44,7 +44,7 @@ public sealed class AuthManager : IAuthManager
             password: password,
             appVersion: _stateManager.AppState.Version,
             appId: appId,
-            deviceId: _stateManager.AppState.DeviceId.ToString(),
+            deviceId: _stateManager.AppState.DeviceId,
             sourceId: sourceId,
             language: language,
             timeoutSeconds: timeoutSeconds
@@ -214,7 +214,7 @@ public sealed class AuthManager : IAuthManager
             password: password,
             refercode: refercode,
             appId: appId,
-            deviceId: _stateManager.AppState.DeviceId.ToString(),
+            deviceId: _stateManager.AppState.DeviceId,
             language: language,
             timeoutSeconds: timeoutSeconds
         );

@@ -28,7 +28,7 @@ public class DeviceManager : IDeviceManager
     {
         try
         {
-            var deviceId = _stateManager.AppState.DeviceId.ToString();
+            var deviceId = _stateManager.AppState.DeviceId;
             var deviceVersion = _stateManager.AppState.Version;
             // Any OS other than Windows is reported as "macos".
             var platform = OperatingSystem.IsWindows() ? "windows" : "macos";

@@ -52,8 +52,7 @@ public class AuthService : BaseService, IAuthService
                 var stopwatch = new Stopwatch();
                 stopwatch.Start();
 
-                var requestMessage = request;
-                var result = await client.LoginAsync(requestMessage,null,null, cancellationToken);
+                var result = await client.LoginAsync(request,null,null, cancellationToken);
 
                 stopwatch.Stop();
                 LogHelper.Information($"gRPC User Login Execution Time: {stopwatch.ElapsedMilliseconds} ms", "LoginAsync");
@@ -62,13 +61,6 @@ public class AuthService : BaseService, IAuthService
                 {
                     throw new InvalidOperationException("Failed to receive valid data from server");
                 }
-
-                var authInfo = new AuthInfo
-                {
-                    ExternalToken = result.Token,
-                    ExternalId = result.User.UserId,
-                    Email = result.User.Email
-                };
 
                 return BaseResult<Evlalor.Services.Auth.Login.Types.Response>.CreateSuccessResult(result, null);
             }
@@ -145,14 +137,12 @@ public class AuthService : BaseService, IAuthService
     /// </summary>
     public async Task<BaseResult<Evlalor.Services.User.Create.Types.Response>> RegisterAsync(string password,string refercode, string appId,string deviceId, string language, int timeoutSeconds)
     {
-        var channel = _stateManager.SettingState.Language switch
+        var languageCode = _stateManager.SettingState.Language switch
         {
             LanguageEnum.zh_Hans => "zhs",
             LanguageEnum.en_US => "en",
             _ => "zhs"
         };
-
-        string bodylang = channel;
 
         int attempt = 0;
         while (attempt < 2)
@@ -163,40 +153,30 @@ public class AuthService : BaseService, IAuthService
                 var invoker = grpcChannel.Intercept(_interceptor);
                 var client = new Evlalor.Services.User.Api.ApiClient(invoker);
 
-                var task = Channel.Home;
-
                 var request = new Evlalor.Services.User.Create.Types.Request
                 {
                     Email = "",
                     Password = HashHelper.ComputeSha1Hash(password),
                     EmailCode = "",
                     DeviceId = deviceId,
-                    Language = bodylang,
+                    Language = languageCode,
                     Meta = new Evlalor.Types.MetaInfo
                     {
                         Region = "all"
                     },
-                    Channel = task,
+                    Channel = Channel.Home,
                     ReferCode = refercode,
                 };
 
                 var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
-                var requestMessage = request;
-                var result = await client.CreateAsync(requestMessage,null,null, cancellationToken);
+                var result = await client.CreateAsync(request,null,null, cancellationToken);
 
                 if (result == null || result.User == null)
                 {
                     throw new InvalidOperationException("Failed to receive valid data from server");
                 }
-
-                var authInfo = new AuthInfo
-                {
-                    ExternalToken = result.Token,
-                    ExternalId = result.User.UserId,
-                    Email = result.User.Email
-                };
 
                 return BaseResult<Evlalor.Services.User.Create.Types.Response>.CreateSuccessResult(result, null);
             }
@@ -277,8 +257,7 @@ public class AuthService : BaseService, IAuthService
                 var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
-                var requestMessage = request;
-                await client.LogoutAsync(requestMessage,null,null, cancellationToken);
+                await client.LogoutAsync(request,null,null, cancellationToken);
 
                 return BaseResult<bool>.CreateSuccessResult(true, null);
             }
@@ -316,14 +295,12 @@ public class AuthService : BaseService, IAuthService
     /// </summary>
     public async Task<BaseResult<bool?>> VerifyEmailAsync(string externalToken, string email, string appId, string language, int timeoutSeconds)
     {
-        var channel = _stateManager.SettingState.Language switch
+        var languageCode = _stateManager.SettingState.Language switch
         {
             LanguageEnum.zh_Hans => "zhs",
             LanguageEnum.en_US => "en",
             _ => "zhs"
         };
-
-        string bodylang = channel;
 
         int attempt = 0;
         while (attempt < 2)
@@ -338,15 +315,14 @@ public class AuthService : BaseService, IAuthService
                 {
                     Token = externalToken,
                     Email = email,
-                    Language = bodylang,
+                    Language = languageCode,
                     AppName = appId,
                 };
 
                 var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
-                var requestMessage = request;
-                await client.CreateVerifylinkAsync(requestMessage, null, null, cancellationToken);
+                await client.CreateVerifylinkAsync(request, null, null, cancellationToken);
 
                 return BaseResult<bool?>.CreateSuccessResult(true, null);
             }
@@ -408,14 +384,13 @@ public class AuthService : BaseService, IAuthService
                 var request = new Evlalor.Services.User.Get.Types.Request
                 {
                     Token = externalToken,
-                    DeviceId = _stateManager.AppState.DeviceId.ToString()
+                    DeviceId = _stateManager.AppState.DeviceId
                 };
 
                 var cts = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
                 var cancellationToken = cts.Token;
 
-                var requestMessage = request;
-                userinfo = await client.GetAsync(requestMessage, null, null, cancellationToken);
+                userinfo = await client.GetAsync(request, null, null, cancellationToken);
 
                 return BaseResult<Evlalor.Services.User.Get.Types.Response>.CreateSuccessResult(userinfo,null);
             }

@@ -154,7 +154,7 @@ public class OrderService(
                     Quantity = quantity,
                     VoucherId = voucherId,
                     AppName = "EvlaLor",
-                    Meta = new MetaInfo { Cid = _stateManager.AppState.DeviceId.ToString(), Token = token },
+                    Meta = new MetaInfo { Cid = _stateManager.AppState.DeviceId, Token = token },
                     AppVersion = OperatingSystem.IsMacOS()
                         ? new Types.AppVersion { Macos = new Types.AppVersion.Types.MacOS { Version = _stateManager.AppState.Version } }
                         : new Types.AppVersion { Windows = new Types.AppVersion.Types.Windows { Version = _stateManager.AppState.Version } }
@@ -221,7 +221,7 @@ public class OrderService(
                 {
                     Token = token,
                     OrderId = orderId,
-                    DeviceId = _stateManager.AppState.DeviceId.ToString()
+                    DeviceId = _stateManager.AppState.DeviceId
                 };
 
                 // The timeout restarts for each attempt.

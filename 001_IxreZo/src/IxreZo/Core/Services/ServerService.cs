@@ -70,7 +70,7 @@ public class ServerService : BaseService, IServerService
                     {
                         Token = Convert.ToBase64String(Convert.FromHexString(token)),
                         Region = region,
-                        Cid = _stateManager.AppState.DeviceId.ToString()
+                        Cid = _stateManager.AppState.DeviceId
                     },
                     ProtoType = Evlalor.Types.ProtoType.AllProto,
                     ChannelCode = Evlalor.Types.Channel.Home,

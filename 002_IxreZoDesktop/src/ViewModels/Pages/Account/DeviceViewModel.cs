@@ -107,7 +107,7 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
                     Description = device.Platform,
                     DeviceID = device.DeviceID,
                     ImagePath = "/Assets/Images/" + ns + ".png",
-                    IsCurrentDevice = device.DeviceID == _stateManager.AppState.DeviceId.ToString()
+                    IsCurrentDevice = device.DeviceID == _stateManager.AppState.DeviceId
                 });
             }
         }

@@ -36,8 +36,7 @@ public class ConnectivityChecker : IConnectivityChecker
                 try
                 {
                     var response = await httpClient.GetAsync(url);
-                    var s = response.IsSuccessStatusCode;
-                    return s;
+                    return response.IsSuccessStatusCode;
                 }
                 catch (Exception e)
                 {

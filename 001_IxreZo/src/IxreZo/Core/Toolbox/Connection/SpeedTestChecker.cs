@@ -38,8 +38,7 @@ public class SpeedTestChecker : ISpeedTestChecker
         var megabytesPerSecond = receivedMegabytes / elapsedSeconds;
         // Example: 102,400,000 bytes in 10 s gives 100000 KB, 100 per the /1000 step, 10 per
         // second, then 80 after converting bytes to bits (x 8).
-        var finalSpeed  = Math.Round(megabytesPerSecond * 8 , 2);
-        return finalSpeed;
+        return Math.Round(megabytesPerSecond * 8, 2);
     }
     
     public async Task<decimal> CheckSpeedAsync()

@@ -28,6 +28,6 @@ public class SingBoxOutboundConfigGenerator : ISingBoxOutboundConfigGenerator
     public List<SingBoxOutboundConfig> Generate()
     {
         IOutboundProtocolConfigFactory outboundProtocolConfigFactory = new OutboundProtocolConfigFactory();
-        return outboundProtocolConfigFactory.CreateProtocolFormatter(_outboundUri).ResolveSingBoxOutBoundConfig().ToList();
+        return outboundProtocolConfigFactory.CreateProtocolFormatter(_outboundUri).ResolveSingBoxOutBoundConfig();
     }
 }
