@@ -75,16 +75,16 @@ namespace IxreZo.Desktop.ViewModels
 
             // Defaults to the built-in URL list for the current environment; a non-empty JSON list
             // saved in settings replaces it.
-            List<string> BaseUrllst = _stateManager.AppState.Environment== CoreConstants.EnvironmentTypeEnum.Production? CoreConstants.Urls.ProductionUrls : CoreConstants.Urls.StagingUrl;
-            string getBaseUrl = _stateManager.AppState.Environment==CoreConstants.EnvironmentTypeEnum.Production?_stateManager.SettingState.ProductionBaseurls: _stateManager.SettingState.StagingBaseurls;
-            if (!string.IsNullOrEmpty(getBaseUrl))
-                BaseUrllst = JsonSerializer.Deserialize<List<string>>(getBaseUrl);
+            List<string> baseUrls = _stateManager.AppState.Environment== CoreConstants.EnvironmentTypeEnum.Production? CoreConstants.Urls.ProductionUrls : CoreConstants.Urls.StagingUrl;
+            string savedBaseUrlsJson = _stateManager.AppState.Environment==CoreConstants.EnvironmentTypeEnum.Production?_stateManager.SettingState.ProductionBaseurls: _stateManager.SettingState.StagingBaseurls;
+            if (!string.IsNullOrEmpty(savedBaseUrlsJson))
+                baseUrls = JsonSerializer.Deserialize<List<string>>(savedBaseUrlsJson);
             // With no servers the previous results stay in the list untouched.
-            if (BaseUrllst.Count == 0) return;
+            if (baseUrls.Count == 0) return;
             ApiStatusList.Clear();
             // All servers are queried at once; each lambda adds its own row, so rows appear in
             // completion order, not list order.
-            var tasks = BaseUrllst.Select(async url =>
+            var tasks = baseUrls.Select(async url =>
             {
                 string getStatus = "";
                 long getSpeed = 0;

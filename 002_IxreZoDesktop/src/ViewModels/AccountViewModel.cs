@@ -28,14 +28,14 @@ namespace IxreZo.Desktop.ViewModels
 
         public AccountViewModel(
             IStateManager stateManager,
-            IAppManager AppManager,
+            IAppManager appManager,
             IWindowState windowState,
             IOptions<AppSettings> appSettingsOptions,
             PageName pageName = PageName.Account)
             : base(pageName, stateManager, windowState)
         {
             _stateManager = stateManager ?? throw new ArgumentNullException(nameof(stateManager));
-            _appManager=AppManager ?? throw new ArgumentNullException(nameof(AppManager));
+            _appManager=appManager ?? throw new ArgumentNullException(nameof(appManager));
             _appSettings = appSettingsOptions.Value;
             // Starts from the cached count so the page shows a number before the device list
             // request returns.
@@ -47,7 +47,7 @@ namespace IxreZo.Desktop.ViewModels
                 {
                     Dispatcher.UIThread.Post(() =>
                     {
-                        updateEmailView();
+                        UpdateEmailView();
                     });
                 });
             // Not awaited, so the constructor returns at once and the count updates later; an
@@ -89,7 +89,7 @@ namespace IxreZo.Desktop.ViewModels
             WindowState.SetCurrentPage(PageName.Device, true);
         }
 
-        public void updateEmailView()
+        public void UpdateEmailView()
         {
             // A verified, non-blank e-mail shows as the localized label plus the address;
             // otherwise the generic e-mail page text is shown.
@@ -103,10 +103,10 @@ namespace IxreZo.Desktop.ViewModels
 
         public async Task GetDeviceCountAsync()
         {
-            var DeviceLst = await _appManager.RetrieveDeviceList(_appSettings.AppId);
-            CountOfDevice = DeviceLst.Count;
+            var devices = await _appManager.RetrieveDeviceList(_appSettings.AppId);
+            CountOfDevice = devices.Count;
             // Stores the count in app state so the next AccountViewModel starts from it.
-            _stateManager.AppState.CountOfDevice = DeviceLst.Count;
+            _stateManager.AppState.CountOfDevice = devices.Count;
         }
 
     }

@@ -920,7 +920,7 @@ namespace IxreZo.Desktop.ViewModels
 
             // Blank entries and duplicates are removed, keeping first-seen order, so each server
             // shows up as a single row.
-            return defaults.Where(url => !string.IsNullOrEmpty(url)).Select(url => url).Distinct().ToList();
+            return defaults.Where(url => !string.IsNullOrEmpty(url)).Distinct().ToList();
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ public class LoginViewModel : PageViewModel
     /// The icon is chosen only by whether the selected value is 0. Every non-zero language shows
     /// the English icon.
     /// </summary>
-    public string LanguageIconPath => _selectedLanguage.Value == 0
+    public string LanguageIconPath => _selectedLanguage.Value == (int)LanguageEnum.zh_Hans
     ? "avares://IxreZo.Desktop/Assets/Icons/language-cn.svg"
     : "avares://IxreZo.Desktop/Assets/Icons/language-en.svg";
 
@@ -301,13 +301,13 @@ public class LoginViewModel : PageViewModel
         IsLoggingIn = false;
         // The e-mail is stored as ExternalID only after a successful sign-in. The constructor
         // reads it back to prefill the field next time.
-        await UpdateSettingAsyncFrmLogin();
+        await UpdateSettingsAfterLoginAsync();
 
         LogHelper.Information($"Login Successful for user {Email}. Device id: {_stateManager.AppState.DeviceId}", nameof(OnLoginClicked));
         _notificationService.Notify(result.Message ?? "MessageUserIsLoggedInSuccess_Text", NotificationType.Success);
     }
 
-    public async Task UpdateSettingAsyncFrmLogin()
+    public async Task UpdateSettingsAfterLoginAsync()
     {
         var newSettings = new Settings
         {
@@ -323,8 +323,8 @@ public class LoginViewModel : PageViewModel
             // Setting Language to a different value first, then back to the target, makes the
             // property change even when the target equals the current value. That forces the
             // WhenAnyValue subscription to fire and refresh the screen texts after sign-in.
-            var temp = Enum.GetValues<LanguageEnum>().First(l => l != targetLanguage);
-            _stateManager.SettingState.Language = temp;
+            var otherLanguage = Enum.GetValues<LanguageEnum>().First(l => l != targetLanguage);
+            _stateManager.SettingState.Language = otherLanguage;
 
             _stateManager.SettingState.Language = targetLanguage;
 

@@ -300,18 +300,18 @@ public partial class MainWindowViewModel : ViewModelBase
         // Any routed page reopens the split view that GoToHome collapses.
         if (!SplitViewExpanded) SplitViewExpanded = true;
 
-        var titleSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
-        var backSkip = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
+        var pagesWithTitle = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
+        var pagesWithBackButton = new[] { PageName.Settings, PageName.Routing, PageName.Language, PageName.Region, PageName.Account, PageName.Email, PageName.Device, PageName.ConnectivityCheck, PageName.Voucher, PageName.ConnectionMode };
 
-        DisplayPageTitle = titleSkip.Contains(page);
-        DisplayBackButton = backSkip.Contains(page);
+        DisplayPageTitle = pagesWithTitle.Contains(page);
+        DisplayBackButton = pagesWithBackButton.Contains(page);
 
-        var tmpPage = _pageFactory.CreatePageViewModel(page);
+        var pageViewModel = _pageFactory.CreatePageViewModel(page);
 
         // The page may have changed again before this posted call ran. Only the view model for the
         // page that is still current gets assigned, so a late call cannot replace a newer page.
         if (page == WindowState!.CurrentPage)
-            CurrentPage = tmpPage;
+            CurrentPage = pageViewModel;
 
         Serilog.Log.Debug($"Switched page to {page}");
     }

@@ -402,7 +402,7 @@ namespace IxreZo.Desktop.ViewModels
         {
             get
             {
-                double originalAmount = CheckoutOriginalAmount;
+                double amount = CheckoutOriginalAmount;
                 
                 // The percentage is taken first and the voucher is subtracted afterwards, with a
                 // floor of 0. For example, 10.00 with 20% off and a 3.0 voucher gives 8.00 - 3.0 =
@@ -410,15 +410,15 @@ namespace IxreZo.Desktop.ViewModels
                 if (_isPromotionActive && _product.Extends.TryGetValue("discount", out var discountVal) && 
                     double.TryParse(discountVal, out var discount) && discount > 0)
                 {
-                    originalAmount = CheckoutOriginalAmount * ((100 - discount) / 100.0);
+                    amount = CheckoutOriginalAmount * ((100 - discount) / 100.0);
                 }
 
                 if (HasVoucherApplied)
                 {
-                    originalAmount -= AppliedVoucherAmount;
+                    amount -= AppliedVoucherAmount;
                 }
 
-                return Math.Max(0, originalAmount);
+                return Math.Max(0, amount);
             }
         }
 

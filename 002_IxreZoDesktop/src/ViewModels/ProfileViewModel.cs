@@ -237,7 +237,7 @@ public class ProfileViewModel : AuthenticatedPageViewModel
         }
         else if (response.Message == "MessageNetworkFailure_Text")
         {
-            _notificationService.Notify(response.Message ?? response.Message, NotificationType.Error);
+            _notificationService.Notify(response.Message, NotificationType.Error);
         }
         else
         {

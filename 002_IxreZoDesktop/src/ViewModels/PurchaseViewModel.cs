@@ -294,7 +294,7 @@ namespace IxreZo.Desktop.ViewModels
 						{
 							Dispatcher.UIThread.Post(() =>
 							{
-								LogHelper.Error($"Payment was not completed or failed with the status.{state.ToString()}", nameof(StartPollingOrderStatus));
+								LogHelper.Error($"Payment was not completed or failed with the status.{state}", nameof(StartPollingOrderStatus));
 							});
 							return;
 						}
@@ -713,18 +713,18 @@ namespace IxreZo.Desktop.ViewModels
 				// Fetch all promotions (ベース情報)
 				await _promotionService.GetPromotionsAsync(token, language, 0, 10);
 
-				var tempVouchers = new List<IxreZo.Core.Models.Data.Voucher>();
+				var loadedVouchers = new List<IxreZo.Core.Models.Data.Voucher>();
 				if (userPromotionsResult.Success && userPromotionsResult.Data != null)
 				{
 					// Only unused vouchers are kept. They are shown as the voucher count.
-					tempVouchers.AddRange(userPromotionsResult.Data
+					loadedVouchers.AddRange(userPromotionsResult.Data
 						.Where(p => p.Status == VoucherStatus.Available)
 						.Select(p => new IxreZo.Core.Models.Data.Voucher(p, language)));
 				}
 
 				Dispatcher.UIThread.Post(() =>
 				{
-					_availableVouchers = tempVouchers;
+					_availableVouchers = loadedVouchers;
 					AvailableVoucherCount = _availableVouchers.Count;
 
 					// Auto-select the best available voucher

@@ -119,7 +119,7 @@ public class RegisterViewModel : PageViewModel
     /// Value 0 is treated as the Chinese entry and shows the Chinese icon. Every other value shows
     /// the English icon.
     /// </summary>
-    public string LanguageIconPath => _selectedLanguage?.Value == 0
+    public string LanguageIconPath => _selectedLanguage?.Value == (int)LanguageEnum.zh_Hans
         ? "avares://IxreZo.Desktop/Assets/Icons/language-cn.svg"
         : "avares://IxreZo.Desktop/Assets/Icons/language-en.svg";
 
@@ -254,7 +254,7 @@ public class RegisterViewModel : PageViewModel
                 IsRegistering = false;
                 if (result.Message == "MessageNetworkFailure_Text")
                 {
-                    _notificationService.Notify(result.Message ?? result.Message, NotificationType.Error);
+                    _notificationService.Notify(result.Message, NotificationType.Error);
                 }
                 else
                 {
@@ -269,7 +269,7 @@ public class RegisterViewModel : PageViewModel
             
             // The language and ID are saved before navigating, so the server page opens in the
             // chosen language.
-            await UpdateSettingAsyncFrmRegister();
+            await UpdateSettingsAfterRegisterAsync();
 
             _notificationService.Notify("MessageUserRegisterSuccess_Text", NotificationType.Success);
             // 登录后显示Server
@@ -296,7 +296,7 @@ public class RegisterViewModel : PageViewModel
     /// <summary>
     /// 注册后更新设置并通知VM更新文本
     /// </summary>
-    public async Task UpdateSettingAsyncFrmRegister()
+    public async Task UpdateSettingsAfterRegisterAsync()
     {
         Settings settings = new()
         {

@@ -425,7 +425,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             var newNodes = nodes.ToDictionary(node => (node.Country, node.IsVip), node => node);
 
             //Merge new nodes
-            var mergeNodes = newNodes.Where(node => !oldNodes.ContainsKey(node.Key)).Select(nodeKvp => nodeKvp.Value).ToList();
+            var addedNodes = newNodes.Where(node => !oldNodes.ContainsKey(node.Key)).Select(nodeKvp => nodeKvp.Value).ToList();
 
 
             //Find nodes that are no longer valid (nodes to be removed)
@@ -433,7 +433,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
                 .ToDictionary(node => node.Key, node => node.Value);
 
 
-            foreach (var node in mergeNodes)
+            foreach (var node in addedNodes)
             {
                 if (node.IsVip)
                 {
@@ -509,7 +509,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             // A null selection looks up ("", false). If the selected group is no longer in the API
             // list, a Smart connection reconnects; any other connection is dropped and the
             // selection falls back to Smart Connect.
-            if (!newNodes.TryGetValue((currentSelectedNode?.Country ?? string.Empty, currentSelectedNode?.IsVip ?? false), out Node value))
+            if (!newNodes.TryGetValue((currentSelectedNode?.Country ?? string.Empty, currentSelectedNode?.IsVip ?? false), out Node selectedGroup))
             {
                 if (StateManager.ServerState.IsConnected)
                 {
@@ -596,7 +596,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             if (connectedServer != null)
             {
                 // Check if the server exists in the selected node's servers list
-                var serverExists = value.Servers.FirstOrDefault(server => server.Identifier == connectedServer.Identifier) != null;
+                var serverExists = selectedGroup.Servers.FirstOrDefault(server => server.Identifier == connectedServer.Identifier) != null;
                 
                 if (!serverExists)
                 {
@@ -879,11 +879,11 @@ public class ServerViewModel : AuthenticatedPageViewModel
     /// Collapses all other country nodes, except the specified country node.
     /// </summary>
     /// <param name="country">The unique identifier of the node to remain expanded.</param>
-    private void CountryCollapse(string country)
+    private void CollapseOtherCountries(string country)
     {
         // Server rows of every other country are removed, so at most one country shows its
         // servers.
-        var allNode = StateManager.ServerState.Nodes.Where(n => n.IsServer && n.Country != country).ToList();
+        var otherCountryServerRows = StateManager.ServerState.Nodes.Where(n => n.IsServer && n.Country != country).ToList();
 
         foreach (var expandedCountry in ExpandedStates.Keys.ToList())
         {
@@ -900,7 +900,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             }
         }
 
-        foreach (var node in allNode)
+        foreach (var node in otherCountryServerRows)
         {
             StateManager.ServerState.Nodes.Remove(node);
         }
@@ -936,7 +936,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
             // The scroll position is saved before rows are removed or inserted and restored
             // afterwards, so the list does not jump.
             SaveScrollPosition?.Invoke();
-            CountryCollapse(country);
+            CollapseOtherCountries(country);
 
             var serverNodes = _serverManager.CreateServerNodesForCountry(country, countryNode.IsTag);
             int countryIndex = StateManager.ServerState.Nodes.IndexOf(countryNode);
@@ -1029,7 +1029,7 @@ public class ServerViewModel : AuthenticatedPageViewModel
 
         if (newState)
         {
-            CountryCollapse(country);
+            CollapseOtherCountries(country);
 
             var serverNodes = _serverManager.CreateServerNodesForCountry(country, countryNode.IsTag);
             int countryIndex = StateManager.ServerState.Nodes.IndexOf(countryNode);
@@ -1108,10 +1108,10 @@ public class ServerViewModel : AuthenticatedPageViewModel
         // ExpandedStates is cleared and rebuilt from the first server row, since only one country
         // can be expanded at a time.
         ExpandedStates.Clear();
-        var selectedNode = StateManager.ServerState.Nodes.FirstOrDefault(n => n.IsServer);
-        if (selectedNode != null)
+        var firstServerNode = StateManager.ServerState.Nodes.FirstOrDefault(n => n.IsServer);
+        if (firstServerNode != null)
         {
-            ExpandedStates[selectedNode.Country] = true;
+            ExpandedStates[firstServerNode.Country] = true;
         }
     }
 }

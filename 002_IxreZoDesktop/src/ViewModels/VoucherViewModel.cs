@@ -177,7 +177,7 @@ namespace IxreZo.Desktop.ViewModels
                 // 2. 获取公共优惠券
                 var commonPromotionsResult = await _promotionService.GetPromotionsAsync(
                     token,
-                    language.ToString(),
+                    language,
                     promoteType: 0,
                     timeoutSeconds: 10
                 );
@@ -192,13 +192,13 @@ namespace IxreZo.Desktop.ViewModels
                     var allVouchersModel = new List<Voucher>();
                     // Ids of public promotions the user already holds, taken from available
                     // personal codes written as "P" plus a number, for example "P42" gives 42.
-                    var usedPromoIds = new HashSet<int>();
+                    var heldPromoIds = new HashSet<int>();
 
                     // 处理专属优惠券
                     if (userPromotionsResult.Success && userPromotionsResult.Data != null)
                     {
                         var userVouchers = userPromotionsResult
-                            .Data.Select(p => new Voucher(p, language.ToString()))
+                            .Data.Select(p => new Voucher(p, language))
                             .ToList();
                         allVouchersModel.AddRange(userVouchers);
 
@@ -211,7 +211,7 @@ namespace IxreZo.Desktop.ViewModels
                                 && int.TryParse(v.PromoCode.Substring(1), out int promoId)
                             )
                             {
-                                usedPromoIds.Add(promoId);
+                                heldPromoIds.Add(promoId);
                             }
                         }
                     }
@@ -221,8 +221,8 @@ namespace IxreZo.Desktop.ViewModels
                     {
                         foreach (var p in commonPromotionsResult.Data)
                         {
-                            var v = new Voucher(p, language.ToString());
-                            if (v.Id != null && usedPromoIds.Contains(v.Id.Value))
+                            var v = new Voucher(p, language);
+                            if (v.Id != null && heldPromoIds.Contains(v.Id.Value))
                             {
                                 // Marked claimed so the public copy is not offered for claiming
                                 // again. Claimed items fall into none of the three lists below.

@@ -57,7 +57,7 @@ public class UnBindDeviceDialogViewModel : AccountViewModel
         set => this.RaiseAndSetIfChanged(ref _isLoading, value);
     }
     
-    public async Task OnclickConfirm()
+    public async Task OnConfirmClickAsync()
     {
         try
         {

@@ -72,7 +72,7 @@ public class UpdateVersionDialogViewModel : ViewModelBase
             using (var response = await httpClient.GetAsync(DownloadUrl, HttpCompletionOption.ResponseHeadersRead,cancellation))
             {
                 var totalBytes = response.Content.Headers.ContentLength ?? -1L;
-                HasStartedDownloading = totalBytes != -1L ? true : false;
+                HasStartedDownloading = totalBytes != -1L;
                 await using var stream = await response.Content.ReadAsStreamAsync();
                 await using var fs = new FileStream(tempFile, FileMode.Create, FileAccess.Write);
                 var buffer = new byte[81920];

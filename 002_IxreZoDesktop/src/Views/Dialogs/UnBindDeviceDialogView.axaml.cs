@@ -60,10 +60,10 @@ public partial class UnBindDeviceDialogView : WindowDialogControl
     public override void OnConfirmClick(object? sender, RoutedEventArgs e)
     {
         // This dialog does not close itself here; closing is left to the view model's
-        // OnclickConfirm, or the dialog stays open.
+        // OnConfirmClickAsync, or the dialog stays open.
         if (DataContext is ViewModels.Dialogs.UnBindDeviceDialogViewModel viewModel)
         {
-            viewModel.OnclickConfirm();
+            viewModel.OnConfirmClickAsync();
         }
     }
 

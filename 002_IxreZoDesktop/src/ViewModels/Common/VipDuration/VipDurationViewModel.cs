@@ -193,7 +193,7 @@ public class VipDurationViewModel : ViewModelBase
             {
                 if (user.IsSVIP)
                 {
-                    if (!_stateManager.ServerState.IsFirstLoad) await SVIPstateChanged();
+                    if (!_stateManager.ServerState.IsFirstLoad) await OnSvipStateChangedAsync();
                 }
                 if (user.IsSVIP) { user.IsSVIP = false; stateChanged = true; }
 
@@ -219,7 +219,7 @@ public class VipDurationViewModel : ViewModelBase
             {
                 if (!user.IsSVIP)
                 {
-                    if (!_stateManager.ServerState.IsFirstLoad) await SVIPstateChanged();
+                    if (!_stateManager.ServerState.IsFirstLoad) await OnSvipStateChangedAsync();
                 }
                 if (!user.IsSVIP) { user.IsSVIP = true; stateChanged = true; }
 
@@ -302,7 +302,7 @@ public class VipDurationViewModel : ViewModelBase
         }
     }
 
-    private async Task SVIPstateChanged()
+    private async Task OnSvipStateChangedAsync()
     {
         try
         {
@@ -314,7 +314,7 @@ public class VipDurationViewModel : ViewModelBase
         }
         catch (Exception e)
         {
-            LogHelper.Error(e.Message, nameof(SVIPstateChanged));
+            LogHelper.Error(e.Message, nameof(OnSvipStateChangedAsync));
         }
     }
 

@@ -31,11 +31,11 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
 
         private string _deviceSupportLimitText = string.Empty;
 
-        public DeviceViewModel(IStateManager stateManager, IWindowState windowState, IProductManager productManager, INotificationService notificationService, IAppManager AppManager, IOptions<AppSettings> appSettingsOptions, IDialogService dialogService)
-            : base(stateManager, AppManager, windowState, appSettingsOptions, PageName.Device)
+        public DeviceViewModel(IStateManager stateManager, IWindowState windowState, IProductManager productManager, INotificationService notificationService, IAppManager appManager, IOptions<AppSettings> appSettingsOptions, IDialogService dialogService)
+            : base(stateManager, appManager, windowState, appSettingsOptions, PageName.Device)
         {
             _stateManager = stateManager ?? throw new ArgumentNullException(nameof(stateManager));
-            _appManager = AppManager ?? throw new ArgumentNullException(nameof(AppManager));
+            _appManager = appManager ?? throw new ArgumentNullException(nameof(appManager));
             _appSettings = appSettingsOptions.Value;
             _notificationService = notificationService ?? throw new ArgumentNullException(nameof(notificationService));
             _dialogService = dialogService ?? throw new ArgumentNullException(nameof(dialogService));
@@ -64,11 +64,11 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
             await GetDeviceListAsync();
         }
 
-        public async Task OpenUnBindDialogAsync(DeviceItem devices)
+        public async Task OpenUnBindDialogAsync(DeviceItem device)
         {
             // The list is reloaded after the dialog closes, whatever the dialog did, so an unbind
             // shows up without a separate refresh.
-            await _dialogService.ShowDialogAsync(new UnBindDeviceDialogView(WindowState, devices), null, false);
+            await _dialogService.ShowDialogAsync(new UnBindDeviceDialogView(WindowState, device), null, false);
             await GetDeviceListAsync();
         }
 
@@ -83,21 +83,21 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
             for (int i = 0; i < devices.Count; i++)
             {
                 DeviceItem device = devices[i];
-                string ns = string.Empty;
+                string imageName = string.Empty;
                 // Platform is matched case-insensitively; an unknown platform gives an empty name
                 // and the path "/Assets/Images/.png".
                 switch (device.Platform.ToLower())
                 {
                     case "windows":
-                        ns = "windows"; break;
+                        imageName = "windows"; break;
                     case "android":
-                        ns = "android"; break;
+                        imageName = "android"; break;
                     case "macos":
-                        ns = "macOs"; break;
+                        imageName = "macOs"; break;
                     case "ios":
-                        ns = "ios"; break;
+                        imageName = "ios"; break;
                     default:
-                        ns = ""; break;
+                        imageName = ""; break;
                 }
                 // Names are numbered from 1 in server order, so a device's label can change after
                 // another device is unbound.
@@ -106,7 +106,7 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
                     Name = LocalizationManager.GetLocalizedString("LabelDevice_text") + " " + (i + 1).ToString(),
                     Description = device.Platform,
                     DeviceID = device.DeviceID,
-                    ImagePath = "/Assets/Images/" + ns + ".png",
+                    ImagePath = "/Assets/Images/" + imageName + ".png",
                     IsCurrentDevice = device.DeviceID == _stateManager.AppState.DeviceId
                 });
             }
@@ -121,8 +121,8 @@ namespace IxreZo.Desktop.ViewModels.Pages.Account
 
             // Keeps the text after the first '-', for example "a-b-c" becomes "b-c"; text with no
             // '-', or only whitespace, is returned as is.
-            int num = value.IndexOf('-');
-            return num < 0 ? value : value[(num + 1)..];
+            int dashIndex = value.IndexOf('-');
+            return dashIndex < 0 ? value : value[(dashIndex + 1)..];
         }
     }
 }

@@ -349,22 +349,22 @@ public class ReferFriendsViewModel : AccountViewModel
         }
 
         var userReferralResult = await userReferralTask;
-        if (userReferralResult?.Success == true && userReferralResult.Data is { } ur)
+        if (userReferralResult?.Success == true && userReferralResult.Data is { } userReferral)
         {
             int purchased = 0;
             // A missing or non-numeric "num_purchase_user" leaves the purchased count at 0.
-            if (ur.Extends.TryGetValue("num_purchase_user", out var p)
-                && int.TryParse(p, out var parsedPurchased))
+            if (userReferral.Extends.TryGetValue("num_purchase_user", out var purchasedText)
+                && int.TryParse(purchasedText, out var parsedPurchased))
                 purchased = parsedPurchased;
 
             // Each period is converted to days before summing, then floored and clamped at 0, e.g.
             // 1 week plus 12 hours gives 7.5, which shows as 7.
             int totalVipDays = (int)Math.Max(0,
-                Math.Floor(ur.FreeVipCollected.Sum(tp => NormalizedDays(tp))));
+                Math.Floor(userReferral.FreeVipCollected.Sum(tp => NormalizedDays(tp))));
 
             await Dispatcher.UIThread.InvokeAsync(() =>
             {
-                FriendsRegistered = ur.NumRefUser;
+                FriendsRegistered = userReferral.NumRefUser;
                 FriendsPurchased  = purchased;
                 VipDaysCollected  = totalVipDays;
             });
@@ -386,13 +386,13 @@ public class ReferFriendsViewModel : AccountViewModel
 	/// </summary>
 	private static double NormalizedDays(TimePeriod tp) => tp.Period switch
 	{
-		Period.Day   => (double)tp.Num,
+		Period.Day   => tp.Num,
 		Period.Week  => tp.Num * 7d,
 		Period.Month => tp.Num * 30d,
 		Period.Year  => tp.Num * 365d,
 		Period.Hour  => tp.Num / 24d,
 		Period.Minutes => tp.Num / 1440d,
-		_            => (double)tp.Num
+		_            => tp.Num
 	};
 
 	/// <summary>Generates a QR code bitmap for the given URL string.</summary>

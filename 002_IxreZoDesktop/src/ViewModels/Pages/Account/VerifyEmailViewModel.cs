@@ -102,7 +102,7 @@ public class VerifyEmailViewModel : SettingPageViewModel
 			IsSendingEmail = false;
 			if (result.Message == "MessageNetworkFailure_Text")
 			{
-				_notificationService.Notify(result.Message ?? result.Message, NotificationType.Error);
+				_notificationService.Notify(result.Message, NotificationType.Error);
 				return;
 			}
 			_notificationService.Notify(result.Message ?? "MessageSendEmailFailure_Text", NotificationType.Error);
