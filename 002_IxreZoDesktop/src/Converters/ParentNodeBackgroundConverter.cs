@@ -17,24 +17,24 @@ public class ParentNodeBackgroundConverter : IMultiValueConverter
     {
         // The connection status must bind as the enum, even though its value is not read.
         if (values.Count < 3 ||
-            values[0] is not Node serverNode ||
-            values[1] is not Node node ||
+            values[0] is not Node itemNode ||
+            values[1] is not Node selectedNode ||
             values[2] is not ConnectionStatusEnum connectionStatus)
         {
             return null;
         }
 
-        if (serverNode.IsServer)
+        if (itemNode.IsServer)
         {
             return null;
         }
 
-        if (node == null)
+        if (selectedNode == null)
         {
             return null;
         }
 
-        if (node.Country == serverNode.Country)
+        if (selectedNode.Country == itemNode.Country)
         {
             // A new opaque brush each call; the result is null when nothing matches.
             return new SolidColorBrush(Color.Parse("#FFF4B8"), 1);

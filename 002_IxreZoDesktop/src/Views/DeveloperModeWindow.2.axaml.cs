@@ -19,14 +19,14 @@ public partial class DeveloperModeWindow : Window
     /// Item and scope are ignored. Each call builds a fresh tree whose bindings resolve by name
     /// against the item set as DataContext, so a renamed item property fails quietly at runtime.
     /// </summary>
-    private static readonly IDataTemplate ActivityItemTemplate =
-        new FuncDataTemplate<object>((item, scope) => CreateActivityItem());
+    private static readonly IDataTemplate GrpcItemTemplate =
+        new FuncDataTemplate<object>((item, scope) => CreateGrpcItem());
 
     private static readonly IDataTemplate LogItemTemplate =
         new FuncDataTemplate<object>((item, scope) => CreateLogItem());
 
-    private static readonly IDataTemplate PayloadItemTemplate =
-        new FuncDataTemplate<object>((item, scope) => CreatePayloadItem());
+    private static readonly IDataTemplate SingBoxLogItemTemplate =
+        new FuncDataTemplate<object>((item, scope) => CreateSingBoxLogItem());
 
     private static TextBlock CreateSecondaryTextBlock(string path, string stringFormat)
     {
@@ -38,7 +38,7 @@ public partial class DeveloperModeWindow : Window
         return textBlock;
     }
 
-    private static Control CreateActivityItem()
+    private static Control CreateGrpcItem()
     {
         var header = new StackPanel
         {
@@ -59,16 +59,16 @@ public partial class DeveloperModeWindow : Window
         // A duration of 42 shows as "42 ms".
         header.Children.Add(CreateSecondaryTextBlock("DurationMs", "{0} ms"));
 
-        var endpoint = new TextBlock
+        var status = new TextBlock
         {
             FontSize = 12d,
             TextTrimming = TextTrimming.CharacterEllipsis
         };
-        endpoint.Bind(TextBlock.TextProperty, new Binding("Status"));
+        status.Bind(TextBlock.TextProperty, new Binding("Status"));
 
         var root = new StackPanel { Margin = new Thickness(0d, 2d, 0d, 2d) };
         root.Children.Add(header);
-        root.Children.Add(endpoint);
+        root.Children.Add(status);
         return root;
     }
 
@@ -110,7 +110,7 @@ public partial class DeveloperModeWindow : Window
         return grid;
     }
 
-    private static Control CreatePayloadItem()
+    private static Control CreateSingBoxLogItem()
     {
         var grid = new Grid
         {

@@ -57,8 +57,8 @@ public partial class DeveloperModeWindow : Avalonia.Controls.Window
         reach.BindClass("fail", new Binding("Entry.IsUnreachable"), null);
         reach.FontWeight = FontWeight.Bold;
 
-        var latency = AddCell(grid, 9, new Binding("Entry.DurationText"));
-        latency.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
+        var duration = AddCell(grid, 9, new Binding("Entry.DurationText"));
+        duration.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
 
         AddCell(grid, 10, new Binding("Entry.ProcessText"));
 

@@ -7,8 +7,8 @@ namespace IxreZo.Desktop.Views
 {
     public partial class DeveloperModeWindow : Window
     {
-        // Row layout for one connection sample: time, target, reachability, detail.
-        private static class ConnectionRowTemplate
+        // Row layout for one rule-set download: time, name, result, URL.
+        private static class RuleSetDownloadRowTemplate
         {
             /// <summary>
             /// Builds a fresh control tree per call, so each row gets its own cells; bindings
@@ -26,35 +26,35 @@ namespace IxreZo.Desktop.Views
                 timeCell.Classes.Add("conn-cell");
                 // A dynamic resource follows theme changes at runtime instead of fixing the colour
                 // once.
-                timeCell.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
+                timeCell.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
                 // Shows only hours, minutes and seconds in 24-hour form, e.g. 14:05:09.
                 timeCell.Bind(TextBlock.TextProperty, new Binding("Timestamp") { StringFormat = "{0:HH:mm:ss}" });
                 grid.Children.Add(timeCell);
 
-                var targetCell = new TextBlock();
-                Grid.SetColumn(targetCell, 1);
-                targetCell.Classes.Add("conn-cell");
-                targetCell.Bind(TextBlock.TextProperty, new Binding("Name"));
-                grid.Children.Add(targetCell);
+                var nameCell = new TextBlock();
+                Grid.SetColumn(nameCell, 1);
+                nameCell.Classes.Add("conn-cell");
+                nameCell.Bind(TextBlock.TextProperty, new Binding("Name"));
+                grid.Children.Add(nameCell);
 
-                var reachCell = new TextBlock();
-                Grid.SetColumn(reachCell, 2);
-                reachCell.Classes.Add("conn-cell");
-                reachCell.Classes.Add("conn-reach");
-                reachCell.BindClass("ok", new Binding("Success"), null);
+                var resultCell = new TextBlock();
+                Grid.SetColumn(resultCell, 2);
+                resultCell.Classes.Add("conn-cell");
+                resultCell.Classes.Add("conn-reach");
+                resultCell.BindClass("ok", new Binding("Success"), null);
                 // The "!" prefix negates the bound value, so exactly one of "ok" and "fail" is set
                 // for a true or false Success; styles keyed on these classes give the result
                 // its colour.
-                reachCell.BindClass("fail", new Binding("!Success"), null);
-                reachCell.Bind(TextBlock.TextProperty, new Binding("ResultText"));
-                grid.Children.Add(reachCell);
+                resultCell.BindClass("fail", new Binding("!Success"), null);
+                resultCell.Bind(TextBlock.TextProperty, new Binding("ResultText"));
+                grid.Children.Add(resultCell);
 
-                var detailCell = new TextBlock();
-                Grid.SetColumn(detailCell, 3);
-                detailCell.Classes.Add("conn-cell");
-                detailCell.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-                detailCell.Bind(TextBlock.TextProperty, new Binding("Url"));
-                grid.Children.Add(detailCell);
+                var urlCell = new TextBlock();
+                Grid.SetColumn(urlCell, 3);
+                urlCell.Classes.Add("conn-cell");
+                urlCell.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
+                urlCell.Bind(TextBlock.TextProperty, new Binding("Url"));
+                grid.Children.Add(urlCell);
 
                 return grid;
             }

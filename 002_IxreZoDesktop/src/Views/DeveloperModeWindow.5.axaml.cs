@@ -10,13 +10,13 @@ namespace IxreZo.Desktop.Views;
 
 public partial class DeveloperModeWindow : Window
 {
-    private partial class XamlClosure_3
+    private partial class RowTemplates
     {
         /// <summary>
-        /// Builds one connection row; binding paths resolve against the row's data context, so they
+        /// Builds one rule-set row; binding paths resolve against the row's data context, so they
         /// must match that item's property names.
         /// </summary>
-        public static object Build_7(IServiceProvider e)
+        public static Control BuildRuleSetRow(IServiceProvider e)
         {
             Grid grid = new Grid();
             // Six fixed pixel columns keep the fields aligned from row to row; the last star
@@ -46,49 +46,49 @@ public partial class DeveloperModeWindow : Window
             statusText.FontWeight = FontWeight.Bold;
             statusText.Bind(TextBlock.TextProperty, new Binding("StatusText"));
 
-            TextBlock serverText = new TextBlock();
-            grid.Children.Add(serverText);
-            Grid.SetColumn(serverText, 1);
-            serverText.Classes.Add("conn-cell");
-            serverText.Bind(TextBlock.TextProperty, new Binding("Name"));
+            TextBlock nameText = new TextBlock();
+            grid.Children.Add(nameText);
+            Grid.SetColumn(nameText, 1);
+            nameText.Classes.Add("conn-cell");
+            nameText.Bind(TextBlock.TextProperty, new Binding("Name"));
 
-            TextBlock portText = new TextBlock();
-            grid.Children.Add(portText);
-            Grid.SetColumn(portText, 2);
-            portText.Classes.Add("conn-cell");
-            // Right alignment lines up port digits across rows.
-            portText.HorizontalAlignment = HorizontalAlignment.Right;
-            portText.Bind(TextBlock.TextProperty, new Binding("SizeText"));
+            TextBlock sizeText = new TextBlock();
+            grid.Children.Add(sizeText);
+            Grid.SetColumn(sizeText, 2);
+            sizeText.Classes.Add("conn-cell");
+            // Right alignment lines up size digits across rows.
+            sizeText.HorizontalAlignment = HorizontalAlignment.Right;
+            sizeText.Bind(TextBlock.TextProperty, new Binding("SizeText"));
 
-            TextBlock transportText = new TextBlock();
-            grid.Children.Add(transportText);
-            Grid.SetColumn(transportText, 3);
-            transportText.Classes.Add("conn-cell");
-            // The left margin keeps transport text off the right-aligned port beside it.
-            transportText.Margin = new Thickness(8.0, 0.0, 0.0, 0.0);
+            TextBlock sourceKindText = new TextBlock();
+            grid.Children.Add(sourceKindText);
+            Grid.SetColumn(sourceKindText, 3);
+            sourceKindText.Classes.Add("conn-cell");
+            // The left margin keeps the source text off the right-aligned size beside it.
+            sourceKindText.Margin = new Thickness(8.0, 0.0, 0.0, 0.0);
             // A dynamic resource makes the muted colour follow theme changes.
-            transportText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            transportText.Bind(TextBlock.TextProperty, new Binding("SourceKindText"));
+            sourceKindText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
+            sourceKindText.Bind(TextBlock.TextProperty, new Binding("SourceKindText"));
 
-            TextBlock timeText = new TextBlock();
-            grid.Children.Add(timeText);
-            Grid.SetColumn(timeText, 4);
-            timeText.Classes.Add("conn-cell");
-            timeText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            timeText.Bind(TextBlock.TextProperty, new Binding("VersionText"));
+            TextBlock versionText = new TextBlock();
+            grid.Children.Add(versionText);
+            Grid.SetColumn(versionText, 4);
+            versionText.Classes.Add("conn-cell");
+            versionText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
+            versionText.Bind(TextBlock.TextProperty, new Binding("VersionText"));
 
-            TextBlock reasonText = new TextBlock();
-            grid.Children.Add(reasonText);
-            Grid.SetColumn(reasonText, 5);
-            reasonText.Classes.Add("conn-cell");
-            reasonText.Bind(TextBlock.TextProperty, new Binding("ModifiedText"));
+            TextBlock modifiedText = new TextBlock();
+            grid.Children.Add(modifiedText);
+            Grid.SetColumn(modifiedText, 5);
+            modifiedText.Classes.Add("conn-cell");
+            modifiedText.Bind(TextBlock.TextProperty, new Binding("ModifiedText"));
 
-            TextBlock durationText = new TextBlock();
-            grid.Children.Add(durationText);
-            Grid.SetColumn(durationText, 6);
-            durationText.Classes.Add("conn-cell");
-            durationText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            durationText.Bind(TextBlock.TextProperty, new Binding("LastDownloadText"));
+            TextBlock lastDownloadText = new TextBlock();
+            grid.Children.Add(lastDownloadText);
+            Grid.SetColumn(lastDownloadText, 6);
+            lastDownloadText.Classes.Add("conn-cell");
+            lastDownloadText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
+            lastDownloadText.Bind(TextBlock.TextProperty, new Binding("LastDownloadText"));
 
             return grid;
         }

@@ -11,9 +11,9 @@ namespace IxreZo.Desktop.Views
 {
     public partial class DeveloperModeWindow : Window
     {
-        private partial class XamlClosure_3
+        private partial class RowTemplates
         {
-            public static object Build_8(IServiceProvider e)
+            public static Control BuildDeviceInfoRow(IServiceProvider e)
             {
                 // The label column is fixed at 200 pixels so values line up across rows. The value
                 // column takes the remaining width.
@@ -49,7 +49,7 @@ namespace IxreZo.Desktop.Views
                     TextTrimming = TextTrimming.CharacterEllipsis
                 };
                 Grid.SetColumn(labelText, 0);
-                labelText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
+                labelText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
                 // Bound to the negation of the heading's visibility source, so a row shows either
                 // the heading or the label and value, never both.
                 labelText.Bind(Visual.IsVisibleProperty, new Binding("!IsSection"));
@@ -71,7 +71,7 @@ namespace IxreZo.Desktop.Views
                 return grid;
             }
 
-            public static object Build_9(IServiceProvider e)
+            public static Control BuildApiUrlRow(IServiceProvider e)
             {
                 // The fixed 24-pixel column keeps its width when the dot is hidden, so names stay
                 // aligned whether or not a line is active.
@@ -86,7 +86,7 @@ namespace IxreZo.Desktop.Views
 
                 TextBlock markerText = new TextBlock
                 {
-                    Foreground = new ImmutableSolidColorBrush(0xFF32CD32u),
+                    Foreground = new ImmutableSolidColorBrush(Colors.LimeGreen),
                     FontWeight = FontWeight.Bold
                 };
                 Grid.SetColumn(markerText, 0);

@@ -13,7 +13,7 @@ namespace IxreZo.Desktop.Views
         /// <summary>
         /// The bindings set no source, so they resolve against the DataContext the grid inherits.
         /// </summary>
-        private static Control BuildStatusRow()
+        private static Control BuildOutboundRow()
         {
             var grid = new Grid
             {
@@ -26,49 +26,49 @@ namespace IxreZo.Desktop.Views
                 }
             };
 
-            var runningIndicator = new TextBlock
+            var selectedIndicator = new TextBlock
             {
-                Foreground = new ImmutableSolidColorBrush(Color.FromArgb(255, 50, 205, 50)),
+                Foreground = new ImmutableSolidColorBrush(Colors.LimeGreen),
                 FontWeight = FontWeight.Bold,
                 Text = "●"
             };
-            Grid.SetColumn(runningIndicator, 0);
+            Grid.SetColumn(selectedIndicator, 0);
             // The dot's column is a fixed 24 px, so hiding it while not selected leaves the gap in
             // place and the other columns don't shift.
-            runningIndicator.Bind(Visual.IsVisibleProperty, new Binding("IsSelected"));
-            grid.Children.Add(runningIndicator);
+            selectedIndicator.Bind(Visual.IsVisibleProperty, new Binding("IsSelected"));
+            grid.Children.Add(selectedIndicator);
 
-            var gatewayText = new TextBlock
+            var tagText = new TextBlock
             {
                 VerticalAlignment = VerticalAlignment.Center,
                 TextTrimming = TextTrimming.CharacterEllipsis
             };
             // The star column gets whatever width is left after the three fixed columns (24 + 110
             // + 90 = 224 px), which is what lets long tags trim with an ellipsis.
-            Grid.SetColumn(gatewayText, 1);
-            gatewayText.Bind(TextBlock.TextProperty, new Binding("Tag"));
-            grid.Children.Add(gatewayText);
+            Grid.SetColumn(tagText, 1);
+            tagText.Bind(TextBlock.TextProperty, new Binding("Tag"));
+            grid.Children.Add(tagText);
 
-            var regionText = new TextBlock
+            var typeText = new TextBlock
             {
                 VerticalAlignment = VerticalAlignment.Center,
                 FontSize = 12.0
             };
-            Grid.SetColumn(regionText, 2);
+            Grid.SetColumn(typeText, 2);
             // This is a dynamic resource, so the colour follows the resource at runtime instead of
             // being fixed when the row is built.
-            regionText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension("SecondaryTextColor"));
-            regionText.Bind(TextBlock.TextProperty, new Binding("Type"));
-            grid.Children.Add(regionText);
+            typeText.Bind(TextBlock.ForegroundProperty, new DynamicResourceExtension(SecondaryTextColorKey));
+            typeText.Bind(TextBlock.TextProperty, new Binding("Type"));
+            grid.Children.Add(typeText);
 
-            var versionText = new TextBlock
+            var delayText = new TextBlock
             {
                 VerticalAlignment = VerticalAlignment.Center,
                 HorizontalAlignment = HorizontalAlignment.Right
             };
-            Grid.SetColumn(versionText, 3);
-            versionText.Bind(TextBlock.TextProperty, new Binding("DelayText"));
-            grid.Children.Add(versionText);
+            Grid.SetColumn(delayText, 3);
+            delayText.Bind(TextBlock.TextProperty, new Binding("DelayText"));
+            grid.Children.Add(delayText);
 
             return grid;
         }

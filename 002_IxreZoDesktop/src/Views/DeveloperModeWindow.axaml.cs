@@ -19,15 +19,15 @@ public partial class DeveloperModeWindow : Window
         InitializeComponent();
 
         // The row templates built in code (the other DeveloperModeWindow pieces), one per list.
-        GrpcList.ItemTemplate = ActivityItemTemplate;
+        GrpcList.ItemTemplate = GrpcItemTemplate;
         AppLogList.ItemTemplate = LogItemTemplate;
-        SingBoxLogList.ItemTemplate = PayloadItemTemplate;
-        OutboundList.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildStatusRow());
+        SingBoxLogList.ItemTemplate = SingBoxLogItemTemplate;
+        OutboundList.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildOutboundRow());
         ConnectionList.ItemTemplate = new FuncDataTemplate<object>((_, _) => BuildConnectionRow());
-        RuleSetList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_7(null));
-        RuleSetDownloadList.ItemTemplate = new FuncDataTemplate<object>((_, _) => ConnectionRowTemplate.Build());
-        DeviceInfoList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_8(null));
-        ApiUrlList.ItemTemplate = new FuncDataTemplate<object>((_, _) => (Control)XamlClosure_3.Build_9(null));
+        RuleSetList.ItemTemplate = new FuncDataTemplate<object>((_, _) => RowTemplates.BuildRuleSetRow(null));
+        RuleSetDownloadList.ItemTemplate = new FuncDataTemplate<object>((_, _) => RuleSetDownloadRowTemplate.Build());
+        DeviceInfoList.ItemTemplate = new FuncDataTemplate<object>((_, _) => RowTemplates.BuildDeviceInfoRow(null));
+        ApiUrlList.ItemTemplate = new FuncDataTemplate<object>((_, _) => RowTemplates.BuildApiUrlRow(null));
     }
 
     public static void Open(Window owner)

@@ -257,20 +257,20 @@ public partial class MainWindow : Window
     }
 
     // Objective-C Runtime Interop
-    [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_getClass")]
+    [DllImport(objcLib, EntryPoint = "objc_getClass")]
     private static extern nint objc_getClass(string className);
 
-    [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "sel_registerName")]
+    [DllImport(objcLib, EntryPoint = "sel_registerName")]
     private static extern nint sel_registerName(string selectorName);
 
-    [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend")]
+    [DllImport(objcLib, EntryPoint = "objc_msgSend")]
     private static extern nint objc_msgSend(nint receiver, nint selector);
 
     /// <summary>
     /// Same native entry as above, declared with an int argument for setActivationPolicy:, which
     /// returns a BOOL that is discarded here.
     /// </summary>
-    [DllImport("/usr/lib/libobjc.A.dylib", EntryPoint = "objc_msgSend")]
+    [DllImport(objcLib, EntryPoint = "objc_msgSend")]
     private static extern void objc_msgSend(nint receiver, nint selector, int arg);
 
     // NSApplicationActivationPolicy 枚举

@@ -32,7 +32,7 @@ public partial class PurchaseView : UserControl
     /// Icon shown before each feature text; it is stored as a raw enum value instead of a named
     /// member.
     /// </summary>
-    private const MaterialIconKind FeatureIconKind = (MaterialIconKind)1653;
+    private const MaterialIconKind FeatureIconKind = MaterialIconKind.ChatRemove;
 
     /// <summary>
     /// Resolved through AssetLoader, so the image must be built into the assembly as an Avalonia

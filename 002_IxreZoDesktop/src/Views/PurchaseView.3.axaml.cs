@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Data.Converters;
 using Avalonia.Layout;
 using IxreZo.Desktop.Converters;
 
@@ -9,10 +10,9 @@ namespace IxreZo.Desktop.Views
         // The constructor is the one in PurchaseView.axaml.cs.
 
         /// <summary>
-        /// Typed as object, so callers get the converter without depending on its type; each call
-        /// returns a new instance.
+        /// Each call returns a new instance.
         /// </summary>
-        private static object CreateBitmapAssetConverter()
+        private static IValueConverter CreateBitmapAssetConverter()
         {
             return new BitmapAssetValueConverter();
         }

@@ -18,14 +18,14 @@ using LocalizedStrings = IxreZo.Desktop.Assets.Localizations.Resources;
 namespace IxreZo.Desktop.Views;
 public partial class PurchaseView : UserControl
 {
-	private partial class XamlClosure_13
+	private partial class PaymentCardTemplate
 	{
 		/// <summary>
 		/// Builds the content for one payment method in a ListBox. The item's DataContext is the
 		/// payment method, which supplies Title, IconPath and IsSvg. SelectedProduct,
 		/// CurrentCurrencySuffix and the commands come from the view model through ViewModelBinding.
 		/// </summary>
-		public static object Build_5(IServiceProvider serviceProvider)
+		public static Control Build(IServiceProvider serviceProvider)
 		{
 			// Binds to the enclosing ListBoxItem, so this content works only when it is hosted
 			// inside a ListBoxItem. A leading "!" in the path negates the value.
@@ -45,7 +45,7 @@ public partial class PurchaseView : UserControl
 
 			// A new converter on each call, from the view's own converter builder.
 			IValueConverter BitmapAssetConverter() =>
-				(IValueConverter)CreateBitmapAssetConverter();
+				CreateBitmapAssetConverter();
 
 			// Both cards sit in the same single cell. Their IsVisible bindings are IsSelected and
 			// !IsSelected, so exactly one of them is laid out at a time.

@@ -58,7 +58,7 @@ public partial class PurchaseView : UserControl
     private IDataTemplate CreateProductItemTemplate() => new FuncDataTemplate<ProductViewModel>((_, _) => BuildProductCard());
 
     private static IDataTemplate CreatePaymentItemTemplate() =>
-        new FuncDataTemplate<PaymentMethodViewModel>((_, _) => (Control)XamlClosure_13.Build_5(new AssetUriContext()));
+        new FuncDataTemplate<PaymentMethodViewModel>((_, _) => PaymentCardTemplate.Build(new AssetUriContext()));
 
     /// <summary>
     /// The service provider the payment card's Svg reads its base address from.

@@ -21,17 +21,17 @@ namespace IxreZo.Desktop.Views.Dialogs;
 public partial class UnBindDeviceDialogView : WindowDialogControl
 {
     private readonly IWindowState _windowState;
-    private readonly DeviceItem _deviceitem;
+    private readonly DeviceItem _deviceItem;
     /// <summary>
     /// Initializes a new instance of the <see cref="UnBindDeviceDialogView"/> class.
     /// </summary>
     /// <param name="windowState">The window state manager.</param>
-    /// <param name="deviceitem">The device to unbind.</param>
-    public UnBindDeviceDialogView(IWindowState windowState, DeviceItem deviceitem)
+    /// <param name="deviceItem">The device to unbind.</param>
+    public UnBindDeviceDialogView(IWindowState windowState, DeviceItem deviceItem)
     {
         _windowState = windowState ?? throw new ArgumentNullException(nameof(windowState));
         // The device is stored so that it can be handed to the view model created below.
-        _deviceitem = deviceitem ?? throw new ArgumentNullException(nameof(deviceitem));
+        _deviceItem = deviceItem ?? throw new ArgumentNullException(nameof(deviceItem));
 
 
         InitializeComponent();
@@ -43,11 +43,11 @@ public partial class UnBindDeviceDialogView : WindowDialogControl
         {
             // GetRequiredService throws if the view model is not registered. When App.Services is
             // null, DataContext stays unset and confirming does nothing.
-            var authDialogViewModel = App.Services.GetRequiredService<ViewModels.Dialogs.UnBindDeviceDialogViewModel>();                
+            var viewModel = App.Services.GetRequiredService<ViewModels.Dialogs.UnBindDeviceDialogViewModel>();                
             // Device is set before the view model becomes the DataContext, so bindings first see
             // it with the device already filled in.
-            authDialogViewModel.Device = _deviceitem;
-            DataContext = authDialogViewModel;
+            viewModel.Device = _deviceItem;
+            DataContext = viewModel;
         }
 
     }
