@@ -43,8 +43,9 @@ public partial class PurchaseView : UserControl
     }
 
     /// <summary>
-    /// The page has no XAML: its layout is built in code (PurchaseView.2), with the product card
-    /// (PurchaseView.4) and the payment card (PurchaseView.6) as item templates.
+    /// The page has no XAML: its layout is built in code (PurchaseView.Layout), with the product
+    /// card (PurchaseView.ProductCard) and the payment card (PurchaseView.PaymentCard) as item
+    /// templates.
     /// </summary>
     private void InitializeComponent()
     {
