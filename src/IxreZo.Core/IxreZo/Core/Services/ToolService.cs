@@ -38,10 +38,10 @@ namespace IxreZo.Core.Services
         {
             // Two attempts in total: the first call, plus one retry after the channel provider has
             // been told to switch servers. A second connectivity failure ends the loop.
-            int maxRetries = 2;
+            int maxAttempts = 2;
             int attempt = 0;
 
-            while (attempt < maxRetries)
+            while (attempt < maxAttempts)
             {
                 try
                 {
@@ -160,7 +160,7 @@ namespace IxreZo.Core.Services
                 }
                 attempt++;
             }
-            // This is reached only if the loop runs out without returning. With maxRetries = 2,
+            // This is reached only if the loop runs out without returning. With maxAttempts = 2,
             // every branch on attempt 1 returns, so in practice this line is a safeguard.
             return BaseResult<UpdateVersionInfo>.CreateFailureResult("MessageNetworkFailure_Text");
         }
@@ -172,10 +172,10 @@ namespace IxreZo.Core.Services
         {
             // This uses the same two-attempt, switch-server-on-connectivity-failure pattern as
             // GetLatestAppVersionAsync.
-            int maxRetries = 2;
+            int maxAttempts = 2;
             int attempt = 0;
  
-            while (attempt < maxRetries)
+            while (attempt < maxAttempts)
             {
                 try
                 {
@@ -275,10 +275,10 @@ namespace IxreZo.Core.Services
         {
             // This uses the same two-attempt retry pattern. If the unbind reached the server but
             // the reply was lost, the retry sends the same unbind request again.
-            int maxRetries = 2;
+            int maxAttempts = 2;
             int attempt = 0;
    
-            while (attempt < maxRetries)
+            while (attempt < maxAttempts)
             {
                 try
                 {
@@ -346,10 +346,10 @@ namespace IxreZo.Core.Services
         {
             // Unlike the other gRPC methods, this one has no HttpRequestException branch. Socket
             // errors fall to the generic handler and are not retried.
-            int maxRetries = 2;
+            int maxAttempts = 2;
             int attempt = 0;
 
-            while (attempt < maxRetries)
+            while (attempt < maxAttempts)
             {
                 try
                 {

@@ -131,10 +131,10 @@ namespace IxreZo.Core.Services
         {
             // This uses the same two-attempt retry on connectivity failures as ToolService. There
             // is no HttpRequestException branch, so socket errors are not retried.
-            int maxRetries = 2;
+            int maxAttempts = 2;
             int attempt = 0;
  
-            while (attempt < maxRetries)
+            while (attempt < maxAttempts)
             {
                 try
                 {

@@ -273,7 +273,7 @@ namespace IxreZo.Core.Generators.Config {
             // Only http/https URLs whose host is a dotted-numeric address with an explicit port
             // are captured. Hostnames and URLs without a port are ignored. If serviceUrls is null,
             // Regex.Matches throws.
-            List<string> productionServiceHosts = Regex.Matches(serviceUrls, @"https?:\/\/([\d\.]+):\d+")
+            List<string> serviceHostIps = Regex.Matches(serviceUrls, @"https?:\/\/([\d\.]+):\d+")
                 .Cast<Match>()
                 .Select(m => m.Groups[1].Value)
                 .Distinct()
@@ -382,7 +382,7 @@ namespace IxreZo.Core.Generators.Config {
             // Cloud server IP direct connection (to prevent infinite loop)
             routing.Rules.Add(new SingBoxRoutingRuleConfig {
                 OutBound = "direct",
-                Ip_cidr = productionServiceHosts
+                Ip_cidr = serviceHostIps
             });
 
             // The service-host rule is added last, so earlier rules such as the geoip-cn rule in

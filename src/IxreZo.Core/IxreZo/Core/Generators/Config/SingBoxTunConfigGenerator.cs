@@ -69,7 +69,6 @@ namespace IxreZo.Core.Generators.Config
 
         private List<SingBoxInboundConfig> GenerateInbounds()
         {
-            var toolPath = CoreConstants.Folder.GetVPNBinaryPath();
             var routeExAddress = System.Text.RegularExpressions.Regex.Matches(
                     _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production
                         ? _stateManager.SettingState.ProductionBaseurls
@@ -341,7 +340,7 @@ namespace IxreZo.Core.Generators.Config
             var toolPath = CoreConstants.Folder.GetVPNBinaryPath();
             // Same extraction as the tun exclusion but without the /32 suffix, routed direct by
             // the last rule.
-            var routeExAddress = System.Text.RegularExpressions.Regex.Matches(
+            var serviceHostIps = System.Text.RegularExpressions.Regex.Matches(
                   _stateManager.AppState.Environment == CoreConstants.EnvironmentTypeEnum.Production
                       ? _stateManager.SettingState.ProductionBaseurls
                       : _stateManager.SettingState.StagingBaseurls,
@@ -499,7 +498,7 @@ namespace IxreZo.Core.Generators.Config
             routingConfig.Rules.Add(new SingBoxRoutingRuleConfig
             {
                 OutBound = "direct",
-                Ip_cidr = routeExAddress
+                Ip_cidr = serviceHostIps
             });
 
             return routingConfig;

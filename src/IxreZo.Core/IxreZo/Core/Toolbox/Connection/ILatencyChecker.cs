@@ -12,7 +12,7 @@ public interface ILatencyChecker
     /// <summary>
     /// Takes a CancellationTokenSource rather than a token.
     /// </summary>
-    Task<ServerLatency> CheckRealDelayAsync(Server fromServer, Server toServer, CancellationTokenSource cancellationToken);
+    Task<ServerLatency> CheckRealDelayAsync(Server fromServer, Server toServer, CancellationTokenSource cancellationTokenSource);
     /// <summary>
     /// Measures each of fromServers against the same toServer.
     /// </summary>

@@ -34,7 +34,7 @@ public class LatencyChecker : ILatencyChecker
     /// This measures a full HTTP GET through the local proxy port assigned to fromServer, so it
     /// covers the whole path through that server.
     /// </summary>
-    public async Task<ServerLatency> CheckRealDelayAsync(Server fromServer, Server toServer,CancellationTokenSource cancellationToken)
+    public async Task<ServerLatency> CheckRealDelayAsync(Server fromServer, Server toServer,CancellationTokenSource cancellationTokenSource)
     {
         try
         {
@@ -63,7 +63,7 @@ public class LatencyChecker : ILatencyChecker
                         // counted in the measured delay.
                         if (OperatingSystem.IsMacOS())  
                             await Task.Delay(500);  
-                        var result = await httpClient.GetAsync(toServer.Uri, cancellationToken.Token);
+                        var result = await httpClient.GetAsync(toServer.Uri, cancellationTokenSource.Token);
 
                         stopWatch.Stop();
 

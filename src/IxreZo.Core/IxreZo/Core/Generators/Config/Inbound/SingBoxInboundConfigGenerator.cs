@@ -8,11 +8,11 @@ namespace IxreZo.Core.Generators.Config.Inbound;
 public class SingBoxInboundConfigGenerator : ISingBoxInboundConfigGenerator
 {
    
-    private readonly List<InboundProtocolEnum> _singboxinboundProtocols;
+    private readonly List<InboundProtocolEnum> _inboundProtocols;
 
     public SingBoxInboundConfigGenerator(List<InboundProtocolEnum> inboundProtocols)
     {
-        _singboxinboundProtocols = inboundProtocols ?? throw new ArgumentNullException(nameof(inboundProtocols));
+        _inboundProtocols = inboundProtocols ?? throw new ArgumentNullException(nameof(inboundProtocols));
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ public class SingBoxInboundConfigGenerator : ISingBoxInboundConfigGenerator
         };
 		
         // These inbounds set only sniffing and carry no protocol settings.
-        inbounds.AddRange(_singboxinboundProtocols.Select(protocol => protocolFactory.CreateProtocolFormat(protocol)).Select(protocolFormat => new SingBoxInboundConfig()
+        inbounds.AddRange(_inboundProtocols.Select(protocol => protocolFactory.CreateProtocolFormat(protocol)).Select(protocolFormat => new SingBoxInboundConfig()
         {
             
             Protocol = protocolFormat.ResolveProtocolType(),
