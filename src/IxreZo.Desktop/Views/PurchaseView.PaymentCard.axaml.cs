@@ -59,8 +59,8 @@ public partial class PurchaseView : UserControl
 				[!Visual.IsVisibleProperty] = ListBoxItemBinding("!IsSelected"),
 				CornerRadius = new CornerRadius(8),
 				BorderThickness = new Thickness(1),
-				BorderBrush = new ImmutableSolidColorBrush(0xFFE5E5E5),
-				Background = new ImmutableSolidColorBrush(0xFFFFFFFF),
+				BorderBrush = CardBorderBrush,
+				Background = WhiteBrush,
 				Height = 48,
 				Child = new StackPanel
 				{
@@ -98,7 +98,7 @@ public partial class PurchaseView : UserControl
 							VerticalAlignment = VerticalAlignment.Center,
 							FontSize = 13,
 							FontWeight = FontWeight.Medium,
-							Foreground = new ImmutableSolidColorBrush(0xFF333333)
+							Foreground = TitleBrush
 						}
 					}
 				}
@@ -109,7 +109,7 @@ public partial class PurchaseView : UserControl
 			// gives 7, so the orange fill follows the inner curve of the outline.
 			Border header = new Border
 			{
-				Background = new ImmutableSolidColorBrush(0xFFFF8200),
+				Background = AccentBrush,
 				CornerRadius = new CornerRadius(7, 7, 0, 0),
 				Height = 30,
 				Child = new StackPanel
@@ -123,7 +123,7 @@ public partial class PurchaseView : UserControl
 							Kind = MaterialIconKind.CheckCircle,
 							Width = 20,
 							Height = 20,
-							Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF),
+							Foreground = WhiteBrush,
 							Margin = new Thickness(0, 0, 12, 0)
 						},
 						new Image
@@ -148,7 +148,7 @@ public partial class PurchaseView : UserControl
 							VerticalAlignment = VerticalAlignment.Center,
 							FontSize = 13,
 							FontWeight = FontWeight.Medium,
-							Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF)
+							Foreground = WhiteBrush
 						}
 					}
 				}
@@ -166,7 +166,7 @@ public partial class PurchaseView : UserControl
 				Margin = new Thickness(0),
 				MinHeight = 0,
 				Height = double.NaN,
-				Background = new ImmutableSolidColorBrush(0x00FFFFFF),
+				Background = TransparentWhiteBrush,
 				HorizontalAlignment = HorizontalAlignment.Right,
 				Cursor = new Cursor(StandardCursorType.Hand),
 				Content = new Grid
@@ -181,7 +181,7 @@ public partial class PurchaseView : UserControl
 							Kind = MaterialIconKind.TicketPercentOutline,
 							Width = 14,
 							Height = 14,
-							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							Foreground = AccentBrush,
 							Margin = new Thickness(0, 0, 4, 0),
 							VerticalAlignment = VerticalAlignment.Center
 						},
@@ -191,7 +191,7 @@ public partial class PurchaseView : UserControl
 							[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.HasVoucherApplied"),
 							[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.FormattedAppliedVoucherAmount"),
 							FontSize = 12,
-							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							Foreground = AccentBrush,
 							VerticalAlignment = VerticalAlignment.Center
 						},
 						new TextBlock
@@ -200,7 +200,7 @@ public partial class PurchaseView : UserControl
 							Text = LocalizedStrings.PurchaseSelectVoucher_Text,
 							[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.PurchaseSelectVoucher"),
 							FontSize = 12,
-							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							Foreground = AccentBrush,
 							VerticalAlignment = VerticalAlignment.Center
 						},
 						new TextBlock
@@ -209,7 +209,7 @@ public partial class PurchaseView : UserControl
 							Text = LocalizedStrings.VoucherRejectDesc_Text,
 							[!Visual.IsVisibleProperty] = ViewModelBinding("SelectedProduct.ShowVoucherWarning"),
 							FontSize = 11,
-							Foreground = new ImmutableSolidColorBrush(0xFFFF8200),
+							Foreground = AccentBrush,
 							TextWrapping = TextWrapping.Wrap,
 							TextAlignment = TextAlignment.Left,
 							VerticalAlignment = VerticalAlignment.Center
@@ -233,7 +233,7 @@ public partial class PurchaseView : UserControl
 						[Grid.ColumnProperty] = 0,
 						[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.DisplayName"),
 						FontSize = 13,
-						Foreground = new ImmutableSolidColorBrush(0xFF333333)
+						Foreground = TitleBrush
 					},
 					new StackPanel
 					{
@@ -246,7 +246,7 @@ public partial class PurchaseView : UserControl
 							new TextBlock
 							{
 								FontSize = 13,
-								Foreground = new ImmutableSolidColorBrush(0xFF333333),
+								Foreground = TitleBrush,
 								HorizontalAlignment = HorizontalAlignment.Right,
 								Inlines =
 								{
@@ -289,13 +289,13 @@ public partial class PurchaseView : UserControl
 							{
 								[!TextBlock.TextProperty] = ViewModelBinding("SelectedProduct.FormattedCheckoutPromotionDiscountAmount"),
 								FontSize = 12,
-								Foreground = new ImmutableSolidColorBrush(0xFF333333)
+								Foreground = TitleBrush
 							},
 							new TextBlock
 							{
 								[!TextBlock.TextProperty] = ViewModelBinding("CurrentCurrencySuffix"),
 								FontSize = 12,
-								Foreground = new ImmutableSolidColorBrush(0xFF333333),
+								Foreground = TitleBrush,
 								Margin = new Thickness(4, 0, 0, 0)
 							}
 						}
@@ -326,7 +326,7 @@ public partial class PurchaseView : UserControl
 						Text = LocalizedStrings.PurchaseTotal_Text,
 						FontSize = 14,
 						FontWeight = FontWeight.Bold,
-						Foreground = new ImmutableSolidColorBrush(0xFF333333)
+						Foreground = TitleBrush
 					},
 					new StackPanel
 					{
@@ -341,7 +341,7 @@ public partial class PurchaseView : UserControl
 								// The two literal " " strings plus the " " Run put three spaces
 								// between the label and the total.
 								FontSize = 14,
-								Foreground = new ImmutableSolidColorBrush(0xFF333333),
+								Foreground = TitleBrush,
 								Inlines =
 								{
 									new Run { Text = LocalizedStrings.PurchasePay_Text },
@@ -370,8 +370,8 @@ public partial class PurchaseView : UserControl
 				HorizontalContentAlignment = HorizontalAlignment.Center,
 				Height = 32,
 				CornerRadius = new CornerRadius(20),
-				Background = new ImmutableSolidColorBrush(0xFFFF8200),
-				Foreground = new ImmutableSolidColorBrush(0xFFFFFFFF),
+				Background = AccentBrush,
+				Foreground = WhiteBrush,
 				FontSize = 15,
 				FontWeight = FontWeight.SemiBold,
 				Styles =
@@ -395,8 +395,8 @@ public partial class PurchaseView : UserControl
 				[!Visual.IsVisibleProperty] = ListBoxItemBinding("IsSelected"),
 				CornerRadius = new CornerRadius(8),
 				BorderThickness = new Thickness(1),
-				BorderBrush = new ImmutableSolidColorBrush(0xFFFF8200),
-				Background = new ImmutableSolidColorBrush(0xFFFFFFFF),
+				BorderBrush = AccentBrush,
+				Background = WhiteBrush,
 				Child = new StackPanel
 				{
 					Children =
@@ -416,7 +416,7 @@ public partial class PurchaseView : UserControl
 									Text = LocalizedStrings.PurchaseOrderSummary_Text,
 									FontSize = 14,
 									FontWeight = FontWeight.Bold,
-									Foreground = new ImmutableSolidColorBrush(0xFF333333),
+									Foreground = TitleBrush,
 									Margin = new Thickness(0, 0, 0, 10)
 								},
 								new Border
