@@ -111,7 +111,7 @@ public sealed class ConnectionTests : IDisposable
     /// <summary>The node list comes from the backend; these tests start from a loaded list.</summary>
     private sealed class UnusedServerService : IServerService
     {
-        public Task<Models.Results.Base.BaseResult<Models.Response.SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int cancellationToken, bool fromIpUrl = false, bool isTimerTrigger = false)
+        public Task<Models.Results.Base.BaseResult<Models.Response.SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int timeoutSeconds, bool fromIpUrl = false, bool isTimerTrigger = false)
             => throw new NotSupportedException();
     }
 

@@ -41,10 +41,10 @@ public class ServerService : BaseService, IServerService
     }
 
     /// <summary>
-    /// The cancellationToken parameter is a number of seconds, not a token. When isTimerTrigger is
-    /// set, it is replaced by a fixed 15 and the timing logs are skipped.
+    /// When isTimerTrigger is set, timeoutSeconds is replaced by a fixed 15 and the timing logs
+    /// are skipped.
     /// </summary>
-    public async Task<BaseResult<SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int cancellationToken, bool fromIpUrl = false, bool isTimerTrigger = false)
+    public async Task<BaseResult<SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int timeoutSeconds, bool fromIpUrl = false, bool isTimerTrigger = false)
     {
         const int maxRetries = 1;
 
@@ -85,25 +85,25 @@ public class ServerService : BaseService, IServerService
 
                 // Each of the two calls gets its own full timeout. With 15 seconds, one attempt
                 // can take up to about 30 seconds.
-                int timeoutSeconds = isTimerTrigger ? 15 : cancellationToken;
-                var cts1 = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
-                var sw1 = Stopwatch.StartNew();
-                var nodesResponse = await client.GetNodesAsync(request, cancellationToken: cts1.Token);
-                sw1.Stop();
+                int callTimeoutSeconds = isTimerTrigger ? 15 : timeoutSeconds;
+                var nodesTimeout = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(callTimeoutSeconds));
+                var nodesStopwatch = Stopwatch.StartNew();
+                var nodesResponse = await client.GetNodesAsync(request, cancellationToken: nodesTimeout.Token);
+                nodesStopwatch.Stop();
                 if (!isTimerTrigger)
                 {
-                    Log.Information("GetNodes completed in {ElapsedMs}ms", sw1.ElapsedMilliseconds);
+                    Log.Information("GetNodes completed in {ElapsedMs}ms", nodesStopwatch.ElapsedMilliseconds);
                 }
 
                 // Zones are fetched only after nodes succeed. If zones fail, the node response is
                 // dropped and the retry fetches both again.
-                var cts2 = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds));
-                var sw2 = Stopwatch.StartNew();
-                var zonesResponse = await client.GetVipZonesAsync(zonesRequest, cancellationToken: cts2.Token);
-                sw2.Stop();
+                var zonesTimeout = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(callTimeoutSeconds));
+                var zonesStopwatch = Stopwatch.StartNew();
+                var zonesResponse = await client.GetVipZonesAsync(zonesRequest, cancellationToken: zonesTimeout.Token);
+                zonesStopwatch.Stop();
                 if (!isTimerTrigger)
                 {
-                    Log.Information("GetVipZones completed in {ElapsedMs}ms", sw2.ElapsedMilliseconds);
+                    Log.Information("GetVipZones completed in {ElapsedMs}ms", zonesStopwatch.ElapsedMilliseconds);
                 }
 
                 return BaseResult<SubscribedServersResponse>.CreateSuccessResult(new SubscribedServersResponse
