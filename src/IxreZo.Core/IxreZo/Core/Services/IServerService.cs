@@ -6,8 +6,5 @@ namespace IxreZo.Core.Services;
 
 public interface IServerService
 {
-    /// <summary>
-    /// cancellationToken here is an int timeout in seconds, not a CancellationToken.
-    /// </summary>
     Task<BaseResult<SubscribedServersResponse>> GetSubscribedServersAsync(string subscriptionUrl, string token, string region, int timeoutSeconds, bool fromIpUrl = false, bool isTimerTrigger = false);
 }
