@@ -32,6 +32,12 @@ public class PurchaseScreensTests
         Assert.True(discounted.DiscountedAmount < discounted.OriginalAmount);
         await WaitUntil(() => view.GetVisualDescendants().OfType<TextBlock>().Select(t => t.Text).ToList() is var texts
             && texts.Contains(discounted.DiscountBadgeText) && vm.Products.All(p => texts.Contains(p.DisplayName)) && texts.Contains(vm.SelectedPaymentMethod.Title));
+
+        // A plan sold in days is priced per day over its own days, not as if each day were a month.
+        var thirtyDays = vm.Products.First(p => p.Product.Id == 1).Product.Clone();
+        thirtyDays.NormalTimePeriod = new Evlalor.Types.TimePeriod { Num = 30, Period = Evlalor.Types.Period.Day };
+        var daysPlan = new ProductViewModel(thirtyDays, false, "en", null);
+        Assert.Equal(Math.Truncate(daysPlan.DiscountedAmount / 30 * 100) / 100, daysPlan.PricePerDay);
     }
 
     [AvaloniaFact]

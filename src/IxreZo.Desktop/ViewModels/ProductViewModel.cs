@@ -547,8 +547,9 @@ namespace IxreZo.Desktop.ViewModels
                 if (normalTimePeriod == null) return DiscountedAmount;
 
                 // Normal and bonus units are added as if they shared one unit, and only the normal
-                // period picks the day divisor: weeks count as 7 days, everything else as 30. For
-                // example, 3 months plus 1 bonus month at 12.00 gives 12.00 / 4 / 30 = 0.10.
+                // period picks the day divisor: a day counts as 1, a week as 7, a year as 365 and
+                // everything else as 30. For example, 3 months plus 1 bonus month at 12.00 gives
+                // 12.00 / 4 / 30 = 0.10.
                 double totalUnits = normalTimePeriod.Num + (presenterTimePeriod?.Num ?? 0);
                 // Guards against dividing by zero when both counts are 0.
                 if (totalUnits == 0) totalUnits = 1;
@@ -556,9 +557,17 @@ namespace IxreZo.Desktop.ViewModels
                 double amountPerUnit = DiscountedAmount / totalUnits;
                 
                 double finalPrice;
-                if (normalTimePeriod.Period == Evlalor.Types.Period.Week)
+                if (normalTimePeriod.Period == Evlalor.Types.Period.Day)
+                {
+                    finalPrice = amountPerUnit;
+                }
+                else if (normalTimePeriod.Period == Evlalor.Types.Period.Week)
                 {
                     finalPrice = amountPerUnit / 7.0;
+                }
+                else if (normalTimePeriod.Period == Evlalor.Types.Period.Year)
+                {
+                    finalPrice = amountPerUnit / 365.0;
                 }
                 else 
                 {
