@@ -344,13 +344,21 @@ namespace IxreZo.Core.Services.Grpc
                 if (!string.IsNullOrEmpty(newUrl))
                 {
                     var caCert = await GetCaCertAsync().ConfigureAwait(false);
-                    // The swap happens outside _channelLock, so a caller can be handed the old
-                    // channel just before it is disposed.
-                    var oldChannel = _channel;
-                    _channel = CreateChannelForUrl(newUrl, caCert);
-                    _channelOverride = null;
-                    DeveloperModeStore.SetActiveGrpcUrl(newUrl);
-                    oldChannel?.Dispose();
+                    // The swap holds _channelLock, so it cannot overwrite a channel that
+                    // GetChannelAsync is building at the same time.
+                    await _channelLock.WaitAsync().ConfigureAwait(false);
+                    try
+                    {
+                        var oldChannel = _channel;
+                        _channel = CreateChannelForUrl(newUrl, caCert);
+                        _channelOverride = null;
+                        DeveloperModeStore.SetActiveGrpcUrl(newUrl);
+                        oldChannel?.Dispose();
+                    }
+                    finally
+                    {
+                        _channelLock.Release();
+                    }
                 }
             }
             catch (Exception ex)
