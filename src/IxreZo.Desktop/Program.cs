@@ -84,19 +84,25 @@ internal class Program
                 {
                     var pipeName = (Assembly.GetEntryAssembly()?.GetName().Name ?? string.Empty) + "Pipe";
                     using var client = new NamedPipeClientStream(".", pipeName, PipeDirection.Out);
-                    // Connect has no timeout, so this blocks until the other copy opens the pipe
-                    // server.
-                    client.Connect();
-                    var buffer = Encoding.UTF8.GetBytes("SHOW_WINDOW");
-                    client.Write(buffer, 0, buffer.Length);
-                    client.Close();
+                    try
+                    {
+                        // A process of the same name that doesn't answer on the pipe within a few
+                        // seconds is not a running copy, so this copy starts.
+                        client.Connect(3000);
+                        var buffer = Encoding.UTF8.GetBytes("SHOW_WINDOW");
+                        client.Write(buffer, 0, buffer.Length);
+                        client.Close();
 
-                    // 6 then 1 minimizes and then shows the other copy's window, which pulls it
-                    // forward.
-                    ShowWindow(anotherInstance.MainWindowHandle, 6);
-                    ShowWindow(anotherInstance.MainWindowHandle, 1);
+                        // 6 then 1 minimizes and then shows the other copy's window, which pulls it
+                        // forward.
+                        ShowWindow(anotherInstance.MainWindowHandle, 6);
+                        ShowWindow(anotherInstance.MainWindowHandle, 1);
                 
-                    return;
+                        return;
+                    }
+                    catch (TimeoutException)
+                    {
+                    }
                 }
             }
 
@@ -216,6 +222,9 @@ internal class Program
                 // posted there.
                 Avalonia.Threading.Dispatcher.UIThread.Post(() =>
                 {
+                    // A signal that comes before the main window exists has no window to show.
+                    if (mainWindow == null) return;
+
                     if (IsAppMinimizedToTray(mainWindow))
                     {
                         mainWindow.ShowInTaskbar = true;
